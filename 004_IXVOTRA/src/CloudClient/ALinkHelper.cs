@@ -1,0 +1,113 @@
+using IXVOTRA.CloudClient.LinkToServer;
+using IXVOTRA.Common.Enum;
+using IXVOTRA.NngClient.API;
+using IXVOTRA.NngClient.Model;
+using IXVOTRA.NngComm.BusinessModel.Controller;
+using IXVOTRA.NngComm.NngDataModels.ControlModule;
+using System;
+using System.Collections.Generic;
+
+namespace IXVOTRA.CloudClient
+{
+    public class ALinkHelper
+    {
+        public static ALinkLiveData GetUploadLivedata()
+        {
+            NngLiveData linkData = ControllerAPI.GetNngLiveData();
+            LiveData data = ControllerAPI.GetLiveData();
+            ALinkLiveData aLinkLiveData = new ALinkLiveData();
+            aLinkLiveData.ControlState = linkData.ControlStatus;
+            aLinkLiveData.CPS = ((linkData.ExtendInterfaceStatus & 1 << (int)IXVOTRA.Common.Enum.ExtendInterfaceStatus.CPS_Status) == 0 ? 0 : 1) > 0;
+            aLinkLiveData.Step = double.Parse(linkData.ManualStepInfo.ValueStep.ValueStepText);
+            aLinkLiveData.DoorState = linkData.FrontDoorInfo.IsOpen;
+            aLinkLiveData.Decimal = linkData.Decimals;
+            aLinkLiveData.UnitName = linkData.UnitName;
+            aLinkLiveData.UnitId = linkData.UnitID;
+            aLinkLiveData.SetPoint = linkData.TargetValue;
+            aLinkLiveData.IsExtModuleOnline = data.IsExternalModuleOnline;
+            aLinkLiveData.ControlMode = linkData.ControllerMode;
+            aLinkLiveData.IsAutoRange = linkData.RangeSelectionMode == RangeSelectionMode.Auto;
+            aLinkLiveData.IsRunCPS = data.ExtendInterfaceStatus.VentMode == ExtendInterfaceOutputMode.ON;
+            aLinkLiveData.SystemStatus = linkData.SystemStatus;
+
+            aLinkLiveData.CurrentModuleInfo = new ControlModuleInfo()
+            {
+                ModuleType = linkData.ControllerPMType,
+                Range = linkData.RangeText,
+                Value = linkData.Value,
+                Stable = linkData.IsStabled,
+                PressureType = linkData.PType,
+                IsFilterEnable = linkData.FilterEnable,
+                IsTareEnable = linkData.TareEnable,
+                IsHeightCorrection = linkData.HeightCorrectionEnable,
+                TareValue = linkData.TareValue,
+                RawValueText = linkData.ControllerPMType == BoardPMType.IPM_High ? linkData.RealTimeInfo.IPMH_FilterPValueText : linkData.RealTimeInfo.IPML_FilterPValueText,
+                SlewRateLimitEnable = linkData.SlewRateLimitEnable,
+                VentSlewRateLimitEnable = linkData.VentSlewRateLimitEnable,
+                SetPointLimitsEnable = data.SetPointLimitsEnable
+            };
+            switch (linkData.ControllerPMType)
+            {
+                case BoardPMType.IPM_High:
+                    aLinkLiveData.CurrentModuleInfo.RawValueText = linkData.RealTimeInfo.IPMH_FilterPValueText;
+                    break;
+                case BoardPMType.IPM_Low:
+                    aLinkLiveData.CurrentModuleInfo.RawValueText = linkData.RealTimeInfo.IPML_FilterPValueText;
+                    break;
+                case BoardPMType.VirtualPM:
+                    aLinkLiveData.CurrentModuleInfo.RawValueText = linkData.RealTimeInfo.ExtPM_FilterPValueText;
+                    break;
+            }
+            if (linkData.LiveDiagnosisAlarm)
+                aLinkLiveData.CurrentModuleInfo.MesaureState = LinkToServer.MesaureState.MEASURE_STATE_ALARM;
+            else if (linkData.IsOverRange)
+                aLinkLiveData.CurrentModuleInfo.MesaureState = LinkToServer.MesaureState.MEASURE_STATE_OVERFLOW;
+            else
+                aLinkLiveData.CurrentModuleInfo.MesaureState = LinkToServer.MesaureState.MEASURE_STATE_NORMAL;
+
+            NngRealTimeInfo realTimeInfo = linkData.RealTimeInfo;
+            NngStatisticsInfo statisticsInfo = linkData.StatisticsInfo;
+            if (data != null)
+            {
+                aLinkLiveData.ExtendInfos = new List<LinkToServer.ExtendInfo>();
+                foreach (var info in data.StatisticsInfo)
+                {
+                    aLinkLiveData.ExtendInfos.Add(new ExtendStatistics()
+                    {
+                        ExtendType = info.Type,
+                        Value = info.ValueText,
+                        UnitText = info.UnitText,
+                        IsSelctive = info.IsChecked
+                    });
+                }
+
+                foreach (var info in data.RealTimeInfo)
+                {
+                    if (info.Type != Common.Enum.ExtendInfoType.External_Switch)
+                    {
+                        aLinkLiveData.ExtendInfos.Add(new ExtendStatistics()
+                        {
+                            ExtendType = info.Type,
+                            Value = info.ValueText,
+                            UnitText = info.UnitText,
+                            IsSelctive = info.IsChecked
+                        });
+                    }
+                    else
+                    {
+                        aLinkLiveData.ExtendInfos.Add(new ExtendSwitch()
+                        {
+                            ExtendType = info.Type,
+                            Current_Status = info.SwitchStatus,
+                            IsSelctive = info.IsChecked,
+                            SwitchValue1 = new SwitchValue() { Value = info.SwitchOpenValueText, Status = LinkToServer.SwitchState.Open },
+                            SwitchValue2 = new SwitchValue() { Value = info.SwitchCloseValueText, Status = LinkToServer.SwitchState.Closed },
+                            Category = data.PressureSwitchCategory
+                        });
+                    }
+                }
+            }
+            return aLinkLiveData;
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace IXVOTRA.BLL.Controller.Calculator
+{
+    public class CtrlRangeCalculator
+    {
+    }
+}

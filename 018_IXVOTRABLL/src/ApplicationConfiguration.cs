@@ -1,0 +1,18 @@
+using System.Windows.Forms;
+
+namespace IXVOTRA.BLL
+{
+    internal static class ApplicationConfiguration
+    {
+        /// <summary>
+        /// These calls must come before any window is created; Windows Forms rejects them
+        /// afterwards.
+        /// </summary>
+        public static void Initialize()
+        {
+            Application.EnableVisualStyles();
+            Application.SetCompatibleTextRenderingDefault(false);
+            Application.SetHighDpiMode(HighDpiMode.SystemAware);
+        }
+    }
+}

@@ -1,0 +1,51 @@
+namespace IXVOTRA.BLL.Electrical.Enums
+{
+    /// <summary>
+    /// These values are not the bytes sent on the wire. CalibrationDataTypeToByte maps them.
+    /// </summary>
+    public enum CalibrationDataType
+    {
+        F = 0,
+        U = 1,
+        O = 2,
+        FAndU = 3,
+    }
+
+    /// <summary>
+    /// These values are cast straight to the byte sent on the wire, so they must match the device
+    /// codes.
+    /// </summary>
+    public enum CalibrationItem
+    {
+        /// <summary>
+        /// mV
+        /// </summary>
+        Voltage_mV = 0,
+        /// <summary>
+        /// 1V
+        /// </summary>
+        Voltage_1V = 1,
+        /// <summary>
+        /// 10V
+        /// </summary>
+        Voltage_10V = 2,
+        /// <summary>
+        /// mA
+        /// </summary>
+        Current_mA = 3,
+        /// <summary>
+        /// all
+        /// </summary>
+        All = 255,
+    }
+
+    /// <summary>
+    /// This is cast directly to and from the first byte of live data.
+    /// </summary>
+    public enum MeasurementItem
+    {
+        Voltage = 0,
+        Current = 1,
+        HART = 2,
+    }
+}

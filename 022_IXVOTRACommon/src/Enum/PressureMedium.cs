@@ -1,0 +1,14 @@
+using System;
+
+namespace IXVOTRA.Common.Enum
+{
+    /// <summary>
+    /// Gas is first, so it is the default at 0.
+    /// </summary>
+    public enum PressureMedium
+    {
+        Gas,
+        Water,
+        Oil,
+    }
+}

@@ -1,0 +1,17 @@
+namespace IXVOTRA.Common.Enum
+{
+    /// <summary>
+    /// 触发类型
+    /// </summary>
+    public enum TriggerType
+    {
+        /// <summary>
+        /// 数值增大触发
+        /// </summary>
+        Increased = 0,
+        /// <summary>
+        /// 数值消失触发
+        /// </summary>
+        Disappeared = 1,
+    }
+}

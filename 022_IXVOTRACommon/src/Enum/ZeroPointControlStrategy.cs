@@ -1,0 +1,18 @@
+namespace IXVOTRA.Common.Enum
+{
+    /// <summary>
+    /// VentToZero is 0 and is the default. It reaches zero by venting rather than by control.
+    /// </summary>
+    public enum ZeroPointControlStrategy
+    {
+        /// <summary>
+        /// 排气
+        /// </summary>
+        VentToZero = 0,
+
+        /// <summary>
+        /// 控制
+        /// </summary>
+        ControlToZero = 1,
+    }
+}

@@ -1,0 +1,132 @@
+using IXVOTRA.BLL.Controller;
+using IXVOTRA.BLL.Controller.Calculator;
+using IXVOTRA.BLL.Controller.Calculator.Convertor.InstrumentBy100Psi;
+using IXVOTRA.BLL.Controller.Func.Calculator.Adjust.Extention;
+using IXVOTRA.BLL.Controller.Func.Calculator.AnalogCalibration;
+using IXVOTRA.BLL.Controller.Func.Calculator.DigitalCalibration;
+using IXVOTRA.BLL.Controller.Func.Calculator.Duplicate;
+using IXVOTRA.BLL.Controller.Func.Calculator.Extra;
+using IXVOTRA.BLL.Controller.Func.Calculator.Switch3Way;
+using IXVOTRA.BLL.SetpointRange;
+using IXVOTRA.ConfigCenter;
+using IXVOTRA.ConfigCenter.Config;
+using Obdalio.DotNetEx;
+
+using IXVOTRA.Common.Enum;
+using IXVOTRA.BLL.App.Steps.Auto;
+using IXVOTRA.BLL.Controller.Func.Calculator.Leak;
+using IXVOTRA.BLL.App.Steps.Manual;
+using IXVOTRA.BLL.App.Steps.Auto.InstrumentBy100Psi;
+using IXVOTRA.BLL.Controller.Room;
+using Obdalio.Core;
+using PressureModule.BLL.PressureSensorReadinger;
+using PressureModule.BLL.PressureSensorReadinger.PressureSensorReadingers.TaltelioModule;
+using PressureManagement = IXVOTRA.BLL.Controller.PressureManagement;
+using Leak = IXVOTRA.BLL.Controller.Func.Calculator.Leak;
+using AutoStep = IXVOTRA.BLL.App.Steps.Auto;
+using DataCenter;
+using IXVOTRA.DataCenter.Infrastructure.Entities;
+
+namespace IXVOTRA.BLL.NngService.ConfigHelper
+{
+    public class AutoStepConfigHelper
+    {
+        #region Method
+
+        /// <summary>
+        /// Builds the step plan from the saved user config and the setpoint range of the selected
+        /// controlling function, then binds the manager to the controller as its output.
+        /// </summary>
+        internal static void LoadAutoStepConfig()
+        {
+            var config = UserConfigManager.GetAutoStepConfig();
+            AutoStepOption option = ConvertAutoStepOption(config, ServiceManager.Controller.CalculateSetpointRangeForFunctionItem(ServiceManager.Controller.SelectedControllingFuncItem));
+            AutoStepManager.Instance
+                .SetOption(option)
+                .SetOutput(ServiceManager.Controller);
+            // Unsubscribing first keeps a repeated load from attaching the handler twice; removing
+            // a handler that is not attached does nothing.
+            ServiceManager.Controller.PressureTypeChanged -= AutoStepManager.Instance.PressureTypeChanged;
+            ServiceManager.Controller.PressureTypeChanged += AutoStepManager.Instance.PressureTypeChanged;
+        }
+
+        internal static AutoStepOption ConvertAutoStepOption(AutoStepConfig config, IXVOTRA.BLL.Controller.Calculator.SetpointRangeCalculator.SetpointRangeInfo setpointRangeInfo)
+        {
+            AutoStepOption option = null;
+            PressureUnit unit = ServiceManager.Controller.PressureUnit;
+            int decimals = ServiceManager.Controller.Decimals;
+            PressureType pType = ServiceManager.Controller.ControlOption.PressureType;
+            if (pType == PressureType.G)
+            {
+                // Gauge readings are shifted by 100 kPa toward absolute before conversion. This
+                // mutates the passed config object, so calling this twice on the same instance
+                // adds the offset twice.
+                config.RangeLower_kPa += 100;
+                config.RangeUpper_kPa += 100;
+            }
+            // Values are rounded to the controller's display decimals after unit conversion, so
+            // the clamp and point filter compare numbers at the same precision the controller
+            // shows.
+            double Lrv = Math.Round(PressureUnit.ConvertFromKPa(config.RangeLower_kPa, unit), decimals);
+            double Urv = Math.Round(PressureUnit.ConvertFromKPa(config.RangeUpper_kPa, unit), decimals);
+            //兼容处理，对换具最低值和最大值超过量程限时取量程限
+            if (XMath.IsLessEqual(Lrv, setpointRangeInfo.Lrv))
+            {
+                Lrv = setpointRangeInfo.Lrv;
+            }
+            if (XMath.IsGreater(Urv, setpointRangeInfo.Urv))
+            {
+                Urv = setpointRangeInfo.Urv;
+            }
+
+            // A step mode not listed here leaves option null, and that null is returned to the
+            // caller.
+            switch (config.StepMode)
+            {
+                case StepMode.CustomStep:
+                    var customValueList = config.CustomPoints_kPa.Select(o =>
+                    {
+                        if (pType == PressureType.G)
+                        {
+                            // Custom points get the same 100 kPa gauge shift as the range, so both
+                            // are compared in one pressure basis.
+                            o += 100;
+                        }
+                        return Math.Round(PressureUnit.ConvertFromKPa(o, unit), decimals);
+                    }).ToList();
+                    option = new CustomAutoStepOption(config.TravelMode, config.DwellTimeSeconds, config.Cycles, config.CyclesIntervalTimeSeconds,
+                                                    Lrv, Urv,
+                                                    (Unit)unit,
+                                                    pType,
+                                                      customValueList.Where(o => o >= Lrv && o <= Urv).ToList());
+                    break;
+                case StepMode.StepCount:
+                    option = new AutoStepOption(config.StepMode, config.TravelMode, config.DwellTimeSeconds, config.Cycles, config.CyclesIntervalTimeSeconds,
+                                                    Lrv, Urv,
+                                                    (Unit)unit,
+                                                    pType,
+                                                    config.PointCount);
+                    break;
+                case StepMode.StepPercent:
+                    option = new AutoStepOption(config.StepMode, config.TravelMode, config.DwellTimeSeconds, config.Cycles, config.CyclesIntervalTimeSeconds,
+                                                    Lrv, Urv,
+                                                    (Unit)unit,
+                                                    pType,
+                                                    config.PercentValue);
+                    break;
+                case StepMode.StepSetpoint:
+                    option = new AutoStepOption(config.StepMode, config.TravelMode, config.DwellTimeSeconds, config.Cycles, config.CyclesIntervalTimeSeconds,
+                                                    Lrv, Urv,
+                                                    (Unit)unit,
+                                                    pType,
+                                                    Math.Round(PressureUnit.ConvertFromKPa(config.StepValue_kPa, unit), decimals));
+                    break;
+
+            }
+            return option;
+        }
+        #endregion
+
+
+    }
+}

@@ -1,0 +1,551 @@
+using IXVOTRA.BLL.NngService.ConfigHelper;
+using IXVOTRA.BLL.NngService.Model.Common;
+using IXVOTRA.BLL.NngService.Model.Database;
+using IXVOTRA.BLL.NngService.Model.DeviceConfig;
+using IXVOTRA.BLL.NngService.Model.Electrical;
+using IXVOTRA.BLL.NngService.Model.Gauge;
+using IXVOTRA.BLL.NngService.Model.HardwareConfig;
+using IXVOTRA.BLL.NngService.Model.Hart;
+using IXVOTRA.BLL.NngService.Model.HelpersModel;
+using IXVOTRA.BLL.NngService.Model.Identification;
+using IXVOTRA.BLL.NngService.Model.IO;
+using IXVOTRA.BLL.NngService.Model.Module;
+using IXVOTRA.BLL.NngService.Model.ProcessData;
+using IXVOTRA.BLL.NngService.Model.ProcessIndicator;
+using IXVOTRA.BLL.NngService.Model.Sensor;
+using IXVOTRA.BLL.NngService.Model.Status;
+using IXVOTRA.BLL.NngService.Model.Switch;
+using IXVOTRA.BLL.NngService.Model.SystemSetting;
+using IXVOTRA.BLL.NngService.Model.UserConfig;
+using IXVOTRA.BLL.NngService.Model.Version;
+using IXVOTRA.BLL.App.Steps.Electrical;
+using IXVOTRA.BLL.App.Steps.PressureSensor;
+using IXVOTRA.BLL.App.Steps.Sensor.Helpers;
+using IXVOTRA.BLL.AuthoriaztionManager;
+using IXVOTRA.BLL.AuthoriaztionManager.Models;
+using IXVOTRA.BLL.AuthoriaztionManager.Models.ActivationCode;
+using IXVOTRA.BLL.AuthoriaztionManager.Models.IXVOTRA2SoftwareLicense;
+using IXVOTRA.BLL.Controller;
+using IXVOTRA.BLL.Controller.Gas.Board;
+using IXVOTRA.BLL.Controller.Gas.Runner;
+using IXVOTRA.BLL.Controller.Liquid;
+using IXVOTRA.BLL.Controller.Liquid.Events;
+using IXVOTRA.BLL.Controller.Liquid.Runner;
+using IXVOTRA.BLL.Diagnosis;
+using IXVOTRA.BLL.Electrical;
+using IXVOTRA.BLL.ExtInterface;
+using IXVOTRA.BLL.NngService.Model.ExtensionInterface;
+using IXVOTRA.Common.Enum;
+using IXVOTRA.ConfigCenter;
+using IXVOTRA.ConfigCenter.Config;
+using IXVOTRA.DataCenter;
+using IXVOTRA.DataCenter.DbModels;
+using IXVOTRA.Log;
+using IXVOTRA.NngComm.BusinessModel;
+using IXVOTRA.NngComm.BusinessModel.Battery;
+using IXVOTRA.NngComm.BusinessModel.CommunicationModel;
+using IXVOTRA.NngComm.BusinessModel.Configuration;
+using IXVOTRA.NngComm.BusinessModel.Controller;
+using IXVOTRA.NngComm.BusinessModel.Electrical;
+using IXVOTRA.NngComm.BusinessModel.ExtensionInterface;
+using IXVOTRA.NngComm.BusinessModel.Module;
+using IXVOTRA.NngComm.BusinessModel.Pressure;
+using IXVOTRA.NngComm.BusinessModel.Sensor;
+using IXVOTRA.NngComm.BusinessModel.ShutOffValve;
+using IXVOTRA.NngComm.BusinessModel.SystemPing;
+using IXVOTRA.NngComm.BusinessModel.ZeroFine;
+using IXVOTRA.Platform;
+using System;
+using System.IO.Ports;
+using System.Linq;
+using System.Net.NetworkInformation;
+using Obdalio.Business;
+using Obdalio.Business.Controller.Logic;
+using Obdalio.Business.Electrical.Logic.Condition;
+using Obdalio.Business.Electrical.Model.Conditions;
+using Obdalio.Business.Electrical.Models;
+using Obdalio.Business.Equipment;
+using Obdalio.Business.Hart.Cmd;
+using Obdalio.Business.Hart.Model;
+using Obdalio.Business.Pressure;
+using Obdalio.Business.PressureModule;
+using Obdalio.Business.ProcessFunctions;
+using Obdalio.Business.ShutoffValve;
+using Obdalio.Business.Switch;
+using Obdalio.Core.Model;
+using Obdalio.Core.Param;
+using Obdalio.Core.Switch;
+using Obdalio.DotNetEx.Objects;
+using Obdalio.Message.NNG.CommMsg;
+using Obdalio.Platform.Elsaro.I2CController;
+using static IXVOTRA.BLL.Controller.Gas.Runner.SampleLineRunner;
+using FilterConfig = IXVOTRA.ConfigCenter.Config.FilterConfig;
+
+namespace IXVOTRA.BLL.NngService
+{
+    internal partial class RepMgr
+    {
+        static NngBooleanModel SetElectricalDigitals(NngCommMsg msg)
+        {
+            var electricalDigitals = msg.GetNngModel<NngElectricalDigitals>();
+            var electricalConfig = UserConfigManager.GetElectricalConfig();
+            // The 0–20 mA and 4–20 mA categories share one stored value, Digitals_22mA. An unknown
+            // category returns false without saving anything.
+            if (electricalDigitals.ElectricalCategory == ElectricalCategory.Current_020mA
+                || electricalDigitals.ElectricalCategory == ElectricalCategory.Current_420mA)
+            {
+                electricalConfig.Digitals_22mA = electricalDigitals.Digitals;
+            }
+            else if (electricalDigitals.ElectricalCategory == ElectricalCategory.Voltage_010V)
+            {
+                electricalConfig.Digitals_10V = electricalDigitals.Digitals;
+            }
+            else if (electricalDigitals.ElectricalCategory == ElectricalCategory.Voltage_01V)
+            {
+                electricalConfig.Digitals_1V = electricalDigitals.Digitals;
+            }
+            else
+            {
+                return new NngBooleanModel(false);
+            }
+
+            // The configuration is written back in full, so fields for the other categories keep
+            // the values that were just read.
+            UserConfigManager.SetElectricalConfig(electricalConfig);
+
+            return new NngBooleanModel(true);
+        }
+        private static void InitHandler_ExtendInterface()
+        {
+            RepService.RegisterMessageHandler(MethodName.Get_ExtendInterface_TestStart, ExtendInterfaceTestStart);
+            RepService.RegisterMessageHandler(MethodName.Get_ExtendInterface_TestEnd, ExtendInterfaceTestEnd);
+
+            RepService.RegisterMessageHandler(MethodName.Set_ExtendInterface_DO_IsOn, SetExtendInterfaceDOIsOn);
+            RepService.RegisterMessageHandler(MethodName.Set_ExtendInterface_Option_Reset, SetExtendInterfaceOptionReset);
+            // CPS
+            RepService.RegisterMessageHandler(MethodName.Get_ExtendInterface_CPS_Option, GetExtendInterfaceCPSOption); 
+            RepService.RegisterMessageHandler(MethodName.Set_ExtendInterface_CPS_Option, SetExtendInterfaceCPSOption);
+
+            RepService.RegisterMessageHandler(MethodName.Get_ExtendInterface_DRV_Option, GetExtendInterfaceDRVOption);
+            RepService.RegisterMessageHandler(MethodName.Set_ExtendInterface_DRV_Option, SetExtendInterfaceDRVOption);
+
+            RepService.RegisterMessageHandler(MethodName.Get_ExtendInterface_DO_Option, GetExtendInterfaceDOOption);
+            RepService.RegisterMessageHandler(MethodName.Set_ExtendInterface_DO_Option, SetExtendInterfaceDOOption);
+        }
+
+        private static NngBooleanModel SetExtendInterfaceOptionReset(NngCommMsg msg)
+        {
+            // The configuration is reset before it is reloaded, so the running outputs pick up the
+            // reset values and not the previous ones.
+            ExtendInterfaceConfigHelper.ExtensionInterfaceConfigReset();
+            ExtendInterfaceConfigHelper.LoadExtendInterfaceConfig();
+            return new NngBooleanModel(true);
+        }
+
+        private static NngBooleanModel ExtendInterfaceTestStart(NngCommMsg msg)
+        {
+            // The service is suspended first, so local switch requests are accepted for every
+            // output during the test. The CPS output is then forced into manual mode with the
+            // switch closed. The stored CPS configuration is only read here and is not written
+            // back.
+            ExtendInterfaceService.Instance.Suspend();
+
+            var cpsConfig = UserConfigManager.GetCPSConfig();
+            cpsConfig.OutputMode = ExtendInterfaceOutputMode.ManualMode;
+            cpsConfig.CPSOutputParameter.SwitchStatus = SwitchStatus.Closed;
+            ExtendInterfaceService.Instance.SetDORunningMode("CPS", ExtendInterfaceConfigHelper.GetCPSByConfig(cpsConfig));
+
+            return new NngBooleanModel(true);
+        }
+        private static NngBooleanModel ExtendInterfaceTestEnd(NngCommMsg msg)
+        {
+            // Test end resumes the service and reloads the saved extension-interface
+            // configuration. This replaces the temporary CPS running mode applied at test start.
+            ExtendInterfaceService.Instance.Resume();
+            ExtendInterfaceConfigHelper.LoadExtendInterfaceConfig();
+            return new NngBooleanModel(true);
+        }
+
+        private static NngBooleanModel SetExtendInterfaceDOIsOn(NngCommMsg msg)
+        {
+            bool result = false;
+            var type = msg.GetNngModel<NngExtendInterfaceType>();
+            string name = string.Empty;
+            switch (type.Type)
+            {
+                case ExtendInterfaceType.CPS:
+                    name = "CPS";
+                    break;
+                case ExtendInterfaceType.DRV1:
+                    name = "DRV1";
+                    break;
+                case ExtendInterfaceType.DRV2:
+                    name = "DRV2";
+                    break;
+                case ExtendInterfaceType.DO1:
+                    name = "DO1";
+                    break;
+                case ExtendInterfaceType.DO2:
+                    name = "DO2";
+                    break;
+                case ExtendInterfaceType.DO3:
+                    name = "DO3";
+                    break;
+                default:
+                    name = string.Empty;
+                    break;
+            }
+
+            // An unknown type leaves the name empty, and an output missing from DOs is skipped.
+            // Both cases return false instead of throwing.
+            if (!string.IsNullOrEmpty(name) && ExtendInterfaceService.Instance.DOs.ContainsKey(name))
+            {
+                var doItem = ExtendInterfaceService.Instance.DOs[name];
+                if (type.IsRemoteMode)
+                {
+                    // In remote mode, a switch request only succeeds when the output is already
+                    // running in remote-controlling mode. In every other case it is refused, even
+                    // while the service is suspended.
+                    if (doItem.RunningMode.Mode == ExtendInterfaceRunningMode.RemoteControllingMode)
+                        result =  doItem.SetStatus(type.IsOn);
+                    else 
+                        result = false;
+                }
+                else
+                {
+                    // In local mode, the output can be switched when it is in manual mode or when
+                    // the service is suspended, as it is between test start and test end.
+                    // Otherwise the request is refused and false is returned.
+                    if (doItem.RunningMode.Mode == ExtendInterfaceRunningMode.ManualMode ||
+                        ExtendInterfaceService.Instance.IsSuspend)
+                        result = doItem.SetStatus(type.IsOn);
+                    else
+                        result = false;
+                }
+            }
+            
+            return new NngBooleanModel(result);
+        }
+        private static NngExtendInterfaceCPSOption GetExtendInterfaceCPSOption(NngCommMsg msg)
+        {
+            var config = UserConfigManager.GetCPSConfig();
+            return GetNngExtendInterfaceCPSOptionByConfig(config);
+        }
+
+        private static NngExtendInterfaceCPSOption GetNngExtendInterfaceCPSOptionByConfig(CPSConfig config)
+        {
+            var result = new NngExtendInterfaceCPSOption
+            {
+                Type = ExtendInterfaceType.CPS, 
+                OutputMode = ExtendInterfaceService.Instance.DOs["CPS"].RunningMode?.Mode == ExtendInterfaceRunningMode.ManualMode ? ExtendInterfaceOutputMode.ManualMode : ExtendInterfaceOutputMode.CPSMode
+            };
+           
+            result.OutputModeList.Add(ExtendInterfaceOutputMode.ManualMode);
+            result.OutputModeList.Add(ExtendInterfaceOutputMode.CPSMode);
+            result.ManualActiveState = ExtendInterfaceService.Instance.DOs["CPS"].IsOn ? SwitchStatus.Closed : SwitchStatus.Opened;
+            result.ManualActiveStateEnable = false;
+            result.CPSActiveState = SwitchStatus.Closed;
+            result.CPSActiveStateEnable = false;
+            result.CPSAutoCheckEnable = ExtendInterfaceService.Instance.CPSAutomaticCheckingEnable;
+
+            return result;
+        }
+
+        private static NngBooleanModel SetExtendInterfaceCPSOption(NngCommMsg msg)
+        {
+            bool result = false;
+            var model = msg.GetNngModel<NngExtendInterfaceCPSOption>();
+            var config = new CPSConfig();
+            config.OutputMode = model.OutputMode;
+            // Only manual and CPS modes are accepted. Any other mode returns false before anything
+            // is applied or saved.
+            if (model.OutputMode != ExtendInterfaceOutputMode.ManualMode && 
+                model.OutputMode != ExtendInterfaceOutputMode.CPSMode) return new NngBooleanModel(false);
+            config.ManualParameter = new ManualParameter
+            {
+                SwitchStatus = ExtendInterfaceService.Instance.DOs["CPS"].IsOn ? SwitchStatus.Closed : SwitchStatus.Opened
+            };
+            config.CPSOutputParameter = new CPSOutputParameter
+            {
+                SwitchStatus = SwitchStatus.Closed
+            };
+
+           
+            // The new running mode is applied to the live output before the configuration is
+            // persisted.
+            ExtendInterfaceService.Instance.SetDORunningMode("CPS", ExtendInterfaceConfigHelper.GetCPSByConfig(config));
+            UserConfigManager.SetCPSConfig(config);
+
+            result = true;
+            return new NngBooleanModel(result);
+        }
+
+        private static NngExtendInterfaceDRVOption GetExtendInterfaceDRVOption(NngCommMsg msg)
+        {
+            var model = msg.GetNngModel<NngExtendInterfaceType>();
+            return GetNngExtendInterfaceDRVOptionByConfig(model.Type);
+        }
+
+        private static NngExtendInterfaceDRVOption GetNngExtendInterfaceDRVOptionByConfig(ExtendInterfaceType type)
+        {
+            var result = new NngExtendInterfaceDRVOption
+            {
+                Type = type
+            };
+            DRVConfig config = null;
+            string name = string.Empty;
+            if (type == ExtendInterfaceType.DRV1)
+            {
+                config = UserConfigManager.GetDRVConfig(ConfigFileName.DRV1);
+                name = "DRV1";
+            }
+            else if (type == ExtendInterfaceType.DRV2)
+            {
+                config = UserConfigManager.GetDRVConfig(ConfigFileName.DRV2);
+                name = "DRV2";
+            }
+            else
+                return result;
+
+            result.OutputMode = config.OutputMode;
+            result.OutputModeList.Add(ExtendInterfaceOutputMode.ManualMode);
+            result.ManualActiveState = ExtendInterfaceService.Instance.DOs[name].IsOn ? SwitchStatus.Closed : SwitchStatus.Opened;
+            result.ManualActiveStateEnable = false;
+
+            result.OutputModeList.Add(ExtendInterfaceOutputMode.RemoteControlMode);
+            result.RemoteControlActiveState = ExtendInterfaceService.Instance.DOs[name].IsOn ? SwitchStatus.Closed : SwitchStatus.Opened;
+            result.RemoteControlStateActiveEnable = false;
+
+
+            // Vacuum-pump and positive-supply modes are offered only on a gas control board
+            // without pump-assembly support.
+            result.ExistVacuumPumpAndPositiveSupply = !ServiceManager.Controller.Board.IsLiquidControl &&
+                                                      !GasControlBoard.Instance.GasFeature.IsPumpAssemblySupport;
+            if (result.ExistVacuumPumpAndPositiveSupply)
+            {
+                result.OutputModeList.Add(ExtendInterfaceOutputMode.VacuumPumpMode);
+                result.VacuumPumpActiveState = SwitchStatus.Closed;
+                result.VacuumPumpActiveStateEnable = false;
+
+                result.OutputModeList.Add(ExtendInterfaceOutputMode.PositiveSupplyMode);
+                result.PositiveSupplyActiveState = SwitchStatus.Closed;
+                result.PositiveSupplyActiveStateEnable = false;
+            }
+            // Reciprocation control is offered only on a liquid control board, and only for DRV1.
+            if (ServiceManager.Controller.Board.IsLiquidControl && type == ExtendInterfaceType.DRV1)
+            {
+                result.OutputModeList.Add(ExtendInterfaceOutputMode.ReciprocationControlMode);
+                result.ReciprocationControlActiveState = ExtendInterfaceService.Instance.DOs[name].IsOn ? SwitchStatus.Closed : SwitchStatus.Opened;
+                result.ReciprocationControlStateActiveEnable = false;
+            }
+
+            return result;
+        }
+
+        private static NngBooleanModel SetExtendInterfaceDRVOption(NngCommMsg msg)
+        {
+            bool result = false;
+            var model = msg.GetNngModel<NngExtendInterfaceDRVOption>();
+
+            string name = string.Empty;
+            if (model.Type == ExtendInterfaceType.DRV1)
+                name = "DRV1";
+            else if (model.Type == ExtendInterfaceType.DRV2)
+                name = "DRV2";
+            else return new NngBooleanModel(false);
+        
+            var config = new DRVConfig();
+            config.OutputMode = model.OutputMode;
+            // The manual and remote switch states mirror the output's current state. The
+            // mode-specific states are fixed to closed, so a client cannot choose them.
+            config.ManualParameter.SwitchStatus = ExtendInterfaceService.Instance.DOs[name].IsOn ? SwitchStatus.Closed : SwitchStatus.Opened;
+            config.RemoteParameter.SwitchStatus = ExtendInterfaceService.Instance.DOs[name].IsOn ? SwitchStatus.Closed : SwitchStatus.Opened;
+            config.VacuumPumpParameter.SwitchStatus = SwitchStatus.Closed;
+            config.PositiveSupplyParameter.SwitchStatus = SwitchStatus.Closed;
+            config.ReciprocationControlModeParameter.SwitchStatus = SwitchStatus.Closed;
+
+            ExtendInterfaceService.Instance.SetDORunningMode(name, ExtendInterfaceConfigHelper.GetDRVByConfig(config));
+            if (model.Type == ExtendInterfaceType.DRV1)
+            {
+                UserConfigManager.SetDRVConfig(ConfigFileName.DRV1, config);
+            }
+            else if (model.Type == ExtendInterfaceType.DRV2)
+            {
+                UserConfigManager.SetDRVConfig(ConfigFileName.DRV2, config);
+            }
+            result = true;
+
+            return new NngBooleanModel(result);
+        }
+
+        private static NngExtendInterfaceDOOption GetExtendInterfaceDOOption(NngCommMsg msg)
+        {
+            var model = msg.GetNngModel<NngExtendInterfaceType>();
+            return GetNngExtendInterfaceDOOptionByConfig(model.Type);
+        }
+
+        private static NngExtendInterfaceDOOption GetNngExtendInterfaceDOOptionByConfig(ExtendInterfaceType type)
+        {
+            var result = new NngExtendInterfaceDOOption
+            {
+                Type = type
+            };
+            DOConfig config = null;
+            string name = string.Empty;
+            if (type == ExtendInterfaceType.DO1)
+            {
+                config = UserConfigManager.GetDOConfig(ConfigFileName.DO1);
+                name = "DO1";
+            }
+            else if (type == ExtendInterfaceType.DO2)
+            {
+                config = UserConfigManager.GetDOConfig(ConfigFileName.DO2);
+                name = "DO2";
+            }
+            else if (type == ExtendInterfaceType.DO3)
+            {
+                config = UserConfigManager.GetDOConfig(ConfigFileName.DO3);
+                name = "DO3";
+            }
+            else
+                return result;
+
+            result.OutputMode = config.OutputMode;
+            result.OutputModeList.Add(ExtendInterfaceOutputMode.ManualMode);
+            result.ManualActiveState = ExtendInterfaceService.Instance.DOs[name].IsOn ? SwitchStatus.Closed : SwitchStatus.Opened;
+            result.ManualActiveStateEnable = false;
+
+            result.OutputModeList.Add(ExtendInterfaceOutputMode.StatusMode);
+            result.StatusModeActiveState = config.StatusModeParameter.SwitchStatus;
+            result.StatusModeActiveStateEnable = true;
+
+            result.StatusModeExistVaccumAndSupply = !ServiceManager.Controller.Board.IsLiquidControl;
+
+            foreach (ExtendInterfaceSystemStatus v in Enum.GetValues(typeof(ExtendInterfaceSystemStatus)))
+            {
+                // On a liquid control board, the VACUUM and POSITIVE_SUPPLY statuses are not
+                // offered. Every other value of the enum is listed, and it is marked selected when
+                // the stored status option contains it.
+                if (ServiceManager.Controller.Board.IsLiquidControl && 
+                    (v == ExtendInterfaceSystemStatus.VACUUM || v == ExtendInterfaceSystemStatus.POSITIVE_SUPPLY))
+                    continue;
+                else
+                    result.StatusModeSystemStatusList.Add(new NngStatusModeSystemStatus
+                        { Status = v, Selected = config.StatusModeParameter.SystemStatusOption.Contains(v) });
+            }
+
+            return result;
+        }
+
+        private static NngBooleanModel SetExtendInterfaceDOOption(NngCommMsg msg)
+        {
+            bool result = false;
+            var model = msg.GetNngModel<NngExtendInterfaceDOOption>();
+
+            string name = string.Empty;
+            if (model.Type == ExtendInterfaceType.DO1)
+                name = "DO1";
+            else if (model.Type == ExtendInterfaceType.DO2)
+                name = "DO2";
+            else if (model.Type == ExtendInterfaceType.DO3)
+                name = "DO3";
+            else return new NngBooleanModel(false);
+  
+            var config = new DOConfig();
+            config.OutputMode = model.OutputMode;
+            config.ManualParameter.SwitchStatus = ExtendInterfaceService.Instance.DOs[name].IsOn ? SwitchStatus.Closed : SwitchStatus.Opened;
+            config.StatusModeParameter.SwitchStatus = model.StatusModeActiveState;
+
+            // Only entries marked as selected are stored. An empty or all-unselected list saves a
+            // status mode with no system statuses.
+            foreach (var modeSystemStatus in model.StatusModeSystemStatusList)
+            {
+                if (modeSystemStatus.Selected)
+                {
+                    config.StatusModeParameter.SystemStatusOption.Add(modeSystemStatus.Status);
+                }
+            }
+
+            ExtendInterfaceService.Instance.SetDORunningMode(name, ExtendInterfaceConfigHelper.GetDOByConfig(config));
+            if (model.Type == ExtendInterfaceType.DO1)
+                UserConfigManager.SetDOConfig(ConfigFileName.DO1, config);
+            else if (model.Type == ExtendInterfaceType.DO2)
+                UserConfigManager.SetDOConfig(ConfigFileName.DO2, config);
+            else if (model.Type == ExtendInterfaceType.DO3)
+                UserConfigManager.SetDOConfig(ConfigFileName.DO3, config);
+            result = true;
+
+            return new NngBooleanModel(result);
+        }
+        private static void InitHandler_Module()
+        {
+            RepService.RegisterMessageHandler(MethodName.Get_CurrentRangeUnits, GetCurrentRangeUnits);
+            RepService.RegisterMessageHandler(MethodName.Set_CurrentRangeUnit, SetCurrentRangeUnit);
+            RepService.RegisterMessageHandler(MethodName.Get_RangeUnits, GetRangeUnits);
+            RepService.RegisterMessageHandler(MethodName.Set_RangeUnit, SetRangeUnit);
+            RepService.RegisterMessageHandler(MethodName.Get_CurrentRangeDecimals, GetCurrentRangeDecimals);
+
+            RepService.RegisterMessageHandler(MethodName.Get_ModuleInfoByIndex, GetModuleInfoByIndex);
+            RepService.RegisterMessageHandler(MethodName.Set_ModuleInfoByIndex, SetModuleInfoByIndex);
+            RepService.RegisterMessageHandler(MethodName.Get_MeasureSetupInformation, GetMeasureSetupInfo);
+            RepService.RegisterMessageHandler(MethodName.Set_RangeResolution, SetRangeResolution);
+
+            RepService.RegisterMessageHandler(MethodName.Set_RangeFilter, SetRangeFilter);
+
+            RepService.RegisterMessageHandler(MethodName.Set_CustomPressureUnit, SetCustomPressureUnit);
+            RepService.RegisterMessageHandler(MethodName.Get_CustomPressureUnitList, GetCustomPressureUnitList);
+
+            RepService.RegisterMessageHandler(MethodName.Get_RateUnits, GetRateUnits);
+            RepService.RegisterMessageHandler(MethodName.Set_RateUnit, SetRateUnit);
+            RepService.RegisterMessageHandler(MethodName.Get_TUnits, GetTUnits);
+            RepService.RegisterMessageHandler(MethodName.Set_SystemTemperatureUnit, SetSystemTemperatureUnit);
+
+            RepService.RegisterMessageHandler(MethodName.Get_CurrentModuleIndex, GetCurrentModuleIndex);
+            RepService.RegisterMessageHandler(MethodName.Set_CurrentModuleIndex, SetCurrentModuleIndex);
+            RepService.RegisterMessageHandler(MethodName.Get_ModuleHeightCorrection, GetModuleHeightCorrection);
+            RepService.RegisterMessageHandler(MethodName.Set_ModuleHeightCorrection, SetModuleHeightCorrection);
+            RepService.RegisterMessageHandler(MethodName.CaculateHeightCorrectionValue, CaculateHeightCorrectionValue);
+            RepService.RegisterMessageHandler(MethodName.Set_ModuleFunctionItem, SetModuleFunctionItem);
+        }
+
+
+        private static NngBooleanModel SetModuleFunctionItem(NngCommMsg msg)
+        {
+            bool result = false;
+            var nngRangeFilter = msg.GetNngModel<NngModuleRangePara>();
+            result = SetModuleFunctionItem(nngRangeFilter);
+            return new NngBooleanModel(result);
+        }
+
+        internal static bool SetModuleFunctionItem(NngModuleRangePara para)
+        {
+            bool result = false;
+            var nowModule = ServiceManager.GetPressureModuleByModuleIndex(para.ModuleIndex);
+            if (nowModule != null)
+            {
+                var nowRange = nowModule.Channel.PressureFunctionalItems.FirstOrDefault(o => o.LogicalId == para.SelectRangeLogicalId);
+                if (nowRange != null)
+                {
+                    // The functional item is set before the auto-range flag, so the flag is
+                    // applied to the range that has just been chosen.
+                    nowModule.Channel.SetFunctionalItem(nowRange);
+                    nowModule.Channel.SetIsAutoRangeEnabled(para.IsAutoRange);
+                    result = true;
+                }
+            }
+            return result;
+        }
+
+        private static NngDoubleModel CaculateHeightCorrectionValue(NngCommMsg arg)
+        {
+            var height = arg.GetNngModel<NngACHeightCorrection>();
+            var heighCorrectionValue = HeightCorrection.CalculateHeightCorrection(height.IsLiquid, height.PressureType,
+                height.Pressure_Kpa, height.Density, height.Gravity, height.Height, height.Temperature_Celsius, height.ATM_Kpa, height.IsATMRefEnable);
+            // Returns the corrected pressure, not the correction. The height term is subtracted
+            // from the supplied pressure. For example, 100 kPa with a computed correction of 0.5
+            // kPa gives 99.5 kPa. All pressures here are in kPa and the temperature is in degrees
+            // Celsius.
+            return new NngDoubleModel(height.Pressure_Kpa - heighCorrectionValue);
+        }
+    }
+}

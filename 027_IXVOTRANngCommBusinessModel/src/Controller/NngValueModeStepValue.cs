@@ -1,0 +1,17 @@
+using IXVOTRA.Common.Enum;
+using IXVOTRA.NngComm.BusinessModel.Module;
+using ProtoData;
+
+namespace IXVOTRA.NngComm.BusinessModel.Controller
+{
+    public class NngValueModeStepValue
+    {
+
+        /// <summary>
+        /// StepValue is in the unit given by PressureUnitId.
+        /// </summary>
+        public double StepValue { get; set; }
+
+        public int PressureUnitId { get; set; }
+    }
+}

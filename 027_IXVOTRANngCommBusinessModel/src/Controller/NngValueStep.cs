@@ -1,0 +1,13 @@
+using IXVOTRA.Common.Enum;
+using ProtoData;
+
+namespace IXVOTRA.NngComm.BusinessModel.Controller
+{
+    public class NngValueStep
+    {
+        /// <summary>
+        /// Holds display text only. No numeric step or unit is carried here.
+        /// </summary>
+        public string ValueStepText { get; set; }
+    }
+}
