@@ -33,7 +33,7 @@ namespace CMD2EXE
 
             info.FileName = "cmd.exe";
             // /C makes cmd exit once the script finishes, so WaitForExit can return.
-            info.Arguments = "/C @\"" + strPath;
+            info.Arguments = "/C @\"" + strPath + "\"";
         
             info.CreateNoWindow = true;
             info.WindowStyle = System.Diagnostics.ProcessWindowStyle.Minimized;
