@@ -39,36 +39,36 @@ namespace IXVOTRA.NngClient
         
         public static bool ShutDownScreenCheck()
         {
-            var info = ReqClient.SendAndReceive(MethodName.ShutDownScreenCheck, SerializeType.MessagePack);
+            var info = ReqClient.SendAndReceive(MethodName.ShutdownScreenCheck, SerializeType.MessagePack);
             return info.GetNngModel<NngBooleanModel>().BooleanValue;
         }
 
         public static bool ScreenCheckMenuPage()
         {
-            NngCommMsg info = ReqClient.SendAndReceive(MethodName.ScreenCheckMenuPage, SerializeType.MessagePack);
+            NngCommMsg info = ReqClient.SendAndReceive(MethodName.MenuPage, SerializeType.MessagePack);
             return info.GetNngModel<NngBooleanModel>().BooleanValue;
         }
 
         public static bool ScreenCheckAudioTest()
         {
-            NngCommMsg info = ReqClient.SendAndReceive(MethodName.ScreenCheckAudioTest, SerializeType.MessagePack);
+            NngCommMsg info = ReqClient.SendAndReceive(MethodName.AudioTest, SerializeType.MessagePack);
             return info.GetNngModel<NngBooleanModel>().BooleanValue;
         }
 
         public static bool ScreenCheckDeadPixelTest()
         {
-            NngCommMsg info = ReqClient.SendAndReceive(MethodName.ScreenCheckDeadPixelTest, SerializeType.MessagePack);
+            NngCommMsg info = ReqClient.SendAndReceive(MethodName.DeadPixelsTest, SerializeType.MessagePack);
             return info.GetNngModel<NngBooleanModel>().BooleanValue;
         }
 
         public static bool ScreenCheckLightTest()
         {
-            NngCommMsg info = ReqClient.SendAndReceive(MethodName.ScreenCheckLightTest, SerializeType.MessagePack);
+            NngCommMsg info = ReqClient.SendAndReceive(MethodName.LightTest, SerializeType.MessagePack);
             return info.GetNngModel<NngBooleanModel>().BooleanValue;
         }
         public static bool ScreenCheckTouchTest()
         {
-            NngCommMsg info = ReqClient.SendAndReceive(MethodName.ScreenCheckTouchTest, SerializeType.MessagePack);
+            NngCommMsg info = ReqClient.SendAndReceive(MethodName.TouchTest, SerializeType.MessagePack);
             return info.GetNngModel<NngBooleanModel>().BooleanValue;
         }
         /// <summary>
@@ -77,7 +77,7 @@ namespace IXVOTRA.NngClient
         /// </summary>
         public static NngIntgerArrayModel ScreenCheckReadTestResult()
         {
-            NngCommMsg info = ReqClient.SendAndReceive(MethodName.ScreenCheckReadTestResult, SerializeType.MessagePack);
+            NngCommMsg info = ReqClient.SendAndReceive(MethodName.ReadTestResult, SerializeType.MessagePack);
             return info.GetNngModel<NngIntgerArrayModel>();
         }
 
@@ -86,7 +86,7 @@ namespace IXVOTRA.NngClient
         /// </summary>
         public static bool ScreenCheckWriteTestResult(NngIntgerArrayModel data)
         {
-            NngCommMsg info = ReqClient.SendAndReceive(MethodName.ScreenCheckWriteTestResult, data, SerializeType.MessagePack);
+            NngCommMsg info = ReqClient.SendAndReceive(MethodName.WriteTestResult, data, SerializeType.MessagePack);
             return info.GetNngModel<NngBooleanModel>().BooleanValue;
         }
 

@@ -45,11 +45,11 @@ namespace IXVOTRA.NngClient
 
         private static void RegisterMessageHandler()
         {
-            RegisterMessageHandler(Topic.ScreenCheckMenuPage, MenuPage);
-            RegisterMessageHandler(Topic.ScreenCheckDeadPixelsTest, DeadPixelsTest);
-            RegisterMessageHandler(Topic.ScreenCheckAudioTest, AudioTest);
-            RegisterMessageHandler(Topic.ScreenCheckLightTest, LightTest);
-            RegisterMessageHandler(Topic.ScreenCheckTouchTest, TouchTest);
+            RegisterMessageHandler(Topic.MenuPage, MenuPage);
+            RegisterMessageHandler(Topic.DeadPixelsTest, DeadPixelsTest);
+            RegisterMessageHandler(Topic.AudioTest, AudioTest);
+            RegisterMessageHandler(Topic.LightTest, LightTest);
+            RegisterMessageHandler(Topic.TouchTest, TouchTest);
         }
 
         private static void MenuPage(NngPubSubCommMsg obj)

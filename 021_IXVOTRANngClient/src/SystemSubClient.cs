@@ -53,17 +53,17 @@ namespace IXVOTRA.NngClient
 
         private static void RegisterMessageHandler()
         {
-            RegisterMessageHandler(Topic.EthernetReceived, EthernetReceived);
+            RegisterMessageHandler(Topic.Ethernet, EthernetReceived);
 
-            RegisterMessageHandler(Topic.WifiReceived, WifiReceived);
-            RegisterMessageHandler(Topic.UsbStorageInsertedReceived, UsbStorageInsertedReceived);
-            RegisterMessageHandler(Topic.UsbStorageRemovedReceived, UsbStorageRemovedReceived);
+            RegisterMessageHandler(Topic.Wifi, WifiReceived);
+            RegisterMessageHandler(Topic.UsbStorageInserted, UsbStorageInsertedReceived);
+            RegisterMessageHandler(Topic.UsbStorageRemoved, UsbStorageRemovedReceived);
 
-            RegisterMessageHandler(Topic.UpdateRS232, UpdateRS232);
+            RegisterMessageHandler(Topic.RS232, UpdateRS232);
 
-            RegisterMessageHandler(Topic.SystemInfoReceived, SystemInfoReceived);
+            RegisterMessageHandler(Topic.SystemInfo, SystemInfoReceived);
 
-            RegisterMessageHandler(Topic.LiveDiagnosisReceived, LiveDiagnosisReceived);
+            RegisterMessageHandler(Topic.LiveDiagnosis, LiveDiagnosisReceived);
             RegisterMessageHandler(Topic.UpdateLanguage, UpdateLanguage);
 
             RegisterMessageHandler(Topic.ProcessDiagnosticUIOpen, ProcessDiagnosticUIOpen);
@@ -74,12 +74,12 @@ namespace IXVOTRA.NngClient
             RegisterMessageHandler(Topic.SCPIProcessUIStop, SCPIProcessUIStop);
             RegisterMessageHandler(Topic.UpdateProtocol, UpdateProtocol);
 
-            RegisterMessageHandler(Topic.HomeScreen, UpdateHomeScreen);
-            RegisterMessageHandler(Topic.LockScreen, UpdateLockScreen);
+            RegisterMessageHandler(Topic.UpdateHomeScreen, UpdateHomeScreen);
+            RegisterMessageHandler(Topic.UpdateLockScreen, UpdateLockScreen);
 
             RegisterMessageHandler(Topic.GPIB, UpdateGPIB);
 
-            RegisterMessageHandler(Topic.BluetoothStatusChanged, UpdateBluetooth);
+            RegisterMessageHandler(Topic.Bluetooth, UpdateBluetooth);
 
             // Handlers up to and including this one that use try/catch log their failures; the
             // handlers without it let exceptions from decoding or downstream code propagate into

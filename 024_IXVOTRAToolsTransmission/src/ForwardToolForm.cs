@@ -99,7 +99,7 @@ namespace IXVOTRA.Tools.Transmission
                         try
                         {
                             _LiveDataAutoResetEvent.WaitOne();
-                            SendAndReceive(MethodName.SEND_LIVE_DATA, new NngByteArrayModel(_livedata));
+                            SendAndReceive(MethodName.SetBoardLivedata, new NngByteArrayModel(_livedata));
                             Thread.Sleep(50);
                         }
                         catch (Exception ex)
@@ -174,7 +174,7 @@ namespace IXVOTRA.Tools.Transmission
                     try
                     {
                         NngFunction.Check(reqInstance.ReqSend(methodName.ToString(), model, serializeType));
-                        NngFunction.Check(reqInstance.RepRecv(out result));
+                        NngFunction.Check(reqInstance.RepRecv(ref result));
                     }
                     catch (Exception ex)
                     {

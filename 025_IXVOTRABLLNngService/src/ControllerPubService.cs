@@ -27,7 +27,7 @@ namespace IXVOTRA.BLL.NngService
 {
     /// <summary>
     /// This is a singleton publisher. A background loop builds one NngLiveData snapshot about every
-    /// 100 ms and publishes it on the NngLiveData topic over in-process, IPC and TCP endpoints.
+    /// 100 ms and publishes it on the LiveData topic over in-process, IPC and TCP endpoints.
     /// </summary>
     internal class ControllerPubService : ServiceBase
     {
@@ -119,7 +119,7 @@ namespace IXVOTRA.BLL.NngService
                             }
                         }
 
-                        Send(Topic.NngLiveData, liveData);
+                        Send(Topic.LiveData, liveData);
 
                         // This pause sets the publish rate of about 10 snapshots per second, plus
                         // the time spent building each one.
@@ -248,7 +248,7 @@ namespace IXVOTRA.BLL.NngService
 
             // This is true when at least one live diagnostic is logged at Exception level,
             // regardless of its ExceptionLevel.
-            liveData.LiveDiagnosisAlarm = LiveDiagnosis.ExceptionMgr.ExceptionDictionary.Where(o => o.Value.Loglevel == ExceptionLogLevel.Exception).Count() > 0;
+            liveData.LiveDiagnosisAlarm = LiveDiagnosis.ExceptionMgr.ExceptionDictionary.Where(o => o.Value.Loglevel == ExceptionLogLevel.MustRecord).Count() > 0;
             liveData.ManualStepInfo = GetManualStepInfo();
             liveData.AuxiliaryInfo = controlOption.AuxiliaryInfo;
 
@@ -368,7 +368,7 @@ namespace IXVOTRA.BLL.NngService
                 // The internal reading is held in the board's own pressure type. When the
                 // controller shows absolute and the channel differs, atmosphere is added. Example:
                 // 50 kPa gauge plus 101 kPa atmosphere gives 151 kPa.
-                if (LiquidControlBoard.Instance.IPMH.Channel.PType != controller.PressureType && controller.PressureType == PressureType.Pabs)
+                if (LiquidControlBoard.Instance.IPMH.Channel.PType != controller.PressureType && controller.PressureType == PressureType.Absolute)
                 {
                     pgauge_kPa = pgauge_kPa + atm_kPa;
                 }
@@ -407,7 +407,7 @@ namespace IXVOTRA.BLL.NngService
 
                     if (ServiceManager.CalibrationPMType == BoardPMType.OuterBarometer)
                     {
-                        ServiceManager.CalibrationPFItem.SetProcessValues(PressureType.Pabs, PressureUnit.kPa, liveData.Atmosphere);
+                        ServiceManager.CalibrationPFItem.SetProcessValues(PressureType.Absolute, PressureUnit.kPa, liveData.Atmosphere);
                     }
                     else
                     {
@@ -420,7 +420,7 @@ namespace IXVOTRA.BLL.NngService
                     atm_kpa = livedata.BPMPressure_kPa_Abs;
                     if (ServiceManager.CalibrationPMType == BoardPMType.OuterBarometer)
                     {
-                        ServiceManager.CalibrationPFItem.SetProcessValues(PressureType.Pabs, PressureUnit.kPa, livedata.CalibrationData.BPMRaw_kPa);
+                        ServiceManager.CalibrationPFItem.SetProcessValues(PressureType.Absolute, PressureUnit.kPa, livedata.CalibrationData.BPMRaw_kPa);
                     }
                     else if (ServiceManager.CalibrationPMType == BoardPMType.InnerBarometer)
                     {
@@ -430,7 +430,7 @@ namespace IXVOTRA.BLL.NngService
                         if (GasControlBoard.Commands.GetBoardATM(out var atm, out var abs_p))
                         {
                             atmP = atm;
-                            ServiceManager.CalibrationPFItem.SetProcessValues(PressureType.Pabs, PressureUnit.kPa, atmP);
+                            ServiceManager.CalibrationPFItem.SetProcessValues(PressureType.Absolute, PressureUnit.kPa, atmP);
                         }
                     }
                     else
@@ -480,7 +480,7 @@ namespace IXVOTRA.BLL.NngService
                         // Venting settles at gauge zero. An absolute reading is moved to gauge by
                         // subtracting the atmosphere captured above, so the stability check below
                         // can target 0 for both pressure types.
-                        var pvValue = ServiceManager.CalibrationPFItem.PType == PressureType.Pabs ? pVar.Value_kPa - atm_kpa : pVar.Value_kPa;
+                        var pvValue = ServiceManager.CalibrationPFItem.PType == PressureType.Absolute ? pVar.Value_kPa - atm_kpa : pVar.Value_kPa;
 
                         ServiceManager.CalibrationVentStability.Execute(pvValue);
 
@@ -489,7 +489,7 @@ namespace IXVOTRA.BLL.NngService
                         double tempValue;
                         var max = PressureUnit.ConverttoKPa(ServiceManager.CalibrationPM.Channel.Range.MaxAbsValue, PressurUnit);
 
-                        if (pressureType == PressureType.Pabs)
+                        if (pressureType == PressureType.Absolute)
                         {
                             // The vent tolerance is 0.05 % of the sensor span in kPa. For absolute
                             // sensors, the span is measured above the atmosphere read earlier.
@@ -826,8 +826,8 @@ namespace IXVOTRA.BLL.NngService
                     runTimeInfo.IPMH_FilterPValueText = ipmh.Channel.SelectedPressureFunctionalItem?.FuncMgr?.GetProcessFunction<Filter>()?.TargetVar.ValueText;
                     // An absolute channel whose unit is a gauge-type unit gets ".a" appended, to
                     // mark absolute. Example: a unit named psi is shown as psi.a.
-                    runTimeInfo.IPMH_UnitText = ipmh.Channel.PType == PressureType.Pabs && ipmh.Channel.PUnit.PUnitType == PressureUnitType.Gauge ? $"{ipmh.Channel.PUnit.Name}.a" : ipmh.Channel.PUnit.Name;
-                    runTimeInfo.IPMH_UnitCommunicationText = ipmh.Channel.PType == PressureType.Pabs && ipmh.Channel.PUnit.PUnitType == PressureUnitType.Gauge ? $"{ipmh.Channel.PUnit.CommunicationName}.a" : ipmh.Channel.PUnit.CommunicationName;
+                    runTimeInfo.IPMH_UnitText = ipmh.Channel.PType == PressureType.Absolute && ipmh.Channel.PUnit.PUnitType == PressureUnitType.Gauge ? $"{ipmh.Channel.PUnit.Name}.a" : ipmh.Channel.PUnit.Name;
+                    runTimeInfo.IPMH_UnitCommunicationText = ipmh.Channel.PType == PressureType.Absolute && ipmh.Channel.PUnit.PUnitType == PressureUnitType.Gauge ? $"{ipmh.Channel.PUnit.CommunicationName}.a" : ipmh.Channel.PUnit.CommunicationName;
                     runTimeInfo.IPMH_UnitId = ipmh.Channel.PUnit.Id;
                     runTimeInfo.IPMH_PType = ipmh.Channel.PType;
                 }
@@ -844,8 +844,8 @@ namespace IXVOTRA.BLL.NngService
                     runTimeInfo.IPML_IsOverRange = ipml.Channel.SelectedPressureFunctionalItem.IsOverRange;
                     runTimeInfo.IPML_PValueText = ipml.Channel.VarMgr.Ref.PV.ValueText;
                     runTimeInfo.IPML_FilterPValueText = ipml.Channel.FuncMgr.GetProcessFunction<Filter>()?.TargetVar.ValueText;
-                    runTimeInfo.IPML_UnitText = ipml.Channel.PType == PressureType.Pabs && ipml.Channel.PUnit.PUnitType == PressureUnitType.Gauge ? $"{ipml.Channel.PUnit.Name}.a" : ipml.Channel.PUnit.Name;
-                    runTimeInfo.IPML_UnitCommunicationText = ipml.Channel.PType == PressureType.Pabs && ipml.Channel.PUnit.PUnitType == PressureUnitType.Gauge ? $"{ipml.Channel.PUnit.CommunicationName}.a" : ipml.Channel.PUnit.CommunicationName;
+                    runTimeInfo.IPML_UnitText = ipml.Channel.PType == PressureType.Absolute && ipml.Channel.PUnit.PUnitType == PressureUnitType.Gauge ? $"{ipml.Channel.PUnit.Name}.a" : ipml.Channel.PUnit.Name;
+                    runTimeInfo.IPML_UnitCommunicationText = ipml.Channel.PType == PressureType.Absolute && ipml.Channel.PUnit.PUnitType == PressureUnitType.Gauge ? $"{ipml.Channel.PUnit.CommunicationName}.a" : ipml.Channel.PUnit.CommunicationName;
                     runTimeInfo.IPML_UnitId = ipml.Channel.PUnit.Id;
                     runTimeInfo.IPML_PType = ipml.Channel.PType;
                 }
@@ -862,8 +862,8 @@ namespace IXVOTRA.BLL.NngService
                     runTimeInfo.Baro_IsOverRange = atmRef.Channel.SelectedPressureFunctionalItem.IsOverRange;
                     runTimeInfo.Baro_PValueText = atmRef.Channel.VarMgr.Ref.PV.ValueText;
                     runTimeInfo.Baro_FilterPValueText = atmRef.Channel.FuncMgr.GetProcessFunction<Filter>()?.TargetVar.ValueText;
-                    runTimeInfo.Baro_UnitText = atmRef.Channel.PType == PressureType.Pabs && atmRef.Channel.PUnit.PUnitType == PressureUnitType.Gauge ? $"{atmRef.Channel.PUnit.Name}.a" : atmRef.Channel.PUnit.Name;
-                    runTimeInfo.Baro_UnitCommunicationText = atmRef.Channel.PType == PressureType.Pabs && atmRef.Channel.PUnit.PUnitType == PressureUnitType.Gauge ? $"{atmRef.Channel.PUnit.CommunicationName}.a" : atmRef.Channel.PUnit.CommunicationName;
+                    runTimeInfo.Baro_UnitText = atmRef.Channel.PType == PressureType.Absolute && atmRef.Channel.PUnit.PUnitType == PressureUnitType.Gauge ? $"{atmRef.Channel.PUnit.Name}.a" : atmRef.Channel.PUnit.Name;
+                    runTimeInfo.Baro_UnitCommunicationText = atmRef.Channel.PType == PressureType.Absolute && atmRef.Channel.PUnit.PUnitType == PressureUnitType.Gauge ? $"{atmRef.Channel.PUnit.CommunicationName}.a" : atmRef.Channel.PUnit.CommunicationName;
                     runTimeInfo.Baro_UnitId = atmRef.Channel.PUnit.Id;
                     runTimeInfo.Baro_PType = atmRef.Channel.PType;
                 }
@@ -880,8 +880,8 @@ namespace IXVOTRA.BLL.NngService
                     runTimeInfo.ExtPM_IsOverRange = ext.Channel.SelectedPressureFunctionalItem.IsOverRange;
                     runTimeInfo.ExtPM_PValueText = ext.Channel.VarMgr.Ref.PV.ValueText;
                     runTimeInfo.ExtPM_FilterPValueText = ext.Channel.FuncMgr.GetProcessFunction<Filter>()?.TargetVar.ValueText;
-                    runTimeInfo.ExtPM_UnitText = ext.Channel.PType == PressureType.Pabs && ext.Channel.PUnit.PUnitType == PressureUnitType.Gauge ? $"{ext.Channel.PUnit.Name}.a" : ext.Channel.PUnit.Name;
-                    runTimeInfo.ExtPM_UnitCommunicationText = ext.Channel.PType == PressureType.Pabs && ext.Channel.PUnit.PUnitType == PressureUnitType.Gauge ? $"{ext.Channel.PUnit.CommunicationName}.a" : ext.Channel.PUnit.CommunicationName;
+                    runTimeInfo.ExtPM_UnitText = ext.Channel.PType == PressureType.Absolute && ext.Channel.PUnit.PUnitType == PressureUnitType.Gauge ? $"{ext.Channel.PUnit.Name}.a" : ext.Channel.PUnit.Name;
+                    runTimeInfo.ExtPM_UnitCommunicationText = ext.Channel.PType == PressureType.Absolute && ext.Channel.PUnit.PUnitType == PressureUnitType.Gauge ? $"{ext.Channel.PUnit.CommunicationName}.a" : ext.Channel.PUnit.CommunicationName;
                     runTimeInfo.ExtPM_UnitId = ext.Channel.PUnit.Id;
                     runTimeInfo.ExtPM_Ptype = ext.Channel.PType;
                 }
@@ -910,8 +910,8 @@ namespace IXVOTRA.BLL.NngService
                     runTimeInfo.IPMH_IsOverRange = ipmh.Channel.SelectedPressureFunctionalItem.IsOverRange;
                     runTimeInfo.IPMH_PValueText = ipmh.Channel.VarMgr.Ref.PV.ValueText;
                     runTimeInfo.IPMH_FilterPValueText = ipmh.Channel.FuncMgr.GetProcessFunction<Filter>()?.TargetVar.ValueText;
-                    runTimeInfo.IPMH_UnitText = ipmh.Channel.PType == PressureType.Pabs && ipmh.Channel.PUnit.PUnitType == PressureUnitType.Gauge ? $"{ipmh.Channel.PUnit.Name}.a" : ipmh.Channel.PUnit.Name;
-                    runTimeInfo.IPMH_UnitCommunicationText = ipmh.Channel.PType == PressureType.Pabs && ipmh.Channel.PUnit.PUnitType == PressureUnitType.Gauge ? $"{ipmh.Channel.PUnit.CommunicationName}.a" : ipmh.Channel.PUnit.CommunicationName;
+                    runTimeInfo.IPMH_UnitText = ipmh.Channel.PType == PressureType.Absolute && ipmh.Channel.PUnit.PUnitType == PressureUnitType.Gauge ? $"{ipmh.Channel.PUnit.Name}.a" : ipmh.Channel.PUnit.Name;
+                    runTimeInfo.IPMH_UnitCommunicationText = ipmh.Channel.PType == PressureType.Absolute && ipmh.Channel.PUnit.PUnitType == PressureUnitType.Gauge ? $"{ipmh.Channel.PUnit.CommunicationName}.a" : ipmh.Channel.PUnit.CommunicationName;
                     runTimeInfo.IPMH_UnitId = ipmh.Channel.PUnit.Id;
                     runTimeInfo.IPMH_PType = ipmh.Channel.PType;
                 }
@@ -928,8 +928,8 @@ namespace IXVOTRA.BLL.NngService
                     runTimeInfo.IPML_IsOverRange = ipml.Channel.SelectedPressureFunctionalItem.IsOverRange;
                     runTimeInfo.IPML_PValueText = ipml.Channel.VarMgr.Ref.PV.ValueText;
                     runTimeInfo.IPML_FilterPValueText = ipml.Channel.FuncMgr.GetProcessFunction<Filter>()?.TargetVar.ValueText;
-                    runTimeInfo.IPML_UnitText = ipml.Channel.PType == PressureType.Pabs && ipml.Channel.PUnit.PUnitType == PressureUnitType.Gauge ? $"{ipml.Channel.PUnit.Name}.a" : ipml.Channel.PUnit.Name;
-                    runTimeInfo.IPML_UnitCommunicationText = ipml.Channel.PType == PressureType.Pabs && ipml.Channel.PUnit.PUnitType == PressureUnitType.Gauge ? $"{ipml.Channel.PUnit.CommunicationName}.a" : ipml.Channel.PUnit.CommunicationName;
+                    runTimeInfo.IPML_UnitText = ipml.Channel.PType == PressureType.Absolute && ipml.Channel.PUnit.PUnitType == PressureUnitType.Gauge ? $"{ipml.Channel.PUnit.Name}.a" : ipml.Channel.PUnit.Name;
+                    runTimeInfo.IPML_UnitCommunicationText = ipml.Channel.PType == PressureType.Absolute && ipml.Channel.PUnit.PUnitType == PressureUnitType.Gauge ? $"{ipml.Channel.PUnit.CommunicationName}.a" : ipml.Channel.PUnit.CommunicationName;
                     runTimeInfo.IPML_UnitId = ipml.Channel.PUnit.Id;
                     runTimeInfo.IPML_PType = ipml.Channel.PType;
                 }
@@ -946,8 +946,8 @@ namespace IXVOTRA.BLL.NngService
                     runTimeInfo.Baro_IsOverRange = atmRef.Channel.SelectedPressureFunctionalItem.IsOverRange;
                     runTimeInfo.Baro_PValueText = atmRef.Channel.VarMgr.Ref.PV.ValueText;
                     runTimeInfo.Baro_FilterPValueText = atmRef.Channel.FuncMgr.GetProcessFunction<Filter>()?.TargetVar.ValueText;
-                    runTimeInfo.Baro_UnitText = atmRef.Channel.PType == PressureType.Pabs && atmRef.Channel.PUnit.PUnitType == PressureUnitType.Gauge ? $"{atmRef.Channel.PUnit.Name}.a" : atmRef.Channel.PUnit.Name;
-                    runTimeInfo.Baro_UnitCommunicationText = atmRef.Channel.PType == PressureType.Pabs && atmRef.Channel.PUnit.PUnitType == PressureUnitType.Gauge ? $"{atmRef.Channel.PUnit.CommunicationName}.a" : atmRef.Channel.PUnit.CommunicationName;
+                    runTimeInfo.Baro_UnitText = atmRef.Channel.PType == PressureType.Absolute && atmRef.Channel.PUnit.PUnitType == PressureUnitType.Gauge ? $"{atmRef.Channel.PUnit.Name}.a" : atmRef.Channel.PUnit.Name;
+                    runTimeInfo.Baro_UnitCommunicationText = atmRef.Channel.PType == PressureType.Absolute && atmRef.Channel.PUnit.PUnitType == PressureUnitType.Gauge ? $"{atmRef.Channel.PUnit.CommunicationName}.a" : atmRef.Channel.PUnit.CommunicationName;
                     runTimeInfo.Baro_UnitId = atmRef.Channel.PUnit.Id;
                     runTimeInfo.Baro_PType = atmRef.Channel.PType;
                 }
@@ -964,8 +964,8 @@ namespace IXVOTRA.BLL.NngService
                     runTimeInfo.ExtPM_IsOverRange = ext.Channel.SelectedPressureFunctionalItem.IsOverRange;
                     runTimeInfo.ExtPM_PValueText = ext.Channel.VarMgr.Ref.PV.ValueText;
                     runTimeInfo.ExtPM_FilterPValueText = ext.Channel.FuncMgr.GetProcessFunction<Filter>()?.TargetVar.ValueText;
-                    runTimeInfo.ExtPM_UnitText = ext.Channel.PType == PressureType.Pabs && ext.Channel.PUnit.PUnitType == PressureUnitType.Gauge ? $"{ext.Channel.PUnit.Name}.a" : ext.Channel.PUnit.Name;
-                    runTimeInfo.ExtPM_UnitCommunicationText = ext.Channel.PType == PressureType.Pabs && ext.Channel.PUnit.PUnitType == PressureUnitType.Gauge ? $"{ext.Channel.PUnit.CommunicationName}.a" : ext.Channel.PUnit.CommunicationName;
+                    runTimeInfo.ExtPM_UnitText = ext.Channel.PType == PressureType.Absolute && ext.Channel.PUnit.PUnitType == PressureUnitType.Gauge ? $"{ext.Channel.PUnit.Name}.a" : ext.Channel.PUnit.Name;
+                    runTimeInfo.ExtPM_UnitCommunicationText = ext.Channel.PType == PressureType.Absolute && ext.Channel.PUnit.PUnitType == PressureUnitType.Gauge ? $"{ext.Channel.PUnit.CommunicationName}.a" : ext.Channel.PUnit.CommunicationName;
                     runTimeInfo.ExtPM_UnitId = ext.Channel.PUnit.Id;
                     runTimeInfo.ExtPM_Ptype = ext.Channel.PType;
                 }
@@ -1282,7 +1282,7 @@ namespace IXVOTRA.BLL.NngService
             // product's important-user list are taken. Each is copied into the shared dictionary,
             // so an important diagnostic stays listed even after the live source drops it, until
             // it is removed below.
-            var exceptionList = LiveDiagnosis.ExceptionMgr.ExceptionDictionary.Where(o => (int)o.Value.ExceptionLevel >= 4 && o.Value.Loglevel == ExceptionLogLevel.Exception && productConfifg.ImportanceUsersDiagnosis.Contains(o.Key)).ToList();
+            var exceptionList = LiveDiagnosis.ExceptionMgr.ExceptionDictionary.Where(o => (int)o.Value.ExceptionLevel >= 4 && o.Value.Loglevel == ExceptionLogLevel.MustRecord && productConfifg.ImportanceUsersDiagnosis.Contains(o.Key)).ToList();
             foreach (var item in exceptionList)
             {
                 ServiceManager.ExceptionDictionary[item.Key] = item.Value;
@@ -1332,7 +1332,7 @@ namespace IXVOTRA.BLL.NngService
             // This is the mirror of the important-user filter. The same level and log-level rules
             // apply, but only keys outside the important list are taken, so each code lands in
             // exactly one of the two collections.
-            var exceptionList = LiveDiagnosis.ExceptionMgr.ExceptionDictionary.Where(o => (int)o.Value.ExceptionLevel >= 4 && o.Value.Loglevel == ExceptionLogLevel.Exception && !productConfifg.ImportanceUsersDiagnosis.Contains(o.Key)).ToList();
+            var exceptionList = LiveDiagnosis.ExceptionMgr.ExceptionDictionary.Where(o => (int)o.Value.ExceptionLevel >= 4 && o.Value.Loglevel == ExceptionLogLevel.MustRecord && !productConfifg.ImportanceUsersDiagnosis.Contains(o.Key)).ToList();
             foreach (var item in exceptionList)
             {
                 ServiceManager.ExceptionDictionary[item.Key] = item.Value;

@@ -32,7 +32,6 @@ using IXVOTRA.NngService.AuthModel;
 using Obdalio.Message.NNG.AuthModel;
 using IXVOTRA.NngService.AuthHelper;
 using Obdalio.Message.NNG.AuthHelper;
-using Obdalio.Core.Helper;
 using IXVOTRA.BLL.NngService.Upgrade;
 using IXVOTRA.BLL.Security;
 using IXVOTRA.BLL.NngService.ConfigHelper;
@@ -234,15 +233,15 @@ namespace IXVOTRA.BLL.NngService
         static void InitHandler_Electrical()
         {
             //电性测量
-            RepService.RegisterMessageHandler(MethodName.ElectricalSetMeasurementItem, SetElectricalMeasurementItem);
-            RepService.RegisterMessageHandler(MethodName.ElectricalSetZero, SetElectricalZero);
-            RepService.RegisterMessageHandler(MethodName.ElectricalCancelZero, SetElectricalCancelZero);
-            RepService.RegisterMessageHandler(MethodName.ElectricalGetCalibrationChannelInfos, GetElectricalCalibrationChannelInfos);
-            RepService.RegisterMessageHandler(MethodName.ElectricalClearCalibrationData, ClearElectricalCalibrationData);
-            RepService.RegisterMessageHandler(MethodName.ElectricalGetHistoricalCalibrationData, GetElectricalHistoricalCalibrationData);
-            RepService.RegisterMessageHandler(MethodName.ElectricalGetCalibrationPoints, GetElectricalCalibrationPoints);
-            RepService.RegisterMessageHandler(MethodName.ElectricalWriteCalibrationData, WriteElectricalCalibrationData);
-            RepService.RegisterMessageHandler(MethodName.ElectricalSetDigital, SetElectricalDigitals);
+            RepService.RegisterMessageHandler(MethodName.SetElectricalMeasurementItem, SetElectricalMeasurementItem);
+            RepService.RegisterMessageHandler(MethodName.SetElectricalZero, SetElectricalZero);
+            RepService.RegisterMessageHandler(MethodName.SetElectricalCancelZero, SetElectricalCancelZero);
+            RepService.RegisterMessageHandler(MethodName.GetElectricalCalibrationChannelInfos, GetElectricalCalibrationChannelInfos);
+            RepService.RegisterMessageHandler(MethodName.ClearElectricalCalibrationData, ClearElectricalCalibrationData);
+            RepService.RegisterMessageHandler(MethodName.GetElectricalHistoricalCalibrationData, GetElectricalHistoricalCalibrationData);
+            RepService.RegisterMessageHandler(MethodName.GetElectricalCalibrationPoints, GetElectricalCalibrationPoints);
+            RepService.RegisterMessageHandler(MethodName.WriteElectricalCalibrationData, WriteElectricalCalibrationData);
+            RepService.RegisterMessageHandler(MethodName.SetElectricalDigitals, SetElectricalDigitals);
         }
         private static NngBooleanModel SetElectricalMeasurementItem(NngCommMsg msg)
         {

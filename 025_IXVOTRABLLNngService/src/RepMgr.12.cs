@@ -72,10 +72,7 @@ using Obdalio.Business.PressureModule;
 using Obdalio.Business.ProcessFunctions;
 using Obdalio.Business.ShutoffValve;
 using Obdalio.Business.Switch;
-using Obdalio.Core.Model;
-using Obdalio.Core.Param;
 using Obdalio.Core.Switch;
-using Obdalio.DotNetEx.Objects;
 using Obdalio.Message.NNG.CommMsg;
 using Obdalio.Platform.Elsaro.I2CController;
 using static IXVOTRA.BLL.Controller.Gas.Runner.SampleLineRunner;
@@ -117,20 +114,20 @@ namespace IXVOTRA.BLL.NngService
         }
         private static void InitHandler_ExtendInterface()
         {
-            RepService.RegisterMessageHandler(MethodName.Get_ExtendInterface_TestStart, ExtendInterfaceTestStart);
-            RepService.RegisterMessageHandler(MethodName.Get_ExtendInterface_TestEnd, ExtendInterfaceTestEnd);
+            RepService.RegisterMessageHandler(MethodName.ExtendInterfaceTestStart, ExtendInterfaceTestStart);
+            RepService.RegisterMessageHandler(MethodName.ExtendInterfaceTestEnd, ExtendInterfaceTestEnd);
 
-            RepService.RegisterMessageHandler(MethodName.Set_ExtendInterface_DO_IsOn, SetExtendInterfaceDOIsOn);
-            RepService.RegisterMessageHandler(MethodName.Set_ExtendInterface_Option_Reset, SetExtendInterfaceOptionReset);
+            RepService.RegisterMessageHandler(MethodName.SetExtendInterfaceDOIsOn, SetExtendInterfaceDOIsOn);
+            RepService.RegisterMessageHandler(MethodName.SetExtendInterfaceOptionReset, SetExtendInterfaceOptionReset);
             // CPS
-            RepService.RegisterMessageHandler(MethodName.Get_ExtendInterface_CPS_Option, GetExtendInterfaceCPSOption); 
-            RepService.RegisterMessageHandler(MethodName.Set_ExtendInterface_CPS_Option, SetExtendInterfaceCPSOption);
+            RepService.RegisterMessageHandler(MethodName.GetExtendInterfaceCPSOption, GetExtendInterfaceCPSOption); 
+            RepService.RegisterMessageHandler(MethodName.SetExtendInterfaceCPSOption, SetExtendInterfaceCPSOption);
 
-            RepService.RegisterMessageHandler(MethodName.Get_ExtendInterface_DRV_Option, GetExtendInterfaceDRVOption);
-            RepService.RegisterMessageHandler(MethodName.Set_ExtendInterface_DRV_Option, SetExtendInterfaceDRVOption);
+            RepService.RegisterMessageHandler(MethodName.GetExtendInterfaceDRVOption, GetExtendInterfaceDRVOption);
+            RepService.RegisterMessageHandler(MethodName.SetExtendInterfaceDRVOption, SetExtendInterfaceDRVOption);
 
-            RepService.RegisterMessageHandler(MethodName.Get_ExtendInterface_DO_Option, GetExtendInterfaceDOOption);
-            RepService.RegisterMessageHandler(MethodName.Set_ExtendInterface_DO_Option, SetExtendInterfaceDOOption);
+            RepService.RegisterMessageHandler(MethodName.GetExtendInterfaceDOOption, GetExtendInterfaceDOOption);
+            RepService.RegisterMessageHandler(MethodName.SetExtendInterfaceDOOption, SetExtendInterfaceDOOption);
         }
 
         private static NngBooleanModel SetExtendInterfaceOptionReset(NngCommMsg msg)
@@ -479,33 +476,33 @@ namespace IXVOTRA.BLL.NngService
         }
         private static void InitHandler_Module()
         {
-            RepService.RegisterMessageHandler(MethodName.Get_CurrentRangeUnits, GetCurrentRangeUnits);
-            RepService.RegisterMessageHandler(MethodName.Set_CurrentRangeUnit, SetCurrentRangeUnit);
-            RepService.RegisterMessageHandler(MethodName.Get_RangeUnits, GetRangeUnits);
-            RepService.RegisterMessageHandler(MethodName.Set_RangeUnit, SetRangeUnit);
-            RepService.RegisterMessageHandler(MethodName.Get_CurrentRangeDecimals, GetCurrentRangeDecimals);
+            RepService.RegisterMessageHandler(MethodName.GetCurrentRangeUnits, GetCurrentRangeUnits);
+            RepService.RegisterMessageHandler(MethodName.SetCurrentRangeUnit, SetCurrentRangeUnit);
+            RepService.RegisterMessageHandler(MethodName.GetRangeUnits, GetRangeUnits);
+            RepService.RegisterMessageHandler(MethodName.SetRangeUnit, SetRangeUnit);
+            RepService.RegisterMessageHandler(MethodName.GetCurrentRangeDecimals, GetCurrentRangeDecimals);
 
-            RepService.RegisterMessageHandler(MethodName.Get_ModuleInfoByIndex, GetModuleInfoByIndex);
-            RepService.RegisterMessageHandler(MethodName.Set_ModuleInfoByIndex, SetModuleInfoByIndex);
-            RepService.RegisterMessageHandler(MethodName.Get_MeasureSetupInformation, GetMeasureSetupInfo);
-            RepService.RegisterMessageHandler(MethodName.Set_RangeResolution, SetRangeResolution);
+            RepService.RegisterMessageHandler(MethodName.GetModuleInfoByIndex, GetModuleInfoByIndex);
+            RepService.RegisterMessageHandler(MethodName.SetModuleInfoByIndex, SetModuleInfoByIndex);
+            RepService.RegisterMessageHandler(MethodName.GetMeasureSetupInfo, GetMeasureSetupInfo);
+            RepService.RegisterMessageHandler(MethodName.SetRangeResolution, SetRangeResolution);
 
-            RepService.RegisterMessageHandler(MethodName.Set_RangeFilter, SetRangeFilter);
+            RepService.RegisterMessageHandler(MethodName.SetRangeFilter, SetRangeFilter);
 
-            RepService.RegisterMessageHandler(MethodName.Set_CustomPressureUnit, SetCustomPressureUnit);
-            RepService.RegisterMessageHandler(MethodName.Get_CustomPressureUnitList, GetCustomPressureUnitList);
+            RepService.RegisterMessageHandler(MethodName.SetCustomPressurUnit, SetCustomPressureUnit);
+            RepService.RegisterMessageHandler(MethodName.GetCustomPressurUnitList, GetCustomPressureUnitList);
 
-            RepService.RegisterMessageHandler(MethodName.Get_RateUnits, GetRateUnits);
-            RepService.RegisterMessageHandler(MethodName.Set_RateUnit, SetRateUnit);
-            RepService.RegisterMessageHandler(MethodName.Get_TUnits, GetTUnits);
-            RepService.RegisterMessageHandler(MethodName.Set_SystemTemperatureUnit, SetSystemTemperatureUnit);
+            RepService.RegisterMessageHandler(MethodName.GetRateUnit, GetRateUnits);
+            RepService.RegisterMessageHandler(MethodName.SetSystemRateUnit, SetRateUnit);
+            RepService.RegisterMessageHandler(MethodName.GetTUnits, GetTUnits);
+            RepService.RegisterMessageHandler(MethodName.SetSystemTemperatureUnit, SetSystemTemperatureUnit);
 
-            RepService.RegisterMessageHandler(MethodName.Get_CurrentModuleIndex, GetCurrentModuleIndex);
-            RepService.RegisterMessageHandler(MethodName.Set_CurrentModuleIndex, SetCurrentModuleIndex);
-            RepService.RegisterMessageHandler(MethodName.Get_ModuleHeightCorrection, GetModuleHeightCorrection);
-            RepService.RegisterMessageHandler(MethodName.Set_ModuleHeightCorrection, SetModuleHeightCorrection);
-            RepService.RegisterMessageHandler(MethodName.CaculateHeightCorrectionValue, CaculateHeightCorrectionValue);
-            RepService.RegisterMessageHandler(MethodName.Set_ModuleFunctionItem, SetModuleFunctionItem);
+            RepService.RegisterMessageHandler(MethodName.GetCurrentModuleIndex, GetCurrentModuleIndex);
+            RepService.RegisterMessageHandler(MethodName.SetCurrentModuleIndex, SetCurrentModuleIndex);
+            RepService.RegisterMessageHandler(MethodName.GetModuleAltitudeCorrection, GetModuleHeightCorrection);
+            RepService.RegisterMessageHandler(MethodName.SetModuleAltitudeCorrection, SetModuleHeightCorrection);
+            RepService.RegisterMessageHandler(MethodName.GetHeightCorrectionValue, CaculateHeightCorrectionValue);
+            RepService.RegisterMessageHandler(MethodName.SetModuleFunctionItem, SetModuleFunctionItem);
         }
 
 

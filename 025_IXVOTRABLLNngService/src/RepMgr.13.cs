@@ -54,7 +54,6 @@ using Obdalio.Platform.Elsaro.NGIO.PIO1;
 using Obdalio.Business.ExtInterface;
 using Obdalio.OS.PowerStateCommand;
 using Obdalio.OS;
-using Obdalio.DotNetEx.File;
 using Obdalio.Platform;
 using IXVOTRA.Platform.Manager.Power;
 using Obdalio.LiquidPressureModule.Business.Leak;

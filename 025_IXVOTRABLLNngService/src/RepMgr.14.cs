@@ -86,7 +86,7 @@ namespace IXVOTRA.BLL.NngService
                 var ptype = pfunctionalItem.PType;
                 var punit = pfunctionalItem.PUnit;
                 //AAE000-270 将单位修改为4.0显示的是MPa，点击单位的时候显示MPa.a，显示高亮显示MPa.a(压力类型设置为绝对) 25.02.13
-                string unitText = (ptype == PressureType.Absolute && punit.PUnitType == PressureUnitType.gauge) ? $"{unit.Name}.a" : unit.Name;
+                string unitText = (ptype == PressureType.Absolute && punit.PUnitType == PressureUnitType.Gauge) ? $"{unit.Name}.a" : unit.Name;
 
                 nngMeasureSetupInfo.PType = pfunctionalItem.PType;
                 nngMeasureSetupInfo.UnitId = unit.Id;
@@ -232,7 +232,7 @@ namespace IXVOTRA.BLL.NngService
             var punit = pm.Channel.PUnit;
             var unitId = punit.Id;
             //AAE000-270 将单位修改为4.0显示的是MPa，点击单位的时候显示MPa.a，显示高亮显示MPa.a(压力类型设置为绝对) 25.02.13
-            string unitText = (pm.Channel.PType == PressureType.Absolute && pm.Channel.PUnit.PUnitType == PressureUnitType.gauge) ? $"{pm.Channel.PUnit.Name}.a" : pm.Channel.PUnit.Name;
+            string unitText = (pm.Channel.PType == PressureType.Absolute && pm.Channel.PUnit.PUnitType == PressureUnitType.Gauge) ? $"{pm.Channel.PUnit.Name}.a" : pm.Channel.PUnit.Name;
 
             /*在当前选中模块的所有量程中找到单位量程的范围最大的量程下高低量程*/
             foreach (var v in pm.Channel.PressureFunctionalItems)
@@ -436,31 +436,31 @@ namespace IXVOTRA.BLL.NngService
         /// </summary>
         private static void InitHandler_Personalization()
         {
-            RepService.RegisterMessageHandler(MethodName.AAE000_15, GetVolumeInfo);
-            RepService.RegisterMessageHandler(MethodName.AAE000_16, SetVolume);
-            RepService.RegisterMessageHandler(MethodName.AAE000_122, SetTouchToneEnable);
-            RepService.RegisterMessageHandler(MethodName.AAE000_123, SetPromptToneEnable);
-            RepService.RegisterMessageHandler(MethodName.AAE000_124, SetOverrangeToneEnable);
-            RepService.RegisterMessageHandler(MethodName.AAE000_306, SetPressureSwitchToneEnable);
-            RepService.RegisterMessageHandler(MethodName.AAE000_61, GetDateTimeFormat);
-            RepService.RegisterMessageHandler(MethodName.AAE000_64, SetDateTimeFormat);
-            RepService.RegisterMessageHandler(MethodName.AAE000_65, SetSystemDate);
-            RepService.RegisterMessageHandler(MethodName.AAE000_66, GetSystemDate);
-            RepService.RegisterMessageHandler(MethodName.AAE000_62, SetSystemTime);
-            RepService.RegisterMessageHandler(MethodName.AAE000_63, GetSystemTime);
-            RepService.RegisterMessageHandler(MethodName.AAE000_287, SetTimeZone);
-            RepService.RegisterMessageHandler(MethodName.AAE000_18, SetSystemBright);
-            RepService.RegisterMessageHandler(MethodName.AAE000_17, GetSystemBright);
-            RepService.RegisterMessageHandler(MethodName.AAE000_347, GetTheme);
-            RepService.RegisterMessageHandler(MethodName.AAE000_346, SetTheme);
-            RepService.RegisterMessageHandler(MethodName.AAE000_196, GetLanguage);
-            RepService.RegisterMessageHandler(MethodName.AAE000_197, SetLanguage);
-            RepService.RegisterMessageHandler(MethodName.AAE000_198, GetLanguages);
-            RepService.RegisterMessageHandler(MethodName.AAE000_206, GetAllPressureUnits);
-            RepService.RegisterMessageHandler(MethodName.AAE000_207, GetPressureUnitsConfig);
-            RepService.RegisterMessageHandler(MethodName.AAE000_208, SetPressureUnitsConfig);
-            RepService.RegisterMessageHandler(MethodName.AAE000_311, RestPressureUnitsConfig);//压力单位单位恢复出厂配置
-            RepService.RegisterMessageHandler(MethodName.AAE000_359, SetWarningWindowSetting);
+            RepService.RegisterMessageHandler(MethodName.GetVolumeInfo, GetVolumeInfo);
+            RepService.RegisterMessageHandler(MethodName.SetVolume, SetVolume);
+            RepService.RegisterMessageHandler(MethodName.SetTouchToneEnable, SetTouchToneEnable);
+            RepService.RegisterMessageHandler(MethodName.SetPromptToneEnable, SetPromptToneEnable);
+            RepService.RegisterMessageHandler(MethodName.SetOverrangeToneEnable, SetOverrangeToneEnable);
+            RepService.RegisterMessageHandler(MethodName.SetPressureSwitchToneEnable, SetPressureSwitchToneEnable);
+            RepService.RegisterMessageHandler(MethodName.GetDateTimeFormat, GetDateTimeFormat);
+            RepService.RegisterMessageHandler(MethodName.SetDateTimeFormat, SetDateTimeFormat);
+            RepService.RegisterMessageHandler(MethodName.SetSystemDate, SetSystemDate);
+            RepService.RegisterMessageHandler(MethodName.GetSystemDate, GetSystemDate);
+            RepService.RegisterMessageHandler(MethodName.SetSystemTime, SetSystemTime);
+            RepService.RegisterMessageHandler(MethodName.GetSystemTime, GetSystemTime);
+            RepService.RegisterMessageHandler(MethodName.SetTimeZone, SetTimeZone);
+            RepService.RegisterMessageHandler(MethodName.SetBright, SetSystemBright);
+            RepService.RegisterMessageHandler(MethodName.GetBright, GetSystemBright);
+            RepService.RegisterMessageHandler(MethodName.GetTheme, GetTheme);
+            RepService.RegisterMessageHandler(MethodName.SetTheme, SetTheme);
+            RepService.RegisterMessageHandler(MethodName.GetLanguage, GetLanguage);
+            RepService.RegisterMessageHandler(MethodName.SetLanguage, SetLanguage);
+            RepService.RegisterMessageHandler(MethodName.GetLanguages, GetLanguages);
+            RepService.RegisterMessageHandler(MethodName.GetAllPressureUnits, GetAllPressureUnits);
+            RepService.RegisterMessageHandler(MethodName.GetPressureUnitsConfig, GetPressureUnitsConfig);
+            RepService.RegisterMessageHandler(MethodName.SetPressureUnitsConfig, SetPressureUnitsConfig);
+            RepService.RegisterMessageHandler(MethodName.ResetPressureUnitsConfig, RestPressureUnitsConfig);//压力单位单位恢复出厂配置
+            RepService.RegisterMessageHandler(MethodName.SetWarningWindowSetting, SetWarningWindowSetting);
         }
         private static NngVolumeInfo GetVolumeInfo(NngCommMsg msg)
         {

@@ -45,7 +45,7 @@ using static IXVOTRA.NngComm.BusinessModel.PrecisionTestLiquit.TestResultItems;
 using static IXVOTRA.NngComm.BusinessModel.SysData.NngSystemConfigInfo;
 using static IXVOTRA.NngComm.BusinessModel.TestResultData.NngBaseTestResult;
 using static Obdalio.Message.NNG.CommMsg.NngCommMsgStatic;
-using BLLEntity = IXVOTRA.BLL.AuthoriaztionManager.AuthorizationExpirationManager.Entity;
+using BLLEntity = IXVOTRA.BLL.AuthoriaztionManager.AuthorizationExpirationManager;
 using static IXVOTRA.NngComm.BusinessModel.NngBusUpgradeFileLoadFromUSB;
 using IXVOTRA.BLL.App.Steps.Device.Controller.OLiquidController;
 using Obdalio.Business.PressureModule.ReservoirModule;
@@ -70,7 +70,6 @@ using IXVOTRA.NngComm.BusinessModel.NstController.Ext;
 using IXVOTRA.BLL.Electrical.Board.Pump.Commands;
 using IXVOTRA.BLL.Controller.OCal;
 using static IXVOTRA.NngComm.BusinessModel.Module.NngWorkingMode;
-using Obdalio.Diagnosis.Model;
 using static IXVOTRA.BLL.App.Steps.Device.Controller.WeatherStationController.AC1GWXWeatherStationController;
 using static IXVOTRA.BLL.App.Steps.Device.Controller.WeatherStationController;
 using IXVOTRA.NngComm.BusinessModel.Controller.CommonAPi;
@@ -276,7 +275,7 @@ namespace IXVOTRA.BLL.NngService
                 TimeUtil.SetLocalTime(now);
                 // The date-change handler is notified after the clock has been set, and it
                 // receives both the old and the new date.
-                BLLEntity.OnDateTimeSettingChanged_Handler(sysDateChange);
+                BLLEntity.Entity.OnDateTimeSettingChanged_Handler(sysDateChange);
                 return new NngBooleanModel(true);
             }
             else
@@ -615,8 +614,8 @@ namespace IXVOTRA.BLL.NngService
         private static void InitHandler_Remote()
         {
 
-            RepService.RegisterMessageHandler(MethodName.GWXForwardRequest, RemoteForward);
-            RepService.RegisterMessageHandler(MethodName.GWXPMCommRequest, RemoteForwardController);
+            RepService.RegisterMessageHandler(MethodName.RemoteForward, RemoteForward);
+            RepService.RegisterMessageHandler(MethodName.RemoteForwardController, RemoteForwardController);
             RepService.RegisterMessageHandler(MethodName.SCPICALibrationAutoStart, SCPICALibrationAutoStart);
             RepService.RegisterMessageHandler(MethodName.SCPICALibrationAutoStop, SCPICALibrationAutoStop);
             RepService.RegisterMessageHandler(MethodName.SCPICalibrationSensorStart, SCPICalibrationSensorStart);

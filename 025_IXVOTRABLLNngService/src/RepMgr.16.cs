@@ -393,7 +393,7 @@ namespace IXVOTRA.BLL.NngService
                 // The ".a" suffix is added only when the pressure is absolute and the unit is of
                 // type SGW. For example, a kPa range of 0 to 200 would read "(0~200) kPa.a" under
                 // those conditions.
-                var pt = boardconfig.NominalControlPressurePType == PressureType.Absolute && p.PUnitType == PressureUnitType.SGW ? $"{p.Name}.a" : p.Name;
+                var pt = boardconfig.NominalControlPressurePType == PressureType.Absolute && p.PUnitType == PressureUnitType.Gauge ? $"{p.Name}.a" : p.Name;
                 result.Host.ControlPressureRange = $"({boardconfig.NominalControlPressureLower}~{boardconfig.NominalControlPressureUpper}) {pt}";
             }
             else

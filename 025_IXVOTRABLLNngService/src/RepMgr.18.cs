@@ -210,15 +210,15 @@ namespace IXVOTRA.BLL.NngService
         /// </summary>
         public static void InitializeSCRepMgr()
         {
-            RepService.RegisterMessageHandler(MethodName.StartupScreenCheck, StartUpScreenCheck);
+            RepService.RegisterMessageHandler(MethodName.StartUpScreenCheck, StartUpScreenCheck);
             RepService.RegisterMessageHandler(MethodName.ShutdownScreenCheck, ShutdownScreenCheck);
-            RepService.RegisterMessageHandler(MethodName.ScreenCheckGoBack, GoBack);
-            RepService.RegisterMessageHandler(MethodName.ScreenCheckLightTest, LightTest);
-            RepService.RegisterMessageHandler(MethodName.ScreenCheckAudioTest, AudioTest);
-            RepService.RegisterMessageHandler(MethodName.ScreenCheckDeadPixelsTest, DeadPixelsTest);
-            RepService.RegisterMessageHandler(MethodName.ScreenCheckTouchTest, TouchTest);
-            RepService.RegisterMessageHandler(MethodName.ScreenCheckReadResult, ReadTestResult);
-            RepService.RegisterMessageHandler(MethodName.ScreenCheckWriteResult, WriteTestResult);
+            RepService.RegisterMessageHandler(MethodName.MenuPage, GoBack);
+            RepService.RegisterMessageHandler(MethodName.LightTest, LightTest);
+            RepService.RegisterMessageHandler(MethodName.AudioTest, AudioTest);
+            RepService.RegisterMessageHandler(MethodName.DeadPixelsTest, DeadPixelsTest);
+            RepService.RegisterMessageHandler(MethodName.TouchTest, TouchTest);
+            RepService.RegisterMessageHandler(MethodName.ReadTestResult, ReadTestResult);
+            RepService.RegisterMessageHandler(MethodName.WriteTestResult, WriteTestResult);
         }
 
         //启动Screen Check Software

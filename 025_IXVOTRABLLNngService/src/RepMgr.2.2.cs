@@ -13,7 +13,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Obdalio.Message.NNG.CommMsg;
 using Obdalio.Business.PressureModule;
-using Obdalio.Log.NLog;
 using System.IO.Ports;
 using Obdalio.OS.Network;
 using Obdalio.Message.NNG;
@@ -37,15 +36,15 @@ namespace IXVOTRA.BLL.NngService
         {
             #region RS232通讯
 
-            RepService.RegisterMessageHandler(MethodName.GetRS232Info, GetRS232);
+            RepService.RegisterMessageHandler(MethodName.GetRS232, GetRS232);
 
             RepService.RegisterMessageHandler(MethodName.SetRS232, SetRS232);
 
             /*---以太网配置---*/
-            RepService.RegisterMessageHandler(MethodName.SetEthernetInfo, SetEthernet);
+            RepService.RegisterMessageHandler(MethodName.SetEthernet, SetEthernet);
 
             /*---无线网配置---*/
-            RepService.RegisterMessageHandler(MethodName.SetWlanInfo, SetWlanEthernet);
+            RepService.RegisterMessageHandler(MethodName.SetWlanEthernet, SetWlanEthernet);
 
             /*---无线网开关配置---*/
             RepService.RegisterMessageHandler(MethodName.SetWlanTurnOnOff, SetWlanTurnOnOff);

@@ -101,27 +101,27 @@ namespace IXVOTRA.BLL.NngService
             
             // Handlers run synchronously on receipt, so each must finish before the reply is sent.
             // Registering a name again depends on RegisterMessageHandler's rules.
-            RepService.RegisterMessageHandler(MethodName.ReadCalibrationPressureModules, GetCalibrationPMs);
-            RepService.RegisterMessageHandler(MethodName.CalibrationResetZero, ResetZero);
-            RepService.RegisterMessageHandler(MethodName.SetZeroByModule, SetZeroByModule);
-            RepService.RegisterMessageHandler(MethodName.CalibrationRestore, Restore);
+            RepService.RegisterMessageHandler(MethodName.GetCalibrationPMs, GetCalibrationPMs);
+            RepService.RegisterMessageHandler(MethodName.ResetZero, ResetZero);
+            RepService.RegisterMessageHandler(MethodName.SetZeroByModuleId, SetZeroByModule);
+            RepService.RegisterMessageHandler(MethodName.Restore, Restore);
 
             RepService.RegisterMessageHandler(MethodName.GetCalState, GetCalState);
 
             RepService.RegisterMessageHandler(MethodName.ReadCalPointList, ReadCalPointList);
             RepService.RegisterMessageHandler(MethodName.ReadModuleCalPointList, ReadModuleCalPointList);
-            RepService.RegisterMessageHandler(MethodName.CalibrationStart, CalStart);
+            RepService.RegisterMessageHandler(MethodName.CalStart, CalStart);
             RepService.RegisterMessageHandler(MethodName.WriteCalPoint, WriteCalPoint);
 
-            RepService.RegisterMessageHandler(MethodName.CalibrationAbort, CalAbort);
+            RepService.RegisterMessageHandler(MethodName.CalAbort, CalAbort);
 
-            RepService.RegisterMessageHandler(MethodName.CalibrationSubmitWithDate, CalSubmitWithDate);
+            RepService.RegisterMessageHandler(MethodName.CalSubmitWithDate, CalSubmitWithDate);
 
 
 
-            RepService.RegisterMessageHandler(MethodName.CalibrationAbsZero, AbsZero);
+            RepService.RegisterMessageHandler(MethodName.AbsZero, AbsZero);
 
-            RepService.RegisterMessageHandler(MethodName.CalibrationReadDate, GetCalDate);
+            RepService.RegisterMessageHandler(MethodName.GetCalDate, GetCalDate);
             RepService.RegisterMessageHandler(MethodName.GetCalDateWithoutRole, GetCalDateWithoutRole);
 
             #region 校准记录
@@ -169,8 +169,8 @@ namespace IXVOTRA.BLL.NngService
 
             #region 4.5.X. 通过其它界面跳转到校准界面的相关方法
             RepService.RegisterMessageHandler(MethodName.GetCurrentPM, GetCurrentPM);
-            RepService.RegisterMessageHandler(MethodName.GetGasSourcePMS, GetGasSourceModule);
-            RepService.RegisterMessageHandler(MethodName.CheckAutoCalibratioAccuracy, CheckAutoCalibratioAccuracy);
+            RepService.RegisterMessageHandler(MethodName.GetGasSourceModule, GetGasSourceModule);
+            RepService.RegisterMessageHandler(MethodName.CheckAutoCalibrationAccuracy, CheckAutoCalibratioAccuracy);
             #endregion
 
             #endregion
@@ -621,7 +621,7 @@ namespace IXVOTRA.BLL.NngService
                 // failure to read or write the date does not change the returned result.
                 if (rt)
                 {
-                    if (LiquidControlBoard.Commands.GetSelfCalibrationDate(0, CalibrationRole.Factory, out var date))
+                    if (LiquidControlBoard.Commands.GetSelfCalibrationDate(0, CalibrationRole.Manufacturer, out var date))
                         LiquidControlBoard.Commands.SetSelfCalibrationDate(0, CalibrationRole.User, date);
                 }
             }
@@ -630,7 +630,7 @@ namespace IXVOTRA.BLL.NngService
                 rt = IXVOTRA.BLL.Controller.Gas.Board.GasControlBoard.Commands.RestoreAutoTuneToFactory();
                 if (rt)
                 {
-                    if (GasControlBoard.Commands.GetAutoTuningTime(CalibrationRole.Factory, out var date))
+                    if (GasControlBoard.Commands.GetAutoTuningTime(CalibrationRole.Manufacturer, out var date))
                         IXVOTRA.BLL.Controller.Gas.Board.GasControlBoard.Commands.SetAutoTuningTime(CalibrationRole.User, date);
                 }
 

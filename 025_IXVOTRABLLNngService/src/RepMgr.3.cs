@@ -48,8 +48,6 @@ using Obdalio.Business.Pressure;
 using Obdalio.Business.PressureModule;
 using Obdalio.Core;
 using Obdalio.DotNetEx;
-using Obdalio.DotNetEx.Meassage;
-using Obdalio.DotNetEx.Security;
 using Obdalio.Log;
 using Obdalio.Message.NNG;
 using Obdalio.Message.NNG.CommMsg;
@@ -439,7 +437,7 @@ namespace IXVOTRA.BLL.NngService
                 }
                 // The user role is chosen whenever user calibration data exists. Otherwise the
                 // manufacturer role is used.
-                CalibrationRole calRole = isUser ? CalibrationRole.User : CalibrationRole.Manufactory;
+                CalibrationRole calRole = isUser ? CalibrationRole.User : CalibrationRole.Manufacturer;
                 // One point is read only as a check that calibration data can be read. If the read
                 // fails, the method returns an empty date even when a date is stored.
                 calDataOk = pm.Channel.IsMultirange ? pm.PMCommands.ReadCalData_MultiRange(calRole, pointCount, 1, out float refValueValue, out float pvValue)
@@ -461,7 +459,7 @@ namespace IXVOTRA.BLL.NngService
                 {
                     if (isMfr) //如果有出厂点，且用户点不存在其校准日期，则获取出厂点。
                     {
-                        if (pm.PMCommands.GetCalDate(CalibrationRole.Manufactory, out var mfrCalDate))
+                        if (pm.PMCommands.GetCalDate(CalibrationRole.Manufacturer, out var mfrCalDate))
                         {
                             dataString.StringValue = mfrCalDate;
                         }

@@ -276,7 +276,7 @@ namespace IXVOTRA.BLL.NngService
 
                     // NONE means no session captured a type, so the current pressure type is left
                     // alone. If restoring the type fails, the session fields stay set.
-                    if (ServiceManager.CalibrationBeforePType != PressureType.NONE && ServiceManager.CalibrationBeforePType != ServiceManager.Controller.PressureType)
+                    if (ServiceManager.CalibrationBeforePType != PressureType.Unknown && ServiceManager.CalibrationBeforePType != ServiceManager.Controller.PressureType)
                     {
                         var controlOption = ServiceManager.Controller.ControlOption.Clone();
                         controlOption.PressureType = ServiceManager.CalibrationBeforePType;
@@ -291,7 +291,7 @@ namespace IXVOTRA.BLL.NngService
                     // Clearing these ends the session; NONE also stops a second abort or submit
                     // from restoring the type again.
                     ServiceManager.CalibrationPFItem = null;
-                    ServiceManager.CalibrationBeforePType = PressureType.NONE;
+                    ServiceManager.CalibrationBeforePType = PressureType.Unknown;
                     ServiceManager.CalibrationPMType = BoardPMType.NONE;
                     ServiceManager.CalibrationControlStability = null;
                     ServiceManager.CalibrationVentStability = null;
@@ -326,7 +326,7 @@ namespace IXVOTRA.BLL.NngService
                     // 执行一次此命令之后说明此压力模块已经完成校验流程，开始恢复
                     ServiceManager.Controller.Board.LiveDataRunningMode = DataCollectMode.Normal;
 
-                    if (ServiceManager.CalibrationBeforePType != PressureType.NONE && ServiceManager.CalibrationBeforePType != ServiceManager.Controller.PressureType)
+                    if (ServiceManager.CalibrationBeforePType != PressureType.Unknown && ServiceManager.CalibrationBeforePType != ServiceManager.Controller.PressureType)
                     {
                         var controlOption = ServiceManager.Controller.ControlOption.Clone();
                         controlOption.PressureType = ServiceManager.CalibrationBeforePType;
@@ -337,7 +337,7 @@ namespace IXVOTRA.BLL.NngService
                     ControllerConfigHelper.LoadControlOptionConfig();
 
                     ServiceManager.CalibrationPFItem = null;
-                    ServiceManager.CalibrationBeforePType = PressureType.NONE;
+                    ServiceManager.CalibrationBeforePType = PressureType.Unknown;
                     ServiceManager.CalibrationPMType = BoardPMType.NONE;
                     ServiceManager.CalibrationControlStability = null;
                     ServiceManager.CalibrationVentStability = null;

@@ -1,6 +1,5 @@
 using Obdalio.Business;
 using Obdalio.Business.PressureModule;
-using Obdalio.Core.OS;
 using Obdalio.Message.NNG.CommMsg;
 
 using IXVOTRA.NngComm.BusinessModel;
@@ -174,7 +173,7 @@ namespace IXVOTRA.BLL.NngService
             RepService.RegisterMessageHandler(MethodName.SetLiquidCircuitVOutH, SetLiquidCircuitVOutH);//96
             RepService.RegisterMessageHandler(MethodName.SetLiquidCircuitPumpOut, SetLiquidCircuitPumpOut);//97
             RepService.RegisterMessageHandler(MethodName.SetLiquidCircuitPistonOut, SetLiquidCircuitPistonOut);//98
-            RepService.RegisterMessageHandler(MethodName.SetLiquidCircuitVInLAndVoutL, SetLiquidCircuitVinLAndVoutL);//295
+            RepService.RegisterMessageHandler(MethodName.SetLiquidCircuitVinLAndVoutL, SetLiquidCircuitVinLAndVoutL);//295
             RepService.RegisterMessageHandler(MethodName.SetControllerLiquidValveStatus, SetControllerLiquidValveStatus);//285
             RepService.RegisterMessageHandler(MethodName.GetControllerLiquidValveStatus, GetControllerLiquidValveStatus);//284
             RepService.RegisterMessageHandler(MethodName.SetLoadExpanderProcessStartOrStop, SetLoadExpanderProcessStartOrStop);//357
@@ -260,7 +259,7 @@ namespace IXVOTRA.BLL.NngService
             #endregion
 
             // CPC-6204气路诊断专用
-            RepService.RegisterMessageHandler(MethodName.SetSwitchTest, SetSwitchTest);//235
+            RepService.RegisterMessageHandler(MethodName.SwitchTest, SetSwitchTest);//235
             // V13.08 快速初始化项目中仅在变更范围是需要弹出提示框提示重新进行初始化动作
             RepService.RegisterMessageHandler(MethodName.GetParametersPreview, GetParametersPreview);//193
 
@@ -280,16 +279,16 @@ namespace IXVOTRA.BLL.NngService
             RepService.RegisterMessageHandler(MethodName.SetZeroReturnerLimitPressurekPa, SetZeroReturnerLimitPressurekPa);//356
 
             // 序列号相关
-            RepService.RegisterMessageHandler(MethodName.GetControlSerialNumber, GetControlSerialNumber);//298
-            RepService.RegisterMessageHandler(MethodName.SetControlSerialNumber, SetControlSerialNumber);//299
+            RepService.RegisterMessageHandler(MethodName.GetControlBoardSerialNumber, GetControlSerialNumber);//298
+            RepService.RegisterMessageHandler(MethodName.SetControlBoardSerialNumber, SetControlSerialNumber);//299
 
             // CPC6604-01
             RepService.RegisterMessageHandler(MethodName.SetGasSourcePMZero, SetGasSourcePMZero);//313
             RepService.RegisterMessageHandler(MethodName.SetGasPumpExhaustProcess, SetGasPumpExhaustProcess);//314
 
             // FeRAM信息 新增功能
-            RepService.RegisterMessageHandler(MethodName.GetFeRAMData, GetFeRAMData);//324
-            RepService.RegisterMessageHandler(MethodName.SetFeRAMData, SetFeRAMData);//325
+            RepService.RegisterMessageHandler(MethodName.GetControllerFeRAM, GetFeRAMData);//324
+            RepService.RegisterMessageHandler(MethodName.SetControllerFeRAM, SetFeRAMData);//325
 
             //软件模式下，模块在线方式调试	选择时直接增加计算选项
             RepService.RegisterMessageHandler(MethodName.SetBoardLivedata, SetBoardLivedata);//333
@@ -343,7 +342,7 @@ namespace IXVOTRA.BLL.NngService
                 range.Decimals = nr.Decimals;
                 range.Digitals = nr.Digits;
                 range.UnitId = nr.Unit.Id;
-                range.UnitText = ((nr.PType == Obdalio.Core.PressureType.Absolute) && (nr.PUnit.PUnitType == Obdalio.Core.PressureUnitType.Absolute)) ?
+                range.UnitText = ((nr.PType == Obdalio.Core.PressureType.Absolute) && (nr.PUnit.PUnitType == Obdalio.Core.PressureUnitType.Gauge)) ?
                                            nr.PUnit.Name + ".a" : nr.PUnit.Name;//绝压后缀 
                 range.UnitCommunicationText = nr.PUnit.CommunicationName;
 

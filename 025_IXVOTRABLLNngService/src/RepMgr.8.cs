@@ -390,8 +390,8 @@ namespace IXVOTRA.BLL.NngService
         /// </summary>
         private static CalibrationRole GetCalibrationRole(NngCalibrationRole nngRole)
         {
-            var role = CalibrationRole.AccuracyCalibration;
-            if (nngRole != NngCalibrationRole.AccuracyCalibration) role = CalibrationRole.EmpiricalCalibration;
+            var role = CalibrationRole.User;
+            if (nngRole != NngCalibrationRole.AccuracyCalibration) role = CalibrationRole.Manufacturer;
             return role;
         }
         #endregion
@@ -442,7 +442,7 @@ namespace IXVOTRA.BLL.NngService
                     if (gasBoard.IPMH.IsOnline)
                     {
                         low_pmRange.AutoRangePUnitId = gasBoard.IPMH.Channel.PUnit.Id;
-                        low_pmRange.AutoRangePUnitText = gasBoard.IPMH.Channel.PType == Obdalio.Core.PressureType.Abs ? $"{gasBoard.IPMH.Channel.PUnit.Name}.a" : gasBoard.IPMH.Channel.PUnit.Name;
+                        low_pmRange.AutoRangePUnitText = gasBoard.IPMH.Channel.PType == Obdalio.Core.PressureType.Absolute ? $"{gasBoard.IPMH.Channel.PUnit.Name}.a" : gasBoard.IPMH.Channel.PUnit.Name;
                     }
                     rangeInfo.Modules.Add(low_pmRange);
                 }
@@ -465,7 +465,7 @@ namespace IXVOTRA.BLL.NngService
             {
                 BoardPMType = pMType,
                 AutoRangePUnitId = telveriaPM.Channel.PUnit.Id,
-                AutoRangePUnitText = telveriaPM.Channel.PType == PressureType.Abs ? $"{telveriaPM.Channel.PUnit.Name}.a" : telveriaPM.Channel.PUnit.Name
+                AutoRangePUnitText = telveriaPM.Channel.PType == PressureType.Absolute ? $"{telveriaPM.Channel.PUnit.Name}.a" : telveriaPM.Channel.PUnit.Name
             };
 
             foreach (var o in telveriaPM.Channel.PressureFunctionalItems.Where(o => !o.IsAutoRange))
@@ -474,7 +474,7 @@ namespace IXVOTRA.BLL.NngService
                 item.RangeId = o.Id.ToString();
                 item.RangeText = o.RangeText;
                 item.RangeTextWithoutUnit = o.RangeTextWithoutUnit;
-                item.UnitText = o.PType == PressureType.Abs ? $"{o.PUnit.Name}.a" : o.PUnit.Name;
+                item.UnitText = o.PType == PressureType.Absolute ? $"{o.PUnit.Name}.a" : o.PUnit.Name;
                 // The displayed range number is the last decimal digit of the logical id. For
                 // example, logical id 23 shows as R3.
                 item.RangeIndex = o.LogicalId % 10;

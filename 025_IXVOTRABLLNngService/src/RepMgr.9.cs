@@ -179,7 +179,7 @@ namespace IXVOTRA.BLL.NngService
             // The stored auto-vent pressure is adjusted by a fixed 100 kPa when the pressure type
             // is A, before unit conversion. For example, 5 kPa becomes 105 kPa. The vent bounds
             // below get the same offset so that value and bounds stay comparable.
-            if (pressureType == PressureType.A) autoVentvalue += 100;
+            if (pressureType == PressureType.Absolute) autoVentvalue += 100;
             info.VentPressure.VentPressureValue = PressureUnit.ConvertFromKPa(autoVentvalue, pressureUnit);
 
             info.VentPressure.VentPressureValueText = info.VentPressure.VentPressureValue.ToString(info.Decimals, true);
@@ -191,7 +191,7 @@ namespace IXVOTRA.BLL.NngService
 
             double lowerValue = specialCfg.VentPressureLower_KPa;
             double upperValue = specialCfg.VentPressureUpper_KPa;
-            if (pressureType == PressureType.A)
+            if (pressureType == PressureType.Absolute)
             {
                 lowerValue += 100;
                 upperValue += 100;

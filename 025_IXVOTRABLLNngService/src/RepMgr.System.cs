@@ -278,7 +278,7 @@ namespace IXVOTRA.BLL.NngService
             RepService.RegisterMessageHandler(MethodName.BreakOpenedWaiting, BreakOpenedWaiting);
             RepService.RegisterMessageHandler(MethodName.SetFrontDoorOpenWaitingSeconds, SetFrontDoorOpenWaitingSeconds);
             RepService.RegisterMessageHandler(MethodName.SetReciprocationDrvLowPowerPWM, SetReciprocationDrvLowPowerPWM);
-            RepService.RegisterMessageHandler(MethodName.SetDeadbandSelfAdaptiveEnable, SetDeadBandSelfAdaptiveEnable);
+            RepService.RegisterMessageHandler(MethodName.SetDeadBandSelfAdaptiveEnable, SetDeadBandSelfAdaptiveEnable);
             RepService.RegisterMessageHandler(MethodName.SetCPSAuteCheckEnable, SetCPSAuteCheckEnable);
 
             #region 储能器
@@ -305,7 +305,7 @@ namespace IXVOTRA.BLL.NngService
             RepService.RegisterMessageHandler(MethodName.SetDiagnosisTest, SetDiagnosisTest);
             RepService.RegisterMessageHandler(MethodName.GetUsersDiagnosticPath, GetUsersDiagnosticPath);
             RepService.RegisterMessageHandler(MethodName.GetFactoryDiagnosticPath, GetFactoryDiagnosticPath);
-            RepService.RegisterMessageHandler(MethodName.GetFactoryDiagnosticLiveDate, GetFactoryDiagnosticLiveData);
+            RepService.RegisterMessageHandler(MethodName.GetFactoryDiagnosticLiveData, GetFactoryDiagnosticLiveData);
             RepService.RegisterMessageHandler(MethodName.SetPressureMedium, SetPressureMedium);
             RepService.RegisterMessageHandler(MethodName.GetPressureMedium, GetPressureMedium);
 

@@ -18,18 +18,18 @@ namespace IXVOTRA.BLL.NngService
     {
         private static void InitHandler_APP_AutoStep()
         {
-            RepService.RegisterMessageHandler(MethodName.App_AutoStep_EnterAutoStep, EnterAutoStep);
-            RepService.RegisterMessageHandler(MethodName.App_AutoStep_ExitAutoStep, ExitAutoStep);
-            RepService.RegisterMessageHandler(MethodName.App_AutoStep_GetOption, GetAutoStepSettting);
-            RepService.RegisterMessageHandler(MethodName.App_AutoStep_SetOption, SetAutoStepOption);
-            RepService.RegisterMessageHandler(MethodName.App_AutoStep_Start, AutoStepStart);
-            RepService.RegisterMessageHandler(MethodName.App_AutoStep_Pause, AutoStepPause);
-            RepService.RegisterMessageHandler(MethodName.App_AutoStep_Continue, AutoStepContinue);
-            RepService.RegisterMessageHandler(MethodName.App_AutoStep_Stop, AutoStepStop);
-            RepService.RegisterMessageHandler(MethodName.App_AutoStep_Previous, AutoStepPrevious);
-            RepService.RegisterMessageHandler(MethodName.App_AutoStep_Next, AutoStepNext);
-            RepService.RegisterMessageHandler(MethodName.App_AutoStep_CalculateSetpointRange, GetCalculateAutoStepPoints);
-            RepService.RegisterMessageHandler(MethodName.App_AutoStep_SetCustomStepPoints, SetCustomAutoStepPoints);
+            RepService.RegisterMessageHandler(MethodName.EnterAutoStep, EnterAutoStep);
+            RepService.RegisterMessageHandler(MethodName.ExitAutoStep, ExitAutoStep);
+            RepService.RegisterMessageHandler(MethodName.GetAutoStepSettting, GetAutoStepSettting);
+            RepService.RegisterMessageHandler(MethodName.SetAutoStepOption, SetAutoStepOption);
+            RepService.RegisterMessageHandler(MethodName.AutoStepStart, AutoStepStart);
+            RepService.RegisterMessageHandler(MethodName.AutoStepPause, AutoStepPause);
+            RepService.RegisterMessageHandler(MethodName.AutoStepContinue, AutoStepContinue);
+            RepService.RegisterMessageHandler(MethodName.AutoStepStop, AutoStepStop);
+            RepService.RegisterMessageHandler(MethodName.AutoStepPrevious, AutoStepPrevious);
+            RepService.RegisterMessageHandler(MethodName.AutoStepNext, AutoStepNext);
+            RepService.RegisterMessageHandler(MethodName.GetCalculateAutoStepPoints, GetCalculateAutoStepPoints);
+            RepService.RegisterMessageHandler(MethodName.SetCustomAutoStepPoints, SetCustomAutoStepPoints);
         }
 
         private static IXVOTRA.NngComm.BusinessModel.NngBooleanModel EnterAutoStep(Obdalio.Message.NNG.CommMsg.NngCommMsg msg)
@@ -391,7 +391,7 @@ namespace IXVOTRA.BLL.NngService
 
         private static void InitHandler_APP_ErrorCalculation()
         {
-            RepService.RegisterMessageHandler(MethodName.App_ErrorCalculation_GetPMRange, GetErrorCalculationPMRange);
+            RepService.RegisterMessageHandler(MethodName.GetErrorCalculationPMCollections, GetErrorCalculationPMRange);
         }
 
         private static NngErrorCalculationPMCollections GetErrorCalculationPMRange(Obdalio.Message.NNG.CommMsg.NngCommMsg msg)
@@ -472,7 +472,7 @@ namespace IXVOTRA.BLL.NngService
 
         private static void InitHandler_APP_PressureSwitchTest()
         {
-            RepService.RegisterMessageHandler(MethodName.App_PressureSwitchCheck_SetPressureSwichTestParameters, SetPressureSwichTestParameters);
+            RepService.RegisterMessageHandler(MethodName.SetPressureSwichTestParameters, SetPressureSwichTestParameters);
         }
 
         private static IXVOTRA.NngComm.BusinessModel.NngBooleanModel SetPressureSwichTestParameters(Obdalio.Message.NNG.CommMsg.NngCommMsg msg)
@@ -511,7 +511,7 @@ namespace IXVOTRA.BLL.NngService
 
         private static void InitHandler_APP_PressureUnitConverter()
         {
-            RepService.RegisterMessageHandler(MethodName.App_PressureUnitConverter_GetPressureUnitsConvert,GetPressureUnitsConvert);
+            RepService.RegisterMessageHandler(MethodName.GetPressureUnitsConvert,GetPressureUnitsConvert);
         }
     }
 }

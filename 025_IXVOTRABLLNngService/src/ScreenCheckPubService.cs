@@ -48,24 +48,24 @@ namespace IXVOTRA.BLL.NngService
         /// </summary>
         internal static void ScreenCheckTouchTest()
         {
-            Send(Topic.ScreenCheckTouchTest, 0, SerializeType.Ixvotra);
+            Send(Topic.TouchTest, 0, SerializeType.Ixvotra);
         }
         internal static void ScreenCheckDeadPixelsTest()
         {
-            Send(Topic.ScreenCheckDeadPixelsTest, 0, SerializeType.Ixvotra);
+            Send(Topic.DeadPixelsTest, 0, SerializeType.Ixvotra);
         }
         internal static void ScreenCheckAudioTest()
         {
-            Send(Topic.ScreenCheckAudioTest, 0, SerializeType.Ixvotra);
+            Send(Topic.AudioTest, 0, SerializeType.Ixvotra);
         }
         internal static void ScreenCheckLightTest()
         {
-            Send(Topic.ScreenCheckLightTest, 0, SerializeType.Ixvotra);
+            Send(Topic.LightTest, 0, SerializeType.Ixvotra);
         }
         
         internal static void ScreenCheckGoHomepage()
         {
-            Send(Topic.ScreenCheckGoHomepage, 0, SerializeType.Ixvotra);
+            Send(Topic.MenuPage, 0, SerializeType.Ixvotra);
         }
 
     }

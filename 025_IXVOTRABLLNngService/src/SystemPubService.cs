@@ -136,9 +136,9 @@ namespace IXVOTRA.BLL.NngService
 
                         SystemPubGPIB();
 
-                        SystemPubEthernet(Topic.LiveEthernet);
+                        SystemPubEthernet(Topic.Ethernet);
 
-                        SystemPubWifi(Topic.LiveWifi);
+                        SystemPubWifi(Topic.Wifi);
 
                         SystemPubRS232();
 
@@ -189,7 +189,7 @@ namespace IXVOTRA.BLL.NngService
                     }
                 }
             }
-            Send(Topic.LiveBluetooth, para);
+            Send(Topic.Bluetooth, para);
         }
 
         /// <summary>
@@ -212,7 +212,7 @@ namespace IXVOTRA.BLL.NngService
                     info.Product = ServiceManager.GPIBDeviceList[0].Product;
                     info.Address = gpibconfig.Address;
                 }
-                Send(Topic.LiveGPIB, info);
+                Send(Topic.GPIB, info);
             }
         }
 
@@ -220,7 +220,7 @@ namespace IXVOTRA.BLL.NngService
         {
             try
             {
-                Send(Topic.LiveRS232, RepMgr.GetRS232());
+                Send(Topic.RS232, RepMgr.GetRS232());
             }
             catch (Exception ex)
             {
@@ -229,7 +229,7 @@ namespace IXVOTRA.BLL.NngService
         }
 
         /// <summary>
-        /// Only entries at ExceptionLogLevel.Live are published. The dictionary holds the current
+        /// Only entries at ExceptionLogLevel.InformationLog are published. The dictionary holds the current
         /// set, so a cleared fault disappears from the next message. Null Params are sent as an
         /// empty list so that subscribers never get null.
         /// </summary>
@@ -243,7 +243,7 @@ namespace IXVOTRA.BLL.NngService
                 item.DelayCloseWarningSecond = personalizationConfig.DelayCloseWarningSecond;
 
                 var errors = LiveDiagnosis.ExceptionMgr.ExceptionDictionary
-                            .Where(o => o.Value.Loglevel == ExceptionLogLevel.Live);
+                            .Where(o => o.Value.Loglevel == ExceptionLogLevel.InformationLog);
                 foreach (var errorItem in errors)
                 {
                     item.DiagnosisList.Add(new()
@@ -314,7 +314,7 @@ namespace IXVOTRA.BLL.NngService
                 volume.OverrangeToneEnable = personalization.EnableAlarmTone;
                 volume.PressureSwitchToneEnable = personalization.EnablePressureSwitchTone;
                 item.VolumeInfo = volume;
-                Send(Topic.LiveSysInfo, item);
+                Send(Topic.SystemInfo, item);
             }
             catch (Exception ex)
             {
@@ -468,7 +468,7 @@ namespace IXVOTRA.BLL.NngService
         {
             try
             {
-                Send(Topic.ProcessSCPIUIStart, item);
+                Send(Topic.SCPIProcessUIStart, item);
             }
             catch (Exception ex)
             {
@@ -480,7 +480,7 @@ namespace IXVOTRA.BLL.NngService
         {
             try
             {
-                Send(Topic.ProcessSCPIUIStop, item);
+                Send(Topic.SCPIProcessUIStop, item);
             }
             catch (Exception ex)
             {
@@ -528,7 +528,7 @@ namespace IXVOTRA.BLL.NngService
         {
             try
             {
-                Send(Topic.CustomPressureUnitChanged, nngCustomPressureUnitList);
+                Send(Topic.PressureCustomUnitChanged, nngCustomPressureUnitList);
             }
             catch (Exception ex)
             {
@@ -539,13 +539,13 @@ namespace IXVOTRA.BLL.NngService
         internal static void PubCloudServiceOpenVerifyWindow(string info)
         {
             var para = new NngStringModel(info);
-            Send(Topic.PubCloudServiceOpenVerifyWindow, para);
+            Send(Topic.OpenCloudserviceVerifyWindow, para);
         }
 
         internal static void PubCloudServiceShutdownVerifyWindow()
         {
             // The close notice carries only the topic, and 0 is sent as a placeholder payload.
-            Send(Topic.PubCloudServiceShutdownVerifyWindow, 0);
+            Send(Topic.ShutdownCloudserviceVerifyWindow, 0);
         }
         #region 系统监控
 
@@ -633,7 +633,7 @@ namespace IXVOTRA.BLL.NngService
                     PNPDeviceID = e.PNPDeviceID
                 };
 
-                Send(Topic.OnUDisksInserted, item);
+                Send(Topic.UsbStorageInserted, item);
             }
             catch (Exception ex)
             {
@@ -649,7 +649,7 @@ namespace IXVOTRA.BLL.NngService
                 {
                     PNPDeviceID = e.PNPDeviceID
                 };
-                Send(Topic.OnUDisksDelete, item);
+                Send(Topic.UsbStorageRemoved, item);
             }
             catch (Exception ex)
             {
@@ -660,7 +660,7 @@ namespace IXVOTRA.BLL.NngService
         {
             try
             {
-                Send(Topic.SetLanguage, language);
+                Send(Topic.UpdateLanguage, language);
             }
             catch (Exception ex)
             {

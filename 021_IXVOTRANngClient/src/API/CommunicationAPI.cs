@@ -26,7 +26,7 @@ namespace IXVOTRA.NngClient.API
         public static bool SetBluetoothSwitch(bool switched)
         {
             NngBooleanModel para = new NngBooleanModel(switched);
-            NngCommMsg sendMsg = ReqClient.SendAndReceive(MethodName.SET_BLE_CONNECT, para);
+            NngCommMsg sendMsg = ReqClient.SendAndReceive(MethodName.SetBluetoothSwitch, para);
             // The reply carries the resulting switch state, not just an acknowledgement. No null
             // check is made on the reply, unlike the getters that use ?.
             return sendMsg.GetNngModel<NngBooleanModel>().BooleanValue;
@@ -101,7 +101,7 @@ namespace IXVOTRA.NngClient.API
             ReqClient.SetRecvOutTime(10000);
             // The longer wait covers the time the service needs to apply the new adapter settings.
             // A reply that arrives after the normal timeout would otherwise be lost.
-            NngCommMsg sendMsg = ReqClient.SendAndReceive(MethodName.SET_ETHERNET, paras);
+            NngCommMsg sendMsg = ReqClient.SendAndReceive(MethodName.SetEthernet, paras);
             // The timeout is restored right after the call, so later requests on the shared client
             // use the default again.
             ReqClient.ResetRecvOutTime();
@@ -128,7 +128,7 @@ namespace IXVOTRA.NngClient.API
         /// <returns></returns>
         public static NngCommunicationProtocolList GetCommunicationProtocolList()
         {
-            var msg = ReqClient.SendAndReceive(MethodName.GET_COMMUNICATION_PROTOCOL_LIST);
+            var msg = ReqClient.SendAndReceive(MethodName.GetCommunicationProtocolList);
             NngCommunicationProtocolList protocols = msg.GetNngModel<NngCommunicationProtocolList>();
             return protocols;
         }
@@ -140,7 +140,7 @@ namespace IXVOTRA.NngClient.API
         public static bool SetCommunicationProtocol(string protocolName)
         {
             NngStringModel nngModel = new NngStringModel(protocolName);
-            NngCommMsg msg = ReqClient.SendAndReceive(MethodName.SET_COMMUNICATION_PROTOCOL, nngModel);
+            NngCommMsg msg = ReqClient.SendAndReceive(MethodName.SetCommunicationProtocol, nngModel);
             return ReqClient.AnalyzeBooleanMsg(msg);
         }
 
@@ -150,7 +150,7 @@ namespace IXVOTRA.NngClient.API
         /// <returns></returns>
         public static NngCommunicationProtocolInfo GetNngCommunicationProtocolSelectedInfo()
         {
-            var msg = ReqClient.SendAndReceive(MethodName.GET_COMMUNICATION_PROTOCOL_SELECTED_INFO);           
+            var msg = ReqClient.SendAndReceive(MethodName.GetCommunicationProtocolInfo);           
             // A null reply yields null instead of an exception, so callers must check the result.
             var p = msg?.GetNngModel<NngCommunicationProtocolInfo>();
             return p;
@@ -163,7 +163,7 @@ namespace IXVOTRA.NngClient.API
         /// <returns></returns>
         public static bool SetRemoteProtocolConfig(RemoteConfigBase config)
         {
-            NngCommMsg msg = ReqClient.SendAndReceive(MethodName.SET_REMOTE_PROTOCOL_CONFIG, config);
+            NngCommMsg msg = ReqClient.SendAndReceive(MethodName.SetRemoteProtocolConfig, config);
             return ReqClient.AnalyzeBooleanMsg(msg);
         }
 
@@ -181,7 +181,7 @@ namespace IXVOTRA.NngClient.API
             var remotlItem = Enum.Parse<RemoteProtocolEnum>(prefix + name.Replace('/', '_'));
             // The enum name, not the raw device name, is what the service receives.
             NngStringModel nng = new NngStringModel(remotlItem.ToString());
-            NngCommMsg msg = ReqClient.SendAndReceive(MethodName.GET_REMOTE_PROTOCOL_CONFIG, nng);
+            NngCommMsg msg = ReqClient.SendAndReceive(MethodName.GetRemoteProtocolConfig, nng);
             if (msg != null)
                 config = RemoteConfigFactory.GetInstanceFromNngMsg(remotlItem, msg);
             return config;
@@ -206,7 +206,7 @@ namespace IXVOTRA.NngClient.API
         /// </summary>
         public static NngRS232 GetRS232()
         {
-            var msg = ReqClient.SendAndReceive(MethodName.GET_RS232);
+            var msg = ReqClient.SendAndReceive(MethodName.GetRS232);
             var p = msg?.GetNngModel<NngRS232>();
             return p;
         }
@@ -217,7 +217,7 @@ namespace IXVOTRA.NngClient.API
         /// <returns></returns>
         public static bool SetRS232(NngRS232 paras)
         {
-            NngCommMsg msg = ReqClient.SendAndReceive(MethodName.SET_RS232, paras);
+            NngCommMsg msg = ReqClient.SendAndReceive(MethodName.SetRS232, paras);
             return ReqClient.AnalyzeBooleanMsg(msg);
         }
         #endregion
@@ -229,7 +229,7 @@ namespace IXVOTRA.NngClient.API
         /// </summary>
         public static NngCloudService GetCloudService()
         {
-            var msg = ReqClient.SendAndReceive(MethodName.GET_CLOUD_SERVER);
+            var msg = ReqClient.SendAndReceive(MethodName.GetCloudService);
             var p = msg?.GetNngModel<NngCloudService>();
             return p;
         }
@@ -241,7 +241,7 @@ namespace IXVOTRA.NngClient.API
         /// <returns></returns>
         public static bool SetCloudService(NngCloudService paras)
         {
-            NngCommMsg msg = ReqClient.SendAndReceive(MethodName.SET_CLOUD_SERVER, paras);
+            NngCommMsg msg = ReqClient.SendAndReceive(MethodName.SetCloudService, paras);
             return ReqClient.AnalyzeBooleanMsg(msg);
         }
 
@@ -291,7 +291,7 @@ namespace IXVOTRA.NngClient.API
             // Only the address is filled in. The other fields are sent with their defaults.
             NngGPIBInfo para = new NngGPIBInfo();
             para.Address = address;
-            NngCommMsg msg = ReqClient.SendAndReceive(MethodName.SET_GPIB, para);
+            NngCommMsg msg = ReqClient.SendAndReceive(MethodName.SetGPIBInfo, para);
             return ReqClient.AnalyzeBooleanMsg(msg);
         }
 
@@ -376,7 +376,7 @@ namespace IXVOTRA.NngClient.API
         {
             // 修改以太网配置超过默认时间，延长连接时间
             ReqClient.SetRecvOutTime(10000);
-            NngCommMsg sendMsg = ReqClient.SendAndReceive(MethodName.SET_WLAN_ETHERNET, paras);
+            NngCommMsg sendMsg = ReqClient.SendAndReceive(MethodName.SetWlanEthernet, paras);
             // -1 is passed here where SetEthernet calls ResetRecvOutTime. Both follow the call to
             // put the receive timeout back for other requests.
             ReqClient.SetRecvOutTime(-1);
@@ -399,7 +399,7 @@ namespace IXVOTRA.NngClient.API
                 AdapterGuid = adapterGuid,
                 Enable = enable
             };
-            NngCommMsg sendMsg = ReqClient.SendAndReceive(MethodName.SET_WLAN_TURN_ON_OFF, para);
+            NngCommMsg sendMsg = ReqClient.SendAndReceive(MethodName.SetWlanTurnOnOff, para);
             ReqClient.SetRecvOutTime(-1);
             return ReqClient.AnalyzeBooleanMsg(sendMsg);
         }
@@ -413,7 +413,7 @@ namespace IXVOTRA.NngClient.API
             // Reading nearby access points can take longer than a normal request, so the receive
             // timeout is raised for this call only.
             ReqClient.SetRecvOutTime(10000);
-            NngCommMsg sendMsg = ReqClient.SendAndReceive(MethodName.GET_WLAN_POINTS);
+            NngCommMsg sendMsg = ReqClient.SendAndReceive(MethodName.GetWlanPoints);
             ReqClient.SetRecvOutTime(-1);
             return sendMsg.GetNngModel<NngWlanPoints>();
         }
@@ -426,7 +426,7 @@ namespace IXVOTRA.NngClient.API
         {
             // A scan is given the same 10 s window as the point list.
             ReqClient.SetRecvOutTime(10000);
-            NngCommMsg sendMsg = ReqClient.SendAndReceive(MethodName.WLAN_SCAN);
+            NngCommMsg sendMsg = ReqClient.SendAndReceive(MethodName.WlanScan);
             ReqClient.SetRecvOutTime(-1);
             return sendMsg.GetNngModel<NngWlanPoints>();
         }
@@ -443,7 +443,7 @@ namespace IXVOTRA.NngClient.API
             {
                 StringValue = wifiName
             };
-            NngCommMsg sendMsg = ReqClient.SendAndReceive(MethodName.WLAN_DISCONNECT, para);
+            NngCommMsg sendMsg = ReqClient.SendAndReceive(MethodName.WlanDisconnect, para);
             ReqClient.SetRecvOutTime(-1);
             return ReqClient.AnalyzeBooleanMsg(sendMsg);
         }
@@ -460,7 +460,7 @@ namespace IXVOTRA.NngClient.API
             {
                 StringValue = wifiName
             };
-            NngCommMsg sendMsg = ReqClient.SendAndReceive(MethodName.WLAN_PROFILE_DELETE, para);
+            NngCommMsg sendMsg = ReqClient.SendAndReceive(MethodName.WlanDeleteProfile, para);
             ReqClient.SetRecvOutTime(-1);
             return ReqClient.AnalyzeBooleanMsg(sendMsg);
         }
@@ -481,7 +481,7 @@ namespace IXVOTRA.NngClient.API
                 Name = wifiName,
                 Password = password
             };
-            NngCommMsg sendMsg = ReqClient.SendAndReceive(MethodName.WLAN_CONNECT, para);
+            NngCommMsg sendMsg = ReqClient.SendAndReceive(MethodName.WlanConnect, para);
             ReqClient.SetRecvOutTime(-1);
             return ReqClient.AnalyzeBooleanMsg(sendMsg);
         }

@@ -20,7 +20,7 @@ namespace IXVOTRA.NngClient.API
         {
             // The backup result is read straight from the reply's boolean model. A null reply
             // would throw here rather than return false.
-            NngCommMsg msg = ReqClient.SendAndReceive(MethodName.CONFIGURATION_MANAGEMENT_BACKUP, nngConfigBackup);
+            NngCommMsg msg = ReqClient.SendAndReceive(MethodName.ConfigBackup, nngConfigBackup);
             return msg.GetNngModel<NngBooleanModel>().BooleanValue;
         }
 
@@ -33,7 +33,7 @@ namespace IXVOTRA.NngClient.API
         {
             // Restore uses the same request model as backup. Which backup is restored depends on
             // the fields of nngConfigBackup.
-            NngCommMsg msg = ReqClient.SendAndReceive(MethodName.CONFIGURATION_MANAGEMENT_RESTORE, nngConfigBackup);
+            NngCommMsg msg = ReqClient.SendAndReceive(MethodName.ConfigRestore, nngConfigBackup);
             return msg.GetNngModel<NngBooleanModel>().BooleanValue;
         }
 
@@ -45,7 +45,7 @@ namespace IXVOTRA.NngClient.API
         public static bool ConfigRestoreFromLast(NngConfigBackup nngConfigBackup)
         {
             // Restores the configuration last in use, not the backup named by the argument path.
-            NngCommMsg msg = ReqClient.SendAndReceive(MethodName.CONFIGURATION_MANAGEMENT_RESTORE_FROM_LAST, nngConfigBackup);
+            NngCommMsg msg = ReqClient.SendAndReceive(MethodName.ConfigRestoreFromLast, nngConfigBackup);
             return msg.GetNngModel<NngBooleanModel>().BooleanValue;
         }
 
@@ -58,7 +58,7 @@ namespace IXVOTRA.NngClient.API
         {
             // Runs the unzip step for an exported backup on the service side. The boolean reply
             // says whether it succeeded.
-            NngCommMsg msg =  ReqClient.SendAndReceive(MethodName.UNZIP_DATA_BASE_CONFIG_BACKUP, nngConfigBackup);
+            NngCommMsg msg =  ReqClient.SendAndReceive(MethodName.ConfigUnZip, nngConfigBackup);
             return msg.GetNngModel<NngBooleanModel>().BooleanValue;
         }
     }

@@ -180,7 +180,7 @@ namespace IXVOTRA.NngClient.API
 
         public static bool SetOperationInfoReset()
         {
-            var response = ReqClient.SendAndReceive(MethodName.SetOperationInformationReset);
+            var response = ReqClient.SendAndReceive(MethodName.SetOperationInfoReset);
             return ReqClient.AnalyzeBooleanMsg(response);
         }
         #endregion
@@ -1141,7 +1141,7 @@ namespace IXVOTRA.NngClient.API
 
         public static NngTargetInfo GetTargetInfo()
         {
-            var response = ReqClient.SendAndReceive(MethodName.GetTarget);
+            var response = ReqClient.SendAndReceive(MethodName.GetTargetInfo);
             NngTargetInfo info = response.GetNngModel<NngTargetInfo>();
             return info;
         }
@@ -1291,20 +1291,20 @@ namespace IXVOTRA.NngClient.API
 
         public static bool SetControlSerialNumber(string sn)
         {
-            var response = ReqClient.SendAndReceive<NngStringModel>(MethodName.SetControlSerialNumber, new NngStringModel(sn));
+            var response = ReqClient.SendAndReceive<NngStringModel>(MethodName.SetControlBoardSerialNumber, new NngStringModel(sn));
             return ReqClient.AnalyzeBooleanMsg(response);
         }
 
         public static string GetControlSerialNumber()
         {
-            var response = ReqClient.SendAndReceive(MethodName.GetControlSerialNumber);
+            var response = ReqClient.SendAndReceive(MethodName.GetControlBoardSerialNumber);
             string result = response.GetNngModel<NngStringModel>().StringValue;
             return result;
         }
 
         public static byte[] GetControllerFeRamData(byte index, ushort addr, ushort length)
         {
-            var response = ReqClient.SendAndReceive<NngControllerFramData>(MethodName.GetControllerFeRamData,
+            var response = ReqClient.SendAndReceive<NngControllerFramData>(MethodName.GetControllerFeRAM,
                 new NngControllerFramData() { Index = index, Addr = addr, Length = length });
             // A null response or a reply without a byte array model yields null rather than an
             // empty array.
@@ -1322,7 +1322,7 @@ namespace IXVOTRA.NngClient.API
             // affect what is sent. A null datas throws here.
             parms.bytes = new byte[datas.Length];
             datas.CopyTo(parms.bytes, 0);
-            var response = ReqClient.SendAndReceive<NngControllerFramData>(MethodName.SetControllerFeRamData, parms);
+            var response = ReqClient.SendAndReceive<NngControllerFramData>(MethodName.SetControllerFeRAM, parms);
             if (response != null)
             {
                 return ReqClient.AnalyzeBooleanMsg(response);
@@ -1374,13 +1374,13 @@ namespace IXVOTRA.NngClient.API
         public static bool SetProcessDiagnosticItem(byte ProcessDiagnosticType)
         {
             NngByteModel target = new NngByteModel(ProcessDiagnosticType);
-            var response = ReqClient.SendAndReceive(MethodName.SetProcessDiagnosticType, target);
+            var response = ReqClient.SendAndReceive(MethodName.SetProcessDiagnosticItem, target);
             return ReqClient.AnalyzeBooleanMsg(response);
         }
         public static NngProcessDiagnosticMessages GetNngProcessDiagnosticMessages(byte ProcessDiagnosticType)
         {
             NngByteModel target = new NngByteModel(ProcessDiagnosticType);
-            var response = ReqClient.SendAndReceive(MethodName.GetNngProcessDiagnosticMessages, target);
+            var response = ReqClient.SendAndReceive(MethodName.GetProcessDiagnosticMessages, target);
             return response.GetNngModel<NngProcessDiagnosticMessages>();
         }
         #endregion
@@ -1401,7 +1401,7 @@ namespace IXVOTRA.NngClient.API
             target.Mode = mode;
             target.PressureLower = pressLower;
             target.PressureUpper = pressUpper;
-            var response = ReqClient.SendAndReceive(MethodName.GetSetSwitchTest, target);
+            var response = ReqClient.SendAndReceive(MethodName.SwitchTest, target);
             return ReqClient.AnalyzeBooleanMsg(response);
         }
         #endregion
@@ -1417,13 +1417,13 @@ namespace IXVOTRA.NngClient.API
             nngControllerValveStatus.ControllerValveVoutH = voutH;
             nngControllerValveStatus.ControllerPistonOutput = pistonOut;
             nngControllerValveStatus.ControllerPumpSourceOutput = pumpOut;
-            var response = ReqClient.SendAndReceive<NngControllerValveStatus>(MethodName.SetLiquidControllerStatus, nngControllerValveStatus);
+            var response = ReqClient.SendAndReceive<NngControllerValveStatus>(MethodName.SetControllerLiquidValveStatus, nngControllerValveStatus);
             return ReqClient.AnalyzeBooleanMsg(response);
         }
 
         public static NngControllerValveStatus GetControllerLiquidValveStatus()
         {
-            var response = ReqClient.SendAndReceive(MethodName.GetLiquidControllerStatus);
+            var response = ReqClient.SendAndReceive(MethodName.GetControllerLiquidValveStatus);
             var result = response.GetNngModel<NngControllerValveStatus>();
             return result;
         }
@@ -1653,7 +1653,7 @@ namespace IXVOTRA.NngClient.API
         {
             // Sends a value of 1 for both valves in one request.
             NngListFloatModel target = new NngListFloatModel(new List<float>() { 1, 1 });
-            var response = ReqClient.SendAndReceive<NngListFloatModel>(MethodName.OpenVinLAndVoutL, target);
+            var response = ReqClient.SendAndReceive<NngListFloatModel>(MethodName.SetLiquidCircuitVinLAndVoutL, target);
             return ReqClient.AnalyzeBooleanMsg(response);
         }
 

@@ -21,7 +21,7 @@ public static class PersonalizationAPI
         NngWarningWindowSetting nngWarningWindowSetting = new NngWarningWindowSetting();
         nngWarningWindowSetting.WarningWindowStrategy = warningWindowStrategy;
         nngWarningWindowSetting.DelayCloseWarningSecond = delayCloseWarningSecond;
-        NngCommMsg r = ReqClient.SendAndReceive<NngWarningWindowSetting>(MethodName.WarningWindowSetting, nngWarningWindowSetting, SerializeType.Binary);
+        NngCommMsg r = ReqClient.SendAndReceive<NngWarningWindowSetting>(MethodName.SetWarningWindowSetting, nngWarningWindowSetting, SerializeType.Binary);
         return ReqClient.AnalyzeBooleanMsg(r);
     }
 
@@ -45,7 +45,7 @@ public static class PersonalizationAPI
     {
         // The value is sent unchecked; range enforcement is left to the service.
         NngIntgerModel re = new NngIntgerModel() { IntgerValue = volumeValue };
-        NngCommMsg r = ReqClient.SendAndReceive<NngIntgerModel>(MethodName.SetVolumeValue, re, SerializeType.Binary);
+        NngCommMsg r = ReqClient.SendAndReceive<NngIntgerModel>(MethodName.SetVolume, re, SerializeType.Binary);
         return ReqClient.AnalyzeBooleanMsg(r);
     }
 
@@ -87,7 +87,7 @@ public static class PersonalizationAPI
         NngBooleanModel re = new NngBooleanModel() { BooleanValue = enable };
         // The tone setting is sent under the pressure switch status method name, so both names
         // refer to the same request.
-        NngCommMsg r = ReqClient.SendAndReceive(MethodName.SetPressureSwitchStatusEnable, re, SerializeType.Binary);
+        NngCommMsg r = ReqClient.SendAndReceive(MethodName.SetPressureSwitchToneEnable, re, SerializeType.Binary);
         return ReqClient.AnalyzeBooleanMsg(r);
     }
 
@@ -162,14 +162,14 @@ public static class PersonalizationAPI
     }
     public static NngBrightness? GetBrightness()
     {
-        NngCommMsg resp = ReqClient.SendAndReceive(MethodName.GetBrightness, SerializeType.Binary);
+        NngCommMsg resp = ReqClient.SendAndReceive(MethodName.GetBright, SerializeType.Binary);
         NngBrightness? r = resp.GetNngModel<NngBrightness>();
         return r;
     }
     public static bool SetBrightness(int brightValue)
     {
         NngBrightness re = new NngBrightness() { BrightValue = brightValue };
-        NngCommMsg r = ReqClient.SendAndReceive(MethodName.SetBrightness, re, SerializeType.Binary);
+        NngCommMsg r = ReqClient.SendAndReceive(MethodName.SetBright, re, SerializeType.Binary);
         return ReqClient.AnalyzeBooleanMsg(r);
     }
 

@@ -39,7 +39,7 @@ public class RemoteAPI
         re.Cmd = cmd;
         // The control board forward always uses address 0; only Data is dropped from its reply.
         re.Address = 0x00;
-        NngCommMsg r = ReqClient.SendAndReceive(MethodName.RemoteForwardControlBoard, re, SerializeType.Binary);
+        NngCommMsg r = ReqClient.SendAndReceive(MethodName.RemoteForwardController, re, SerializeType.Binary);
         NngRemoteForwardResponse? resp = r.GetNngModel<NngRemoteForwardResponse>();
         if (resp == null || !resp.IsSuccess)
             return false;

@@ -121,7 +121,7 @@ public static class ServiceAPI
     /// </summary>
     public static bool SetPressureAltitude(NngHeightCorrection altitude)
     {
-        NngCommMsg re = ReqClient.SendAndReceive(MethodName.SetPressureAltitude, altitude, SerializeType.Binary);
+        NngCommMsg re = ReqClient.SendAndReceive(MethodName.SetModuleAltitudeCorrection, altitude, SerializeType.Binary);
         return ReqClient.AnalyzeBooleanMsg(re);
     }
     /// <summary>
@@ -129,7 +129,7 @@ public static class ServiceAPI
     /// </summary>
     public static NngHeightCorrection GetPressureAltitude()
     {
-        NngHeightCorrection re = ReqClient.SendAndReceive(MethodName.GetPressureAltitude, SerializeType.Binary).GetNngModel<NngHeightCorrection>();
+        NngHeightCorrection re = ReqClient.SendAndReceive(MethodName.GetModuleAltitudeCorrection, SerializeType.Binary).GetNngModel<NngHeightCorrection>();
         return re;
     }
     /// <summary>
@@ -158,7 +158,7 @@ public static class ServiceAPI
         // When this flag is set, the service chooses between the supplied atm_Kpa and the board's
         // own reading, per the parameter note above.
         nnguInput.IsATMRefEnable = isATMRefEnable;
-        NngCommMsg reqeust = ReqClient.SendAndReceive(MethodName.GetPressureAltitudeValue, nnguInput, SerializeType.Binary);
+        NngCommMsg reqeust = ReqClient.SendAndReceive(MethodName.GetHeightCorrectionValue, nnguInput, SerializeType.Binary);
         // Throws if the reply holds no double model.
         NngDoubleModel resp = reqeust.GetNngModel<NngDoubleModel>();
         return resp.DoubleValue;

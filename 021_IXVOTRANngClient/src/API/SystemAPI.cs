@@ -130,7 +130,7 @@ namespace IXVOTRA.NngClient.API
             model.IsCustom = isCustom;
             // The result comes from the reply body, not from AnalyzeBooleanMsg. A null reply or a
             // reply without a boolean model fails here instead of returning false.
-            NngCommMsg recv = ReqClient.SendAndReceive<NngLanguage>(MethodName.NngUserSetLanguage, model);
+            NngCommMsg recv = ReqClient.SendAndReceive<NngLanguage>(MethodName.SetLanguage, model);
             return recv.GetNngModel<NngBooleanModel>().BooleanValue;
         }
 
@@ -139,7 +139,7 @@ namespace IXVOTRA.NngClient.API
         {
             // The list is deserialised straight from the reply, so an empty or missing reply
             // yields whatever GetNngModel returns for that type.
-            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.IXVOTRAGetLanguages);
+            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.GetLanguages);
             return recv.GetNngModel<List<NngLanguage>>();
         }
 
@@ -148,13 +148,13 @@ namespace IXVOTRA.NngClient.API
         {
            // Both screen-state getters go through AnalyzeBooleanMsg, so they share its handling of
            // a null or malformed reply.
-           NngCommMsg recv= ReqClient.SendAndReceive(MethodName.NngGetHomeScreenState);
+           NngCommMsg recv= ReqClient.SendAndReceive(MethodName.GetHomeScreenState);
             return ReqClient.AnalyzeBooleanMsg(recv);
         }
         //获取屏幕状态（运行页面，自定义页面）
         public static bool GetLockScreenState()
         {
-            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.NngGetLockScreenState);
+            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.GetLockScreenState);
             return ReqClient.AnalyzeBooleanMsg(recv);
         }
         //设置屏幕状态（工作页面）
@@ -165,7 +165,7 @@ namespace IXVOTRA.NngClient.API
             // state.
             state.IsUpdateUI = isUpdateUI;//是否本地界面也需要一起更新
             state.IsHomeScreen = isHome;
-            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.NngSetHomeScreenState, state);
+            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.SetHomeScreenState, state);
             return ReqClient.AnalyzeBooleanMsg(recv);
         }
         //设置屏幕状态（运行画面）
@@ -176,7 +176,7 @@ namespace IXVOTRA.NngClient.API
             NngScreenState state = new NngScreenState();
             state.IsUpdateUI = isUpdateUI;//是否本地界面也需要一起更新   true==需要
             state.IsScreenLocked = isLock;//true==锁定
-            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.NngSetLockScreenState, state);
+            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.SetLockScreenState, state);
             return ReqClient.AnalyzeBooleanMsg(recv);
         }
 
@@ -201,7 +201,7 @@ namespace IXVOTRA.NngClient.API
         {
             // This request method is shared with GetIsCustomLanguage. Each call is a separate
             // round trip, so the language and the custom flag can come from different moments.
-            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.NngUserGetCurrentLanguage);
+            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.GetLanguage);
             return recv.GetNngModel<NngLanguage>().CurrentLanguage;
         }
 
@@ -209,13 +209,13 @@ namespace IXVOTRA.NngClient.API
         public static bool GetIsCustomLanguage()
         {
             // Same request as GetCurrentLanguage. Only the custom flag is read from the reply.
-            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.NngUserGetCurrentLanguage);
+            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.GetLanguage);
             return recv.GetNngModel<NngLanguage>().IsCustom;
         }
         //获取产品相关信息
         public static NngProductInfo GetProductInfo()
         {
-            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.NngGetProductInfo);
+            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.GetProductInfo);
             // The null-conditional returns null when no reply arrives, unlike most getters here,
             // which would throw.
             return recv?.GetNngModel<NngProductInfo>();
@@ -226,42 +226,42 @@ namespace IXVOTRA.NngClient.API
             // Product identity setters all wrap the text in NngStringModel unchanged. Format rules
             // such as those for dates are left to the service.
             NngStringModel model = new NngStringModel(productName);
-            NngCommMsg recv = ReqClient.SendAndReceive<NngStringModel>(MethodName.NngSetProductName, model);
+            NngCommMsg recv = ReqClient.SendAndReceive<NngStringModel>(MethodName.SetProductName, model);
             return ReqClient.AnalyzeBooleanMsg(recv);
         }
         //设置仪表id
         public static bool SetBoardID(string ID)
         {
             NngStringModel model = new NngStringModel(ID);
-            NngCommMsg recv = ReqClient.SendAndReceive<NngStringModel>(MethodName.NngSetBoardId, model);
+            NngCommMsg recv = ReqClient.SendAndReceive<NngStringModel>(MethodName.SetBoardID, model);
             return ReqClient.AnalyzeBooleanMsg(recv);
         }
         //设置产品型号
         public static bool SetProductMode(string productModel)
         {
             NngStringModel model = new NngStringModel(productModel);
-            NngCommMsg recv = ReqClient.SendAndReceive<NngStringModel>(MethodName.NngSetProductMode, model);
+            NngCommMsg recv = ReqClient.SendAndReceive<NngStringModel>(MethodName.SetProductModel, model);
             return ReqClient.AnalyzeBooleanMsg(recv);
         }
         //设置产品标签
         public static bool SetProductTag(string productTag)
         {
             NngStringModel model = new NngStringModel(productTag);
-            NngCommMsg recv = ReqClient.SendAndReceive<NngStringModel>(MethodName.NngSetProductTag, model);
+            NngCommMsg recv = ReqClient.SendAndReceive<NngStringModel>(MethodName.SetProductTag, model);
             return ReqClient.AnalyzeBooleanMsg(recv);
         }
         //设置产品注册的厂家
         public static bool SetProductFactory(string Factory)
         {
             NngStringModel model = new NngStringModel(Factory);
-            NngCommMsg recv = ReqClient.SendAndReceive<NngStringModel>(MethodName.NngSetProductFactory, model);
+            NngCommMsg recv = ReqClient.SendAndReceive<NngStringModel>(MethodName.SetProductFactoryName, model);
             return ReqClient.AnalyzeBooleanMsg(recv);
         }
         //设置序列号
         public static bool SetProductSN(string producSN)
         {
             NngStringModel model = new NngStringModel(producSN);
-            NngCommMsg recv = ReqClient.SendAndReceive<NngStringModel>(MethodName.NngSetProductSn, model);
+            NngCommMsg recv = ReqClient.SendAndReceive<NngStringModel>(MethodName.SetProductSN, model);
             return ReqClient.AnalyzeBooleanMsg(recv);
         }
         //设置出厂日期
@@ -269,14 +269,14 @@ namespace IXVOTRA.NngClient.API
         {
             // The date goes out as a plain string with no parsing or validation on this side.
             NngStringModel model = new NngStringModel(data);
-            NngCommMsg recv = ReqClient.SendAndReceive<NngStringModel>(MethodName.NngSetProductManufactureDate, model);
+            NngCommMsg recv = ReqClient.SendAndReceive<NngStringModel>(MethodName.SetProductManufactureDate, model);
             return ReqClient.AnalyzeBooleanMsg(recv);
         }
         //设置发货日期
         public static bool SetProductExfactoryDate(string data)
         {
             NngStringModel model = new NngStringModel(data);
-            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.NngSetProductExfactoryDate, model);
+            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.SetProductExfactoryDate, model);
             return ReqClient.AnalyzeBooleanMsg(recv);
         }
 
@@ -285,7 +285,7 @@ namespace IXVOTRA.NngClient.API
         {
             // Throws when the reply holds no NngUDisks model, because UDisks is read without a
             // null check.
-            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.NngSysGetUDisks);
+            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.GetUDisks);
             return recv.GetNngModel<NngUDisks>().UDisks;
         }
         //获取当前系统时间
@@ -323,7 +323,7 @@ namespace IXVOTRA.NngClient.API
         //获取风扇信息 
         public static NngFanInfo GetFanInfo()
         {
-          NngCommMsg recv=  ReqClient.SendAndReceive(MethodName.NngControlerGetFanInfo);
+          NngCommMsg recv=  ReqClient.SendAndReceive(MethodName.GetFanInfo);
             return recv.GetNngModel<NngFanInfo>();
         }
         //设置风扇信息
@@ -334,14 +334,14 @@ namespace IXVOTRA.NngClient.API
             NngFanInfo info = new NngFanInfo();
                 info.FanRatio = ratio;
                 info.FanRunningMode = fanRunningMode;
-           NngCommMsg recv= ReqClient.SendAndReceive<NngFanInfo>(MethodName.NngControlerSetFanInfo, info);
+           NngCommMsg recv= ReqClient.SendAndReceive<NngFanInfo>(MethodName.SetFanInfo, info);
             return ReqClient.AnalyzeBooleanMsg(recv);
         }
 
         //获取机柜状态
         public static NngPMCollection GetPMCabinInfo()
         {
-           NngCommMsg recv= ReqClient.SendAndReceive(MethodName.NngGetPMInfoCabinEx);
+           NngCommMsg recv= ReqClient.SendAndReceive(MethodName.GetPMCabinInfo);
             return recv.GetNngModel<NngPMCollection>();
         }
 
@@ -351,13 +351,13 @@ namespace IXVOTRA.NngClient.API
         {
           // The boolean model is built inline and sent with the non-generic overload, unlike the
           // setters that name the type.
-          NngCommMsg comm=  ReqClient.SendAndReceive(MethodName.NngSetIsCheckFrontDoor, new NngBooleanModel(checkFrontDoor));
+          NngCommMsg comm=  ReqClient.SendAndReceive(MethodName.SetIsCheckFrontDoor, new NngBooleanModel(checkFrontDoor));
             return ReqClient.AnalyzeBooleanMsg(comm);
         }
         //查询前舱门检查状态
         public static bool GetIsCheckFrontDoor()
         {
-            NngCommMsg comm = ReqClient.SendAndReceive(MethodName.NngGetIsCheckFrontDoor);
+            NngCommMsg comm = ReqClient.SendAndReceive(MethodName.GetIsCheckFrontDoor);
             return ReqClient.AnalyzeBooleanMsg(comm);
         }
         //退出等待开门（检查前门）
@@ -365,7 +365,7 @@ namespace IXVOTRA.NngClient.API
         {
             // Asks the service to stop waiting for the front door to open, and returns its
             // acknowledgement.
-            NngCommMsg comm = ReqClient.SendAndReceive(MethodName.IXVOTRABreakOpenedWaiting);
+            NngCommMsg comm = ReqClient.SendAndReceive(MethodName.BreakOpenedWaiting);
             return ReqClient.AnalyzeBooleanMsg(comm);
         }
 
@@ -376,28 +376,28 @@ namespace IXVOTRA.NngClient.API
             // The seconds value is sent as is, so zero or negative numbers reach the service
             // unchanged.
             NngIntgerModel model = new NngIntgerModel(seconds);
-            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.IXVOTRASetFrontDoorOpenWaitingSeconds, model);
+            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.SetFrontDoorOpenWaitingSeconds, model);
             return ReqClient.AnalyzeBooleanMsg(recv);
         }
         //设置Reciprocation驱动上的低功耗PWM波值
         public static bool SetReciprocationDrvLowPowerPWM(float pwm)
         {
             NngFloatModel model = new NngFloatModel(pwm);
-            NngCommMsg recv = ReqClient.SendAndReceive<NngFloatModel>(MethodName.IXVOTRASetReciprocationDrvLowPowerPWM, model);
+            NngCommMsg recv = ReqClient.SendAndReceive<NngFloatModel>(MethodName.SetReciprocationDrvLowPowerPWM, model);
             return ReqClient.AnalyzeBooleanMsg(recv);
         }
         //开启或关闭软件设定死区自动适应
         public static bool SetDeadBandSelfAdaptiveEnable(bool enable)
         {
             NngBooleanModel model = new NngBooleanModel(enable);
-            NngCommMsg recv = ReqClient.SendAndReceive<NngBooleanModel>(MethodName.IXVOTRASetDeadBandSelfAdaptiveEnable, model);
+            NngCommMsg recv = ReqClient.SendAndReceive<NngBooleanModel>(MethodName.SetDeadBandSelfAdaptiveEnable, model);
             return ReqClient.AnalyzeBooleanMsg(recv);
         }
         //设置SPC与输出隔离阀漏气检查的开关
         public static bool SetCPSAuteCheckEnable(bool enable)
         {
             NngBooleanModel model = new NngBooleanModel(enable);
-            NngCommMsg recv = ReqClient.SendAndReceive<NngBooleanModel>(MethodName.IXVOTRASetCPSAuteCheckEnable,model);
+            NngCommMsg recv = ReqClient.SendAndReceive<NngBooleanModel>(MethodName.SetCPSAuteCheckEnable,model);
             return ReqClient.AnalyzeBooleanMsg(recv);
         }
 
@@ -408,20 +408,20 @@ namespace IXVOTRA.NngClient.API
         {
             // Only starts the check. The outcome is fetched separately through
             // GetCheckAccumulatoResult or GetAccumulatoInfo.
-            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.IXVOTRACheckAccumulato);
+            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.CheckAccumulato);
             return ReqClient.AnalyzeBooleanMsg(recv);
         }
 
        //气路检查结果
         public static NngCheckAccumulatoResult GetCheckAccumulatoResult()
         {
-            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.IXVOTRAGetCheckAccumulatoResult);
+            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.GetCheckAccumulatoResult);
             return recv.GetNngModel<NngCheckAccumulatoResult>();
         }
         //气源检测结果//新的方法
         public static NngAccumulatoInfo GetAccumulatoInfo()
         {
-            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.IXVOTRAGetAccumulatoInfo);
+            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.GetAccumulatoInfo);
             return recv.GetNngModel<NngAccumulatoInfo>();
         }
 
@@ -431,26 +431,26 @@ namespace IXVOTRA.NngClient.API
             // Resetting to factory settings and restarting are single requests with no
             // confirmation step on this side. The return value is only the service's
             // acknowledgement.
-            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.NngResetFactory);
+            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.SetFactoryDataReset);
             return ReqClient.AnalyzeBooleanMsg(recv);
         }
         
         //重启
         public static bool SetIXVOTRARestart()
         {
-            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.IXVOTRARestartProcess);
+            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.SetIXVOTRARestart);
             return ReqClient.AnalyzeBooleanMsg(recv);
         }
         //获取工程师诊断信息
         public static NngDiagnosisCollections GetUsersDiagnosis()
         {
-            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.IXVOTRAGetUsersDiagnosis);
+            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.GetUsersDiagnosis);
             return recv.GetNngModel<NngDiagnosisCollections>();
         }
         //获取工厂诊断信息
         public static NngDiagnosisCollections GetFactorysDiagnosis()
         {
-            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.IXVOTRAGetFactorysDiagnosis);
+            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.GetFactorysDiagnosis);
             return recv.GetNngModel<NngDiagnosisCollections>();
         }
         //诊断测试
@@ -458,38 +458,38 @@ namespace IXVOTRA.NngClient.API
         {
            // The test model is sent as given. A null argument is passed straight to
            // SendAndReceive.
-           NngCommMsg recv=ReqClient.SendAndReceive(MethodName.IXVOTRADiagnosisTest, test);
+           NngCommMsg recv=ReqClient.SendAndReceive(MethodName.SetDiagnosisTest, test);
             return ReqClient.AnalyzeBooleanMsg(recv);
         }
         //保存诊断信息导出的文件Users.xlsx的路径
         public static string GetUsersDiagnosisPath()
         {
-           NngCommMsg recv= ReqClient.SendAndReceive(MethodName.IXVOTRAGetUsersDiagnosisPath);
+           NngCommMsg recv= ReqClient.SendAndReceive(MethodName.GetUsersDiagnosticPath);
             return recv.GetNngModel<NngStringModel>().StringValue;
         }
         //保存诊断信息导出的文件Factorys.xlsx的路径
         public static string GetFactoryDiagnosisPath()
         {
-            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.IXVOTRAGetFactorysDiagnosisPath);
+            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.GetFactoryDiagnosticPath);
             return recv.GetNngModel<NngStringModel>().StringValue;
         }
         //恢复压力单位
         public static bool ResetPressureUnitsConfig()
         {
             // Restores the pressure unit configuration that GetPressureUnitsConfig reports.
-            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.IXVOTRAResetPressureUnitsConfig);
+            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.ResetPressureUnitsConfig);
             return ReqClient.AnalyzeBooleanMsg(recv);
         }
         //获取所有压力单位
         public static NngUnits GetAllPressureUnits()
         {
-            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.IXVOTRAGetAllPressureUnits);
+            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.GetAllPressureUnits);
             return recv.GetNngModel<NngUnits>();
         }
         //获取当前的压力单位配置信息
         public static NngUnits GetPressureUnitsConfig()
         {
-            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.IXVOTRAGetPressureUnitsConfig);
+            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.GetPressureUnitsConfig);
             return recv.GetNngModel<NngUnits>();
         }
         //设置压力单位配置信息
@@ -498,7 +498,7 @@ namespace IXVOTRA.NngClient.API
             // The list is wrapped as passed in, so order and duplicates reach the service
             // unchanged.
             NngListStringModel model = new NngListStringModel(list); 
-            NngCommMsg recv = ReqClient.SendAndReceive<NngListStringModel>(MethodName.IXVOTRASetPressureUnitsConfig, model);
+            NngCommMsg recv = ReqClient.SendAndReceive<NngListStringModel>(MethodName.SetPressureUnitsConfig, model);
             return ReqClient.AnalyzeBooleanMsg(recv);
         }
         //设置测量介质
@@ -506,13 +506,13 @@ namespace IXVOTRA.NngClient.API
         {
             // Medium is an untyped integer code. This layer neither checks nor maps it.
             NngIntgerModel model=new NngIntgerModel(medium); 
-            NngCommMsg recv = ReqClient.SendAndReceive<NngIntgerModel>(MethodName.IXVOTRASetPressureMedium, model);
+            NngCommMsg recv = ReqClient.SendAndReceive<NngIntgerModel>(MethodName.SetPressureMedium, model);
             return ReqClient.AnalyzeBooleanMsg(recv);
         }
         //获取测量介质
         public static int GetPressureMedium()
         {
-            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.IXVOTRAGetPressureMedium);
+            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.GetPressureMedium);
             return recv.GetNngModel<NngIntgerModel>().IntgerValue;
         }
 
@@ -522,19 +522,19 @@ namespace IXVOTRA.NngClient.API
             // The diagnostic type byte goes to the service unchanged. The same byte comes back
             // through ProcessDiagnosticUIOpenEvent when it is pushed.
             NngByteModel byteModel = new NngByteModel(processDiagnosticType);
-            NngCommMsg recv = ReqClient.SendAndReceive<NngByteModel>(MethodName.NngUIProcessDiagnosticActivated, byteModel);
+            NngCommMsg recv = ReqClient.SendAndReceive<NngByteModel>(MethodName.ProcessDiagnosticUIOpen, byteModel);
             return ReqClient.AnalyzeBooleanMsg(recv);
         }
         //进程诊断界面关闭
         public static bool ProcessDiagnosticUIClose()
         {
-            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.NngUIProcessDiagnosticInActive);
+            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.ProcessDiagnosticUIClose);
             return ReqClient.AnalyzeBooleanMsg(recv);
         }
         //进程诊断界面（开始流程、结束流程）
         public static bool ProcessDiagnosticUIStartOrStop()
         {
-            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.NngUIProcessDiagnosticStartOrStop);
+            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.ProcessDiagnosticUIStartOrStop);
             return ReqClient.AnalyzeBooleanMsg(recv);
         }
         //SCPI自动标定进程（启动，停止）
@@ -543,40 +543,40 @@ namespace IXVOTRA.NngClient.API
             // The role enum is sent as its integer value, so changing or reordering
             // NngCalibrationRole members changes what the service receives.
             NngIntgerModel intger = new NngIntgerModel((int)role);
-            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.MPCSCPICALibrationAutoStart, intger);
+            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.SCPICALibrationAutoStart, intger);
             return ReqClient.AnalyzeBooleanMsg(recv);
         }
         //SCPI自动标定进程（结束）
         public static bool SCPICALibrationAutoStop(NngCalibrationRole role)
         {
             NngIntgerModel intger = new NngIntgerModel((int)role);
-            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.MPCSCPICALibrationAutoStop, intger);
+            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.SCPICALibrationAutoStop, intger);
             return ReqClient.AnalyzeBooleanMsg(recv);
         }
         //传感器校准流程（开始，结束）
         public static bool SCPICalibrationSensorStart(NngCalibrationRole role)
         {
             NngIntgerModel intger = new NngIntgerModel((int)role);
-            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.MPCSCPICalibrationSensorStart, intger);
+            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.SCPICalibrationSensorStart, intger);
             return ReqClient.AnalyzeBooleanMsg(recv);
         }
         //传感器校准流程结束
         public static bool SCPICalibrationSensorStop(NngCalibrationRole role)
         {
             NngIntgerModel intger = new NngIntgerModel((int)role);
-            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.MPCSCPICalibrationSensorStop, intger);
+            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.SCPICalibrationSensorStop, intger);
             return ReqClient.AnalyzeBooleanMsg(recv);
         }
         //排气（开始，结束）
         public static bool SCPIExhaustStart()
         {
-            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.MPCSCPIExhaustStart);
+            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.SCPIExhaustStart);
             return ReqClient.AnalyzeBooleanMsg(recv);
         }
         //排气结束
         public static bool SCPIExhaustStop()
         {
-            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.MPCSCPIExhaustStop);
+            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.SCPIExhaustStop);
             return ReqClient.AnalyzeBooleanMsg(recv);
         }
 
@@ -597,13 +597,13 @@ namespace IXVOTRA.NngClient.API
         //诊断工厂诊断实时数据
         public static NngDiagnosisCollections GetFactoryDiagnosticLiveData()
         {
-            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.IXVOTRAGetFactoryDiagnosticLiveData);
+            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.GetFactoryDiagnosticLiveData);
             return recv.GetNngModel<NngDiagnosisCollections>();
         }
         //获取上电加速进程（开机自检进度）
         public static int GetPowerOnSeflTestProgress()
         {
-            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.IXVOTRAGetPowerOnSeflTestProgress);
+            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.GetPowerOnSeflTestProgress);
             // A null reply is reported as progress 0, so a missing reply looks the same as a
             // self-test that has not started.
             if (recv == null)
@@ -619,7 +619,7 @@ namespace IXVOTRA.NngClient.API
         //获取产品授权信息
         public static NngProductAuthorizationInfo GetProductAuthorizationInfo()
         {
-            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.IXVOTRAGetProductAuthorizationInfo);
+            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.GetProductAuthorizationInfo);
             return recv.GetNngModel<NngProductAuthorizationInfo>();
         }
         //获取授权ID代码(permanently, date)
@@ -631,28 +631,28 @@ namespace IXVOTRA.NngClient.API
             authorization.IsAuthorized = isExpire;
             authorization.SN = sn;
             authorization.Model= mainModel;
-            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.IXVOTRAGetAuthorizationIdentificationCode, authorization);
+            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.GetAuthorizationIDCode, authorization);
             NngStringModel model = recv.GetNngModel<NngStringModel>();
             return model.StringValue;
         }
         //获取授权代码
         public static string GetAuthorizationCode(string id)
         {
-            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.IXVOTRAGetAuthorizationcode, new NngStringModel(id));
+            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.GetAuthorizationID, new NngStringModel(id));
             NngStringModel model = recv.GetNngModel<NngStringModel>();
             return model.StringValue;
         }
         //是否需要输入授权确认码
         public static bool IsNeedAuthorizationPassword()
         {
-            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.IXVOTRAIsNeedAuthorizationPassword);
+            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.IsNeedAuthorizationPassword);
             NngBooleanModel model = recv.GetNngModel<NngBooleanModel>();
             return model.BooleanValue;
         }
         //授权过期后提示
         public static bool IsNeedAuthorizationPrompt()
         {
-            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.IXVOTRAIsNeedAuthorizationPrompt);
+            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.IsNeedAuthorizationPrompt);
             NngBooleanModel model = recv.GetNngModel<NngBooleanModel>();
             return model.BooleanValue;
         }
@@ -664,14 +664,14 @@ namespace IXVOTRA.NngClient.API
             // directly, without AnalyzeBooleanMsg.
             NngIntgerModel model = new NngIntgerModel();
             model.IntgerValue = id;
-            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.IXVOTRAResetAuthorizationDateSetting,model);
+            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.ResetAuthorizationDate,model);
             NngBooleanModel mo=recv.GetNngModel<NngBooleanModel>();
             return mo.BooleanValue;
         }
         
         //读取授权信息
         public static NngAuthorizationInfo ReadAuthorizationInfo()
-        {   NngCommMsg recv = ReqClient.SendAndReceive(MethodName.IXVOTRAReadAuthorizationInfo);
+        {   NngCommMsg recv = ReqClient.SendAndReceive(MethodName.ReadAuthorizationInfo);
             NngAuthorizationInfo model = recv.GetNngModel<NngAuthorizationInfo>();
             return model;
         }
@@ -680,14 +680,14 @@ namespace IXVOTRA.NngClient.API
         {
            // The whole info object is sent, so fields left unset by the caller go out with their
            // default values.
-           NngCommMsg recv=   ReqClient.SendAndReceive(MethodName.IXVOTRAUpdateAuthorizationInfo,info);
+           NngCommMsg recv=   ReqClient.SendAndReceive(MethodName.SetAuthorizationInfo,info);
         NngBooleanModel model=   recv.GetNngModel<NngBooleanModel>();
             return model.BooleanValue;
         }
         //是否需要授权提示
         public static bool AuthorizeRemindDate()
         {
-             NngCommMsg recv = ReqClient.SendAndReceive(MethodName.IXVOTRAIsAuthorizeRemindDate);
+             NngCommMsg recv = ReqClient.SendAndReceive(MethodName.AuthorizeRemindDate);
             var model = recv.GetNngModel<NngBooleanModel>();
             return model.BooleanValue;      
         }
@@ -696,20 +696,20 @@ namespace IXVOTRA.NngClient.API
         {
             // The list replaces the filter as a whole. Passing an empty list sends no codes.
             NngListIntgerModel model = new NngListIntgerModel(codes);
-            NngCommMsg recv = ReqClient.SendAndReceive<NngListIntgerModel>(MethodName.NngSetIgnoreDiagnosisCodeList, model);
+            NngCommMsg recv = ReqClient.SendAndReceive<NngListIntgerModel>(MethodName.SetIgnoreDiagnosisCode, model);
             return ReqClient.AnalyzeBooleanMsg(recv);
         }
         //设置系统时区
         public static bool SetTimeZone(string name)
         {
-            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.IXVOTRASetTimeZone,new NngStringModel(name));
+            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.SetTimeZone,new NngStringModel(name));
             return ReqClient.AnalyzeBooleanMsg(recv);
         }
         //获取基板主版本
 
         public static string GetBaseBoardVersion()
         {
-            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.IXVOTRAGetBaseBoardVersion);
+            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.GetBaseBoardVersion);
             // The ?? only covers a null StringValue. A reply with no model still throws here,
             // unlike the BIOS getter below.
             return recv.GetNngModel<NngStringModel>().StringValue??string.Empty;
@@ -718,7 +718,7 @@ namespace IXVOTRA.NngClient.API
 
         public static string GetBaseBoardBiosVersion()
         {
-            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.IXVOTRAGetBaseBoardBiosVersion);
+            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.GetBaseBoardBiosVersion);
             // Null-safe for a missing model and a missing value alike, falling back to an empty
             // string in both cases.
             return recv.GetNngModel<NngStringModel>()?.StringValue??string.Empty;
@@ -729,25 +729,25 @@ namespace IXVOTRA.NngClient.API
             // Each list position is taken as one component's power state. The list goes out in the
             // caller's order.
             NngListBooleanModel model=new NngListBooleanModel(status);
-            NngCommMsg recv= ReqClient.SendAndReceive(MethodName.IXVOTRASetComponentPowerStatus,model);
+            NngCommMsg recv= ReqClient.SendAndReceive(MethodName.SetComponentPowerStatus,model);
             return ReqClient.AnalyzeBooleanMsg(recv);
         }
         //获取固件信息
         public static NngFirmwareBuildInfo GetFirmwareBuildInfo()
         {
-            NngCommMsg recv=ReqClient.SendAndReceive(MethodName.IXVOTRAGetFirmwareBuildInfo);
+            NngCommMsg recv=ReqClient.SendAndReceive(MethodName.GetFirmwareBuildInfo);
             return recv.GetNngModel<NngFirmwareBuildInfo>();
         }
         //获取辅助吸液
         public static NngAuxiliaryLiquidSuctionResut GetAuxiliaryLiquidSuctionResut()
         {
-            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.IXVOTRAGetAuxiliaryLiquidSuctionResut);
+            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.GetAuxiliaryLiquidSuctionResut);
             return recv.GetNngModel<NngAuxiliaryLiquidSuctionResut>();
         }
         //辅助吸液
         public static bool AuxiliaryLiquidSuction()
         {
-            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.IXVOTRAAuxiliaryLiquidSuction);
+            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.AuxiliaryLiquidSuction);
             return ReqClient.AnalyzeBooleanMsg(recv);
         }
         //执行主板风扇
@@ -758,13 +758,13 @@ namespace IXVOTRA.NngClient.API
             // alongside either way.
             fan.IsControlerByHost=isHost;
             fan.Ratio = ratio;
-            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.IXVOTRAExecuteBoardFan, fan);
+            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.SetBoardFan, fan);
             return ReqClient.AnalyzeBooleanMsg(recv);
         }
         //设置背景logo
         public static bool SetBgLogo(string fileName)
         {
-            NngCommMsg recv=  ReqClient.SendAndReceive(MethodName.IXVOTRASetBgLogo, new NngStringModel(fileName));
+            NngCommMsg recv=  ReqClient.SendAndReceive(MethodName.SetBgLogo, new NngStringModel(fileName));
             return ReqClient.AnalyzeBooleanMsg(recv);
         }
 
@@ -774,7 +774,7 @@ namespace IXVOTRA.NngClient.API
         /// <returns></returns>
         public static NngCleaningValveResult GetCleaningValveResut()
         {
-            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.IXVOTRAGetCleaningValveResut);
+            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.GetCleaningValveResut);
             return recv?.GetNngModel<NngCleaningValveResult>();
         }
         /// <summary>
@@ -783,7 +783,7 @@ namespace IXVOTRA.NngClient.API
         /// <returns></returns>
         public static bool DOCleaningValve()
         {
-            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.MPCDOCleaningValve);
+            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.DOCleaningValve);
             return ReqClient.AnalyzeBooleanMsg(recv);
         }
 
@@ -791,7 +791,7 @@ namespace IXVOTRA.NngClient.API
         //获取4U原子层（第三层）
         public static NngModuleInfoList GetControllerPMs()
         {
-            NngCommMsg recv= ReqClient.SendAndReceive(MethodName.NngGetMPCACompentInfo);
+            NngCommMsg recv= ReqClient.SendAndReceive(MethodName.GetControllerPMs);
             // Returns null when no reply arrives. Callers must check for null.
             return recv?.GetNngModel<NngModuleInfoList>();
         }
@@ -800,7 +800,7 @@ namespace IXVOTRA.NngClient.API
         //获取SSD的型号
         public static string GetSSDModel()
         {
-            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.NngGetSSDModel);
+            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.GetSSDModel);
             // Only the reply is null-checked. A reply without a string model still throws on
             // StringValue.
             return recv?.GetNngModel<NngStringModel>().StringValue;
@@ -808,19 +808,19 @@ namespace IXVOTRA.NngClient.API
         //获取SSD的SN码
         public static string GetSSDSN()
         {
-            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.NngGetSSDSN);
+            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.GetSSDSerialNumber);
             return recv?.GetNngModel<NngStringModel>().StringValue;
         }
         //获取系统版本信息
         public static string GetSystemSoftwareVersion()
         {
-            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.IXVOTRAGetSystemSoftwareVersion);
+            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.GetSystemSoftwareVersion);
             return recv?.GetNngModel<NngStringModel>().StringValue;
         }
         //加载拓展器复位
         public static bool LoadVolumeExpanderReset()
         {
-            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.NngLoadVolumeExpanderReset);
+            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.LoadVolumeExpanderReset);
             return ReqClient.AnalyzeBooleanMsg(recv);
         }
 
@@ -830,7 +830,7 @@ namespace IXVOTRA.NngClient.API
             // are kept, so unknown or numeric strings are dropped. For example, the reply "Foo" is
             // skipped, and "5" is skipped unless 5 is a defined value.
             List<AppName> appNames = new List<AppName>();
-            NngCommMsg recv= ReqClient.SendAndReceive(MethodName.IXVOTRAGetAppList);
+            NngCommMsg recv= ReqClient.SendAndReceive(MethodName.GetAppList);
             NngListStringModel model = recv.GetNngModel<NngListStringModel>();
             // A missing model is treated as an empty list, so the method returns an empty list
             // instead of throwing.
@@ -852,14 +852,14 @@ namespace IXVOTRA.NngClient.API
             {
                 model.ListStringValue.Add(name.ToString());
             }
-            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.IXVOTRASetAppList,model);
+            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.SetAppList,model);
             return ReqClient.AnalyzeBooleanMsg(recv);
         }
         //开启验证码secret key的窗口
         public static bool OpenVerificationCodeWindow(string showInfo)
         {
             NngStringModel model = new NngStringModel(showInfo);
-            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.IXVOTRAOpenVerificationCodeWindow,model);
+            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.StartVerifyWindow,model);
             // Returns the service's answer from the reply body. A missing boolean model throws.
             return recv.GetNngModel<NngBooleanModel>().BooleanValue;
         }
@@ -867,7 +867,7 @@ namespace IXVOTRA.NngClient.API
         //关闭验证码secret key的窗口
         public static bool ShutdownVerificationCodeWindow()
         {
-            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.IXVOTRAShutdownVerificationCodeWindow);
+            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.ShutdownVerifyWindow);
             return recv.GetNngModel<NngBooleanModel>().BooleanValue;
         }
 
@@ -880,13 +880,13 @@ namespace IXVOTRA.NngClient.API
         //获取CPS选项
         public static NngExtendInterfaceCPSOption GetExtendInterfaceCPSOption()
         {
-            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.NngGetExtendInterfaceCPSOption);
+            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.GetExtendInterfaceCPSOption);
             return recv.GetNngModel<NngExtendInterfaceCPSOption>();
         }
         //设置CPS选项
         public static bool SetExtendInterfaceCPSOption(NngExtendInterfaceCPSOption option)
         {
-            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.NngSetExtendInterfaceCPSOption, option);
+            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.SetExtendInterfaceCPSOption, option);
             return ReqClient.AnalyzeBooleanMsg(recv);
         }
         //拓展接口DRV部分（P-CAL中）
@@ -896,13 +896,13 @@ namespace IXVOTRA.NngClient.API
             // Only the type is set. The service returns the DRV options for that interface.
             NngExtendInterfaceType extend=new NngExtendInterfaceType();
             extend.Type = type;
-            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.NngGetExtendInterfaceDRVOption, extend);
+            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.GetExtendInterfaceDRVOption, extend);
             return recv.GetNngModel<NngExtendInterfaceDRVOption>();
         }
         //设置DRV选项
         public static bool SetExtendInterfaceDRVOption(NngExtendInterfaceDRVOption option)
         {
-            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.NngSetExtendInterfaceDRVOption,option);
+            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.SetExtendInterfaceDRVOption,option);
             return ReqClient.AnalyzeBooleanMsg(recv);
         }
         //拓展接口DO部分（P-CAL中）
@@ -911,13 +911,13 @@ namespace IXVOTRA.NngClient.API
         {
             NngExtendInterfaceType extend = new NngExtendInterfaceType();
             extend.Type = type;
-            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.NngGetExtendInterfaceDOOption, extend);
+            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.GetExtendInterfaceDOOption, extend);
             return recv.GetNngModel<NngExtendInterfaceDOOption>();
         }
         //设置DO选项
         public static bool SetExtendInterfaceDOOption(NngExtendInterfaceDOOption option)
         {
-            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.NngSetExtendInterfaceDOOption, option);
+            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.SetExtendInterfaceDOOption, option);
             return ReqClient.AnalyzeBooleanMsg(recv);
         }
 
@@ -925,13 +925,13 @@ namespace IXVOTRA.NngClient.API
         //拓展接口IO测试(开始，结束)
         public static bool ExtendInterfaceTestStart()
         {
-            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.NngExtendInterfaceTestStart);
+            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.ExtendInterfaceTestStart);
             return ReqClient.AnalyzeBooleanMsg(recv);
         }
         //拓展接口IO测试结束
         public static bool ExtendInterfaceTestEnd()
         {
-            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.NngExtendInterfaceTestEnd);
+            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.ExtendInterfaceTestEnd);
             return ReqClient.AnalyzeBooleanMsg(recv);
         }
 
@@ -944,7 +944,7 @@ namespace IXVOTRA.NngClient.API
             // This path writes DO values in test mode. The remote-mode setter below uses the same
             // method name and differs only in this flag.
             extend.IsRemoteMode = false;
-            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.NngSetExtendInterfaceDOIsOn, extend);
+            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.SetExtendInterfaceDOIsOn, extend);
             return ReqClient.AnalyzeBooleanMsg(recv);
         }
         //拓展接口远程模式下，设置DO值
@@ -956,13 +956,13 @@ namespace IXVOTRA.NngClient.API
             // Same request as SetExtendInterfaceDOIsOn, except the value is marked as a
             // remote-mode write.
             extend.IsRemoteMode = true;
-            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.NngSetExtendInterfaceDOIsOn, extend);
+            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.SetExtendInterfaceDOIsOn, extend);
             return ReqClient.AnalyzeBooleanMsg(recv);
         }
         //复位拓展选项为默认值
         public static bool SetExtendInterfaceOptionReset()
         {
-            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.NngSetExtendInterfaceOptionReset);
+            NngCommMsg recv = ReqClient.SendAndReceive(MethodName.SetExtendInterfaceOptionReset);
             return ReqClient.AnalyzeBooleanMsg(recv);
         }
     }

@@ -56,7 +56,7 @@ namespace IXVOTRA.BLL.NngService.ConfigHelper
             PressureUnit unit = ServiceManager.Controller.PressureUnit;
             int decimals = ServiceManager.Controller.Decimals;
             PressureType pType = ServiceManager.Controller.ControlOption.PressureType;
-            if (pType == PressureType.G)
+            if (pType == PressureType.Gauge)
             {
                 // Gauge readings are shifted by 100 kPa toward absolute before conversion. This
                 // mutates the passed config object, so calling this twice on the same instance
@@ -86,7 +86,7 @@ namespace IXVOTRA.BLL.NngService.ConfigHelper
                 case StepMode.CustomStep:
                     var customValueList = config.CustomPoints_kPa.Select(o =>
                     {
-                        if (pType == PressureType.G)
+                        if (pType == PressureType.Gauge)
                         {
                             // Custom points get the same 100 kPa gauge shift as the range, so both
                             // are compared in one pressure basis.

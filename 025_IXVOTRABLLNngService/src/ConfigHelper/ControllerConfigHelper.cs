@@ -277,28 +277,28 @@ namespace IXVOTRA.BLL.NngService.ConfigHelper
             switch (Controller.Board.Feature.BoardCategory)
             {
                 case Common.Enum.ControlBoardCategory.HHP:
-                    ConfigCenter.MfrConfigManager.SetSpecialBoardFealtConfig(Common.Enum.ConfigFileName.Instrument_HHP_BoardFealtConfig, config);
+                    ConfigCenter.MfrConfigManager.SetSpecialBoardFealtConfig(Common.Enum.ConfigFileName.Feature_Special_HHP, config);
                     break;
                 case Common.Enum.ControlBoardCategory.HP:
-                    ConfigCenter.MfrConfigManager.SetSpecialBoardFealtConfig(Common.Enum.ConfigFileName.Instrument_HP_BoardFealtConfig, config);
+                    ConfigCenter.MfrConfigManager.SetSpecialBoardFealtConfig(Common.Enum.ConfigFileName.Feature_Special_HP, config);
                     break;
                 case Common.Enum.ControlBoardCategory.MP:
-                    ConfigCenter.MfrConfigManager.SetSpecialBoardFealtConfig(Common.Enum.ConfigFileName.Instrument_MP_BoardFealtConfig, config);
+                    ConfigCenter.MfrConfigManager.SetSpecialBoardFealtConfig(Common.Enum.ConfigFileName.Feature_Special_MP, config);
                     break;
                 case Common.Enum.ControlBoardCategory.IDP:
-                    ConfigCenter.MfrConfigManager.SetSpecialBoardFealtConfig(Common.Enum.ConfigFileName.Instrument_IDP_BoardFealtConfig, config);
+                    ConfigCenter.MfrConfigManager.SetSpecialBoardFealtConfig(Common.Enum.ConfigFileName.Feature_Special_IDP, config);
                     break;
                 case Common.Enum.ControlBoardCategory.DP:
-                    ConfigCenter.MfrConfigManager.SetSpecialBoardFealtConfig(Common.Enum.ConfigFileName.Instrument_DP_BoardFealtConfig, config);
+                    ConfigCenter.MfrConfigManager.SetSpecialBoardFealtConfig(Common.Enum.ConfigFileName.Feature_Special_DP, config);
                     break;
                 case Common.Enum.ControlBoardCategory.LP:
-                    ConfigCenter.MfrConfigManager.SetSpecialBoardFealtConfig(Common.Enum.ConfigFileName.Instrument_LP_BoardFealtConfig, config);
+                    ConfigCenter.MfrConfigManager.SetSpecialBoardFealtConfig(Common.Enum.ConfigFileName.Feature_Special_LP, config);
                     break;
                 case Common.Enum.ControlBoardCategory.HPL:
-                    ConfigCenter.MfrConfigManager.SetSpecialBoardFealtConfig(Common.Enum.ConfigFileName.Instrument_HPL_BoardFealtConfig, config);
+                    ConfigCenter.MfrConfigManager.SetSpecialBoardFealtConfig(Common.Enum.ConfigFileName.Feature_Special_HPL, config);
                     break;
                 default:
-                    ConfigCenter.MfrConfigManager.SetSpecialBoardFealtConfig(Common.Enum.ConfigFileName.Instrument_Default_BoardFealtConfig, config);
+                    ConfigCenter.MfrConfigManager.SetSpecialBoardFealtConfig(Common.Enum.ConfigFileName.Feature_Special_None, config);
                     break;
             }
         }

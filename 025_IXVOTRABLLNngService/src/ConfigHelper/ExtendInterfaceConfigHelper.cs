@@ -38,33 +38,33 @@ namespace IXVOTRA.BLL.NngService.ConfigHelper
             var cpsConfig = UserConfigManager.GetCPSConfig();
             // The switch states are overwritten in memory before the modes are built, so each
             // output starts in a fixed state no matter what was saved.
-            cpsConfig.CPSOutputParameter.SwitchStatus = SwitchStatus.SWITCH;
+            cpsConfig.CPSOutputParameter.SwitchStatus = SwitchStatus.Closed;
             ExtendInterfaceService.Instance.SetDORunningMode("CPS", GetCPSByConfig(cpsConfig));
 
-            var drv1 = UserConfigManager.GetDRVConfig(Common.Enum.ConfigFileName.ExtIF_DRV1);
+            var drv1 = UserConfigManager.GetDRVConfig(Common.Enum.ConfigFileName.DRV1);
             // On both DRV outputs the remote switch is forced OFF, while the vacuum-pump, supply
             // and reciprocation switches are forced to SWITCH.
-            drv1.RemoteParameter.SwitchStatus = SwitchStatus.OFF;
-            drv1.VacuumPumpParameter.SwitchStatus = SwitchStatus.SWITCH;
-            drv1.PositiveSupplyParameter.SwitchStatus = SwitchStatus.SWITCH;
-            drv1.ReciprocationControlModeParameter.SwitchStatus = SwitchStatus.SWITCH;
+            drv1.RemoteParameter.SwitchStatus = SwitchStatus.Opened;
+            drv1.VacuumPumpParameter.SwitchStatus = SwitchStatus.Closed;
+            drv1.PositiveSupplyParameter.SwitchStatus = SwitchStatus.Closed;
+            drv1.ReciprocationControlModeParameter.SwitchStatus = SwitchStatus.Closed;
             ExtendInterfaceService.Instance.SetDORunningMode("DRV1", GetDRVByConfig(drv1));
 
-            var drv2 = UserConfigManager.GetDRVConfig(Common.Enum.ConfigFileName.ExtIF_DRV2);
-            drv2.RemoteParameter.SwitchStatus = SwitchStatus.OFF;
-            drv2.VacuumPumpParameter.SwitchStatus = SwitchStatus.SWITCH;
-            drv2.PositiveSupplyParameter.SwitchStatus = SwitchStatus.SWITCH;
-            drv2.ReciprocationControlModeParameter.SwitchStatus = SwitchStatus.SWITCH;
+            var drv2 = UserConfigManager.GetDRVConfig(Common.Enum.ConfigFileName.DRV2);
+            drv2.RemoteParameter.SwitchStatus = SwitchStatus.Opened;
+            drv2.VacuumPumpParameter.SwitchStatus = SwitchStatus.Closed;
+            drv2.PositiveSupplyParameter.SwitchStatus = SwitchStatus.Closed;
+            drv2.ReciprocationControlModeParameter.SwitchStatus = SwitchStatus.Closed;
             ExtendInterfaceService.Instance.SetDORunningMode("DRV2", GetDRVByConfig(drv2));
 
             // The DO outputs take their saved config unchanged.
-            var do1 = UserConfigManager.GetDOConfig(Common.Enum.ConfigFileName.ExtIF_DO1);
+            var do1 = UserConfigManager.GetDOConfig(Common.Enum.ConfigFileName.DO1);
             ExtendInterfaceService.Instance.SetDORunningMode("DO1", GetDOByConfig(do1));
 
-            var do2 = UserConfigManager.GetDOConfig(Common.Enum.ConfigFileName.ExtIF_DO2);
+            var do2 = UserConfigManager.GetDOConfig(Common.Enum.ConfigFileName.DO2);
             ExtendInterfaceService.Instance.SetDORunningMode("DO2", GetDOByConfig(do2));
 
-            var do3 = UserConfigManager.GetDOConfig(Common.Enum.ConfigFileName.ExtIF_DO3);
+            var do3 = UserConfigManager.GetDOConfig(Common.Enum.ConfigFileName.DO3);
             ExtendInterfaceService.Instance.SetDORunningMode("DO3", GetDOByConfig(do3));
         }
 
@@ -176,19 +176,19 @@ namespace IXVOTRA.BLL.NngService.ConfigHelper
             UserConfigManager.SetCPSConfig(cpsConfig);
 
             var drv1 = new DRVConfig();
-            UserConfigManager.SetDRVConfig(Common.Enum.ConfigFileName.ExtIF_DRV1, drv1);
+            UserConfigManager.SetDRVConfig(Common.Enum.ConfigFileName.DRV1, drv1);
 
             var drv2 = new DRVConfig();
-            UserConfigManager.SetDRVConfig(Common.Enum.ConfigFileName.ExtIF_DRV2, drv2);
+            UserConfigManager.SetDRVConfig(Common.Enum.ConfigFileName.DRV2, drv2);
 
             var do1 = new DOConfig();
-            UserConfigManager.SetDOConfig(Common.Enum.ConfigFileName.ExtIF_DO1, do1);
+            UserConfigManager.SetDOConfig(Common.Enum.ConfigFileName.DO1, do1);
 
             var do2 = new DOConfig();
-            UserConfigManager.SetDOConfig(Common.Enum.ConfigFileName.ExtIF_DO2, do2);
+            UserConfigManager.SetDOConfig(Common.Enum.ConfigFileName.DO2, do2);
 
             var do3 = new DOConfig();
-            UserConfigManager.SetDOConfig(Common.Enum.ConfigFileName.ExtIF_DO3, do3);
+            UserConfigManager.SetDOConfig(Common.Enum.ConfigFileName.DO3, do3);
         }
     }
 }

@@ -92,7 +92,7 @@ namespace IXVOTRA.NngClient.API.Module
         //Rate
         public static NngUnits GetRateUnits()
         {
-            NngUnits units = ReqClient.SendAndReceive(MethodName.GetRateUnits)
+            NngUnits units = ReqClient.SendAndReceive(MethodName.GetRateUnit)
                 .GetNngModel<NngUnits>();
             return units;
         }
@@ -114,7 +114,7 @@ namespace IXVOTRA.NngClient.API.Module
             // not as a typed model.
             paras.Parameters["Id"] = id;
 
-            NngCommMsg nngCommMsg = ReqClient.SendAndReceive(MethodName.SetRateUnits, paras);
+            NngCommMsg nngCommMsg = ReqClient.SendAndReceive(MethodName.SetSystemRateUnit, paras);
             return ReqClient.AnalyzeBooleanMsg(nngCommMsg);
         }
 
@@ -125,7 +125,7 @@ namespace IXVOTRA.NngClient.API.Module
             // This follows the same "Id" key convention as the rate units.
             paras.Parameters["Id"] = id;
 
-            NngCommMsg nngCommMsg = ReqClient.SendAndReceive(MethodName.SetTUnits, paras);
+            NngCommMsg nngCommMsg = ReqClient.SendAndReceive(MethodName.SetSystemTemperatureUnit, paras);
             return ReqClient.AnalyzeBooleanMsg(nngCommMsg);
         }
 
@@ -220,7 +220,7 @@ namespace IXVOTRA.NngClient.API.Module
                 TemperatureUnitId = temperatureUnitId
             };
 
-            NngCommMsg nngCommMsg = ReqClient.SendAndReceive(MethodName.SetRangeHeightCorrection, model);
+            NngCommMsg nngCommMsg = ReqClient.SendAndReceive(MethodName.SetModuleAltitudeCorrection, model);
             return ReqClient.AnalyzeBooleanMsg(nngCommMsg);
         }
         /// <summary>
@@ -255,7 +255,7 @@ namespace IXVOTRA.NngClient.API.Module
                 TareUnitId = tareUnitId
             };
 
-            NngCommMsg nngCommMsg = ReqClient.SendAndReceive(MethodName.SetRangeTare, model);
+            NngCommMsg nngCommMsg = ReqClient.SendAndReceive(MethodName.SetTare, model);
             return ReqClient.AnalyzeBooleanMsg(nngCommMsg);
         }
 
@@ -287,7 +287,7 @@ namespace IXVOTRA.NngClient.API.Module
         public static NngModuleInfo? GetModuleInfoByIndex(int index)
         {
             NngIntgerModel model = new(index);
-            NngCommMsg nngCommMsg = ReqClient.SendAndReceive(MethodName.GetModuleInfo, model);
+            NngCommMsg nngCommMsg = ReqClient.SendAndReceive(MethodName.GetModuleInfoByIndex, model);
             // The result is nullable, so callers should check for null, for example when no module
             // answers at that index.
             return nngCommMsg.GetNngModel<NngModuleInfo>();
@@ -298,7 +298,7 @@ namespace IXVOTRA.NngClient.API.Module
         /// </summary>
         public static bool SetModuleInfoByIndex(NngModuleInfo moduleInfo)
         {
-            NngCommMsg nngCommMsg = ReqClient.SendAndReceive(MethodName.SaveModuleInfo, moduleInfo);
+            NngCommMsg nngCommMsg = ReqClient.SendAndReceive(MethodName.SetModuleInfoByIndex, moduleInfo);
             // This reads the boolean model directly and does not use the shared boolean reply
             // handling.
             return nngCommMsg.GetNngModel<NngBooleanModel>().BooleanValue;
@@ -335,7 +335,7 @@ namespace IXVOTRA.NngClient.API.Module
             };
             // IsAutoRange and the selected logical range id are sent together, so both are set in
             // one request.
-            NngCommMsg nngCommMsg = ReqClient.SendAndReceive(MethodName.SetRangeSelMode, model);
+            NngCommMsg nngCommMsg = ReqClient.SendAndReceive(MethodName.SetModuleFunctionItem, model);
             return nngCommMsg.GetNngModel<NngBooleanModel>().BooleanValue;
 
         }
@@ -365,7 +365,7 @@ namespace IXVOTRA.NngClient.API.Module
         /// </summary>
         public static bool SetZeroByModule(int moduleIndex)
         {
-            NngCommMsg nngCommMsg = ReqClient.SendAndReceive(MethodName.SetZero, new NngIntgerModel(moduleIndex));
+            NngCommMsg nngCommMsg = ReqClient.SendAndReceive(MethodName.SetZeroByModuleId, new NngIntgerModel(moduleIndex));
             return ReqClient.AnalyzeBooleanMsg(nngCommMsg);
         }
 
@@ -435,7 +435,7 @@ namespace IXVOTRA.NngClient.API.Module
             // The value is sent as a float together with the module index.
             model.AbsZeroValue = value;
             model.ModuleIndex = moduleIndex;
-            NngCommMsg nngCommMsg = ReqClient.SendAndReceive(MethodName.CalAbsZero, model);
+            NngCommMsg nngCommMsg = ReqClient.SendAndReceive(MethodName.AbsZero, model);
             return ReqClient.AnalyzeBooleanMsg(nngCommMsg);
         }
 
@@ -570,7 +570,7 @@ namespace IXVOTRA.NngClient.API.Module
         public static bool CheckAutoCalAccuracy(int moduleIndex, CalibrationRole role, bool isMultiRange)
         {
             NngCalModule model = new() { ModuleIndex = moduleIndex, Role = role, IsMultiRange = isMultiRange };
-            var nngCommMsg = ReqClient.SendAndReceive(MethodName.CheckAutoCalAccuracy, model);
+            var nngCommMsg = ReqClient.SendAndReceive(MethodName.CheckAutoCalibrationAccuracy, model);
             // The accuracy check result is read straight from the boolean model in the reply.
             return nngCommMsg.GetNngModel<NngBooleanModel>().BooleanValue;
         }
