@@ -9,7 +9,6 @@ using Obdalio.Business.ProcessFunctions;
 using Obdalio.Core;
 using Obdalio.DotNetEx;
 using Obdalio.Log;
-using Module = Obdalio.Core.Module;
 
 namespace IXVOTRA.BLL.Controller.Gas
 {
@@ -255,10 +254,10 @@ namespace IXVOTRA.BLL.Controller.Gas
                 {
                     pressureTypeChanged = true;
                     var atm = Board.GetAtmosphere_kPa_Abs();
-                    if (option.PressureType == PressureType.Positive)
+                    if (option.PressureType == PressureType.Absolute)
                     {
                         // For example, a target of 50 kPa with an atmosphere of 101.3 kPa becomes
-                        // 151.3 kPa when switching to Positive.
+                        // 151.3 kPa when switching to Absolute.
                         targetPressure = TargetPressure + PressureUnit.ConvertFromKPa(atm, PressureUnit);
                     }
                     else

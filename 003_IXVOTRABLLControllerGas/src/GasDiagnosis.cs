@@ -147,7 +147,7 @@ namespace IXVOTRA.BLL.Controller.Gas
                     // Parameter order is target pressure then the board's over-pressure limit,
                     // both in the controller's display unit and decimals.
                     var tuple = GasDiagnosicException.GetPair(300);
-                    XException exception = new XException(tuple.Item1, tuple.Item2, ExceptionLogLevel.Warning, ExceptionLevel.Level4);
+                    XException exception = new XException(tuple.Item1, tuple.Item2, ExceptionLogLevel.MustRecord, ExceptionLevel.NeedExitButCanBeCancelled);
                     exception.AddParam(pressure + gasController.PressureUnitName);
                     exception.AddParam(overPressure + gasController.PressureUnitName);
                     list.Add(exception);
@@ -161,7 +161,7 @@ namespace IXVOTRA.BLL.Controller.Gas
                 if (gasController.GasBoard.BoardLiveDiagnosis.IsHPMAndLPMPositonMismatch)
                 {
                     var tuple = IXVOTRA.Common.Dictionary.GasDiagnosicException.GetPair(322);
-                    XException exception = new XException(tuple.Item1, tuple.Item2, Obdalio.Diagnosis.ExceptionLogLevel.Warning, ExceptionLevel.Level5);
+                    XException exception = new XException(tuple.Item1, tuple.Item2, Obdalio.Diagnosis.ExceptionLogLevel.MustRecord, ExceptionLevel.NeedExitAndCannotBeCancelled);
                     // RangeText may be null; an empty string keeps both parameter positions
                     // present so the message format stays aligned.
                     exception.AddParam(gasController.GasBoard.IPMH.Channel.UnionRange.RangeText ?? "");
@@ -173,7 +173,7 @@ namespace IXVOTRA.BLL.Controller.Gas
                 if (gasController.GasBoard.IPML.IsOnline && gasController.GasBoard.IPML.Channel.IsOverRange)
                 {
                     var tuple = GasDiagnosicException.GetPair(323);
-                    XException exception = new XException(tuple.Item1, tuple.Item2, ExceptionLogLevel.Warning, ExceptionLevel.Level5);
+                    XException exception = new XException(tuple.Item1, tuple.Item2, ExceptionLogLevel.MustRecord, ExceptionLevel.NeedExitAndCannotBeCancelled);
                     var varS = gasController.GasBoard.IPML.Channel.VarMgr["Filtered"];
                     exception.AddParam(varS.ValueText + varS.UnitText);
                     list.Add(exception);
@@ -183,7 +183,7 @@ namespace IXVOTRA.BLL.Controller.Gas
                 if (innerDiagnosis.Exception.PMLState == CommonAbnormalState.Overpressure)
                 {
                     var tuple = GasDiagnosicException.GetPair(324);
-                    XException exception = new XException(tuple.Item1, tuple.Item2, ExceptionLogLevel.Warning, ExceptionLevel.Level3);
+                    XException exception = new XException(tuple.Item1, tuple.Item2, ExceptionLogLevel.MustRecord, ExceptionLevel.NeedWarning);
                     var varS = gasController.GasBoard.IPML.Channel.VarMgr["Filtered"];
                     exception.AddParam(varS.ValueText + varS.UnitText);
                     list.Add(exception);
@@ -195,7 +195,7 @@ namespace IXVOTRA.BLL.Controller.Gas
                 if (gasController.GasBoard.IPMH.IsOnline && gasController.GasBoard.IPMH.Channel.IsOverRange)
                 {
                     var tuple = GasDiagnosicException.GetPair(325);
-                    XException exception = new XException(tuple.Item1, tuple.Item2, Obdalio.Diagnosis.ExceptionLogLevel.Warning, ExceptionLevel.Level2);
+                    XException exception = new XException(tuple.Item1, tuple.Item2, Obdalio.Diagnosis.ExceptionLogLevel.MustRecord, ExceptionLevel.InformNoNeedExit);
                     var varS = gasController.GasBoard.IPMH.Channel.VarMgr["Filtered"];
                     exception.AddParam(varS.ValueText + varS.UnitText);
                     list.Add(exception);
@@ -204,7 +204,7 @@ namespace IXVOTRA.BLL.Controller.Gas
                 if (innerDiagnosis.Exception.PMHState == CommonAbnormalState.Overpressure)
                 {
                     var tuple = GasDiagnosicException.GetPair(326);
-                    XException exception = new XException(tuple.Item1, tuple.Item2, ExceptionLogLevel.Warning, ExceptionLevel.Level5);
+                    XException exception = new XException(tuple.Item1, tuple.Item2, ExceptionLogLevel.MustRecord, ExceptionLevel.NeedExitAndCannotBeCancelled);
                     var varS = gasController.GasBoard.IPMH.Channel.VarMgr["Filtered"];
                     exception.AddParam(varS.ValueText + varS.UnitText);
                     list.Add(exception);
@@ -214,7 +214,7 @@ namespace IXVOTRA.BLL.Controller.Gas
                 if (gasController.GasBoard.EPM.IsOnline && gasController.GasBoard.EPM.Channel.IsOverRange)
                 {
                     var tuple = GasDiagnosicException.GetPair(327);
-                    XException exception = new XException(tuple.Item1, tuple.Item2, ExceptionLogLevel.Warning, ExceptionLevel.Level2);
+                    XException exception = new XException(tuple.Item1, tuple.Item2, ExceptionLogLevel.MustRecord, ExceptionLevel.InformNoNeedExit);
                     exception.AddParam(pressure2 + gasController.PressureUnitName);
                     var varS = gasController.GasBoard.EPM.Channel.VarMgr["Filtered"];
                     exception.AddParam(varS.ValueText + varS.UnitText);
@@ -224,7 +224,7 @@ namespace IXVOTRA.BLL.Controller.Gas
                 if (innerDiagnosis.Exception.EXPAState == CommonAbnormalState.Overpressure)
                 {
                     var tuple = GasDiagnosicException.GetPair(328);
-                    XException exception = new XException(tuple.Item1, tuple.Item2, ExceptionLogLevel.Warning, ExceptionLevel.Level5);
+                    XException exception = new XException(tuple.Item1, tuple.Item2, ExceptionLogLevel.MustRecord, ExceptionLevel.NeedExitAndCannotBeCancelled);
                     exception.AddParam(pressure2 + gasController.PressureUnitName);
                     var varS = gasController.GasBoard.EPM.Channel.VarMgr["Filtered"];
                     exception.AddParam(varS.ValueText + varS.UnitText);
@@ -236,7 +236,7 @@ namespace IXVOTRA.BLL.Controller.Gas
                 if (gasController.GasBoard.ATMRefModule.IsOnline && gasController.GasBoard.ATMRefModule.Channel.IsOverRange)
                 {
                     var tuple = GasDiagnosicException.GetPair(330);
-                    XException exception = new XException(tuple.Item1, tuple.Item2, ExceptionLogLevel.Warning, ExceptionLevel.Level5);
+                    XException exception = new XException(tuple.Item1, tuple.Item2, ExceptionLogLevel.MustRecord, ExceptionLevel.NeedExitAndCannotBeCancelled);
                     var varS = gasController.GasBoard.ATMRefModule.Channel.VarMgr["Filtered"];
                     exception.AddParam(varS.ValueText + varS.UnitText);
                     list.Add(exception);
@@ -245,7 +245,7 @@ namespace IXVOTRA.BLL.Controller.Gas
                 if (innerDiagnosis.Controller.GasBoard.BoardLiveDiagnosis.IsSupplyOverPressure)
                 {
                     var tuple = GasDiagnosicException.GetPair(331);
-                    XException exception = new XException(tuple.Item1, tuple.Item2, ExceptionLogLevel.Warning, ExceptionLevel.Level2);
+                    XException exception = new XException(tuple.Item1, tuple.Item2, ExceptionLogLevel.MustRecord, ExceptionLevel.InformNoNeedExit);
                     var varS = gasController.GasBoard.PositiveSupplyPM.Channel.VarMgr["Filtered"];
                     exception.AddParam(varS.ValueText + varS.UnitText);
                     list.Add(exception);
@@ -254,7 +254,7 @@ namespace IXVOTRA.BLL.Controller.Gas
                 if (innerDiagnosis.Exception.SupplyPMState == CommonAbnormalState.Overpressure)
                 {
                     var tuple = GasDiagnosicException.GetPair(332);
-                    XException exception = new XException(tuple.Item1, tuple.Item2, ExceptionLogLevel.Warning, ExceptionLevel.Level5);
+                    XException exception = new XException(tuple.Item1, tuple.Item2, ExceptionLogLevel.MustRecord, ExceptionLevel.NeedExitAndCannotBeCancelled);
                     exception.AddParam(pressure2 + gasController.PressureUnitName);
                     var varS = gasController.GasBoard.PositiveSupplyPM.Channel.VarMgr["Filtered"];
                     exception.AddParam(varS.ValueText + varS.UnitText);
@@ -265,7 +265,7 @@ namespace IXVOTRA.BLL.Controller.Gas
                 if (innerDiagnosis.Exception.VacuumPMState == CommonAbnormalState.Overpressure)
                 {
                     var tuple = GasDiagnosicException.GetPair(334);
-                    XException exception = new XException(tuple.Item1, tuple.Item2, ExceptionLogLevel.Warning, ExceptionLevel.Level5);
+                    XException exception = new XException(tuple.Item1, tuple.Item2, ExceptionLogLevel.MustRecord, ExceptionLevel.NeedExitAndCannotBeCancelled);
                     exception.AddParam(pressure2 + gasController.PressureUnitName);
                     // This check reads the positive supply module's filtered value, the same
                     // channel used by the supply checks 331 and 332.
@@ -278,14 +278,14 @@ namespace IXVOTRA.BLL.Controller.Gas
                 if (innerDiagnosis.Exception.NeedAutoTune)
                 {
                     var tuple = GasDiagnosicException.GetPair(335);
-                    XException exception = new XException(tuple.Item1, tuple.Item2, ExceptionLogLevel.Warning, ExceptionLevel.Level5);
+                    XException exception = new XException(tuple.Item1, tuple.Item2, ExceptionLogLevel.MustRecord, ExceptionLevel.NeedExitAndCannotBeCancelled);
                     list.Add(exception);
                 }
                 // 发生量程自整定
                 if (gasController.GasBoard?.IsOverAutoTunningURV == true)
                 {
                     var tuple = GasDiagnosicException.GetPair(336);
-                    XException exception = new XException(tuple.Item1, tuple.Item2, ExceptionLogLevel.Warning, ExceptionLevel.Level2);
+                    XException exception = new XException(tuple.Item1, tuple.Item2, ExceptionLogLevel.MustRecord, ExceptionLevel.InformNoNeedExit);
                     list.Add(exception);
                 }
 
@@ -311,7 +311,7 @@ namespace IXVOTRA.BLL.Controller.Gas
                     //在控制中要达到目标压力为250KPa
                     //仪器压力啊当前压力160KPa，供气端压力70kpa质量流量为10
                     var tuple = GasDiagnosicException.GetPair(301);
-                    XException exception = new XException(tuple.Item1, tuple.Item2, ExceptionLogLevel.Warning, ExceptionLevel.Level4);
+                    XException exception = new XException(tuple.Item1, tuple.Item2, ExceptionLogLevel.MustRecord, ExceptionLevel.NeedExitButCanBeCancelled);
                     exception.AddParam(pressureTargetStr + gasController.PressureUnitName);
                     exception.AddParam(pressureStr + gasController.PressureUnitName);
                     list.Add(exception);
@@ -322,7 +322,7 @@ namespace IXVOTRA.BLL.Controller.Gas
                 if (innerDiagnosis.Controller.GasBoard.BoardLiveDiagnosis.IsControlUnstableWithS1NotEnough)
                 {
                     var tuple = GasDiagnosicException.GetPair(302);
-                    XException exception = new XException(tuple.Item1, tuple.Item2, ExceptionLogLevel.Warning, ExceptionLevel.Level5);
+                    XException exception = new XException(tuple.Item1, tuple.Item2, ExceptionLogLevel.MustRecord, ExceptionLevel.NeedExitAndCannotBeCancelled);
                     exception.AddParam(pressureTargetStr + gasController.PressureUnitName);
                     exception.AddParam(pressureStr + gasController.PressureUnitName);
                     exception.AddParam(pressurePSupplyStr + gasController.PressureUnitName);
@@ -334,7 +334,7 @@ namespace IXVOTRA.BLL.Controller.Gas
                 if (innerDiagnosis.Controller.GasBoard.BoardLiveDiagnosis.IsControlUnstableWithS2NotEnough)
                 {
                     var tuple = GasDiagnosicException.GetPair(303);
-                    XException exception = new XException(tuple.Item1, tuple.Item2, ExceptionLogLevel.Warning, ExceptionLevel.Level5);
+                    XException exception = new XException(tuple.Item1, tuple.Item2, ExceptionLogLevel.MustRecord, ExceptionLevel.NeedExitAndCannotBeCancelled);
                     exception.AddParam(pressureTargetStr + gasController.PressureUnitName);
                     exception.AddParam(pressureStr + gasController.PressureUnitName);
                     exception.AddParam(pressurePSupplyStr + gasController.PressureUnitName);
@@ -352,7 +352,7 @@ namespace IXVOTRA.BLL.Controller.Gas
                 if (innerDiagnosis.Controller.GasBoard.BoardLiveDiagnosis.IsTargetUnreachableInPressureRiseWithS1Enough)
                 {
                     var tuple = GasDiagnosicException.GetPair(304);
-                    XException exception = new XException(tuple.Item1, tuple.Item2, ExceptionLogLevel.Warning, ExceptionLevel.Level5);
+                    XException exception = new XException(tuple.Item1, tuple.Item2, ExceptionLogLevel.MustRecord, ExceptionLevel.NeedExitAndCannotBeCancelled);
                     exception.AddParam(pressureTargetStr + gasController.PressureUnitName);
                     exception.AddParam(pressureStr + gasController.PressureUnitName);
                     exception.AddParam(pressurePSupplyStr + gasController.PressureUnitName);
@@ -364,7 +364,7 @@ namespace IXVOTRA.BLL.Controller.Gas
                 if (innerDiagnosis.Controller.GasBoard.BoardLiveDiagnosis.IsTargetUnreachableInPressureRiseWithS1NotEnough)
                 {
                     var tuple = GasDiagnosicException.GetPair(305);
-                    XException exception = new XException(tuple.Item1, tuple.Item2, ExceptionLogLevel.Warning, ExceptionLevel.Level5);
+                    XException exception = new XException(tuple.Item1, tuple.Item2, ExceptionLogLevel.MustRecord, ExceptionLevel.NeedExitAndCannotBeCancelled);
                     exception.AddParam(pressureTargetStr + gasController.PressureUnitName);
                     exception.AddParam(pressureStr + gasController.PressureUnitName);
                     exception.AddParam(pressurePSupplyStr + gasController.PressureUnitName);
@@ -376,7 +376,7 @@ namespace IXVOTRA.BLL.Controller.Gas
                 if (innerDiagnosis.Controller.GasBoard.BoardLiveDiagnosis.IsTargetUnreachableInPressureRiseWithNegative)
                 {
                     var tuple = GasDiagnosicException.GetPair(306);
-                    XException exception = new XException(tuple.Item1, tuple.Item2, ExceptionLogLevel.Warning, ExceptionLevel.Level5);
+                    XException exception = new XException(tuple.Item1, tuple.Item2, ExceptionLogLevel.MustRecord, ExceptionLevel.NeedExitAndCannotBeCancelled);
                     exception.AddParam(pressureTargetStr + gasController.PressureUnitName);
                     exception.AddParam(pressureStr + gasController.PressureUnitName);
                     exception.AddParam(pressureVSupplyStr + gasController.PressureUnitName);
@@ -393,7 +393,7 @@ namespace IXVOTRA.BLL.Controller.Gas
                     if (ExtendInterfaceService.Instance.CPSInterface.RunningMode.Mode == ExtendInterfaceRunningMode.WIxvotra6000)
                         tempTargetCode = 307;
                     var tuple = GasDiagnosicException.GetPair(tempTargetCode);
-                    XException exception = new XException(tuple.Item1, tuple.Item2, ExceptionLogLevel.Warning, ExceptionLevel.Level5);
+                    XException exception = new XException(tuple.Item1, tuple.Item2, ExceptionLogLevel.MustRecord, ExceptionLevel.NeedExitAndCannotBeCancelled);
                     exception.AddParam(pressureTargetStr + gasController.PressureUnitName);
                     exception.AddParam(pressureStr + gasController.PressureUnitName);
                     list.Add(exception);
@@ -404,7 +404,7 @@ namespace IXVOTRA.BLL.Controller.Gas
                 if (innerDiagnosis.Controller.GasBoard.BoardLiveDiagnosis.IsTargetUnreachableInPressureDropWithS2NotEnough)
                 {
                     var tuple = GasDiagnosicException.GetPair(309);
-                    XException exception = new XException(tuple.Item1, tuple.Item2, ExceptionLogLevel.Warning, ExceptionLevel.Level5);
+                    XException exception = new XException(tuple.Item1, tuple.Item2, ExceptionLogLevel.MustRecord, ExceptionLevel.NeedExitAndCannotBeCancelled);
                     exception.AddParam(pressureTargetStr + gasController.PressureUnitName);
                     exception.AddParam(pressureStr + gasController.PressureUnitName);
                     exception.AddParam(pressureVSupplyStr + gasController.PressureUnitName);
@@ -416,7 +416,7 @@ namespace IXVOTRA.BLL.Controller.Gas
                 if (innerDiagnosis.Controller.GasBoard.BoardLiveDiagnosis.IsTargetUnreachableInPressureDropWithS2Enough)
                 {
                     var tuple = GasDiagnosicException.GetPair(310);
-                    XException exception = new XException(tuple.Item1, tuple.Item2, ExceptionLogLevel.Warning, ExceptionLevel.Level5);
+                    XException exception = new XException(tuple.Item1, tuple.Item2, ExceptionLogLevel.MustRecord, ExceptionLevel.NeedExitAndCannotBeCancelled);
                     exception.AddParam(pressureTargetStr + gasController.PressureUnitName);
                     exception.AddParam(pressureStr + gasController.PressureUnitName);
                     exception.AddParam(pressureVSupplyStr + gasController.PressureUnitName);
@@ -428,7 +428,7 @@ namespace IXVOTRA.BLL.Controller.Gas
                 if (innerDiagnosis.Controller.GasBoard.BoardLiveDiagnosis.IsTargetUnreachedProtection)
                 {
                     var tuple = GasDiagnosicException.GetPair(311);
-                    XException exception = new XException(tuple.Item1, tuple.Item2, ExceptionLogLevel.Warning, ExceptionLevel.Level5);
+                    XException exception = new XException(tuple.Item1, tuple.Item2, ExceptionLogLevel.MustRecord, ExceptionLevel.NeedExitAndCannotBeCancelled);
                     exception.AddParam(pressureTargetStr + gasController.PressureUnitName);
                     exception.AddParam(pressureStr + gasController.PressureUnitName);
                     exception.AddParam(pressurePSupplyStr + gasController.PressureUnitName);
@@ -455,7 +455,7 @@ namespace IXVOTRA.BLL.Controller.Gas
                     if (ExtendInterfaceService.Instance.CPSInterface.RunningMode.Mode == ExtendInterfaceRunningMode.WIxvotra6000)
                         tempCodeAssist = 315;
                     var tuple = GasDiagnosicException.GetPair(tempCodeAssist);
-                    XException exception = new XException(tuple.Item1, tuple.Item2, ExceptionLogLevel.Warning, ExceptionLevel.Level5);
+                    XException exception = new XException(tuple.Item1, tuple.Item2, ExceptionLogLevel.MustRecord, ExceptionLevel.NeedExitAndCannotBeCancelled);
                     exception.AddParam(pressureStr + gasController.PressureUnitName);
                     list.Add(exception);
                 }
@@ -467,7 +467,7 @@ namespace IXVOTRA.BLL.Controller.Gas
                     // A vent valve fault always reports 316, regardless of running mode.
                     int tempCodeAssist = 316;
                     var tuple = GasDiagnosicException.GetPair(tempCodeAssist);
-                    XException exception = new XException(tuple.Item1, tuple.Item2, ExceptionLogLevel.Warning, ExceptionLevel.Level5);
+                    XException exception = new XException(tuple.Item1, tuple.Item2, ExceptionLogLevel.MustRecord, ExceptionLevel.NeedExitAndCannotBeCancelled);
                     exception.AddParam(pressureStr + gasController.PressureUnitName);
                     list.Add(exception);
                 }
@@ -479,7 +479,7 @@ namespace IXVOTRA.BLL.Controller.Gas
                     // supply pressure.
                     int tempCodeAssist = 337;
                     var tuple = GasDiagnosicException.GetPair(tempCodeAssist);
-                    XException exception = new XException(tuple.Item1, tuple.Item2, ExceptionLogLevel.Warning, ExceptionLevel.Level5);
+                    XException exception = new XException(tuple.Item1, tuple.Item2, ExceptionLogLevel.MustRecord, ExceptionLevel.NeedExitAndCannotBeCancelled);
                     exception.AddParam(pressureStr + gasController.PressureUnitName);
                     list.Add(exception);
                 }
@@ -489,7 +489,7 @@ namespace IXVOTRA.BLL.Controller.Gas
                 {
                     int tempCodeAssist = 338;
                     var tuple = GasDiagnosicException.GetPair(tempCodeAssist);
-                    XException exception = new XException(tuple.Item1, tuple.Item2, ExceptionLogLevel.Warning, ExceptionLevel.Level5);
+                    XException exception = new XException(tuple.Item1, tuple.Item2, ExceptionLogLevel.MustRecord, ExceptionLevel.NeedExitAndCannotBeCancelled);
                     exception.AddParam(pressureStr + gasController.PressureUnitName);
                     list.Add(exception);
                 }

@@ -41,7 +41,7 @@ namespace IXVOTRA.BLL.Controller.Gas
         /// Shared by every instance; mode comparison below goes by Mode, not by reference.
         /// </summary>
         private static readonly GasLiquidSeparatorRunningMode _CPSConnectedRunningMode = new GasLiquidSeparatorRunningMode();
-        private static readonly ManualRunningMode _CPSNonconnectedRunningMode = new ManualRunningMode(Obdalio.Core.Switch.SwitchStatus.Off);
+        private static readonly ManualRunningMode _CPSNonconnectedRunningMode = new ManualRunningMode(Obdalio.Core.Switch.SwitchStatus.Opened);
 
         public GasController Controller { get; private set; }
 

@@ -866,7 +866,7 @@ namespace IXVOTRA.Remote.Instruction.SELRENO
 
         private CommandResponse QueryIsABS(CommandRequest request)
         {
-            var result = ControllerAPI.GetLiveData().PType == Obdalio.Core.PressureType.ABSOLUTE ? "1" : "0";
+            var result = ControllerAPI.GetLiveData().PType == Obdalio.Core.PressureType.Absolute ? "1" : "0";
             return new CommandResponse(result);
         }
 
@@ -880,9 +880,9 @@ namespace IXVOTRA.Remote.Instruction.SELRENO
                 // An unrecognised word keeps the current pressure type, and that type is still
                 // written back.
                 if (request.ParameterInfo.Params[0].Equals("abs", StringComparison.CurrentCultureIgnoreCase))
-                    pressureType = Obdalio.Core.PressureType.ABSOLUTE;
+                    pressureType = Obdalio.Core.PressureType.Absolute;
                 else if (request.ParameterInfo.Params[0].Equals("GAUGE", StringComparison.CurrentCultureIgnoreCase))
-                    pressureType = Obdalio.Core.PressureType.GAUGE;
+                    pressureType = Obdalio.Core.PressureType.Gauge;
 
                 success = ControllerAPI.SetPressureType(pressureType);
             }
@@ -894,8 +894,8 @@ namespace IXVOTRA.Remote.Instruction.SELRENO
         {
             var type = ControllerAPI.GetLiveData().PType;
             var type2 = "Unkown";
-            if (type == Obdalio.Core.PressureType.GAUGE) type2 = "GAUGE";
-            else if (type == Obdalio.Core.PressureType.ABSOLUTE) type2 = "ABSOLUTE";
+            if (type == Obdalio.Core.PressureType.Gauge) type2 = "GAUGE";
+            else if (type == Obdalio.Core.PressureType.Absolute) type2 = "ABSOLUTE";
             return new CommandResponse(type2);
         }
 
@@ -930,14 +930,14 @@ namespace IXVOTRA.Remote.Instruction.SELRENO
                 // The date is joined without zero padding, so year Y, month 3, day 7 becomes
                 // "Y-3-7".
                 var dtStr = $"{dt.Year}-{dt.Month}-{dt.Day}";
-                result = IXVOTRA.NngClient.API.Module.ModuleAPI.CalSubmitWithDate((int)IXVOTRA.NngClient.API.ControllerAPI.GetLiveData().ControllerPMType, Obdalio.Core.CalibrationRole.SingleCalibrator, dtStr, false);
+                result = IXVOTRA.NngClient.API.Module.ModuleAPI.CalSubmitWithDate((int)IXVOTRA.NngClient.API.ControllerAPI.GetLiveData().ControllerPMType, Obdalio.Core.CalibrationRole.User, dtStr, false);
             }
             return result ? CommandResponse.Success : new CommandResponse(ExecutionError.E200);
         }
 
         private CommandResponse QueryCalibrationDate(CommandRequest request)
         {
-            var data = IXVOTRA.NngClient.API.Module.ModuleAPI.ReadCalPointList((int)IXVOTRA.NngClient.API.ControllerAPI.GetLiveData().ControllerPMType, Obdalio.Core.CalibrationRole.SingleCalibrator, false);
+            var data = IXVOTRA.NngClient.API.Module.ModuleAPI.ReadCalPointList((int)IXVOTRA.NngClient.API.ControllerAPI.GetLiveData().ControllerPMType, Obdalio.Core.CalibrationRole.User, false);
             return new CommandResponse(data?.CalDate);
         }
 

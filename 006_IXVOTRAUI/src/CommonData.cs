@@ -43,7 +43,7 @@ namespace IXVOTRA.UI
                         break;
                     case PressureType.Vacuum:
                         break;
-                    case PressureType.Sealed:
+                    case PressureType.SealedGauge:
                         break;
                 }
                 controlSetupInfo.EnableSetPType = info.EnableSetPType;

@@ -102,12 +102,12 @@ namespace IXVOTRA.DataCenter
             string recordTypePath = string.Empty;
             switch (type)
             {
-                case CalibrationRecordType.CalibrationModule:
+                case CalibrationRecordType.Module:
                     {
                         recordTypePath = ConfigDefine.DataDirectory_CalibrationRecordModule;
                         break;
                     }
-                case CalibrationRecordType.CalibrationPressureSource:
+                case CalibrationRecordType.PressureSource:
                     {
                         recordTypePath = ConfigDefine.DataDirectory_CalibrationRecordPressureSource;
                         break;

@@ -16,7 +16,7 @@ using Obdalio.Core.Switch;
 using System.Reflection;
 using IXVOTRA.ConfigCenter.Config.Controller;
 using IXVOTRA.ConfigCenter.Config.Electrical;
-using static Obdalio.Business.ProcessFunctions;
+using Obdalio.Business.ProcessFunctions;
 
 namespace IXVOTRA.ConfigCenter
 {
@@ -377,7 +377,7 @@ namespace IXVOTRA.ConfigCenter
             T config = RemoteConfigFactory.GetInstance(protocol) as T;
             Type type = config.GetType();
             PropertyInfo[] props = type.GetProperties();
-            ConfigFileName fileName = Enum.Parse<ConfigFileName>(protocol.ToString());
+            ConfigFileName fileName = Enum.Parse<ConfigFileName>(config.ProtocolType);
             foreach (var prop in props)
             {
                 string key = string.Format("{1}_{0}", prop.Name, type.Name);
@@ -1570,11 +1570,7 @@ namespace IXVOTRA.ConfigCenter
         private static void SetSetting(ModuleConfigParam param, string keyName, string value, bool isDefault = false, bool saveFlag = false)
         {
             Lazy<string> filePath = GetModuleFilePath(param, isDefault);
-            // The fourth argument here is saveFlag, but this overload takes filePath then
-            // isDefault, so saveFlag lands in isDefault and the real saveFlag stays false; the
-            // write therefore goes to the custom table only when saveFlag is false, while filePath
-            // was still built from the isDefault argument.
-            SetSetting(param.GetFileName(), keyName, value, filePath, saveFlag);
+            SetSetting(param.GetFileName(), keyName, value, filePath, isDefault, saveFlag);
         }
 
         private static Lazy<string> GetModuleFilePath(ModuleConfigParam param, bool isDefault = false)

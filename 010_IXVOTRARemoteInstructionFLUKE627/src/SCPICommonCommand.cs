@@ -164,7 +164,7 @@ namespace IXVOTRA.Remote.Instruction.FLUKE6270
                 {
                     index = 7;
                 }
-                success = IXVOTRA.NngClient.API.Module.ModuleAPI.Restore(index, CalibrationRole.Measure);
+                success = IXVOTRA.NngClient.API.Module.ModuleAPI.Restore(index, CalibrationRole.User);
             }
             return success ? CommandResponse.Success : new CommandResponse(ExecutionError.SettingsConflict);
         }
@@ -218,7 +218,7 @@ namespace IXVOTRA.Remote.Instruction.FLUKE6270
             var moduleInfo = IXVOTRA.NngClient.API.Module.ModuleAPI.GetModuleInfoByIndex(index);
             // Only the upper end of pointIndex is checked. A VALue header of 0 would give -1.
             int pointIndex = request.HeaderInfo["VALue"] - 1;
-            var pointList = IXVOTRA.NngClient.API.Module.ModuleAPI.ReadCalPointList(index, CalibrationRole.Measure, moduleInfo.IsMultirange);
+            var pointList = IXVOTRA.NngClient.API.Module.ModuleAPI.ReadCalPointList(index, CalibrationRole.User, moduleInfo.IsMultirange);
             if (pointList != null && pointIndex < pointList.PointList.Count)
             {
                 return new CommandResponse(pointList.PointList[pointIndex].RefValue);
@@ -237,9 +237,9 @@ namespace IXVOTRA.Remote.Instruction.FLUKE6270
             int pointIndex = request.HeaderInfo["VALue"] - 1;
             bool success = false;
             var moduleInfo = IXVOTRA.NngClient.API.Module.ModuleAPI.GetModuleInfoByIndex(index);
-            var calState = IXVOTRA.NngClient.API.Module.ModuleAPI.GetCalState(index, CalibrationRole.Measure, false);
-            var modulePointList = IXVOTRA.NngClient.API.Module.ModuleAPI.ReadModuleCalPointList(index, CalibrationRole.Measure);
-            var pointList = IXVOTRA.NngClient.API.Module.ModuleAPI.ReadCalPointList(index, CalibrationRole.Measure, moduleInfo.IsMultirange);
+            var calState = IXVOTRA.NngClient.API.Module.ModuleAPI.GetCalState(index, CalibrationRole.User, false);
+            var modulePointList = IXVOTRA.NngClient.API.Module.ModuleAPI.ReadModuleCalPointList(index, CalibrationRole.User);
+            var pointList = IXVOTRA.NngClient.API.Module.ModuleAPI.ReadCalPointList(index, CalibrationRole.User, moduleInfo.IsMultirange);
             // The point must be below the count in the calibration state. The module's own reading
             // at that index becomes CalValue, and the raw parameter text is sent as RefValue.
             if (pointList != null && 
@@ -249,7 +249,7 @@ namespace IXVOTRA.Remote.Instruction.FLUKE6270
                 request.ParameterInfo.Params.Length > 0 && float.TryParse(request.ParameterInfo.Params[0], out var value))
             {
                 if (pointIndex == 0)
-                    IXVOTRA.NngClient.API.Module.ModuleAPI.CalStart(index, CalibrationRole.Measure, false, moduleInfo.IsMultirange, 0.05, 15);
+                    IXVOTRA.NngClient.API.Module.ModuleAPI.CalStart(index, CalibrationRole.User, false, moduleInfo.IsMultirange, 0.05, 15);
 
                 var writePoint = new IXVOTRA.NngComm.BusinessModel.Module.NngWritePoint()
                 {
@@ -257,7 +257,7 @@ namespace IXVOTRA.Remote.Instruction.FLUKE6270
                     RefValue = request.ParameterInfo.Params[0],
                     PointsCount = calState.CalPointCount,
                     PointIndex = pointIndex + 1,
-                    Role = CalibrationRole.Measure,
+                    Role = CalibrationRole.User,
                     ModuleIndex = index
                 };
 
@@ -273,7 +273,7 @@ namespace IXVOTRA.Remote.Instruction.FLUKE6270
         {
             int index = request.HeaderInfo["PRESsure"] + 1;
             var moduleInfo = IXVOTRA.NngClient.API.Module.ModuleAPI.GetModuleInfoByIndex(index);
-            return IXVOTRA.NngClient.API.Module.ModuleAPI.CalSubmitWithDate(index, CalibrationRole.Measure,
+            return IXVOTRA.NngClient.API.Module.ModuleAPI.CalSubmitWithDate(index, CalibrationRole.User,
                 DateTime.Now.ToString("yyyy-MM-dd"), moduleInfo.IsMultirange) ? CommandResponse.Success : new CommandResponse(ExecutionError.SettingsConflict);
         }
 
@@ -288,7 +288,7 @@ namespace IXVOTRA.Remote.Instruction.FLUKE6270
             var value = string.Empty;
             if(moduleInfo != null)
             {
-                var pointList = IXVOTRA.NngClient.API.Module.ModuleAPI.ReadCalPointList(index, CalibrationRole.Measure, moduleInfo.IsMultirange);
+                var pointList = IXVOTRA.NngClient.API.Module.ModuleAPI.ReadCalPointList(index, CalibrationRole.User, moduleInfo.IsMultirange);
                 if (pointList != null && pointList.PointList.Count > 0)
                 {
                     value = pointList.CalDate;
@@ -304,7 +304,7 @@ namespace IXVOTRA.Remote.Instruction.FLUKE6270
             int index = request.HeaderInfo["PRESsure"] + 1;
             var moduleInfo = IXVOTRA.NngClient.API.Module.ModuleAPI.GetModuleInfoByIndex(index);
             int pointIndex = request.HeaderInfo["VALue"] - 1;
-            var pointList = IXVOTRA.NngClient.API.Module.ModuleAPI.ReadCalPointList(index, CalibrationRole.Measure, moduleInfo.IsMultirange);
+            var pointList = IXVOTRA.NngClient.API.Module.ModuleAPI.ReadCalPointList(index, CalibrationRole.User, moduleInfo.IsMultirange);
             if (pointList != null && pointIndex < pointList.PointList.Count)
             {
                 return new CommandResponse(pointList.PointList[pointIndex].CalValue);
@@ -319,7 +319,7 @@ namespace IXVOTRA.Remote.Instruction.FLUKE6270
         {
             int index = request.HeaderInfo["PRESsure"] + 1;
             var moduleInfo = IXVOTRA.NngClient.API.Module.ModuleAPI.GetModuleInfoByIndex(index);
-            var calState = IXVOTRA.NngClient.API.Module.ModuleAPI.GetCalState(index, CalibrationRole.Measure, moduleInfo.IsMultirange);
+            var calState = IXVOTRA.NngClient.API.Module.ModuleAPI.GetCalState(index, CalibrationRole.User, moduleInfo.IsMultirange);
             if (calState != null)
             {
                 return new CommandResponse(calState.CalPointCount.ToString());

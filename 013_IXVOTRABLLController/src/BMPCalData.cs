@@ -27,7 +27,7 @@ namespace IXVOTRA.BLL.Controller
 
         private DateTime _date = DateTime.Now;
         public DateTime Date { get { return _date; } }
-        private CalibrationRole _role = CalibrationRole.Top;
+        private CalibrationRole _role = CalibrationRole.User;
         public CalibrationRole Role { get { return _role; } }
 
         /// <summary>

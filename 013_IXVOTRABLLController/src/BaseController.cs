@@ -263,7 +263,7 @@ namespace IXVOTRA.BLL.Controller
                 // A gauge-only unit shown in absolute mode gets a ".a" suffix so the reading is
                 // not mistaken for gauge pressure.
                 if (ControlOption.PressureType == PressureType.Absolute &&
-                    PressureUnit.PUnitType == PressureUnitType.GaugeOnly)
+                    PressureUnit.PUnitType == PressureUnitType.Gauge)
                 {
                     return ($"{PressureUnit.Name}.a");
                 }
@@ -282,7 +282,7 @@ namespace IXVOTRA.BLL.Controller
             get
             {
                 if (ControlOption.PressureType == PressureType.Absolute &&
-                    PressureUnit.PUnitType == PressureUnitType.GaugeOnly)
+                    PressureUnit.PUnitType == PressureUnitType.Gauge)
                 {
                     return $"{PressureUnit.CommunicationName}.a";
                 }

@@ -44,7 +44,7 @@ namespace IXVOTRA.BLL.Controller
 
                 double temperature_C = TemperatureUnit.ConvertToCelsius(heightCfg.TemperatureValue, temperatureUnit);
 
-                bool pTypeIsAbsolute = pType == PressureType.ABSOLUTE;
+                bool pTypeIsAbsolute = pType == PressureType.Absolute;
                 // The last argument is true for every type other than ABSOLUTE, so those types are
                 // corrected relative to atmosphere_kPa_Abs.
                 correctValue_kPa = HeightCorrection.CalculateReverseHeightCorrection(isLiquid, pType,
@@ -96,7 +96,7 @@ namespace IXVOTRA.BLL.Controller
 
                 double temperature_C = TemperatureUnit.ConvertToCelsius(heightCfg.TemperatureValue, temperatureUnit);
 
-                bool pTypeIsAbsolute = pType == PressureType.ABSOLUTE;
+                bool pTypeIsAbsolute = pType == PressureType.Absolute;
 
                 correctValue_kPa = HeightCorrection.CalculateHeightCorrection(isLiquid, pType,
                    correctValue_kPa, heightCfg.GetDensity_SI(), heightCfg.GetGravity_SI(),
@@ -116,7 +116,7 @@ namespace IXVOTRA.BLL.Controller
             // English, and the whole range lies on one side of zero kPa. For example, Lrv 1 and
             // Urv 5 give a positive lower bound and pass, while a range from -5 to 5 does not.
             if (ctrlOption.SetpointLimits.Enabled &&
-                ctrlOption.PressureType != PressureType.ABSOLUTE &&
+                ctrlOption.PressureType != PressureType.Absolute &&
                 setpointRangeInfo.PUnit.PUnitType == PressureUnitType.ENGLISH &&
                 (PressureUnit.ConverttoKPa(setpointRangeInfo.Lrv, setpointRangeInfo.PUnit) > 0 ||
                 PressureUnit.ConverttoKPa(setpointRangeInfo.Urv, setpointRangeInfo.PUnit) < 0))
@@ -136,7 +136,7 @@ namespace IXVOTRA.BLL.Controller
         /// <summary>
         /// Default for new and deserialized options.
         /// </summary>
-        private PressureType _PressureType = PressureType.GAUGE;
+        private PressureType _PressureType = PressureType.Gauge;
 
         public PressureType PressureType
         {
@@ -148,7 +148,7 @@ namespace IXVOTRA.BLL.Controller
             {
                 // UNKNOWN is never stored. It is mapped to GAUGE, so readers always see a concrete
                 // type.
-                _PressureType = value == PressureType.UNKNOWN ? PressureType.GAUGE : value;
+                _PressureType = value == PressureType.Unknown ? PressureType.Gauge : value;
             }
         }
 
@@ -498,7 +498,7 @@ namespace IXVOTRA.BLL.Controller
         #region 静态字段/属性
 
         /// <summary> 空设定点极限 </summary>
-        public static readonly SetpointLimits Empty = new SetpointLimits(false, double.NegativeInfinity, double.PositiveInfinity, PressureType.GAUGE, SetpointLimitsOption.Empty);
+        public static readonly SetpointLimits Empty = new SetpointLimits(false, double.NegativeInfinity, double.PositiveInfinity, PressureType.Gauge, SetpointLimitsOption.Empty);
         #endregion
 
         #region 公共字段/属性
@@ -581,12 +581,12 @@ namespace IXVOTRA.BLL.Controller
             // Supply ability arrives in absolute kPa and is stored as gauge, and the alarm bounds
             // are left unbounded. Example: 20 to 700 kPa absolute becomes -80 to 600 kPa gauge,
             // and the limits start equal to that range.
-            Option = new SetpointLimitsOption(PressureType.ABSOLUTE, pressureSupplyAbility_lower_kPa_abs, pressureSupplyAbility_upper_kPa_abs, double.NegativeInfinity, double.PositiveInfinity);
+            Option = new SetpointLimitsOption(PressureType.Absolute, pressureSupplyAbility_lower_kPa_abs, pressureSupplyAbility_upper_kPa_abs, double.NegativeInfinity, double.PositiveInfinity);
 
             Enabled = enable;
 
-            SetLowerValue(Option.GetLowerLimitValue(PressureType.GAUGE), PressureType.GAUGE);
-            SetUpperValue(Option.GetUpperLimitValue(PressureType.GAUGE), PressureType.GAUGE);
+            SetLowerValue(Option.GetLowerLimitValue(PressureType.Gauge), PressureType.Gauge);
+            SetUpperValue(Option.GetUpperLimitValue(PressureType.Gauge), PressureType.Gauge);
         }
 
         public SetpointLimits() { }
@@ -602,7 +602,7 @@ namespace IXVOTRA.BLL.Controller
         /// </summary>
         public static double ConvertValue_G_To_PType(double value_G, PressureType pType)
         {
-            if (pType == PressureType.ABSOLUTE)
+            if (pType == PressureType.Absolute)
             {
                 double value_p = value_G + 100;
                 return value_p < 0 ? 0 : value_p;
@@ -619,7 +619,7 @@ namespace IXVOTRA.BLL.Controller
         /// </summary>
         public static double ConvertValue_PType_To_G(double value_pType, PressureType pType)
         {
-            if (pType == PressureType.ABSOLUTE)
+            if (pType == PressureType.Absolute)
             {
                 return value_pType - 100;
             }
@@ -683,7 +683,7 @@ namespace IXVOTRA.BLL.Controller
 
             // Only ABSOLUTE reads the absolute alarm views. Every other type reads the gauge alarm
             // values.
-            if (targetPType == PressureType.ABSOLUTE)
+            if (targetPType == PressureType.Absolute)
             {
                 alarmLowLimit = Math.Round(PressureUnit.ConvertFromKPa(Option.AlarmLowerAbs_kPa, targetUnit), decimals);
                 alarmUpLimit = Math.Round(PressureUnit.ConvertFromKPa(Option.AlarmUpperAbs_kPa, targetUnit), decimals);

@@ -11,7 +11,7 @@ namespace IXVOTRA.BLL.Controller
         #region 静态字段/属性
 
         /// <summary> 空设定点极限 </summary>
-        public static readonly SetpointLimitsOption Empty = new SetpointLimitsOption(PressureType.GAUGE, double.NegativeInfinity, double.PositiveInfinity, double.NegativeInfinity, double.PositiveInfinity);
+        public static readonly SetpointLimitsOption Empty = new SetpointLimitsOption(PressureType.Gauge, double.NegativeInfinity, double.PositiveInfinity, double.NegativeInfinity, double.PositiveInfinity);
         #endregion
 
         #region 公共字段/属性
@@ -124,7 +124,7 @@ namespace IXVOTRA.BLL.Controller
         #region 公共
         public SetpointLimitsOption(PressureType pType, double lowerLimit_kPa, double upperLimit_kPa, double alarmLower_kPa, double alarmUpper_kPa)
         {
-            if (pType == PressureType.ABSOLUTE)
+            if (pType == PressureType.Absolute)
             {
                 // Absolute inputs go through the absolute setters, which subtract 100. Example: a
                 // lower limit of 20 kPa absolute is stored as -80 gauge.

@@ -96,16 +96,16 @@ namespace IXVOTRA.BLL.ExtInterface
         {
             // Every built-in output starts in manual mode with its active state off, so
             // constructing the service writes each pin off immediately.
-            DOInterface drv1 = new LocalDOInterface(3, IO_NAME_DRV1, new ManualRunningMode(SwitchStatus.Off));
+            DOInterface drv1 = new LocalDOInterface(3, IO_NAME_DRV1, new ManualRunningMode(SwitchStatus.Opened));
             _DOs[drv1.Name] = drv1;
-            DOInterface drv2 = new LocalDOInterface(4, IO_NAME_DRV2, new ManualRunningMode(SwitchStatus.Off));
+            DOInterface drv2 = new LocalDOInterface(4, IO_NAME_DRV2, new ManualRunningMode(SwitchStatus.Opened));
             _DOs[drv2.Name] = drv2;
 
-            DOInterface do1 = new LocalDOInterface(0, IO_NAME_DO1, new ManualRunningMode(SwitchStatus.Off));
+            DOInterface do1 = new LocalDOInterface(0, IO_NAME_DO1, new ManualRunningMode(SwitchStatus.Opened));
             _DOs[do1.Name] = do1;
-            DOInterface do2 = new LocalDOInterface(1, IO_NAME_DO2, new ManualRunningMode(SwitchStatus.Off));
+            DOInterface do2 = new LocalDOInterface(1, IO_NAME_DO2, new ManualRunningMode(SwitchStatus.Opened));
             _DOs[do2.Name] = do2;
-            DOInterface do3 = new LocalDOInterface(2, IO_NAME_DO3, new ManualRunningMode(SwitchStatus.Off));
+            DOInterface do3 = new LocalDOInterface(2, IO_NAME_DO3, new ManualRunningMode(SwitchStatus.Opened));
             _DOs[do3.Name] = do3;
 
             // The switch input has no physical pin and reads the board's switch status, reporting
@@ -131,7 +131,7 @@ namespace IXVOTRA.BLL.ExtInterface
         {
             if(_Controller != null)
             {
-                return (_Controller.Board.SwitchStatus == SwitchStatus.On) ;
+                return (_Controller.Board.SwitchStatus == SwitchStatus.Closed) ;
             }
             return false;
         }

@@ -149,7 +149,7 @@ namespace IXVOTRA.Updater
                     if (readableBytes > 0)
                     {
                         byte[] tempBytes = new byte[readableBytes];
-                        _Dispatcher.Client.Receive(tempBytes, tempBytes.Length);
+                        _Dispatcher.Client.Receive(tempBytes, 0, tempBytes.Length);
                         rawStreamBytes.AddRange(tempBytes);
 
                         int newIndex;

@@ -12,7 +12,8 @@ using IXVOTRA.Platform;
 using System.Threading.Tasks;
 
 using Obdalio.Log;
-using Obdalio.Log.Layouts;
+using NLog;
+using NLog.Layouts;
 using Obdalio.OS;
 using Obdalio.OS.Native;
 using Obdalio.Core;

@@ -6,13 +6,12 @@ using System.Management;
 using System.Runtime.InteropServices;
 using System.Security.Cryptography;
 using System.ServiceProcess;
-using System.Text;
 using Obdalio.Core;
 using Unit = Obdalio.Core.PressureUnit;
 
 namespace IXVOTRA.Common
 {
-    public class CommonMethod
+    public static class CommonMethod
     {
         [DllImport("kernel32.dll", SetLastError = true)]
         public static extern bool FlushFileBuffers(IntPtr handel);
@@ -121,7 +120,7 @@ namespace IXVOTRA.Common
         /// <typeparam name="T"></typeparam>
         /// <param name="arg"></param>
         /// <returns></returns>
-        public static byte[] ProtobufSerialize<T>(T arg)
+        public static byte[] ProtobufSerialize<T>(this T arg)
         {
             using (MemoryStream stream = new MemoryStream())
             {

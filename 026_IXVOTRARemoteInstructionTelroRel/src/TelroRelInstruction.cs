@@ -1,5 +1,6 @@
 using IXVOTRA.Common;
 using Obdalio.Comm.Server;
+using NLog;
 using Obdalio.Log;
 using Obdalio.Protocols.Scpi;
 using Obdalio.Protocols.Scpi.Command;

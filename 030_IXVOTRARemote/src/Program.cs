@@ -2,6 +2,7 @@ using IXVOTRA.Common;
 using IXVOTRA.DataCenter;
 using IXVOTRA.Platform;
 using System.Text;
+using NLog;
 using Obdalio.Log;
 using Obdalio.OS;
 

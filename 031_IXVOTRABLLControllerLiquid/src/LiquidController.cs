@@ -242,9 +242,9 @@ namespace IXVOTRA.BLL.Controller.Liquid
                 {
                     pressureTypeChanged = true;
                     double atmPV_kPa = this.Board.GetAtmosphere_kPa_Abs();
-                    if (option.PressureType == PressureType.POSITIVE_GAUGE)
+                    if (option.PressureType == PressureType.Absolute)
                     {
-                        // Switching to positive gauge adds atmosphere, e.g. 50 kPa plus 101.3 kPa
+                        // Switching to absolute adds atmosphere, e.g. 50 kPa plus 101.3 kPa
                         // gives 151.3 kPa.
                         theNewTargetPressure = this.TargetPressure + atmPV_kPa.ConvertFromKPa(this.PressureUnit);
                     }
@@ -318,7 +318,7 @@ namespace IXVOTRA.BLL.Controller.Liquid
                 // piston reset run below.
                 if (ExtendInterfaceService.Instance?.DRV1?.RunningMode?.Mode == ExtendInterfaceRunningMode.DOUT)
                 {
-                    ManualRunningMode rm = new ManualRunningMode(Obdalio.Core.Switch.SwitchStatus.OFF);
+                    ManualRunningMode rm = new ManualRunningMode(Obdalio.Core.Switch.SwitchStatus.Opened);
                     ExtendInterfaceService.Instance.SetDORunningMode("DRV1", rm);
                     ExtendInterfaceService.Instance?.DRV1?.SetStatus(false);
                     forceSwitchOff = true;

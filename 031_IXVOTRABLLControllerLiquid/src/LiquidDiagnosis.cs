@@ -221,7 +221,7 @@ namespace IXVOTRA.BLL.Controller.Liquid
                         string bpc = module.Channel.SelectedFunctionalItem.VarMgr.Ref.PV.ValueText;
                         // Absolute readings with a constant unit get an ".a" suffix to mark them
                         // as absolute; other units show their plain name.
-                        string unitStr = module.Channel.PType == Obdalio.Core.PressureType.Absolute && module.Channel.PUnit.PUnitType == PressureUnitType.Const ? $"{(module.Channel.PUnit as Unit).Name}.a" : (module.Channel.PUnit as Unit).Name;
+                        string unitStr = module.Channel.PType == Obdalio.Core.PressureType.Absolute && module.Channel.PUnit.PUnitType == PressureUnitType.Gauge ? $"{(module.Channel.PUnit as Unit).Name}.a" : (module.Channel.PUnit as Unit).Name;
                         exception.AddParam(bpc + unitStr);
                     }
                     exceptions.Add(exception);
@@ -233,14 +233,14 @@ namespace IXVOTRA.BLL.Controller.Liquid
 
                     var pmh = liquidController.LiquidBoard.IPMH;
                     var pv = pmh.Channel.VarMgr.Ref.PV.ValueText;
-                    string pmhUnitStr = pmh.Channel.PType == Obdalio.Core.PressureType.Absolute && pmh.Channel.PUnit.PUnitType == PressureUnitType.Const ? $"{(pmh.Channel.PUnit as Unit).Name}.a" : (pmh.Channel.PUnit as Unit).Name;
+                    string pmhUnitStr = pmh.Channel.PType == Obdalio.Core.PressureType.Absolute && pmh.Channel.PUnit.PUnitType == PressureUnitType.Gauge ? $"{(pmh.Channel.PUnit as Unit).Name}.a" : (pmh.Channel.PUnit as Unit).Name;
                     exception.AddParam(pv + pmhUnitStr);
 
                     if (liquidController.LiquidBoard.IsExternalModuleOnline)
                     {
                         var module = liquidController.LiquidBoard.ExternalModules[0];
                         string bpc = module.Channel.SelectedFunctionalItem.VarMgr.Ref.PV.ValueText;
-                        string unitStr = module.Channel.PType == Obdalio.Core.PressureType.Absolute && module.Channel.PUnit.PUnitType == PressureUnitType.Const ? $"{(module.Channel.PUnit as Unit).Name}.a" : (module.Channel.PUnit as Unit).Name;
+                        string unitStr = module.Channel.PType == Obdalio.Core.PressureType.Absolute && module.Channel.PUnit.PUnitType == PressureUnitType.Gauge ? $"{(module.Channel.PUnit as Unit).Name}.a" : (module.Channel.PUnit as Unit).Name;
                         exception.AddParam(bpc + unitStr);
                     }
                     // A lost external line forces the system idle and vents, instead of only

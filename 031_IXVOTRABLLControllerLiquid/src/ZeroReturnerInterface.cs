@@ -36,7 +36,7 @@ namespace IXVOTRA.BLL.Controller.Liquid
         /// or cannot be detected.
         /// </summary>
         private static readonly ManualRunningMode _CPSNonconnectedRunningMode
-            = new ManualRunningMode(SwitchStatus.OFF);
+            = new ManualRunningMode(SwitchStatus.Opened);
 
         #endregion
 

@@ -124,7 +124,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
             float vSupply_kPa = gasBoard.Livedata.VSupply_kPa;
             // In gauge mode the absolute values are turned into gauge by subtracting the
             // barometric reading; for example target 300 kPa with BPM 101.3 gives 198.7 kPa G.
-            if (execParams.PType == PressureType.G)
+            if (execParams.PType == PressureType.Gauge)
             {
                 execParams.Target_kPa_G = (float)(execParams.Target_kPa - execParams.BPMPressure_kPa_Abs);
                 execParams.Pressure_kPa_G = (float)(execParams.Pressure_kPa - execParams.BPMPressure_kPa_Abs);
@@ -470,7 +470,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
                 double toleranceOfTarget = this.Option.ZeroTargetToleranceOfFS_Vent * execParams.RangeSpan_kPa + 0.5;
                 // Tolerance around zero is a fraction of span plus 0.5 kPa, at least 2 kPa in
                 // gauge mode; for example 0.001 × 1000 + 0.5 = 1.5, raised to 2.
-                if (execParams.PType == PressureType.G && toleranceOfTarget < 2)
+                if (execParams.PType == PressureType.Gauge && toleranceOfTarget < 2)
                 {
                     toleranceOfTarget = 2;  // min value for toleranceOfTarget
                 }

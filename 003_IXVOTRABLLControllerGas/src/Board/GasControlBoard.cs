@@ -7,7 +7,7 @@ using IXVOTRA.Common.OperationDataModel;
 using IXVOTRA.Common.OperationDataModel.Gas;
 using IXVOTRA.ConfigCenter;
 using IXVOTRA.ConfigCenter.Config;
-using IXVOTRA.OperatingData.OperationDataManager;
+using static IXVOTRA.OperatingData.OperationDataManager;
 using IXVOTRA.Platform;
 using Obdalio.Business;
 using Obdalio.Business.Pressure;

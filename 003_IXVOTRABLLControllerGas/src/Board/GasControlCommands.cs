@@ -594,7 +594,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
             // rather than zero.
             lrv_kPa = float.MinValue;
             urv_kPa = float.MaxValue;
-            pType = PressureType.A;
+            pType = PressureType.Absolute;
             iCppiTelegram retTelegram = this.Dispatcher.Execute(new iCppiTelegram(this.Address, (ushort)CppiCommand.GetAutoTunPressureRange)) as iCppiTelegram;
             // Needs two 4-byte floats plus one type byte, 9 in all; unlike the null-conditional
             // checks elsewhere, this dereferences Block directly.
@@ -617,7 +617,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
         {
             // First byte is the role (1 for CalibrationAfter, else 0); the second byte is
             // inverted, 0 to start and 1 to stop.
-            byte[] data = new byte[] { (byte)(role == CalibrationRole.CalibrationAfter ? 0x01 : 0x00), (byte)(isStart ? 0x00 : 0x01) };
+            byte[] data = new byte[] { (byte)(role == CalibrationRole.User ? 0x01 : 0x00), (byte)(isStart ? 0x00 : 0x01) };
             iCppiTelegram retTelegram = this.Dispatcher.Execute(new iCppiTelegram(this.Address, (ushort)CppiCommand.SetToAutoTune, data)) as iCppiTelegram;
             bool ok = iCppiTelegram.IsStatusOk(retTelegram);
             GasControlBoard.Instance.AddOperationDataCommand((ushort)CppiCommand.SetToAutoTune, $"{role},{isStart}", ok);
@@ -630,7 +630,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
             List<byte> bytes = new List<byte>();
             // Payload is 8 bytes: role byte, big-endian 16-bit year, then month, day, hour, minute
             // and second as single bytes; the DateTime kind and sub-second part are not sent.
-            bytes.Add((byte)(role == CalibrationRole.CalibrationAfter ? 0x01 : 0x00));
+            bytes.Add((byte)(role == CalibrationRole.User ? 0x01 : 0x00));
             bytes.AddRange(XBitConverter.GetBytes((ushort)dt.Year, false));
             bytes.Add((byte)dt.Month);
             bytes.Add((byte)dt.Day);
@@ -645,7 +645,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
 
         public bool GetAutoTuningTime(CalibrationRole role, out System.DateTime dt)
         {
-            byte[] data = new byte[] { (byte)(role == CalibrationRole.CalibrationAfter ? 0x01 : 0x00) };
+            byte[] data = new byte[] { (byte)(role == CalibrationRole.User ? 0x01 : 0x00) };
             dt = DateTime.MinValue;
             iCppiTelegram retTelegram = this.Dispatcher.Execute(new iCppiTelegram(this.Address, (ushort)CppiCommand.GetAutoTuningTime, data)) as iCppiTelegram;
             // Reply layout matches the set command without the role byte: 2-byte year and five
@@ -685,7 +685,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
         public bool GetAutoTuneData(CalibrationRole role, byte valveType, out byte[] autoTunData)
         {
             List<byte> bytes = new List<byte>();
-            bytes.Add((byte)(role == CalibrationRole.CalibrationAfter ? 1 : 0));
+            bytes.Add((byte)(role == CalibrationRole.User ? 1 : 0));
             bytes.Add(valveType);
             // An empty array, not null, is returned on failure, so callers can check Length
             // without a null test.

@@ -14,9 +14,9 @@ namespace IXVOTRA.UI.Util
         /// </summary>
         public static string GetPTypeLanguage(PressureType pressureType)
         {
-            if (pressureType == PressureType.G)
+            if (pressureType == PressureType.Gauge)
                 return LanguageHelper.LanguageResource["LAN_Gauge"];
-            else if (pressureType == PressureType.A)
+            else if (pressureType == PressureType.Absolute)
                 return LanguageHelper.LanguageResource["LAN_Absolute"];
             else
                 return LanguageHelper.LanguageResource["LAN_Differential"];

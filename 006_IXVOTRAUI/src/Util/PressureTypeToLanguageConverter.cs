@@ -22,9 +22,9 @@ namespace IXVOTRA.UI.Util
         {
             PressureType source = (PressureType)value;
 
-            if (source == PressureType.G)
+            if (source == PressureType.Gauge)
                 return LanguageHelper.LanguageResource["LAN_Gauge"];
-            else if (source == PressureType.A)
+            else if (source == PressureType.Absolute)
                 return LanguageHelper.LanguageResource["LAN_Absolute"];
             else
                 return LanguageHelper.LanguageResource["LAN_Differential"];

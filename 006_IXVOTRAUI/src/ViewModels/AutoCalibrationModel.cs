@@ -48,7 +48,7 @@ namespace IXVOTRA.UI.ViewModels
         /// Role is a public field, not a property, so it cannot be bound and raises no
         /// notification. The default is 压力.
         /// </summary>
-        public CalibrationRole Role =  CalibrationRole.压力;
+        public CalibrationRole Role =  CalibrationRole.User;
         private List<AutoCalibrationEditPoints> _DetectedCalPMPoints = new List<AutoCalibrationEditPoints>();
         private List<SysCalibrationModuleInfo> _DetectedCalPMs = new List<SysCalibrationModuleInfo>();
         /// <summary>

@@ -132,7 +132,7 @@ public class AutoCalibrationModulesViewModel: WindowViewModelBase
     #region 构造函数
     public AutoCalibrationModulesViewModel(IXVOTRA.Common.Enum.NngCalibrationRole role) : base() {
 
-        Role = CalibrationRole.Control;
+        Role = CalibrationRole.User;
         validDetectedPMs = null;
 
         _AltitudeTip = "∆H=0";

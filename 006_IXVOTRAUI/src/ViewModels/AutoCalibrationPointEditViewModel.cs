@@ -23,7 +23,7 @@ namespace IXVOTRA.UI.ViewModels
             get => _DetectPMEditPoints;
             set => SetProperty(ref _DetectPMEditPoints, value);
         }
-        public CalibrationRole Role = CalibrationRole.MAINTAINER;
+        public CalibrationRole Role = CalibrationRole.User;
 
         private ObservableCollection<SysCalibrationModuleInfo> DetectModules;
         private AutoCalibrationModel AcalModel;

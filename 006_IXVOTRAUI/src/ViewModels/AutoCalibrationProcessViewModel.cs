@@ -25,7 +25,7 @@ namespace IXVOTRA.UI.ViewModels
     /// </summary>
     public class AutoCalibrationProcessViewModel : WindowViewModelBase
     {
-        public CalibrationRole Role = CalibrationRole.MAINTAINER;
+        public CalibrationRole Role = CalibrationRole.User;
 
         private CancellationTokenSource _CancellationToken;
         private HeightCorrection heightCorrection;
@@ -470,7 +470,7 @@ namespace IXVOTRA.UI.ViewModels
             double pressure = PressureUnit.ConverttoKPa(liveData.Value, outputPUnit);
             double temperature = TemperatureUnit.ConvertToCelsius(heightCorrection.Temperature, sysTUnit);
 
-            double correctionValue = ServiceAPI.GetHeightCorrectionValue(ControllerAPI.IsLiquidControl, liveData.PType, height, density, gravity, temperature, pressure, atmPressure, liveData.PType != PressureType.V);
+            double correctionValue = ServiceAPI.GetHeightCorrectionValue(ControllerAPI.IsLiquidControl, liveData.PType, height, density, gravity, temperature, pressure, atmPressure, liveData.PType != PressureType.Vacuum);
             CorrectionAltitudePressure = Convert.ToSingle(PressureUnit.ConvertFromKPa(correctionValue, outputPUnit));
             CorrectionAltitudePressure = double.IsNaN(CorrectionAltitudePressure) ? 0 : CorrectionAltitudePressure;
         }
@@ -493,10 +493,10 @@ namespace IXVOTRA.UI.ViewModels
                 var refModule = calibrationPMs.Modules.FirstOrDefault(o => o.PMType == BoardPMType.EXT01);
                 if(refModule != null)
                 {
-                    // For PressureType.V the bounds are shifted down by 100, e.g. Lrv 0 becomes
+                    // For PressureType.Vacuum the bounds are shifted down by 100, e.g. Lrv 0 becomes
                     // -100, while RangWithoutUnit still shows the unshifted values.
-                    double lrv = refModule.InnerPType == PressureType.V ? refModule.Lrv - 100 : refModule.Lrv;
-                    double urv = refModule.InnerPType == PressureType.V ? refModule.Urv - 100 : refModule.Urv;
+                    double lrv = refModule.InnerPType == PressureType.Vacuum ? refModule.Lrv - 100 : refModule.Lrv;
+                    double urv = refModule.InnerPType == PressureType.Vacuum ? refModule.Urv - 100 : refModule.Urv;
                     double Accur = String.IsNullOrEmpty(refModule.Accuracy) ? 0 : double.Parse(refModule.Accuracy);
                     this.StandardCalibrationModule = new SysCalibrationModuleInfo()
                     {

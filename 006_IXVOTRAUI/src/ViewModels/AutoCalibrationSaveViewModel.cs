@@ -21,7 +21,7 @@ namespace IXVOTRA.UI.ViewModels
     /// </summary>
     public class AutoCalibrationSaveViewModel : WindowViewModelBase
     {
-        public CalibrationRole Role = CalibrationRole.MAINTAINER;
+        public CalibrationRole Role = CalibrationRole.User;
 
         private ObservableCollection<AutoCalibrationSavePoints> _SavePointsInfos = new ObservableCollection<AutoCalibrationSavePoints>();
         public ObservableCollection<AutoCalibrationSavePoints> SavePointsInfos
@@ -107,7 +107,7 @@ namespace IXVOTRA.UI.ViewModels
 
             module_record.RecordType.Value = CalibrationRecordType.Calibrate;
             // Every role other than MAINTAINER is stored as a manufacturer record.
-            module_record.RecordType.IsMfr = Role == CalibrationRole.MAINTAINER ? false : true;
+            module_record.RecordType.IsMfr = Role == CalibrationRole.User ? false : true;
             module_record.CalibrationDate = date;
             module_record.ID = info.ID;
             module_record.Name = info.RangeText;

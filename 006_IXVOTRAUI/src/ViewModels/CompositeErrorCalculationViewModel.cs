@@ -175,7 +175,7 @@ namespace IXVOTRA.UI.ViewModels
                 get { return _IsAddStatus; }
                 set { SetProperty(ref _IsAddStatus, value); }
             }
-            private PressureType _PType = PressureType.Invalid;
+            private PressureType _PType = PressureType.Unknown;
             /// <summary>
             /// 压力类型
             /// </summary>

@@ -191,7 +191,7 @@ namespace IXVOTRA.UI.ViewModels
             ControllerAPI.SetMeasure();
 
             var drv1 = SystemAPI.GetExtendInterfaceDRVOption(ExtendInterfaceType.ExtPM);
-            drv1.ManualActiveState = Obdalio.Core.Switch.SwitchStatus.On;
+            drv1.ManualActiveState = Obdalio.Core.Switch.SwitchStatus.Closed;
             drv1.OutputMode = ExtendInterfaceOutputMode.MaintainOpen;
             SystemAPI.SetExtendInterfaceDRVOption(drv1);
             SystemAPI.SetExtendInterfaceDOIsOn(ExtendInterfaceType.ExtPM, false);

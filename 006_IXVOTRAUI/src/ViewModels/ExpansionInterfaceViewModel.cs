@@ -248,13 +248,13 @@ namespace IXVOTRA.UI.ViewModels
             // For an unlisted category the previous text is kept.
             switch (liveData.PressureSwitchCategory)
             {
-                case Obdalio.Core.Switch.SwitchCategory.Machinery:
+                case Obdalio.Core.Switch.SwitchCategory.MechanicalSwitch:
                     this.SwitchStatusText = LanguageHelper.LanguageResource["LAN_MechanicalSwitch"];
                     break;
-                case Obdalio.Core.Switch.SwitchCategory.NpnElectronic:
+                case Obdalio.Core.Switch.SwitchCategory.ElectronicNpn:
                     this.SwitchStatusText = LanguageHelper.LanguageResource["LAN_ElectronicSwitchNPN"];
                     break;
-                case Obdalio.Core.Switch.SwitchCategory.PnpElectronic:
+                case Obdalio.Core.Switch.SwitchCategory.ElectronicPnp:
                     this.SwitchStatusText = LanguageHelper.LanguageResource["LAN_ElectronicSwitchPNP"];
                     break;
             }

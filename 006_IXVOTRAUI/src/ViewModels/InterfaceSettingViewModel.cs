@@ -12,7 +12,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows.Input;
-using Obdalio.Core.ValueConvert;
 using static IXVOTRA.UI.ViewModels.SetSystemParameterViewModel;
 using IXVOTRA.Common.Enum;
 
@@ -298,7 +297,7 @@ namespace IXVOTRA.UI.ViewModels
                         // the device shows as Close here, and Close shows as Open. SaveSetting and
                         // RefreshNngOptionValue apply the reverse mapping, so all three places
                         // must change together or a saved level flips on every round trip.
-                        SelectActiveState = cpsNngValue.ManualActiveState == Obdalio.Core.Switch.SwitchStatus.Open ? ActiveState.Close : ActiveState.Open;
+                        SelectActiveState = cpsNngValue.ManualActiveState == Obdalio.Core.Switch.SwitchStatus.Opened ? ActiveState.Close : ActiveState.Open;
                         ActiveStateIsEnabled = false;
                     }
                     else if (cpsNngValue.OutputMode == IXVOTRA.Common.Enum.ExtendInterfaceOutputMode.CPSControlOutput)
@@ -327,25 +326,25 @@ namespace IXVOTRA.UI.ViewModels
                     {
                         ActiveStateIsEnabled = false;
                         SelectExpansionInterfaceMode = ExpansionInterfaceMode.ManualOutput;
-                        SelectActiveState = drvNngValue.ManualActiveState == Obdalio.Core.Switch.SwitchStatus.Open ? ActiveState.Close : ActiveState.Open;
+                        SelectActiveState = drvNngValue.ManualActiveState == Obdalio.Core.Switch.SwitchStatus.Opened ? ActiveState.Close : ActiveState.Open;
                     }
                     else if (drvNngValue.OutputMode == IXVOTRA.Common.Enum.ExtendInterfaceOutputMode.VacuumPumpControlOutput)
                     {
                         ActiveStateIsEnabled = false;
                         SelectExpansionInterfaceMode = ExpansionInterfaceMode.VacuumPumpControlOutput;
-                        SelectActiveState = drvNngValue.VacuumPumpActiveState == Obdalio.Core.Switch.SwitchStatus.Open ? ActiveState.Close : ActiveState.Open;
+                        SelectActiveState = drvNngValue.VacuumPumpActiveState == Obdalio.Core.Switch.SwitchStatus.Opened ? ActiveState.Close : ActiveState.Open;
                     }
                     else if (drvNngValue.OutputMode == IXVOTRA.Common.Enum.ExtendInterfaceOutputMode.RemoteControl)
                     {
                         ActiveStateIsEnabled = false;
                         SelectExpansionInterfaceMode = ExpansionInterfaceMode.RemoteControl;
-                        SelectActiveState = drvNngValue.RemoteControlActiveState == Obdalio.Core.Switch.SwitchStatus.Open ? ActiveState.Close : ActiveState.Open;
+                        SelectActiveState = drvNngValue.RemoteControlActiveState == Obdalio.Core.Switch.SwitchStatus.Opened ? ActiveState.Close : ActiveState.Open;
                     }
                     else if (drvNngValue.OutputMode == IXVOTRA.Common.Enum.ExtendInterfaceOutputMode.SupplySwitch)
                     {
                         ActiveStateIsEnabled = false;
                         SelectExpansionInterfaceMode = ExpansionInterfaceMode.SupplySwitch;
-                        SelectActiveState = drvNngValue.PositiveSupplyActiveState == Obdalio.Core.Switch.SwitchStatus.Open ? ActiveState.Close : ActiveState.Open;
+                        SelectActiveState = drvNngValue.PositiveSupplyActiveState == Obdalio.Core.Switch.SwitchStatus.Opened ? ActiveState.Close : ActiveState.Open;
                     }
                     _NngExtendInterfaceDRVOption = drvNngValue;
                     break;
@@ -361,13 +360,13 @@ namespace IXVOTRA.UI.ViewModels
                     if (doNngValue.OutputMode == IXVOTRA.Common.Enum.ExtendInterfaceOutputMode.ManualOutput)
                     {
                         SelectExpansionInterfaceMode = ExpansionInterfaceMode.ManualOutput;
-                        SelectActiveState = doNngValue.ManualActiveState == Obdalio.Core.Switch.SwitchStatus.Open ? ActiveState.Close : ActiveState.Open;
+                        SelectActiveState = doNngValue.ManualActiveState == Obdalio.Core.Switch.SwitchStatus.Opened ? ActiveState.Close : ActiveState.Open;
                         ActiveStateIsEnabled = false;
                     }
                     else if (doNngValue.OutputMode == IXVOTRA.Common.Enum.ExtendInterfaceOutputMode.StatusOutput)
                     {
                         SelectExpansionInterfaceMode = ExpansionInterfaceMode.StatusOutput;
-                        SelectActiveState = doNngValue.StatusModeActiveState == Obdalio.Core.Switch.SwitchStatus.Open ? ActiveState.Close : ActiveState.Open;
+                        SelectActiveState = doNngValue.StatusModeActiveState == Obdalio.Core.Switch.SwitchStatus.Opened ? ActiveState.Close : ActiveState.Open;
                         // Status output is the only mode in which the user may change the active
                         // level; every other mode locks it.
                         ActiveStateIsEnabled = true;
@@ -485,7 +484,7 @@ namespace IXVOTRA.UI.ViewModels
                         cpsOption.OutputMode = IXVOTRA.Common.Enum.ExtendInterfaceOutputMode.ManualOutput;
                         // Inverse of the load mapping: UI Close is sent as device Open, and UI
                         // Open as device Close.
-                        cpsOption.ManualActiveState = SelectActiveState == ActiveState.Close ? Obdalio.Core.Switch.SwitchStatus.Open : Obdalio.Core.Switch.SwitchStatus.Close;
+                        cpsOption.ManualActiveState = SelectActiveState == ActiveState.Close ? Obdalio.Core.Switch.SwitchStatus.Opened : Obdalio.Core.Switch.SwitchStatus.Closed;
                     }
                     else if (SelectExpansionInterfaceMode == ExpansionInterfaceMode.CPSControlOutput)
                         cpsOption.OutputMode = IXVOTRA.Common.Enum.ExtendInterfaceOutputMode.CPSControlOutput;
@@ -498,22 +497,22 @@ namespace IXVOTRA.UI.ViewModels
                     if (SelectExpansionInterfaceMode == ExpansionInterfaceMode.ManualOutput)
                     {
                         drvOption.OutputMode = IXVOTRA.Common.Enum.ExtendInterfaceOutputMode.ManualOutput;
-                        drvOption.ManualActiveState = SelectActiveState == ActiveState.Close ? Obdalio.Core.Switch.SwitchStatus.Open : Obdalio.Core.Switch.SwitchStatus.Close;
+                        drvOption.ManualActiveState = SelectActiveState == ActiveState.Close ? Obdalio.Core.Switch.SwitchStatus.Opened : Obdalio.Core.Switch.SwitchStatus.Closed;
                     }
                     else if (SelectExpansionInterfaceMode == ExpansionInterfaceMode.VacuumPumpControlOutput)
                     {
                         drvOption.OutputMode = IXVOTRA.Common.Enum.ExtendInterfaceOutputMode.VacuumPumpControlOutput;
-                        drvOption.VacuumPumpActiveState = SelectActiveState == ActiveState.Close ? Obdalio.Core.Switch.SwitchStatus.Open : Obdalio.Core.Switch.SwitchStatus.Close;
+                        drvOption.VacuumPumpActiveState = SelectActiveState == ActiveState.Close ? Obdalio.Core.Switch.SwitchStatus.Opened : Obdalio.Core.Switch.SwitchStatus.Closed;
                     }
                     else if (SelectExpansionInterfaceMode == ExpansionInterfaceMode.RemoteControl)
                     {
                         drvOption.OutputMode = IXVOTRA.Common.Enum.ExtendInterfaceOutputMode.RemoteControl;
-                        drvOption.RemoteControlActiveState = SelectActiveState == ActiveState.Close ? Obdalio.Core.Switch.SwitchStatus.Open : Obdalio.Core.Switch.SwitchStatus.Close;
+                        drvOption.RemoteControlActiveState = SelectActiveState == ActiveState.Close ? Obdalio.Core.Switch.SwitchStatus.Opened : Obdalio.Core.Switch.SwitchStatus.Closed;
                     }
                     else if (SelectExpansionInterfaceMode == ExpansionInterfaceMode.SupplySwitch)
                     {
                         drvOption.OutputMode = IXVOTRA.Common.Enum.ExtendInterfaceOutputMode.SupplySwitch;
-                        drvOption.PositiveSupplyActiveState = SelectActiveState == ActiveState.Close ? Obdalio.Core.Switch.SwitchStatus.Open : Obdalio.Core.Switch.SwitchStatus.Close;
+                        drvOption.PositiveSupplyActiveState = SelectActiveState == ActiveState.Close ? Obdalio.Core.Switch.SwitchStatus.Opened : Obdalio.Core.Switch.SwitchStatus.Closed;
                     }
                     flag = SystemAPI.SetExtendInterfaceDRVOption(drvOption);
                     break;
@@ -525,7 +524,7 @@ namespace IXVOTRA.UI.ViewModels
                     if (SelectExpansionInterfaceMode == ExpansionInterfaceMode.ManualOutput)
                     {
                         doOption.OutputMode = IXVOTRA.Common.Enum.ExtendInterfaceOutputMode.ManualOutput;
-                        doOption.ManualActiveState = SelectActiveState == ActiveState.Close ? Obdalio.Core.Switch.SwitchStatus.Open : Obdalio.Core.Switch.SwitchStatus.Close;
+                        doOption.ManualActiveState = SelectActiveState == ActiveState.Close ? Obdalio.Core.Switch.SwitchStatus.Opened : Obdalio.Core.Switch.SwitchStatus.Closed;
                     }
                     else if (SelectExpansionInterfaceMode == ExpansionInterfaceMode.StatusOutput)
                     {
@@ -533,7 +532,7 @@ namespace IXVOTRA.UI.ViewModels
                     }
                     // The status level and the status list are sent in every DO mode, not only in
                     // status output, so the device always receives the current checkbox rows.
-                    doOption.StatusModeActiveState = SelectActiveState == ActiveState.Close ? Obdalio.Core.Switch.SwitchStatus.Open : Obdalio.Core.Switch.SwitchStatus.Close;
+                    doOption.StatusModeActiveState = SelectActiveState == ActiveState.Close ? Obdalio.Core.Switch.SwitchStatus.Opened : Obdalio.Core.Switch.SwitchStatus.Closed;
                     doOption.StatusModeSystemStatusList.Clear();
                     foreach (var item in AdditionalStatusList)
                     {
@@ -606,7 +605,7 @@ namespace IXVOTRA.UI.ViewModels
                     else if (_SelectExpansionInterfaceMode == ExpansionInterfaceMode.ManualOutput)
                     {
                         ActiveStateIsEnabled = false;
-                        SelectActiveState = _NngExtendInterfaceCPSOption.ManualActiveState == Obdalio.Core.Switch.SwitchStatus.Open ? ActiveState.Close : ActiveState.Open;
+                        SelectActiveState = _NngExtendInterfaceCPSOption.ManualActiveState == Obdalio.Core.Switch.SwitchStatus.Opened ? ActiveState.Close : ActiveState.Open;
                     }
                     break;
                 case IXVOTRA.Common.Enum.ExtendInterfaceType.CCG1:
@@ -614,22 +613,22 @@ namespace IXVOTRA.UI.ViewModels
                     if (_SelectExpansionInterfaceMode == ExpansionInterfaceMode.RemoteControl)
                     {
                         ActiveStateIsEnabled = false;
-                        SelectActiveState = _NngExtendInterfaceDRVOption.RemoteControlActiveState == Obdalio.Core.Switch.SwitchStatus.Open ? ActiveState.Close : ActiveState.Open;
+                        SelectActiveState = _NngExtendInterfaceDRVOption.RemoteControlActiveState == Obdalio.Core.Switch.SwitchStatus.Opened ? ActiveState.Close : ActiveState.Open;
                     }
                     else if (_SelectExpansionInterfaceMode == ExpansionInterfaceMode.ManualOutput)
                     {
                         ActiveStateIsEnabled = false;
-                        SelectActiveState = _NngExtendInterfaceDRVOption.ManualActiveState == Obdalio.Core.Switch.SwitchStatus.Open ? ActiveState.Close : ActiveState.Open;
+                        SelectActiveState = _NngExtendInterfaceDRVOption.ManualActiveState == Obdalio.Core.Switch.SwitchStatus.Opened ? ActiveState.Close : ActiveState.Open;
                     }
                     else if (_SelectExpansionInterfaceMode == ExpansionInterfaceMode.VacuumPumpControlOutput)
                     {
                         ActiveStateIsEnabled = false;
-                        SelectActiveState = _NngExtendInterfaceDRVOption.VacuumPumpActiveState == Obdalio.Core.Switch.SwitchStatus.Open ? ActiveState.Close : ActiveState.Open;
+                        SelectActiveState = _NngExtendInterfaceDRVOption.VacuumPumpActiveState == Obdalio.Core.Switch.SwitchStatus.Opened ? ActiveState.Close : ActiveState.Open;
                     }
                     else if (_SelectExpansionInterfaceMode == ExpansionInterfaceMode.SupplySwitch)
                     {
                         ActiveStateIsEnabled = false;
-                        SelectActiveState = _NngExtendInterfaceDRVOption.PositiveSupplyActiveState == Obdalio.Core.Switch.SwitchStatus.Open ? ActiveState.Close : ActiveState.Open;
+                        SelectActiveState = _NngExtendInterfaceDRVOption.PositiveSupplyActiveState == Obdalio.Core.Switch.SwitchStatus.Opened ? ActiveState.Close : ActiveState.Open;
                     }
                     break;
                 case IXVOTRA.Common.Enum.ExtendInterfaceType.DO1:
@@ -640,12 +639,12 @@ namespace IXVOTRA.UI.ViewModels
                     if (_SelectExpansionInterfaceMode == ExpansionInterfaceMode.StatusOutput)
                     {
                         ActiveStateIsEnabled = true;
-                        SelectActiveState = _NngExtendInterfaceDOOption.StatusModeActiveState == Obdalio.Core.Switch.SwitchStatus.Open ? ActiveState.Close : ActiveState.Open;
+                        SelectActiveState = _NngExtendInterfaceDOOption.StatusModeActiveState == Obdalio.Core.Switch.SwitchStatus.Opened ? ActiveState.Close : ActiveState.Open;
                     }
                     else if (_SelectExpansionInterfaceMode == ExpansionInterfaceMode.ManualOutput)
                     {
                         ActiveStateIsEnabled = false;
-                        SelectActiveState = _NngExtendInterfaceDOOption.ManualActiveState == Obdalio.Core.Switch.SwitchStatus.Open ? ActiveState.Close : ActiveState.Open;
+                        SelectActiveState = _NngExtendInterfaceDOOption.ManualActiveState == Obdalio.Core.Switch.SwitchStatus.Opened ? ActiveState.Close : ActiveState.Open;
                     }
                     break;
             }
@@ -663,30 +662,30 @@ namespace IXVOTRA.UI.ViewModels
                     {
                         // Same inverted mapping as in SaveSetting: UI Close is stored as device
                         // Open.
-                        _NngExtendInterfaceCPSOption.CPSActiveState = SelectActiveState == ActiveState.Close ? Obdalio.Core.Switch.SwitchStatus.Open : Obdalio.Core.Switch.SwitchStatus.Close;
+                        _NngExtendInterfaceCPSOption.CPSActiveState = SelectActiveState == ActiveState.Close ? Obdalio.Core.Switch.SwitchStatus.Opened : Obdalio.Core.Switch.SwitchStatus.Closed;
                     }
                     else if (_SelectExpansionInterfaceMode == ExpansionInterfaceMode.ManualOutput)
                     {
-                        _NngExtendInterfaceCPSOption.ManualActiveState = SelectActiveState == ActiveState.Close ? Obdalio.Core.Switch.SwitchStatus.Open : Obdalio.Core.Switch.SwitchStatus.Close;
+                        _NngExtendInterfaceCPSOption.ManualActiveState = SelectActiveState == ActiveState.Close ? Obdalio.Core.Switch.SwitchStatus.Opened : Obdalio.Core.Switch.SwitchStatus.Closed;
                     }
                     break;
                 case IXVOTRA.Common.Enum.ExtendInterfaceType.CCG1:
                 case IXVOTRA.Common.Enum.ExtendInterfaceType.CCG2:
                     if (_SelectExpansionInterfaceMode == ExpansionInterfaceMode.RemoteControl)
                     {
-                        _NngExtendInterfaceDRVOption.RemoteControlActiveState = SelectActiveState == ActiveState.Close ? Obdalio.Core.Switch.SwitchStatus.Open : Obdalio.Core.Switch.SwitchStatus.Close;
+                        _NngExtendInterfaceDRVOption.RemoteControlActiveState = SelectActiveState == ActiveState.Close ? Obdalio.Core.Switch.SwitchStatus.Opened : Obdalio.Core.Switch.SwitchStatus.Closed;
                     }
                     else if (_SelectExpansionInterfaceMode == ExpansionInterfaceMode.ManualOutput)
                     {
-                        _NngExtendInterfaceDRVOption.ManualActiveState = SelectActiveState == ActiveState.Close ? Obdalio.Core.Switch.SwitchStatus.Open : Obdalio.Core.Switch.SwitchStatus.Close;
+                        _NngExtendInterfaceDRVOption.ManualActiveState = SelectActiveState == ActiveState.Close ? Obdalio.Core.Switch.SwitchStatus.Opened : Obdalio.Core.Switch.SwitchStatus.Closed;
                     }
                     else if (_SelectExpansionInterfaceMode == ExpansionInterfaceMode.VacuumPumpControlOutput)
                     {
-                        _NngExtendInterfaceDRVOption.VacuumPumpActiveState = SelectActiveState == ActiveState.Close ? Obdalio.Core.Switch.SwitchStatus.Open : Obdalio.Core.Switch.SwitchStatus.Close;
+                        _NngExtendInterfaceDRVOption.VacuumPumpActiveState = SelectActiveState == ActiveState.Close ? Obdalio.Core.Switch.SwitchStatus.Opened : Obdalio.Core.Switch.SwitchStatus.Closed;
                     }
                     else if (_SelectExpansionInterfaceMode == ExpansionInterfaceMode.SupplySwitch)
                     {
-                        _NngExtendInterfaceDRVOption.PositiveSupplyActiveState = SelectActiveState == ActiveState.Close ? Obdalio.Core.Switch.SwitchStatus.Open : Obdalio.Core.Switch.SwitchStatus.Close;
+                        _NngExtendInterfaceDRVOption.PositiveSupplyActiveState = SelectActiveState == ActiveState.Close ? Obdalio.Core.Switch.SwitchStatus.Opened : Obdalio.Core.Switch.SwitchStatus.Closed;
                     }
                     break;
                 case IXVOTRA.Common.Enum.ExtendInterfaceType.DO1:
@@ -694,11 +693,11 @@ namespace IXVOTRA.UI.ViewModels
                 case IXVOTRA.Common.Enum.ExtendInterfaceType.DO3:
                     if (_SelectExpansionInterfaceMode == ExpansionInterfaceMode.StatusOutput)
                     {
-                        _NngExtendInterfaceDOOption.StatusModeActiveState = SelectActiveState == ActiveState.Close ? Obdalio.Core.Switch.SwitchStatus.Open : Obdalio.Core.Switch.SwitchStatus.Close;
+                        _NngExtendInterfaceDOOption.StatusModeActiveState = SelectActiveState == ActiveState.Close ? Obdalio.Core.Switch.SwitchStatus.Opened : Obdalio.Core.Switch.SwitchStatus.Closed;
                     }
                     else if (_SelectExpansionInterfaceMode == ExpansionInterfaceMode.ManualOutput)
                     {
-                        _NngExtendInterfaceDOOption.ManualActiveState = SelectActiveState == ActiveState.Close ? Obdalio.Core.Switch.SwitchStatus.Open : Obdalio.Core.Switch.SwitchStatus.Close;
+                        _NngExtendInterfaceDOOption.ManualActiveState = SelectActiveState == ActiveState.Close ? Obdalio.Core.Switch.SwitchStatus.Opened : Obdalio.Core.Switch.SwitchStatus.Closed;
                     }
                     break;
             }

@@ -380,13 +380,13 @@ namespace IXVOTRA.UI.ViewModels
             var retMSg = string.Empty;
             switch (category)
             {
-                case SwitchCategory.Mechanical:
+                case SwitchCategory.MechanicalSwitch:
                     retMSg = Configuration.LanguageHelper.LanguageResource["LAN_MechanicalSwitch"];
                     break;
-                case SwitchCategory.NPN:
+                case SwitchCategory.ElectronicNpn:
                     retMSg = Configuration.LanguageHelper.LanguageResource["LAN_ElectronicSwitchNPN"];
                     break;
-                case SwitchCategory.PNP:
+                case SwitchCategory.ElectronicPnp:
                     retMSg = Configuration.LanguageHelper.LanguageResource["LAN_ElectronicSwitchPNP"];
                     break;
             }
@@ -530,7 +530,7 @@ namespace IXVOTRA.UI.ViewModels
                 {
                     // Tags map to categories as "1" mechanical, "2" PNP, "3" NPN, the same order
                     // GetSwitchInfoList builds; any other tag falls back to Mechanical.
-                    var switchType = string.Equals("3", info.Tag) ? SwitchCategory.NPN : string.Equals("2", info.Tag) ? SwitchCategory.PNP : SwitchCategory.Mechanical;
+                    var switchType = string.Equals("3", info.Tag) ? SwitchCategory.ElectronicNpn : string.Equals("2", info.Tag) ? SwitchCategory.ElectronicPnp : SwitchCategory.MechanicalSwitch;
                     var check = IXVOTRA.NngClient.API.ServiceAPI.SetPressureSwitchCategory(switchType);
                     // On failure the chosen entry keeps its old state while the loop still
                     // unchecks all others, so after a failed call no switch type shows as checked.
@@ -572,8 +572,8 @@ namespace IXVOTRA.UI.ViewModels
             {
                 Tag = "1",
                 SwitchText = lan["LAN_MechanicalSwitch"],
-                SwitchTextColor = type == SwitchCategory.Mechanical ? "#0053DE" : Configuration.UserConfig.Instance.Theme == ThemeType.Day ? "#F7F7F7" : "#111111",
-                IsChecked = type == SwitchCategory.Mechanical ? true : false,
+                SwitchTextColor = type == SwitchCategory.MechanicalSwitch ? "#0053DE" : Configuration.UserConfig.Instance.Theme == ThemeType.Day ? "#F7F7F7" : "#111111",
+                IsChecked = type == SwitchCategory.MechanicalSwitch ? true : false,
                 SwitchImageSource = "mechanicalSwitch_MeasureSetting_DrawingImage",
                 StrCornerRadius = "8,8,0,0",
                 IsShowSplitLine = true
@@ -582,8 +582,8 @@ namespace IXVOTRA.UI.ViewModels
             {
                 Tag = "2",
                 SwitchText = lan["LAN_ElectronicSwitchPNP"],
-                SwitchTextColor = type == SwitchCategory.PNP ? "#0053DE" : Configuration.UserConfig.Instance.Theme == ThemeType.Day ? "#F7F7F7" : "#111111",
-                IsChecked = type == SwitchCategory.PNP ? true : false,
+                SwitchTextColor = type == SwitchCategory.ElectronicPnp ? "#0053DE" : Configuration.UserConfig.Instance.Theme == ThemeType.Day ? "#F7F7F7" : "#111111",
+                IsChecked = type == SwitchCategory.ElectronicPnp ? true : false,
                 SwitchImageSource = "electronicSwitchPNP_MeasureSetting_DrawingImage",
                 StrCornerRadius = "0,0,0,0",
                 IsShowSplitLine = true
@@ -592,8 +592,8 @@ namespace IXVOTRA.UI.ViewModels
             {
                 Tag = "3",
                 SwitchText = lan["LAN_ElectronicSwitchNPN"],
-                SwitchTextColor = type == SwitchCategory.NPN ? "#0053DE" : Configuration.UserConfig.Instance.Theme == ThemeType.Day ? "#F7F7F7" : "#111111",
-                IsChecked = type == SwitchCategory.NPN ? true : false,
+                SwitchTextColor = type == SwitchCategory.ElectronicNpn ? "#0053DE" : Configuration.UserConfig.Instance.Theme == ThemeType.Day ? "#F7F7F7" : "#111111",
+                IsChecked = type == SwitchCategory.ElectronicNpn ? true : false,
                 SwitchImageSource = "electronicSwitchNPN_MeasureSetting_DrawingImage",
                 StrCornerRadius = "0,0,8,8",
                 IsShowSplitLine = false

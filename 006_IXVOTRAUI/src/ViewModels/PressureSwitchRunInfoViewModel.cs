@@ -133,7 +133,7 @@ namespace IXVOTRA.UI.ViewModels
             var keyboard = new SwitchRangeKeyboard(LanguageHelper.LanguageResource["LAN_InstrumentRange"]
                 , keyboardUnitRange
                 , RunInfo.UnitId, RunInfo.GetUnitName()
-                , RunInfo.PType != PressureType.Sealed);
+                , RunInfo.PType != PressureType.SealedGauge);
             bool? result = keyboard.ShowDialog();
             if (result.HasValue && result.Value)
             {
@@ -273,7 +273,7 @@ namespace IXVOTRA.UI.ViewModels
                 PTypeList = new List<PressureType>()
                 {
                     PressureType.Gauge,
-                    PressureType.Sealed,
+                    PressureType.SealedGauge,
                     PressureType.Absolute
                 };
             }

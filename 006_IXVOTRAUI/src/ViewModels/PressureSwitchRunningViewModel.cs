@@ -717,7 +717,7 @@ public class PressureSwitchRunningViewModel : WindowViewModelBase
 	private bool FitCondition()
 	{
 		List<double> list;
-		if (TestInfo.RunInfo.SwitchActionType == SwitchActionTypeByValue.HighSide)
+		if (TestInfo.RunInfo.SwitchActionType == SwitchActionTypeByValue.High)
 		{
 			list = _EachHighValues;
 		}

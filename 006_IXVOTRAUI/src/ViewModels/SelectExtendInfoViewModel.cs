@@ -331,8 +331,8 @@ namespace IXVOTRA.UI.ViewModels
 
                     string switchText = switchCategory switch
                     {
-                        SwitchCategory.Npn => lan["LAN_ElectronicSwitchNPN"],
-                        SwitchCategory.Pnp => lan["LAN_ElectronicSwitchPNP"],
+                        SwitchCategory.ElectronicNpn => lan["LAN_ElectronicSwitchNPN"],
+                        SwitchCategory.ElectronicPnp => lan["LAN_ElectronicSwitchPNP"],
                         _ => lan["LAN_MechanicalSwitch"],
                     };
                     fullName = name + " (" + switchText + ")";
@@ -406,8 +406,8 @@ namespace IXVOTRA.UI.ViewModels
                         var lan = LanguageHelper.LanguageResource;
                         string switchText = switchCategory switch
                         {
-                            SwitchCategory.Npn => lan["LAN_ElectronicSwitchNPN"],
-                            SwitchCategory.Pnp => lan["LAN_ElectronicSwitchPNP"],
+                            SwitchCategory.ElectronicNpn => lan["LAN_ElectronicSwitchNPN"],
+                            SwitchCategory.ElectronicPnp => lan["LAN_ElectronicSwitchPNP"],
                             _ => lan["LAN_MechanicalSwitch"],
                         };
                         rttmp.FullName = "Switch (" + switchText + ")";

@@ -130,7 +130,7 @@ namespace IXVOTRA.UI.ViewModels
                 if (string.Equals(type,item.Tag))
                 {
                     // Tag "3" maps to NPN and "2" to PNP; any other tag maps to Mechanical.
-                    SwitchCategory category =string.Equals("3",item.Tag)? SwitchCategory.NPN: string.Equals("2", item.Tag) ? SwitchCategory.PNP : SwitchCategory.Mechanical;
+                    SwitchCategory category =string.Equals("3",item.Tag)? SwitchCategory.ElectronicNpn: string.Equals("2", item.Tag) ? SwitchCategory.ElectronicPnp : SwitchCategory.MechanicalSwitch;
                     bool optResult = ServiceAPI.SetPressureSwitchCategory(category);
                     // If the controller rejects the change, the matching row keeps its previous
                     // check state, while the others were or will still be unchecked.
@@ -173,8 +173,8 @@ namespace IXVOTRA.UI.ViewModels
             {
                 Tag = "1",
                 SwitchText = currentLanResource["LAN_MechanicalSwitch"],
-                SwitchTextColor = category == SwitchCategory.Mechanical ? "#0053DE" : UserConfig.Instance.Theme == Common.Enum.ThemeType.Dark ? "#F7F7F7" : "#111111",
-                IsChecked = category == SwitchCategory.Mechanical ,
+                SwitchTextColor = category == SwitchCategory.MechanicalSwitch ? "#0053DE" : UserConfig.Instance.Theme == Common.Enum.ThemeType.Dark ? "#F7F7F7" : "#111111",
+                IsChecked = category == SwitchCategory.MechanicalSwitch ,
                 SwitchImageSource = "mechanicalSwitch_MeasureSetting_DrawingImage",
                 StrCornerRadius = "8,8,0,0",
                 IsShowSplitLine = true
@@ -183,8 +183,8 @@ namespace IXVOTRA.UI.ViewModels
             {
                 Tag = "2",
                 SwitchText = currentLanResource["LAN_ElectronicSwitchPNP"],
-                SwitchTextColor = category == SwitchCategory.PNP ? "#0053DE" : UserConfig.Instance.Theme == Common.Enum.ThemeType.Dark ? "#F7F7F7" : "#111111",
-                IsChecked = category == SwitchCategory.PNP,
+                SwitchTextColor = category == SwitchCategory.ElectronicPnp ? "#0053DE" : UserConfig.Instance.Theme == Common.Enum.ThemeType.Dark ? "#F7F7F7" : "#111111",
+                IsChecked = category == SwitchCategory.ElectronicPnp,
                 SwitchImageSource = "electronicSwitchPNP_MeasureSetting_DrawingImage",
                 StrCornerRadius = "0,0,0,0",
                 IsShowSplitLine = true
@@ -194,8 +194,8 @@ namespace IXVOTRA.UI.ViewModels
             {
                 Tag = "3",
                 SwitchText = currentLanResource["LAN_ElectronicSwitchNPN"],
-                SwitchTextColor = category == SwitchCategory.NPN ? "#0053DE" : UserConfig.Instance.Theme == Common.Enum.ThemeType.Dark ? "#F7F7F7" : "#111111",
-                IsChecked = category == SwitchCategory.NPN,
+                SwitchTextColor = category == SwitchCategory.ElectronicNpn ? "#0053DE" : UserConfig.Instance.Theme == Common.Enum.ThemeType.Dark ? "#F7F7F7" : "#111111",
+                IsChecked = category == SwitchCategory.ElectronicNpn,
                 SwitchImageSource = "electronicSwitchNPN_MeasureSetting_DrawingImage",
                 StrCornerRadius = "0,0,8,8",
                 IsShowSplitLine = false

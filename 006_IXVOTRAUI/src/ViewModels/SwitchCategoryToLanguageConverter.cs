@@ -16,11 +16,11 @@ namespace IXVOTRA.UI.ViewModels
         {
             SwitchCategory switchCategory = (SwitchCategory)value;
 
-            if (switchCategory == SwitchCategory.Mechanical)
+            if (switchCategory == SwitchCategory.MechanicalSwitch)
             {
                 return LanguageHelper.LanguageResource["LAN_MechanicalSwitch"];
             }
-            else if (switchCategory == SwitchCategory.ElectronicPNP)
+            else if (switchCategory == SwitchCategory.ElectronicPnp)
             {
                 return LanguageHelper.LanguageResource["LAN_ElectronicSwitchPNP"];
             }

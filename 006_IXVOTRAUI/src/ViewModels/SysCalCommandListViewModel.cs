@@ -55,7 +55,7 @@ namespace IXVOTRA.UI.ViewModels
         /// <summary>
         /// Defaults to Sensor, but the constructor always overwrites it with the role passed in.
         /// </summary>
-        public CalibrationRole Role = CalibrationRole.Sensor;
+        public CalibrationRole Role = CalibrationRole.User;
 
         public SysCalCommandListViewModel(CalibrationRole role, SysCalibrationModuleInfo info)
         {
@@ -76,8 +76,8 @@ namespace IXVOTRA.UI.ViewModels
             if (IsMultiCalShow == false) SingleCalRadius = "5,5,0,0";
             // Sensor modules restore calibration data, and every other role clears it. The same
             // split decides the confirmation text on the next line.
-            RestoreCommandName = Role == CalibrationRole.Sensor ? LanguageHelper.LanguageResource["LAN_RestoreCalibrationData"].ToString() : LanguageHelper.LanguageResource["LAN_ClearCalibrationData"].ToString();
-            RestoreCommandConfirm = Role == CalibrationRole.Sensor ? LanguageHelper.LanguageResource["LAN_IsRestoreSettings"].ToString() : LanguageHelper.LanguageResource["LAN_IsClearCalibrationData"].ToString();
+            RestoreCommandName = Role == CalibrationRole.User ? LanguageHelper.LanguageResource["LAN_RestoreCalibrationData"].ToString() : LanguageHelper.LanguageResource["LAN_ClearCalibrationData"].ToString();
+            RestoreCommandConfirm = Role == CalibrationRole.User ? LanguageHelper.LanguageResource["LAN_IsRestoreSettings"].ToString() : LanguageHelper.LanguageResource["LAN_IsClearCalibrationData"].ToString();
         }
 
         /// <summary>

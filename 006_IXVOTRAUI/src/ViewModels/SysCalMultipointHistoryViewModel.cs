@@ -40,7 +40,7 @@ namespace IXVOTRA.UI.ViewModels
         /// </summary>
         public System.Windows.Input.ICommand EditCalPointCommand { get; set; }
 
-        public CalibrationRole Role = CalibrationRole.Sensor;
+        public CalibrationRole Role = CalibrationRole.User;
         private bool IsSingleCalibration;
 
         public SysCalMultipointHistoryViewModel(SysCalibrationModuleInfo info, CalibrationRole role, bool isSingleCal = false)

@@ -15,19 +15,16 @@ using IXVOTRA.NngComm.BusinessModel.Module;
 using Obdalio.Business.Config;
 using Obdalio.Business.Config.ProgramConfig;
 using Obdalio.Core;
-using Obdalio.Core.Helper;
 using Units = Obdalio.Core.Units;
-using Obdalio.Core.Helper.LogHelper;
 using System.Collections.Generic;
 using MaterialDesignThemes.Wpf.Converters;
-using Obdalio.Core.LinearAlgebra;
 
 namespace IXVOTRA.UI.ViewModels
 {
     public class SysCalMultipointViewModel : WindowViewModelBase
     {
         #region Field
-        public CalibrationRole Role = CalibrationRole.Set;
+        public CalibrationRole Role = CalibrationRole.User;
         private CalibrationPointMode _CalPointMode = CalibrationPointMode.TwoPointsCal;
         private double LowLimit, HighLimit;// the calibratin point low and high limites.
 
@@ -504,7 +501,7 @@ namespace IXVOTRA.UI.ViewModels
                 });
             }
             record.RecordType.Value = CalibrationRecordType.UserCal;
-            record.RecordType.IsMfr = Role == CalibrationRole.Set ? false : true;
+            record.RecordType.IsMfr = Role == CalibrationRole.User ? false : true;
             record.CalibrationDate = date;
             record.ID = CalibrationModule.ID;
             record.Name = CalibrationModule.RangText;

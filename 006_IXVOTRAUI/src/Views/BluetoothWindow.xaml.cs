@@ -1,7 +1,6 @@
 using IXVOTRA.UI.ViewModels;
 using System.Windows;
 using System.Windows.Input;
-using static Obdalio.Log.Webapi;
 
 namespace IXVOTRA.UI.Views
 {

@@ -1,6 +1,5 @@
 using IXVOTRA.UI.ViewModels.Settings.Communication;
 using System.Windows;
-using static Obdalio.Log.Webapi;
 
 namespace IXVOTRA.UI.Views
 {

@@ -3,7 +3,6 @@ using System.Windows;
 
 using IXVOTRA.Common.Enum;
 using IXVOTRA.UI.ViewModels;
-using static Obdalio.Log.Webapi;
 
 namespace IXVOTRA.UI.Views
 {

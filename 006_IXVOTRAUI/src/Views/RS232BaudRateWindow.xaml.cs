@@ -4,7 +4,6 @@ using IXVOTRA.UI.Models;
 using IXVOTRA.UI.ViewModels;
 using System.Windows;
 using System.Windows.Input;
-using static Obdalio.Log.Webapi;
 
 namespace IXVOTRA.UI.Views
 {

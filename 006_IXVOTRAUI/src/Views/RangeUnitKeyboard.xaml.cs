@@ -193,7 +193,7 @@ namespace IXVOTRA.UI.Views
                 "PType",
                 typeof(PressureType),
                 typeof(RangeUnitKeyboard),
-                new PropertyMetadata(PressureType.LAN_Default));
+                new PropertyMetadata(PressureType.Gauge));
 
         public int MaxLength
         {
@@ -243,7 +243,7 @@ namespace IXVOTRA.UI.Views
         /// <param name="accuracy"></param>
         /// <param name="pressureType"></param>
         public RangeUnitKeyboard(object title, KeyboardUnitRange keyboardValue, int unitId, string unitText = "", bool isEnableNegative = true, int accuracy = -1,
-            PressureType pressureType = PressureType.LAN_Gauge)
+            PressureType pressureType = PressureType.Gauge)
         : this(false)
         {
             Accuracy = accuracy;
@@ -951,8 +951,8 @@ namespace IXVOTRA.UI.Views
         }
 
         /// <summary>
-        /// The RadioButton Tag must be the exact name of a PressureType member, such as LAN_Gauge
-        /// or LAN_Absolute, or Enum.Parse throws.
+        /// The RadioButton Tag must be the exact name of a PressureType member, such as Gauge
+        /// or Absolute, or Enum.Parse throws.
         /// </summary>
         private void rbPressureType_Click(object sender, RoutedEventArgs e)
         {

@@ -5,7 +5,6 @@ using IXVOTRA.UI.UserControls;
 using IXVOTRA.UI.ViewModels;
 using System.Windows;
 using System.Windows.Input;
-using static Obdalio.Log.Webapi;
 
 namespace IXVOTRA.UI.Views;
 

@@ -6,7 +6,6 @@ using System.Windows.Threading;
 using IXVOTRA.Common.Enum;
 using IXVOTRA.UI.Models;
 using IXVOTRA.UI.ViewModels;
-using static Obdalio.Log.Webapi;
 
 namespace IXVOTRA.UI.Views;
 

@@ -156,7 +156,7 @@ namespace IXVOTRA.ConfigCenter.Config
         /// <summary>
         /// 默认压力类型(ABS/G)选择
         /// </summary>
-        public PressureType DefaultPressureType { get; set; } = PressureType.A;
+        public PressureType DefaultPressureType { get; set; } = PressureType.Absolute;
         /// <summary>
         /// 重要用户类型,升级为成熟用户需要的诊断接口数量
         /// </summary>

@@ -37,7 +37,7 @@ namespace IXVOTRA.ConfigCenter.Config
         /// <summary>
         /// 额定压力测试的绝压还是表压
         /// </summary>
-        public PressureType NominalControlPressurePType { get; set; } = PressureType.g;
+        public PressureType NominalControlPressurePType { get; set; } = PressureType.Gauge;
 
         /// <summary>
         /// 前门打开后，等待多少秒再执行操作

@@ -11,7 +11,7 @@ namespace IXVOTRA.ConfigCenter.Config
         /// <summary>
         /// 压力控制器最基本的压力类型，只有两种，要么是量程级别的压力类型，要么是压力量纲的压力类型
         /// </summary>
-        public PressureType PressureType { get; set; } = PressureType.g;
+        public PressureType PressureType { get; set; } = PressureType.Gauge;
 
         /// <summary>
         /// 是否自动调零

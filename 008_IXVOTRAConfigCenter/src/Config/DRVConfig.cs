@@ -51,30 +51,30 @@ namespace IXVOTRA.ConfigCenter.Config
         /// Manual and remote outputs start Invalid. CPS output, positive supply and vacuum pump
         /// start Valid.
         /// </summary>
-        public SwitchStatus SwitchStatus { get; set; } = SwitchStatus.Invalid;
+        public SwitchStatus SwitchStatus { get; set; } = SwitchStatus.Opened;
 
     }
 
     public class CPSOutputParameter
     {
-        public SwitchStatus SwitchStatus { get; set; } = SwitchStatus.Valid;
+        public SwitchStatus SwitchStatus { get; set; } = SwitchStatus.Closed;
     }
 
     public class RemoteParameter
     {
-        public SwitchStatus SwitchStatus { get; set; } = SwitchStatus.Invalid;
+        public SwitchStatus SwitchStatus { get; set; } = SwitchStatus.Opened;
 
     }
 
     public class PositiveSupplyParameter
     {
-        public SwitchStatus SwitchStatus { get; set; } = SwitchStatus.Valid;
+        public SwitchStatus SwitchStatus { get; set; } = SwitchStatus.Closed;
 
     }
 
     public class VacuumPumpParameter
     {
-        public SwitchStatus SwitchStatus { get; set; } = SwitchStatus.Valid;
+        public SwitchStatus SwitchStatus { get; set; } = SwitchStatus.Closed;
         /// <summary>
         /// Vacuum pump set point in kPa, default 25.
         /// </summary>

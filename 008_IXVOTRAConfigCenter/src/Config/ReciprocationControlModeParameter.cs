@@ -10,6 +10,6 @@ namespace IXVOTRA.ConfigCenter.Config
         /// <summary>
         /// 开关状态的配置
         /// </summary>
-        public SwitchStatus SwitchStatus { get; set; } = SwitchStatus.Invalid;
+        public SwitchStatus SwitchStatus { get; set; } = SwitchStatus.Opened;
     }
 }

@@ -12,7 +12,7 @@ namespace IXVOTRA.ConfigCenter.Config
         /// <summary>
         /// 开关状态的配置
         /// </summary>
-        public SwitchStatus SwitchStatus { get; set; } = SwitchStatus.Valid;
+        public SwitchStatus SwitchStatus { get; set; } = SwitchStatus.Closed;
 
 
         /// <summary>

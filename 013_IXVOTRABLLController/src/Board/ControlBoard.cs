@@ -899,7 +899,7 @@ namespace IXVOTRA.BLL.Controller.Board
             var isOk = true;
             // Rounding to 14 places treats float noise as zero. A zero positive-pressure target
             // with VentWhenZero sends a vent instead of control at 0.
-            if (Math.Round(targetSetting.InternalTargetPressure_kPa, 14).IsEqual(0) && PressureType == PressureType.Positive && zcCtrlStrategy == ZeroPointControlStrategy.VentWhenZero)
+            if (Math.Round(targetSetting.InternalTargetPressure_kPa, 14).IsEqual(0) && PressureType == PressureType.Gauge && zcCtrlStrategy == ZeroPointControlStrategy.VentWhenZero)
             {
                 // When IsStartControl is false, no command is sent, yet isOk stays true and the
                 // target parameters below are still updated.
@@ -1207,11 +1207,11 @@ namespace IXVOTRA.BLL.Controller.Board
 
             if(SwitchCategory == SwitchCategory.Normal_OC_Switch)
             {
-                SwitchStatus = swSignalLevel == 0 ? SwitchStatus.Open : SwitchStatus.Closed;
+                SwitchStatus = swSignalLevel == 0 ? SwitchStatus.Opened : SwitchStatus.Closed;
             }
             else
             {
-                SwitchStatus = swSignalLevel == 0 ? SwitchStatus.Closed : SwitchStatus.Open ;
+                SwitchStatus = swSignalLevel == 0 ? SwitchStatus.Closed : SwitchStatus.Opened ;
             }
             // A category change is not reported as a trip. Treating the old status as equal to the
             // new suppresses a false edge caused only by the remapping.

@@ -51,7 +51,7 @@ namespace IXVOTRA.BLL.Controller.Calculator
             switch (pumpAbilityCalcType)
             {
                 case PressureSupplyAbilityCalcType.Standard:
-                    if (targetPType == PressureType.ABSOLUTEPRESSURE)
+                    if (targetPType == PressureType.Absolute)
                     {
                         pressureSupplyAbilityLower = PressureUnit.ConvertFromKPa(InternalpumpVacuumabilityAbs_kPa, targetUnit);
                         pressureSupplyAbilityUpper = PressureUnit.ConvertFromKPa(InternalpumpHighabilityAbs_kPa, targetUnit);
@@ -68,7 +68,7 @@ namespace IXVOTRA.BLL.Controller.Calculator
                     }
                     break;
                 case PressureSupplyAbilityCalcType.Extend:
-                    if (targetPType == PressureType.ABSOLUTEPRESSURE)
+                    if (targetPType == PressureType.Absolute)
                     {
                         // Absolute zero needs no unit conversion.
                         pressureSupplyAbilityLower = 0.0;
@@ -82,7 +82,7 @@ namespace IXVOTRA.BLL.Controller.Calculator
                     }
                     break;
                 case PressureSupplyAbilityCalcType.Norminal:
-                    if (targetPType == PressureType.ABSOLUTEPRESSURE)
+                    if (targetPType == PressureType.Absolute)
                     {
                         pressureSupplyAbilityLower = 0.0;
                         pressureSupplyAbilityUpper = PressureUnit.ConvertFromKPa(InternalpumpHighabilityAbs_kPa, targetUnit);
@@ -123,7 +123,7 @@ namespace IXVOTRA.BLL.Controller.Calculator
             switch (pumpAbilityCalcType)
             {
                 case PressureSupplyAbilityCalcType.Standard:
-                    if (targetPType == PressureType.ABSOLUTEPRESSURE)
+                    if (targetPType == PressureType.Absolute)
                     {
                         pumpAbilityLower = PressureUnit.ConvertFromKPa(InternalpumpVacuumabilityAbs_kPa, targetUnit);
                         pumpAbilityUpper = PressureUnit.ConvertFromKPa(InternalpumpHighabilityAbs_kPa, targetUnit);
@@ -136,7 +136,7 @@ namespace IXVOTRA.BLL.Controller.Calculator
                     }
                     break;
                 case PressureSupplyAbilityCalcType.Extend:
-                    if (targetPType == PressureType.ABSOLUTEPRESSURE)
+                    if (targetPType == PressureType.Absolute)
                     {
                         pumpAbilityLower = 100.0;
                         pumpAbilityUpper = PressureUnit.ConvertFromKPa(InternalpumpHighabilityAbs_kPa, targetUnit);
@@ -148,7 +148,7 @@ namespace IXVOTRA.BLL.Controller.Calculator
                     }
                     break;
                 case PressureSupplyAbilityCalcType.Norminal:
-                    if (targetPType == PressureType.ABSOLUTEPRESSURE)
+                    if (targetPType == PressureType.Absolute)
                     {
                         pumpAbilityLower = 100.0;
                         pumpAbilityUpper = PressureUnit.ConvertFromKPa(InternalpumpHighabilityAbs_kPa, targetUnit);

@@ -25,8 +25,8 @@ namespace IXVOTRA.BLL.Controller.Calculator
             TPressureRange measuredPrange = pRange;
             // Converts only when the absolute/gauge kind or the unit differs from the request; a
             // matching range is used as given.
-            if ((pRange.PType == PressureType.ABSOLUTEPRESSURE && pType != PressureType.ABSOLUTEPRESSURE) ||
-                (pRange.PType != PressureType.ABSOLUTEPRESSURE && pType == PressureType.ABSOLUTEPRESSURE) ||
+            if ((pRange.PType == PressureType.Absolute && pType != PressureType.Absolute) ||
+                (pRange.PType != PressureType.Absolute && pType == PressureType.Absolute) ||
                 pRange.Unit != pUnit)
             {
                 measuredPrange = new TPressureRange();
@@ -118,7 +118,7 @@ namespace IXVOTRA.BLL.Controller.Calculator
             double rangekPa = Math.Abs(moduleUrv_kPaA - moduleLrv_kPaA); //< 모듈의 측정범위(시작점에서 끝으로)
 
             //< 압력의 종류와 자로의 전체 길이를 통해 Setpoint의 LRV와 URV범위를 계산한다.
-            if (pType == PressureType.ABSOLUTEPRESSURE)
+            if (pType == PressureType.Absolute)
             {
                 //< LRV(작다), 모듈의 LRV를 기준으로 가변되어야 한다.
                 double deltaOfLrvMinus = rangekPa * (SetpointRange_Limit_Ratio - 1);
@@ -217,8 +217,8 @@ namespace IXVOTRA.BLL.Controller.Calculator
             /// <summary>
             /// Adds ".a" when an absolute range uses a gauge unit.
             /// </summary>
-            public string PressureUnitName => (PType == PressureType.ABSOLUTEPRESSURE && PUnit.PUnitType == PressureUnitType.GAUGEPRESSURE) ? string.Format("{0}.a", PUnit.Name) : PUnit.Name;
-            public string PressureUnitCommunicationText => (PType == PressureType.ABSOLUTEPRESSURE && PUnit.PUnitType == PressureUnitType.GAUGEPRESSURE) ? string.Format("{0}.a", PUnit.CommunicationName) : PUnit.CommunicationName;
+            public string PressureUnitName => (PType == PressureType.Absolute && PUnit.PUnitType == PressureUnitType.Gauge) ? string.Format("{0}.a", PUnit.Name) : PUnit.Name;
+            public string PressureUnitCommunicationText => (PType == PressureType.Absolute && PUnit.PUnitType == PressureUnitType.Gauge) ? string.Format("{0}.a", PUnit.CommunicationName) : PUnit.CommunicationName;
 
             public SetpointRangeInfo(PressureType pType, PressureUnit pUnit, int decimals, double lrv, double urv, double lrv_NoSetpointLimit, double urv_NoSetpointLimit, double alarm_lrv, double alarm_urv)
             {

@@ -17,7 +17,7 @@ namespace IXVOTRA.BLL.ExtInterface.Modes
         {
             get
             {
-                return ActiveOutputState == SwitchStatus.On;
+                return ActiveOutputState == SwitchStatus.Closed;
             }
         }
 

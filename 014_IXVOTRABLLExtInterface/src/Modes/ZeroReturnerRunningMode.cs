@@ -15,7 +15,7 @@ namespace IXVOTRA.BLL.ExtInterface.Modes
         public ZeroReturnerOption Option { get; set; }
          
         public ZeroReturnerRunningMode(ZeroReturnerOption option)
-            :base(SwitchStatus.Off, ExtendInterfaceRunningMode.ZeroReturner)
+            :base(SwitchStatus.Opened, ExtendInterfaceRunningMode.ZeroReturner)
         {
             this.Option = option;
         }

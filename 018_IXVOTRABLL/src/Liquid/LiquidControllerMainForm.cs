@@ -216,7 +216,7 @@ public class LiquidControllerMainForm : Form
         {
             // The value is sent as gauge pressure in kPa; text that does not parse does nothing
             // and leaves the button caption unchanged.
-            this.LiquidController.SetControl(Obdalio.Core.PressureType.G, target, PressureUnit.kPa);
+            this.LiquidController.SetControl(Obdalio.Core.PressureType.Gauge, target, PressureUnit.kPa);
             btnTarget.Text = $"Target: {target}";
         }
     }

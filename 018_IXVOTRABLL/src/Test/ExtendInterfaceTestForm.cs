@@ -15,7 +15,7 @@ namespace IXVOTRA.BLL.Test;
 /// </summary>
 public class ExtendInterfaceTestForm : Form
 {
-    private static BaseRunningMode _RunningMode = new ManualRunningMode(Obdalio.Core.Switch.SwitchStatus.cClose);
+    private static BaseRunningMode _RunningMode = new ManualRunningMode(Obdalio.Core.Switch.SwitchStatus.Closed);
 
     private BaseController _Controller;
     public ExtendInterfaceTestForm(BaseController controller)
@@ -49,7 +49,7 @@ public class ExtendInterfaceTestForm : Form
         // This format string replaces the designer text of the label on every tick.
         lbl24VStats.Text = string.Format(D24VStatus_Format, InterfaceManager.IsD24VNormal() ? "Good" : "Bad");
         // Only cOpen is shown as "Open". Every other switch status is shown as "Closed".
-        lblSwitchStatus.Text = string.Format(SWStatus_Format, _Controller.Board.SwitchStatus == Obdalio.Core.Switch.SwitchStatus.cOpen ? "Open" : "Closed");
+        lblSwitchStatus.Text = string.Format(SWStatus_Format, _Controller.Board.SwitchStatus == Obdalio.Core.Switch.SwitchStatus.Opened ? "Open" : "Closed");
     }
 
     private void UpdateStatus()
@@ -131,7 +131,7 @@ public class ExtendInterfaceTestForm : Form
 
     private void TestManulaMode()
     {
-        ManualRunningMode manulaMode = new ManualRunningMode(Obdalio.Core.Switch.SwitchStatus.cClose);
+        ManualRunningMode manulaMode = new ManualRunningMode(Obdalio.Core.Switch.SwitchStatus.Closed);
         // One mode instance is shared by all three outputs.
         ExtendInterfaceService.Instance.SetDORunningMode("DO1", manulaMode);
         ExtendInterfaceService.Instance.SetDORunningMode("DO2", manulaMode);
@@ -151,7 +151,7 @@ public class ExtendInterfaceTestForm : Form
 
     private void TestStatusMode()
     {
-        StatusRunningMode runningMode = new StatusRunningMode(Obdalio.Core.Switch.SwitchStatus.cClose);
+        StatusRunningMode runningMode = new StatusRunningMode(Obdalio.Core.Switch.SwitchStatus.Closed);
         runningMode.IsControllingStatusSelected = true;
 
         ExtendInterfaceService.Instance.SetDORunningMode("DO3", runningMode);
@@ -160,7 +160,7 @@ public class ExtendInterfaceTestForm : Form
 
     private void TestSwitchRunningMode()
     {
-        SwitchRunningMode runningMode = new SwitchRunningMode(Obdalio.Core.Switch.SwitchStatus.cClose, 
+        SwitchRunningMode runningMode = new SwitchRunningMode(Obdalio.Core.Switch.SwitchStatus.Closed, 
             Common.Enum.ExtendInterfaceRefProcessVariable.Position1, 2000, 1000);
 
         ExtendInterfaceService.Instance.SetDORunningMode("DO1", runningMode);
@@ -168,7 +168,7 @@ public class ExtendInterfaceTestForm : Form
 
     private void TestSwitchWithoutDeadbandRunningMode()
     {
-        SwitchWithoutDeadbandRunningMode runningMode = new SwitchWithoutDeadbandRunningMode(Obdalio.Core.Switch.SwitchStatus.cClose,
+        SwitchWithoutDeadbandRunningMode runningMode = new SwitchWithoutDeadbandRunningMode(Obdalio.Core.Switch.SwitchStatus.Closed,
              Common.Enum.ExtendInterfaceRefProcessVariable.Hydrant1Pressure, 5, true, false, false);
 
         ExtendInterfaceService.Instance.SetDORunningMode("DRV1", runningMode);

@@ -4,7 +4,6 @@ using IXVOTRA.NngComm.BusinessModel;
 using IXVOTRA.NngComm.BusinessModel.APP;
 using IXVOTRA.NngComm.BusinessModel.Controller;
 using IXVOTRA.NngComm.BusinessModel.Module;
-using IXVOTRA.NngComm.BusinessModel.Utility;
 using System;
 using System.Collections.Generic;
 using System.Linq;

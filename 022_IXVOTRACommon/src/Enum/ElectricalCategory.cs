@@ -1,5 +1,3 @@
-using System;
-
 namespace IXVOTRA.Common.Enum
 {
     /// <summary>
@@ -28,6 +26,44 @@ namespace IXVOTRA.Common.Enum
         /// <summary>
         /// 100mV
         /// </summary>
-        _100mV = 5
+        _100mV = 5,
+        // names the other parts use: aliases of the members above, and further states
+        mA22 = _22mA,
+        ma22 = _22mA,
+        Current_22mA = _22mA,
+        mA = _22mA,
+        mA22_24V = _22mA_24V,
+        ma22WithPower = _22mA_24V,
+        V10 = _10V,
+        VoltageDC10 = _10V,
+        Voltage_10V = _10V,
+        V1 = _1V,
+        VoltageDC1 = _1V,
+        Voltage_1V = _1V,
+        mV100 = _100mV,
+        VoltageDC100mV = _100mV,
+        Invalid = Unknown,
+        Nonel = Unknown,
+        Current = 6,
+        Current_020mA = 7,
+        Current_420mA = 8,
+        Current_OutputMode = 9,
+        Current_SinkMode = 10,
+        Millivolt_1V = 11,
+        Ratiometric = 12,
+        V20 = 13,
+        Voltage = 14,
+        VoltageLow = 15,
+        Voltage_010V = 16,
+        Voltage_01V = 17,
+        Voltage_HighRanges = 18,
+        Voltage_LowRanges = 19,
+        Voltage_Pressure = 20,
+        _4_20mA = 21,
+        mA20 = 22,
+        mA24 = 23,
+        电压 = 24,
+        电流 = 25,
+        电阻 = 26
     }
 }

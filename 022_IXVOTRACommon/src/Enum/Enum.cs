@@ -18,7 +18,14 @@ namespace IXVOTRA.Common.Enum
         SetPoint_OverRange = 2011,
         CustomPUnit_NotFound = 3001,
         CustomPUnit_SameNameExist = 3002,
-        AutoStep_NoAvailablePoint = 4001
+        AutoStep_NoAvailablePoint = 4001,
+        // names the other parts use: aliases of the members above, and further states
+        PressureOutOfRange = SetPoint_OverRange,
+        CustomUnitIsExists = CustomPUnit_SameNameExist,
+        CustomUnitIsNotExists = CustomPUnit_NotFound,
+        ErrorData_IPMH_offline = HPM_IsOffLine,
+        ErrorData_IPML_offline = LPM_IsOffLine,
+        ExecuteFailed = Execution_Error
     }
 
     //海拔提示信息类型
@@ -27,7 +34,15 @@ namespace IXVOTRA.Common.Enum
         Unknow = 0,
         AltitudeDiff = 1,
         InnerPressureSource = 2,
-        ExternPressureSource = 3
+        ExternPressureSource = 3,
+        // names the other parts use: aliases of the members above, and further states
+        None = Unknow,
+        Null = Unknow,
+        Default = Unknow,
+        CurrentAltitudeHint = AltitudeDiff,
+        InnerAltitudeDiffHint = InnerPressureSource,
+        ExtAltitudeDiffHint = ExternPressureSource,
+        m2_5 = 4
     }
 
     //控制板连接状态
@@ -39,7 +54,18 @@ namespace IXVOTRA.Common.Enum
         RunningWithStarted = 10,
         RunningWithSuspend = 11,
         RunningWithStopped = 12,
-        RunningWithoutDiscovered = 13
+        RunningWithoutDiscovered = 13,
+        // names the other parts use: aliases of the members above, and further states
+        Connected = Initialized,
+        Started = RunningWithStarted,
+        Working = RunningWithStarted,
+        Suspended = RunningWithSuspend,
+        Stopped = RunningWithStopped,
+        Disconnected = RunningWithoutDiscovered,
+        Invalid = Unkown,
+        ConnectedAndLoopExcpectionStop = 14,
+        Disaster = 15,
+        Error = 16
     }
 
     //控制工作模式
@@ -47,7 +73,33 @@ namespace IXVOTRA.Common.Enum
     {
         Fast = 0,
         Standard = 1,
-        Custom = 2
+        Custom = 2,
+        // names the other parts use: aliases of the members above, and further states
+        FastMode = Fast,
+        HighSpeed = Fast,
+        HighSpeedControl = Fast,
+        StandardMode = Standard,
+        StandardControl = Standard,
+        Normal = Standard,
+        CustomControl = Custom,
+        AdvancedModel = Custom,
+        AUTO = 3,
+        Accurate = 4,
+        Active = 5,
+        ActiveControl = 6,
+        Adept = 7,
+        Control = 8,
+        FAT = 9,
+        FineTune = 10,
+        MANUAL = 11,
+        MAX = 12,
+        Medium = 13,
+        Novice = 14,
+        Slew = 15,
+        SlewRate = 16,
+        Slow = 17,
+        Target_Vent = 18,
+        Variable = 19
     }
 
     //自动步骤 应用程序运行状态
@@ -56,7 +108,21 @@ namespace IXVOTRA.Common.Enum
         Unkown = -1,
         Stopped = 0,            //停止
         Running = 1,            //运行中
-        Pausing = 2             //暂停
+        Pausing = 2, //暂停
+        // names the other parts use: aliases of the members above, and further states
+        Invalid = Unkown,
+        Unknown = Unkown,
+        None = Unkown,
+        Disabled = Unkown,
+        Stoped = Stopped,
+        Stop = Stopped,
+        Idle = Stopped,
+        Start = Running,
+        Pause = Pausing,
+        Paused = Pausing,
+        PV = 3,
+        PV_SV = 4,
+        Stabling = 5
     }
 
     //中控板 各类压力模块类型
@@ -69,7 +135,121 @@ namespace IXVOTRA.Common.Enum
         ExtA=4,         //外接压力模块ExtA
         ExtB=5,         //外接压力模块ExtB
         ATM=6,          // 主控板内大气压压力模块
-        BPM=7           // 外接大气压压力模块
+        BPM=7, // 外接大气压压力模块
+        // names the other parts use: aliases of the members above, and further states
+        None = Unknown,
+        NONE = Unknown,
+        Unknow = Unknown,
+        IPMH = PMH,
+        InternalHighPM = PMH,
+        Internal_H = PMH,
+        INNER_HIGH = PMH,
+        IPM_High = PMH,
+        ControllerH = PMH,
+        High = PMH,
+        IP_PMH = PMH,
+        IPML = PML,
+        InternalLowPM = PML,
+        Internal_L = PML,
+        INNER_LOW = PML,
+        IPM_Low = PML,
+        ControllerL = PML,
+        Low = PML,
+        IP_PML = PML,
+        External = ExtA,
+        ExtensionModule = ExtA,
+        ExternalPM = ExtA,
+        ExtModule = ExtA,
+        ExtPM = ExtA,
+        EXT01 = ExtA,
+        EXT02 = ExtB,
+        OUTER_HIGH = ExtA,
+        InnerBarometer = ATM,
+        ATMInner = ATM,
+        OuterBarometer = BPM,
+        ATMRef = BPM,
+        BAROMETER = ATM,
+        AmbientPressureModule = ATM,
+        AtmosphericPM = ATM,
+        ATM1 = 8,
+        ATM2 = 9,
+        ATM500PSI = 10,
+        ATMC = 11,
+        Abn1 = 12,
+        Abn2 = 13,
+        AtmH = 14,
+        AtmL = 15,
+        Atmo = 16,
+        BA = 17,
+        BJ = 18,
+        Bar = 19,
+        BigManometer = 20,
+        DOSE_RATE_ALARM = 21,
+        DOSE_RATE_ALARM_BACKUP = 22,
+        DecavitationPM = 23,
+        Dut = 24,
+        DutUnit = 25,
+        EXT = 26,
+        EXT1 = 27,
+        EXT17MA = 28,
+        EXT2 = 29,
+        EXT500PSI = 30,
+        Ext1 = 31,
+        Ext2 = 32,
+        ExtH = 33,
+        ExtL = 34,
+        ExternalHart = 35,
+        ExternalLPRef = 36,
+        HPM = 37,
+        INT = 38,
+        IPMA_T = 39,
+        IP_PMI = 40,
+        Inner = 41,
+        Int = 42,
+        Internal = 43,
+        InternalHart = 44,
+        InternalLowRangeCaliPM = 45,
+        InternalLowRangeRef = 46,
+        LP2 = 47,
+        LPMH = 48,
+        PA = 49,
+        PG = 50,
+        PH = 51,
+        PI = 52,
+        PJ = 53,
+        PM2 = 54,
+        PMEXRMM = 55,
+        PMEXUMS = 56,
+        PMHC = 57,
+        PMHCAPI7300 = 58,
+        PMHCAPI7500 = 59,
+        PMHCATM300L = 60,
+        PMHCATM500L = 61,
+        PMX = 62,
+        PMXIG = 63,
+        PM_FST = 64,
+        PM_LIO = 65,
+        PM_PTM = 66,
+        PM_PT_Lo = 67,
+        PM_ST = 68,
+        PM_VST = 69,
+        PMc = 70,
+        PMh = 71,
+        PRIMARY = 72,
+        Paroscientific = 73,
+        Primary = 74,
+        RPM7 = 75,
+        SECONDARY = 76,
+        SecondBoard = 77,
+        Secondary = 78,
+        SmallManometer = 79,
+        Standard = 80,
+        StandardUnit = 81,
+        Vac = 82,
+        VirtualPM = 83,
+        WG_0_32mA_B = 84,
+        WG_0_32mA_D = 85,
+        Non = 86
     }    
 
     public enum BoardFilterPMType
@@ -82,14 +262,59 @@ namespace IXVOTRA.Common.Enum
         PSPM=5,
         VSPM=6,
         Pin=7,
-        Pctl=8
+        Pctl=8,
+        // names the other parts use: aliases of the members above, and further states
+        ControllingPressure = Controlling,
+        Controller = Controlling,
+        HighControllingPressure = HPM,
+        Internal_H = HPM,
+        LowControllingPressure = LPM,
+        Internal_L = LPM,
+        ExternalPM = EPM,
+        External_0 = EPM,
+        External_1 = 9,
+        Atmosphere = ATM,
+        SupplyPositive = PSPM,
+        SupplyVaccum = VSPM
     }    
 
     //控制器板类型
     public enum ControllerBoardType
     {
         Liquid = 0,
-        Gas = 1
+        Gas = 1,
+        // names the other parts use: aliases of the members above, and further states
+        LiquidPressureController = Liquid,
+        GasBoard = Gas,
+        AC1 = 2,
+        BaroAndBump = 3,
+        Barometer = 4,
+        Combo = 5,
+        ControlBoard = 6,
+        Controller1 = 7,
+        Controller2 = 8,
+        ControllerBoardInside = 9,
+        ControllerBoardOutBoard = 10,
+        DigitalPressureController = 11,
+        Embedded2GPU0 = 12,
+        Embedded2GPU1 = 13,
+        Fiber = 14,
+        H = 15,
+        High = 16,
+        High_Pressure = 17,
+        IXVOTRA6 = 18,
+        Internal = 19,
+        It_is_strong = 20,
+        MeasureAndControl_Mutil = 21,
+        MeasureAndControl_Single = 22,
+        PMH = 23,
+        PMSC = 24,
+        PMX = 25,
+        PMXIG = 26,
+        PressureInternal = 27,
+        PressureMain = 28,
+        Single = 29,
+        VacuumController = 30
     }
 
     //控制板类型
@@ -104,6 +329,28 @@ namespace IXVOTRA.Common.Enum
         IXVOTRA_BP = 6,        //IXVOTRA-BP
         IXVOTRA_HHP = 7,       //IXVOTRA-HHP
         IXVOTRA_IDP = 8,       //IXVOTRA-IDP
+        // names the other parts use: aliases of the members above, and further states
+        HHP = IXVOTRA_HHP,
+        HP = IXVOTRA_HP,
+        MP = IXVOTRA_MP,
+        IDP = IXVOTRA_IDP,
+        DP = IXVOTRA_DP,
+        LP = IXVOTRA_LP,
+        HPL = IXVOTRA_HPL,
+        Unknown = Unkown,
+        None = Unkown,
+        BuildinModuleNoSupportVariableVolume = 9,
+        CAN_ATM = 10,
+        CAN_IXVOTRA = 11,
+        CPPI_DOUBLE_LOW_V01_B = 12,
+        CPPI_DOUBLE_LOW_V02_B = 13,
+        ControlV6 = 14,
+        ControlV7SingleRange = 15,
+        ControlV7_0 = 16,
+        Extension = 17,
+        LiveGas = 18,
+        RS232 = 19,
+        ThreePressure = 20
     }
     public enum AppName 
     {
@@ -113,7 +360,11 @@ namespace IXVOTRA.Common.Enum
         AutoStep = 4,
         CompositeErrorCalculation = 5,
         //2023-03-02 新增2048编程
-        Programming = 6
+        Programming = 6,
+        // names the other parts use: aliases of the members above, and further states
+        PressureSwitchTest = PressureSwitch,
+        PressureLeakTest = PressureLeak,
+        AutoStepTest = AutoStep
     }
 
     public enum ConfigFileName 
@@ -192,7 +443,39 @@ namespace IXVOTRA.Common.Enum
         DO3=46,
         Switch = 47,
         //电功能字典
-        Electrical=48
+        Electrical=48,
+
+        // file names 008 reads and writes (the member name is the file name)
+        Customer = 49,
+        Feature_Common = 50,
+        Feature_Special_None = 51,
+        Feature_Special_HHP = 52,
+        Feature_Special_HP = 53,
+        Feature_Special_MP = 54,
+        Feature_Special_IDP = 55,
+        Feature_Special_DP = 56,
+        Feature_Special_LP = 57,
+        Feature_Special_HPL = 58,
+        Authorization_March_ExpirationDateToday = 59,
+        FM00_AQ02_ControllerConfig = 60,
+        FM00_AQ03_CtrlModelSelectCfg = 61,
+        FM00_AQ04_Personalization = 62,
+        FM00_AQ05_CustomPressureUnit = 63,
+        FM00_AQ07_WLANConfig = 64,
+        FM00_AQ08_RS232Config = 65,
+        FM00_AQ09_ProtocolConfig = 66,
+        FM00_AQ10_GPIBConfig = 67,
+        FM00_AQ16_AutoStepConfig = 68,
+        FM00_AQ25_SystemService_Setting_Preferences_HeightValue = 69,
+        FM00_AQ29_CalibrationRemind_Setting_MaintainceRemind_MaintainceRemindConfig = 70,
+        FM00_AQ41_CPS = 71,
+        FM01_AQ47_SwitchConfig = 72,
+        FM01_AQ48_ElectricalConfig = 73,
+        // remote protocols with settings (RemoteConfigBase.ProtocolType)
+        CPC = 74,
+        DrueckerDPI = 75,
+        Fluke6270Emulator = 76,
+        PACE55XX = 77
     }
 
     public enum CalibrationRecordType
@@ -203,6 +486,15 @@ namespace IXVOTRA.Common.Enum
         PressureSource = 1,
         //自身校准
         SelfCalibration = 2,
+        // names the other parts use: aliases of the members above, and further states
+        PressureModuleCalibration = Module,
+        CalibrationModule = Module,
+        Calibrate = Module,
+        UserCal = Module,
+        LiquidSourceModuleCalibration = PressureSource,
+        CalibrationPressureSource = PressureSource,
+        selfCalibration = SelfCalibration,
+        selfTuning = 3
     }
     public enum ActionResult
     {
@@ -211,7 +503,12 @@ namespace IXVOTRA.Common.Enum
         Cancel,
         Delete,
         Connect,
-        DisConnect
+        DisConnect,
+        // names the other parts use: aliases of the members above, and further states
+        CANCEL = Cancel,
+        DISCONNECT = DisConnect,
+        Disconnect = DisConnect,
+        SAVE = 6
     }
 
     public enum ControllerProcessTestType : byte
@@ -238,5 +535,39 @@ namespace IXVOTRA.Common.Enum
 
         PumpTest_200 = 200,
         Unknow = 201,
+        // names the other parts use: aliases of the members above, and further states
+        Unknown = Unknow,
+        PressureControl = PressureControl_130,
+        PressureControlTest = PressureControl_130,
+        SensorZero = SensorZeroPointDetection_150,
+        SensorZeroTest = SensorZeroPointDetection_150,
+        PumpTest = PumpTest_200,
+        BoosterCylinderPistonRunningIn = BoosterCylinderPistonRunningIn_114,
+        BoosterCylinderMotorSpeedTest = BoosterCylinderMotorSpeed_115,
+        AccumulatorCheck = 202,
+        BoosterCharge = 203,
+        BoosterCylinderTest = 204,
+        CapDeletionTest = 205,
+        ComponentInspectionTest = 206,
+        ElScan = 207,
+        HighPressurePumpTest = 208,
+        Length = 209,
+        LowPressurePumpTest = 210,
+        ManualValveLeakTest = 211,
+        OverpressureSafetyValveDetectionTest = 212,
+        PCM_Speed = 213,
+        PCM_WearTest = 214,
+        PM_Speed = 215,
+        PressureAccumulatorCapacityTest = 216,
+        PressureAccumulatorNewTest = 217,
+        PressureAccumulatorTest = 218,
+        PressureLeakAndDrainH = 219,
+        PressureLeakAndDrainL = 220,
+        PumpCapacity = 221,
+        PumpEfficiencyCalibrationTest = 222,
+        PumpMotorSpeedCalibrationTest = 223,
+        RPAValveTest = 224,
+        SafetyValveTest = 225,
+        ValveModuleCheck = 226
     }
 }

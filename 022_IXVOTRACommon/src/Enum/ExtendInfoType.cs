@@ -1,5 +1,3 @@
-using System;
-
 namespace IXVOTRA.Common.Enum
 {
     /// <summary>
@@ -79,7 +77,63 @@ namespace IXVOTRA.Common.Enum
         /// <summary>
         /// 电信号输出
         /// </summary>
-        ElectricalA = 18
+        ElectricalA = 18,
+        // names the other parts use: aliases of the members above, and further states
+        MaximumRecord = MaxValue,
+        Max = MaxValue,
+        InstrumentMax = MaxValue,
+        MinimumRecord = MinValue,
+        Min = MinValue,
+        InstrumentMin = MinValue,
+        AverageValue = Average,
+        Avg = Average,
+        InstrumentAvg = Average,
+        RateOfChange = ChangeRate,
+        Rate = ChangeRate,
+        InstrumentRate = ChangeRate,
+        Change = ChangeRate,
+        PressureRate = ChangeRate,
+        SlewRate = ChangeRate,
+        ZD_RATE = ChangeRate,
+        PeakPeak = PeakToPeak,
+        PeakToPeakValue = PeakToPeak,
+        InstrumentPPV = PeakToPeak,
+        PINLET = Pin,
+        PCTRL = Pctl,
+        Piston = PistonPosition,
+        LoadVolumeExpanderPosition = PistonPosition,
+        ExtPM = Ext,
+        ATMPM = Baro,
+        GasSourcePressure1 = S1,
+        GasSourcePressure2 = S2,
+        AccumulatorInflationPressure = Accumulator,
+        SwitchInputUiOutput = Switch,
+        PressureSwitch = Switch,
+        ElectricalMeasurement = ElectricalA,
+        ElectricalMeasure = ElectricalA,
+        Electrical = ElectricalA,
+        LiquidIPMH = IPMH,
+        AC = 19,
+        Ac = 20,
+        BarometerIPM = 21,
+        BarometerIntegrated = 22,
+        E = 23,
+        External_Switch = 24,
+        FocusOnSensor = 25,
+        GasSourceOxygenConcentration = 26,
+        IndependentPressurizationHigh = 27,
+        IndependentPressurizationLow = 28,
+        IntegralP = 29,
+        Integration = 30,
+        LiquidSource = 31,
+        MulitipurposeModulePressure = 32,
+        RateOfRise = 33,
+        ReldIPM = 34,
+        SP1 = 35,
+        SP2 = 36,
+        Supercharge = 37,
+        Supply = 38,
+        Vacuum = 39
     }
     
 }

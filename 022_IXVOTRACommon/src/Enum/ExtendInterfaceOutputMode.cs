@@ -18,7 +18,52 @@ namespace IXVOTRA.Common.Enum
         Status = 5,
         Switch = 6,
         Window = 7,
-        ReciprocationControl = 8
+        ReciprocationControl = 8,
+        // names the other parts use: aliases of the members above, and further states
+        ManualMode = Manual,
+        ManualOutput = Manual,
+        CPSMode = CPSOutput,
+        CPSControlOutput = CPSOutput,
+        Cps = CPSOutput,
+        VacuumPumpMode = VacuumPump,
+        VacuumPumpControlOutput = VacuumPump,
+        PositiveSupplyMode = PositiveSupply,
+        SupplySwitch = PositiveSupply,
+        RemoteControlMode = RemoteControl,
+        Remote = RemoteControl,
+        StatusMode = Status,
+        StatusOutput = Status,
+        State = Status,
+        SwitchHelper = Switch,
+        WindowHelper = Window,
+        ReciprocationControlMode = ReciprocationControl,
+        ReciprocatingPressureControlOutput = ReciprocationControl,
+        LoopVolumeExpander = ReciprocationControl,
+        Alarm = 9,
+        AutoZero = 10,
+        CPSMotor_Start_Stop = 11,
+        Common = 12,
+        DO = 13,
+        Disable = 14,
+        Drv = 15,
+        Enable = 16,
+        External = 17,
+        High = 18,
+        Invalid = 19,
+        Low = 20,
+        MaintainOpen = 21,
+        Mode1 = 22,
+        None = 23,
+        Normal = 24,
+        ON = 25,
+        OpenDrain = 26,
+        PVReset = 27,
+        Preset = 28,
+        Pwm = 29,
+        QuickExhaust = 30,
+        StatusSwitch = 31,
+        VacuumAndVent = 32,
+        ZeroReturner = 33
     }
 
     /// <summary>
@@ -66,7 +111,23 @@ namespace IXVOTRA.Common.Enum
         /// display label.
         /// </summary>
         [Description("Switch")]
-        Switch = 7
+        Switch = 7,
+        // names the other parts use: aliases of the members above, and further states
+        DOC1 = DO1,
+        DOC2 = DO2,
+        DOC3 = DO3,
+        VENT = CPS,
+        First = DRV1,
+        Second = DRV2,
+        AIO = 8,
+        CCG1 = 9,
+        CCG2 = 10,
+        DO = 11,
+        DRV = 12,
+        ExtPM = 13,
+        HighActiveState = 14,
+        None = 15,
+        Unknown = 16
     }
 
     /// <summary>
@@ -106,7 +167,34 @@ namespace IXVOTRA.Common.Enum
         /// <summary>
         /// LoadVolumeExpander is the last value, 9.
         /// </summary>
-        LoadVolumeExpander = 9
+        LoadVolumeExpander = 9,
+        // names the other parts use: aliases of the members above, and further states
+        ManualMode = Manual,
+        SwitchMode = Switch,
+        Swicth = Switch,
+        WindowMode = Window,
+        StatusMode = Status,
+        ZeroMode = ZeroReturner,
+        ZeroReturnerAutomatic = ZeroReturner,
+        LVanded = LoadVolumeExpander,
+        BPositiveSupply = PositiveSupply,
+        SwitchWithoutDeadband = SwitchWithouDeadband,
+        RemoteControllingMode = RemoteControl,
+        AutoZero = 10,
+        CPSLink = 11,
+        DOUT = 12,
+        External = 13,
+        High = 14,
+        Invalid = 15,
+        Low = 16,
+        None = 17,
+        Oscillate = 18,
+        Preset = 19,
+        Pwm = 20,
+        RangeAlarm = 21,
+        WIxvotra6000 = 22,
+        WaitOpt = 23,
+        ZeroReturnerPump = 24
     }
     /// <summary>
     /// No values are given, so the numbers follow declaration order from 0. Inserting a member
@@ -130,6 +218,17 @@ namespace IXVOTRA.Common.Enum
         /// 设定目标值：用于DO2输出
         /// </summary>
         Target,
+        // names the other parts use: aliases of the members above, and further states
+        Main = Pressure,
+        PM = Pressure,
+        PCabin = Pressure,
+        Set = Target,
+        PVacuum = VSupply,
+        PPositive = Supply,
+        Display = 4,
+        Hydrant1Pressure = 5,
+        Position1 = 6,
+        RefKPa = 7
     }
     /// <summary>
     /// Status values reported through an extension port. Control is 0 and Measure is 1 here, the
@@ -145,5 +244,28 @@ namespace IXVOTRA.Common.Enum
         OverRange=5,
         PositiveSupplyPressureOverrange=6,
         VaccumSupplyPressureOverrange=7,
+        // names the other parts use: aliases of the members above, and further states
+        Controlling = Control,
+        Measuring = Measure,
+        Venting = Vent,
+        Overrange = OverRange,
+        PositiveSourceOverrange = PositiveSupplyPressureOverrange,
+        POSITIVE_SUPPLY = PositiveSupplyPressureOverrange,
+        NegativeSourceOverrange = VaccumSupplyPressureOverrange,
+        VACUUM = VaccumSupplyPressureOverrange,
+        Argon = 8,
+        CrossOver = 9,
+        Depressurization = 10,
+        Gauge = 11,
+        Idle = 12,
+        LeakageTest = 13,
+        Nitrogen = 14,
+        Oxygen = 15,
+        PausedByUser = 16,
+        Pressurization = 17,
+        Ready = 18,
+        Run = 19,
+        StandByDepressurization = 20,
+        StandByPressurization = 21
     }
 }

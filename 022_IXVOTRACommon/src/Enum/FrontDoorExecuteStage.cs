@@ -1,5 +1,3 @@
-using System;
-
 namespace IXVOTRA.Common.Enum
 {
     /// <summary>
@@ -14,6 +12,19 @@ namespace IXVOTRA.Common.Enum
         OpenAccumulatorChecking = 3,
         OpenFinished = 4,
         CloseAccumulatorChecking = 5,
-        CloseFinished = 6
+        CloseFinished = 6,
+        // names the other parts use: aliases of the members above, and further states
+        NoWorking = None,
+        Vent = OpenVenting,
+        Executing = OpenVenting,
+        OpenFrontDoorDetection = OpenAccumulatorChecking,
+        OpenFrontDoorSuccess = OpenFinished,
+        ExecutedWaitingClose = OpenFinished,
+        WaitingCloseFrontDoor = OpenFinished,
+        CloseFrontDoorDetection = CloseAccumulatorChecking,
+        Completed = CloseFinished,
+        Finished = CloseFinished,
+        CloseFrontDoor = 7,
+        Vented = 8
     }
 }

@@ -1,5 +1,3 @@
-using System;
-
 namespace IXVOTRA.Common.Enum
 {
     /// <summary>
@@ -14,6 +12,10 @@ namespace IXVOTRA.Common.Enum
         /// <summary>
         /// GPIB地址改变
         /// </summary>
-        Address
+        Address,
+        // names the other parts use: aliases of the members above, and further states
+        Inserted = NewGPIB,
+        UsbDevice = NewGPIB,
+        AddressChanged = Address
     }
 }

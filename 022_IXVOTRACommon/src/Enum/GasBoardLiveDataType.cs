@@ -1,5 +1,3 @@
-using System;
-
 namespace IXVOTRA.Common.Enum
 {
     /// <summary>
@@ -13,6 +11,10 @@ namespace IXVOTRA.Common.Enum
         Voltage = 2,
         Temperature = 3,
         Current = 4,
-        ControlInformation = 5
+        ControlInformation = 5,
+        // names the other parts use: aliases of the members above, and further states
+        MainStatus = Normal,
+        ControlType4 = Current,
+        ControlType5 = ControlInformation
     }
 }

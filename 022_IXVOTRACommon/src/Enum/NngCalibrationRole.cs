@@ -1,5 +1,3 @@
-using System;
-
 namespace IXVOTRA.Common.Enum
 {
     /// <summary>
@@ -20,5 +18,22 @@ namespace IXVOTRA.Common.Enum
         /// 工程师
         /// </summary>
         Engineer, // 工程师
+        // names the other parts use: aliases of the members above, and further states
+        Factory = Manufacturer,
+        Producer = Manufacturer,
+        Production = Manufacturer,
+        OEM = Manufacturer,
+        Refactory = Manufacturer,
+        研发 = Manufacturer,
+        Customer = User,
+        Field = User,
+        Basic = User,
+        Operator = User,
+        MPU = User,
+        Maintainer = Engineer,
+        售后 = Engineer,
+        AccuracyCalibration = 3,
+        MPM = 4,
+        高级 = 5
     }
 }

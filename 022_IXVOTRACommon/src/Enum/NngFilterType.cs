@@ -1,5 +1,3 @@
-using System;
-
 namespace IXVOTRA.Common.Enum
 {
     /// <summary>
@@ -14,6 +12,13 @@ namespace IXVOTRA.Common.Enum
         /// <summary>
         /// 平均值滤波
         /// </summary>
-        Average
+        Average,
+        // names the other parts use: aliases of the members above, and further states
+        FIRST_ORDER_FILTER = FirstOrder,
+        Manual = FirstOrder,
+        Normal = FirstOrder,
+        ADEPTIVE_FILTER = Average,
+        Auto = Average,
+        FilterFactor = 2
     }
 }

@@ -1,5 +1,3 @@
-using System;
-
 namespace IXVOTRA.Common.Enum
 {
     /// <summary>
@@ -10,6 +8,10 @@ namespace IXVOTRA.Common.Enum
         Liquid = 0,
         Gas = 1,
         Commad = 2,
-        Diagnosis = 3
+        Diagnosis = 3,
+        // names the other parts use: aliases of the members above, and further states
+        Command = Commad,
+        LiveData = Gas,
+        Livedata = Liquid
     }
 }

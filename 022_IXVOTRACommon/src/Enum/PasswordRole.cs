@@ -16,6 +16,15 @@ namespace IXVOTRA.Common.Enum
         /// <summary>
         /// 应用工程师
         /// </summary>
-        Engineer = 2
+        Engineer = 2,
+        // names the other parts use: aliases of the members above, and further states
+        Manufacture = Manufacturer,
+        CommonUser = User,
+        Operator = User,
+        Administrator = 3,
+        Developer = 4,
+        None = 5,
+        Observer = 6,
+        Terminal = 7
     }
 }

@@ -1,5 +1,3 @@
-using System;
-
 namespace IXVOTRA.Common.Enum
 {
     /// <summary>
@@ -10,5 +8,14 @@ namespace IXVOTRA.Common.Enum
         Gas,
         Water,
         Oil,
+        // names the other parts use: aliases of the members above, and further states
+        GAS = Gas,
+        Air = Gas,
+        N2 = Gas,
+        WATER = Water,
+        OIL = Oil,
+        Hydraulic = Oil,
+        Liquid = 3,
+        None = 4
     }
 }

@@ -1,5 +1,3 @@
-using System;
-
 namespace IXVOTRA.Common.Enum
 {
     /// <summary>
@@ -9,6 +7,12 @@ namespace IXVOTRA.Common.Enum
     {
         Enough,
         Insufficient,
-        Overpressure
+        Overpressure,
+        // names the other parts use: aliases of the members above, and further states
+        Good = Enough,
+        OK = Enough,
+        Normal = Enough,
+        NotEnough = Insufficient,
+        OverPressure = Overpressure
     }
 }

@@ -1,5 +1,3 @@
-using System;
-
 namespace IXVOTRA.Common.Enum
 {
     /// <summary>
@@ -10,6 +8,16 @@ namespace IXVOTRA.Common.Enum
     {
         CalibrationAuto,
         CalibrationSourceModule,
-        Exhaust
+        Exhaust,
+        // names the other parts use: aliases of the members above, and further states
+        Calibration = CalibrationAuto,
+        SCPIAuto = CalibrationAuto,
+        LiquidSourceModuleCalibration = CalibrationSourceModule,
+        PneumaticEmptying = Exhaust,
+        SCPIExhaust = Exhaust,
+        CalibrateSensor = 3,
+        SCPISensor = 4,
+        StartGas = 5,
+        SystemPressureRelief = 6
     }
 }

@@ -1,5 +1,3 @@
-using System;
-
 namespace IXVOTRA.Common.Enum
 {
     /// <summary>
@@ -14,6 +12,12 @@ namespace IXVOTRA.Common.Enum
         /// <summary>
         /// 执行中
         /// </summary>
-        Executing = 1
+        Executing = 1,
+        // names the other parts use: aliases of the members above, and further states
+        NonRunning = Stop,
+        Ready = Stop,
+        Running = Executing,
+        Reciprocating = Executing,
+        System = 2
     }
 }

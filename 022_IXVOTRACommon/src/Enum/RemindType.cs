@@ -1,5 +1,3 @@
-using System;
-
 namespace IXVOTRA.Common.Enum
 {
     /// <summary>
@@ -9,5 +7,12 @@ namespace IXVOTRA.Common.Enum
     {
         FixedDateTime,
         Period,
+        // names the other parts use: aliases of the members above, and further states
+        Date = FixedDateTime,
+        ByDate = FixedDateTime,
+        DateTime = FixedDateTime,
+        定时 = FixedDateTime,
+        Days = Period,
+        ByDay = Period
     }
 }

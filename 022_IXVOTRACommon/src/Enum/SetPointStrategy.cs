@@ -1,5 +1,3 @@
-using System;
-
 namespace IXVOTRA.Common.Enum
 {
     /// <summary>
@@ -14,6 +12,10 @@ namespace IXVOTRA.Common.Enum
         /// <summary>
         /// 保持当前
         /// </summary>
-        StayCurrent
+        StayCurrent,
+        // names the other parts use: aliases of the members above, and further states
+        Normal = SetControl,
+        SourceMeasure = 2,
+        UserActionToContinue = 3
     }
 }

@@ -1,5 +1,3 @@
-using System;
-
 namespace IXVOTRA.Common.Enum
 {
     /// <summary>
@@ -9,6 +7,15 @@ namespace IXVOTRA.Common.Enum
     {
         None = 0,
         Dark = 1,
-        Light = 2
+        Light = 2,
+        // names the other parts use: aliases of the members above, and further states
+        DarkTheme = Dark,
+        DarkModel = Dark,
+        Night = Dark,
+        LightTheme = Light,
+        White = Light,
+        Day = Light,
+        Blue = 3,
+        Common = 4
     }
 }

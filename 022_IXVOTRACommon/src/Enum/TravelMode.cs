@@ -14,5 +14,13 @@ namespace IXVOTRA.Common.Enum
         /// 单程
         /// </summary>
         OneWay = 1,
+        // names the other parts use: aliases of the members above, and further states
+        Repeat = RoundTrip,
+        Double = RoundTrip,
+        Round = RoundTrip,
+        AllDirection = RoundTrip,
+        Single = OneWay,
+        Absolute = 2,
+        EqualDivision = 3
     }
 }

@@ -13,5 +13,13 @@ namespace IXVOTRA.Common.Enum
         /// 数值消失触发
         /// </summary>
         Disappeared = 1,
+        // names the other parts use: aliases of the members above, and further states
+        Occur = Increased,
+        TRIGGER = Increased,
+        RESTORE = Disappeared,
+        Remove = Disappeared,
+        Live = 2,
+        NORMAL = 3,
+        None = 4
     }
 }

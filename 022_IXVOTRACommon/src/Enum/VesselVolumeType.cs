@@ -16,6 +16,13 @@ namespace IXVOTRA.Common.Enum
         /// <summary>
         /// 通用容器
         /// </summary>
-        Normal = 2
+        Normal = 2,
+        // names the other parts use: aliases of the members above, and further states
+        Fixed = Manual,
+        Variable = Adaption,
+        External = 3,
+        NoVolume = 4,
+        Small = 5,
+        Unknown = 6
     }
 }

@@ -1,5 +1,4 @@
 using IXVOTRA.Common.Enum;
-using IXVOTRA.NngComm.BusinessModel.SysData;
 using Obdalio.Core;
 
 namespace IXVOTRA.NngComm.BusinessModel.APP

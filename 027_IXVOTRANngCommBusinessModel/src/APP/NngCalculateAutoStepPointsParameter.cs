@@ -1,5 +1,4 @@
 using IXVOTRA.Common.Enum;
-using System.Formats.Asn1;
 
 namespace IXVOTRA.NngComm.BusinessModel.APP
 {

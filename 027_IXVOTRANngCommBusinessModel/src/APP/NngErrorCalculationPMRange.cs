@@ -1,5 +1,3 @@
-using System;
-
 namespace IXVOTRA.NngComm.BusinessModel.APP
 {
     public class NngErrorCalculationPMRange

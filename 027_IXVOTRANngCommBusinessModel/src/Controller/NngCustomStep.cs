@@ -1,7 +1,3 @@
-using IXVOTRA.Common.Enum;
-using ProtoData;
-using System;
-
 namespace IXVOTRA.NngComm.BusinessModel.Controller
 {
     public class NngCustomStep

@@ -1,5 +1,3 @@
-using IXVOTRA.Common.Enum;
-
 namespace IXVOTRA.NngComm.BusinessModel.Controller
 {
     /// <remarks> 風扇資訊 </remarks>

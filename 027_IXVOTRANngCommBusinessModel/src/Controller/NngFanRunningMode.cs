@@ -14,6 +14,11 @@ namespace IXVOTRA.NngComm.BusinessModel.Controller
         /// Auto is 0 and Manual is 1. The manual on or off choice is not part of this enum.
         /// </summary>
         Auto,
-        Manual
+        Manual,
+        // names the other parts use: aliases of the members above, and further states
+        Smart = Auto,
+        AUTO = Auto,
+        MANUAL = Manual,
+        High = Manual
     }
 }

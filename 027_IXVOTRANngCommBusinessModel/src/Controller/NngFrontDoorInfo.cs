@@ -1,5 +1,4 @@
 using IXVOTRA.Common.Enum;
-using System;
 
 namespace IXVOTRA.NngComm.BusinessModel.Controller
 {

@@ -1,11 +1,9 @@
 using IXVOTRA.Common.Enum;
 using IXVOTRA.NngComm.BusinessModel.APP;
 using IXVOTRA.NngComm.BusinessModel.SysData;
-using ProtoData;
 using System;
 using System.Collections.Generic;
 using Obdalio.Core;
-using Obdalio.Core.Alarm;
 using Obdalio.Core.Switch;
 using SystemStatus = IXVOTRA.Common.Enum.SystemStatus;
 

@@ -1,5 +1,4 @@
 using IXVOTRA.Common.Enum;
-using ProtoData;
 using System.Collections.Generic;
 
 namespace IXVOTRA.NngComm.BusinessModel.Controller

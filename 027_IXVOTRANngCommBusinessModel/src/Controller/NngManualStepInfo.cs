@@ -1,5 +1,4 @@
 using IXVOTRA.Common.Enum;
-using ProtoData;
 
 namespace IXVOTRA.NngComm.BusinessModel.Controller
 {

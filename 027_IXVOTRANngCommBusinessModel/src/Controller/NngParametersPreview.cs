@@ -1,6 +1,4 @@
 using IXVOTRA.Common.Enum;
-using IXVOTRA.NngComm.BusinessModel.Module;
-using ProtoData;
 using System.Collections.Generic;
 
 namespace IXVOTRA.NngComm.BusinessModel.Controller

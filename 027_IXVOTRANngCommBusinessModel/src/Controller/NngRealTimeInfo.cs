@@ -1,5 +1,4 @@
 using IXVOTRA.Common.Enum;
-using ProtoData;
 using Obdalio.Core;
 using Obdalio.Core.Switch;
 

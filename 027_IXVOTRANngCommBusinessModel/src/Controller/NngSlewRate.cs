@@ -1,6 +1,3 @@
-using IXVOTRA.Common.Enum;
-using Obdalio.Core;
-
 namespace IXVOTRA.NngComm.BusinessModel.Controller
 {
     /// <summary>

@@ -1,5 +1,3 @@
-using IXVOTRA.Common.Enum;
-
 namespace IXVOTRA.NngComm.BusinessModel.Controller
 {
     /// <summary>

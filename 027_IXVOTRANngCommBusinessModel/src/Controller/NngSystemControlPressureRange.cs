@@ -1,4 +1,3 @@
-using IXVOTRA.Common.Enum;
 using Obdalio.Core;
 
 namespace IXVOTRA.NngComm.BusinessModel.Controller
@@ -34,6 +33,6 @@ namespace IXVOTRA.NngComm.BusinessModel.Controller
         /// </summary>
         public string ControlPressureUnitText { get; set; }
 
-        public PressureType ControlPressurePType { get; set; } = PressureType.G;
+        public PressureType ControlPressurePType { get; set; } = PressureType.Gauge;
     }
 }

@@ -1,4 +1,3 @@
-using ProtoData;
 using Obdalio.Core;
 
 namespace IXVOTRA.NngComm.BusinessModel.Controller

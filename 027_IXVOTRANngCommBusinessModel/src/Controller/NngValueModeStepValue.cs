@@ -1,7 +1,3 @@
-using IXVOTRA.Common.Enum;
-using IXVOTRA.NngComm.BusinessModel.Module;
-using ProtoData;
-
 namespace IXVOTRA.NngComm.BusinessModel.Controller
 {
     public class NngValueModeStepValue

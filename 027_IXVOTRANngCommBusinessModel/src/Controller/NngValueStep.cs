@@ -1,6 +1,3 @@
-using IXVOTRA.Common.Enum;
-using ProtoData;
-
 namespace IXVOTRA.NngComm.BusinessModel.Controller
 {
     public class NngValueStep

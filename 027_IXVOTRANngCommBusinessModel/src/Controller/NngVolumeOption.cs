@@ -1,5 +1,3 @@
-using ProtoData;
-
 namespace IXVOTRA.NngComm.BusinessModel.Controller
 {
     /// <summary>

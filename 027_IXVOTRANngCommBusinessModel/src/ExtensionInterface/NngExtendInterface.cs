@@ -24,10 +24,10 @@ namespace IXVOTRA.NngComm.BusinessModel.ExtensionInterface
         /// <summary>
         /// Manual state defaults to On here, while the DRV option defaults its manual state to Off.
         /// </summary>
-        public SwitchStatus ManualActiveState { get; set; } = SwitchStatus.On;
+        public SwitchStatus ManualActiveState { get; set; } = SwitchStatus.Closed;
         public bool StatusModeActiveStateEnable { get; set; }
         public bool StatusModeExistVaccumAndSupply { get; set; }
-        public SwitchStatus StatusModeActiveState { get; set; } = SwitchStatus.On;
+        public SwitchStatus StatusModeActiveState { get; set; } = SwitchStatus.Closed;
         /// <summary>
         /// Per-status selection for status mode. Each entry pairs one system status with whether it
         /// is selected.
@@ -62,23 +62,23 @@ namespace IXVOTRA.NngComm.BusinessModel.ExtensionInterface
         /// <remarks> 手動動作啟用 </remarks>
         public bool ManualActiveStateEnable { get; set; }
         /// <remarks> 手動動作啟用狀態 </remarks>
-        public SwitchStatus ManualActiveState { get; set; } = SwitchStatus.Off;
+        public SwitchStatus ManualActiveState { get; set; } = SwitchStatus.Opened;
         /// <remarks> 遠端控制啟用 </remarks>        
         public bool RemoteControlStateActiveEnable { get; set; }
         /// <remarks> 遠端控制啟用狀態 </remarks>
-        public SwitchStatus RemoteControlActiveState { get; set; } = SwitchStatus.Off;
+        public SwitchStatus RemoteControlActiveState { get; set; } = SwitchStatus.Opened;
         /// <remarks> 往復控制啟用 </remarks>        
         public bool ReciprocationControlStateActiveEnable { get; set; }
         /// <remarks> 往復控制啟用狀態 </remarks>
-        public SwitchStatus ReciprocationControlActiveState { get; set; } = SwitchStatus.Off;
+        public SwitchStatus ReciprocationControlActiveState { get; set; } = SwitchStatus.Opened;
         /// <remarks> 真空幫浦啟用 </remarks>        
         public bool VacuumPumpActiveStateEnable { get; set; }
         /// <remarks> 真空幫浦啟用狀態 </remarks>
-        public SwitchStatus VacuumPumpActiveState { get; set; } = SwitchStatus.Off;
+        public SwitchStatus VacuumPumpActiveState { get; set; } = SwitchStatus.Opened;
         /// <remarks> 正壓源啟用 </remarks>        
         public bool PositiveSupplyActiveStateEnable { get; set; }
         /// <remarks> 正壓源啟用狀態 </remarks>
-        public SwitchStatus PositiveSupplyActiveState { get; set; } = SwitchStatus.Off;
+        public SwitchStatus PositiveSupplyActiveState { get; set; } = SwitchStatus.Opened;
     }
 
     /// <summary>
@@ -121,7 +121,7 @@ namespace IXVOTRA.NngComm.BusinessModel.ExtensionInterface
         /// <remarks> 狀態模式 - 作動狀態選單 </remarks>
         public List<ExtendInterfaceSystemStatus> StatusMode_SystemStatusOption { get; set; } = new List<ExtendInterfaceSystemStatus>();
         /// <remarks> 執行元模式啟用狀態 </remarks>
-        public SwitchStatus ActiveState { get; set; } = SwitchStatus.Off;
+        public SwitchStatus ActiveState { get; set; } = SwitchStatus.Opened;
 
     }
 

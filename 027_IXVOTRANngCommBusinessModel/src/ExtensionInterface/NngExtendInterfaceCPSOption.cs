@@ -12,8 +12,8 @@ public class NngExtendInterfaceCPSOption
     public ExtendInterfaceOutputMode OutputMode { get; set; } = ExtendInterfaceOutputMode.OpenDrain;
     public List<ExtendInterfaceOutputMode> OutputModeList { get; set; } = new List<ExtendInterfaceOutputMode>();
     public bool ManualActiveStateEnable { get; set; }
-    public SwitchStatus ManualActiveState { get; set; } = SwitchStatus.OFF;
+    public SwitchStatus ManualActiveState { get; set; } = SwitchStatus.Opened;
     public bool CPSActiveStateEnable { get; set; }
-    public SwitchStatus CPSActiveState { get; set; } = SwitchStatus.OFF;
+    public SwitchStatus CPSActiveState { get; set; } = SwitchStatus.Opened;
     public bool CPSAutoCheckEnable { get; set; } = false;
 }

@@ -1,5 +1,4 @@
 using Obdalio.Core;
-using Obdalio.Core.Commands;
 
 namespace IXVOTRA.NngComm.BusinessModel.Module;
 

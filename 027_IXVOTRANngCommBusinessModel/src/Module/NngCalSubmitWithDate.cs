@@ -5,7 +5,7 @@ namespace IXVOTRA.NngComm.BusinessModel.Module
     public class NngCalSubmitWithDate
     {
         public int ModuleIndex { get; set; }
-        public CalibrationRole Role { get; set; } = CalibrationRole.Cal;
+        public CalibrationRole Role { get; set; } = CalibrationRole.User;
         public bool IsMultiRange { get; set; } = false;
 
         /// <summary>

@@ -1,4 +1,3 @@
-using IXVOTRA.Common.Enum;
 using System.Collections.Generic;
 
 namespace IXVOTRA.NngComm.BusinessModel.Module;

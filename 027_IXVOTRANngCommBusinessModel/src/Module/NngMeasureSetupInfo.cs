@@ -1,5 +1,4 @@
 using IXVOTRA.Common.Enum;
-using ProtoBuf;
 using Obdalio.Core;
 
 namespace IXVOTRA.NngComm.BusinessModel.Module;

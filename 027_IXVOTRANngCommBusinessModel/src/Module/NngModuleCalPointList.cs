@@ -1,5 +1,3 @@
-using Obdalio.Core;
-
 namespace IXVOTRA.NngComm.BusinessModel.Module;
 public class NngModuleCalPointList
 {

@@ -43,8 +43,12 @@ namespace IXVOTRA.Remote.Comm
                 // values, so the temporary port behaves like the server's port.
                 sport.Handshake = Handshake.RequestToSend;
                 sport.DtrEnable = true;
-                sport.DiscardNull = false;
-                sport.ParityReplace = 0;
+                // Mono's SerialPort does not implement these two settings and throws on setting them.
+                if (Type.GetType("Mono.Runtime") == null)
+                {
+                    sport.DiscardNull = false;
+                    sport.ParityReplace = 0;
+                }
             }
             else
             {
@@ -94,8 +98,11 @@ namespace IXVOTRA.Remote.Comm
                 sp.RtsEnable = instSP.RtsEnable;
                 sp.Handshake = Handshake.RequestToSend;
                 sp.DtrEnable = true;
-                sp.DiscardNull = false;
-                sp.ParityReplace = 0;
+                if (Type.GetType("Mono.Runtime") == null)
+                {
+                    sp.DiscardNull = false;
+                    sp.ParityReplace = 0;
+                }
             }
         }
         /// <summary>
@@ -457,7 +464,8 @@ namespace IXVOTRA.Remote.Comm
             while (true)
             {
                 Thread.Sleep(5);
-                string r = sp.ReadExisting();
+                // Mono's ReadExisting waits for data when none is there, so it is read only when some is.
+                string r = sp.BytesToRead > 0 ? sp.ReadExisting() : string.Empty;
                 if (r.Length > 0)
                 {
                     sb.Append(r);
@@ -502,7 +510,7 @@ namespace IXVOTRA.Remote.Comm
             while (true)
             {
                 Thread.Sleep(5);
-                string r = sp.ReadExisting();
+                string r = sp.BytesToRead > 0 ? sp.ReadExisting() : string.Empty;
                 if (r.Length > 0 && (r.StartsWith("Unrecognized command")))
                 {
                     ok = false;

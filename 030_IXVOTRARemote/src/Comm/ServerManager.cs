@@ -85,14 +85,14 @@ namespace IXVOTRA.Remote.Comm
 
 
         /// <summary>
-        /// Only Inserted and AddressChanged are handled; any other change type is ignored.
+        /// Only NewGPIB and Address are handled; any other change type is ignored.
         /// </summary>
         private static void CommunicationAPI_GPIBChanged(GPIBChangedType type, NngGPIBInfo obj)
         {
             switch (type)
             {
-                case GPIBChangedType.Inserted: InitializeGPIBServer(obj.PortName, obj.Address); break;
-                case GPIBChangedType.AddressChanged: s_GPIBDeviceServer?.SetAddress(obj.Address); break;
+                case GPIBChangedType.NewGPIB: InitializeGPIBServer(obj.PortName, obj.Address); break;
+                case GPIBChangedType.Address: s_GPIBDeviceServer?.SetAddress(obj.Address); break;
             }
         }
 
@@ -342,7 +342,8 @@ namespace IXVOTRA.Remote.Comm
                             while (true)
                             {
                                 Thread.Sleep(20);
-                                string recvTemp = s_SerialServer?.SerialClient?.Client?.ReadExisting();
+                                // Mono's ReadExisting waits for data when none is there, so it is read only when some is.
+                                string recvTemp = s_SerialServer?.SerialClient?.Available > 0 ? s_SerialServer?.SerialClient?.Client?.ReadExisting() : string.Empty;
                                 if (!string.IsNullOrEmpty(recvTemp))
                                 {
                                     // The timeout restarts on each chunk, so a long reply that

@@ -367,7 +367,7 @@ namespace IXVOTRA.Remote.Commands
                 // A gauge-type unit read while the controller works in absolute mode gets ".a"
                 // appended, so a client can tell absolute from gauge readings in the same unit
                 // name, e.g. "100.0,psi.a".
-                string unitcomString = ctrlPType == PressureType.Asolute && punit.PUnitType == PressureUnitType.Gauge ?
+                string unitcomString = ctrlPType == PressureType.Absolute && punit.PUnitType == PressureUnitType.Gauge ?
                    $"{punit.CommunicationName}.a" : punit.CommunicationName;
                 pressureText = $"{resultInfo.ValueText}," + $"{unitcomString}";
             }
@@ -377,7 +377,7 @@ namespace IXVOTRA.Remote.Commands
                 {
                     PressureUnit punit = Units.GetUnitById(resultInfo.RealTimeInfo.IPMH_UnitId) as PressureUnit;
                     PressureType ctrlPType = resultInfo.RealTimeInfo.IPMH_PType;
-                    string unitcomString = ctrlPType == PressureType.Asolute && punit.PUnitType == PressureUnitType.Gauge ?
+                    string unitcomString = ctrlPType == PressureType.Absolute && punit.PUnitType == PressureUnitType.Gauge ?
                        $"{punit.CommunicationName}.a" : punit.CommunicationName;
                     pressureText = $"{resultInfo.RealTimeInfo.IPMH_PValueText}," + $"{unitcomString}";
                 }
@@ -385,7 +385,7 @@ namespace IXVOTRA.Remote.Commands
                 {
                     PressureUnit punit = Units.GetUnitById(resultInfo.RealTimeInfo.IPML_UnitId) as PressureUnit;
                     PressureType ctrlPType = resultInfo.RealTimeInfo.IPML_PType;
-                    string unitcomString = ctrlPType == PressureType.Asolute && punit.PUnitType == PressureUnitType.Gauge ?
+                    string unitcomString = ctrlPType == PressureType.Absolute && punit.PUnitType == PressureUnitType.Gauge ?
                        $"{punit.CommunicationName}.a" : punit.CommunicationName;
                     pressureText = $"{resultInfo.RealTimeInfo.IPML_PValueText}," + $"{unitcomString}";
                 }
@@ -393,7 +393,7 @@ namespace IXVOTRA.Remote.Commands
                 {
                     PressureUnit punit = Units.GetUnitById(resultInfo.RealTimeInfo.ExtPM_UnitId) as PressureUnit;
                     PressureType ctrlPType = resultInfo.RealTimeInfo.ExtPM_Ptype;
-                    string unitcomString = ctrlPType == PressureType.Asolute && punit.PUnitType == PressureUnitType.Gauge ?
+                    string unitcomString = ctrlPType == PressureType.Absolute && punit.PUnitType == PressureUnitType.Gauge ?
                        $"{punit.CommunicationName}.a" : punit.CommunicationName;
                     pressureText = $"{resultInfo.RealTimeInfo.ExtPM_PValueText}," + $"{unitcomString}";
                 }
@@ -401,7 +401,7 @@ namespace IXVOTRA.Remote.Commands
                 {
                     PressureUnit punit = Units.GetUnitById(resultInfo.RealTimeInfo.Baro_UnitId) as PressureUnit;
                     PressureType ctrlPType = resultInfo.RealTimeInfo.Baro_PType;
-                    string unitcomString = ctrlPType == PressureType.Asolute && punit.PUnitType == PressureUnitType.Gauge ?
+                    string unitcomString = ctrlPType == PressureType.Absolute && punit.PUnitType == PressureUnitType.Gauge ?
                        $"{punit.CommunicationName}.a" : punit.CommunicationName;
                     pressureText = $"{resultInfo.RealTimeInfo.Baro_PValueText}," + $"{unitcomString}";
                 }
@@ -489,7 +489,7 @@ namespace IXVOTRA.Remote.Commands
                 var TargetLimit = ControlSetupInfo.TargetLimit;
                 PressureUnit punit = Units.GetUnitById(TargetLimit.UnitId) as PressureUnit;
                 PressureType ctrlPType = TargetLimit.PType;
-                string unitString = ctrlPType == PressureType.Asolute && punit.PUnitType == PressureUnitType.Gauge ?
+                string unitString = ctrlPType == PressureType.Absolute && punit.PUnitType == PressureUnitType.Gauge ?
                    $"{punit.CommunicationName}.a" : punit.CommunicationName;
                 // The reply has the form "lower~upper unit", with both limit texts trimmed so
                 // padding does not get into the reply.
@@ -511,7 +511,7 @@ namespace IXVOTRA.Remote.Commands
                 // overall control setup.
                 PressureUnit punit = Units.GetUnitById(ControlSetupInfo.VentPressure.UnitId) as PressureUnit;
                 var ctrlPType = ControlSetupInfo.PType;
-                var unitcomName = ctrlPType == PressureType.Asolute && punit.PUnitType == PressureUnitType.Gauge ?
+                var unitcomName = ctrlPType == PressureType.Absolute && punit.PUnitType == PressureUnitType.Gauge ?
                    $"{punit.CommunicationName}.a" : punit.CommunicationName;
                 unitString = $"{ControlSetupInfo.VentPressure.VentPressureLower}~{ControlSetupInfo.VentPressure.VentPressureUpper} {unitcomName}";
             }

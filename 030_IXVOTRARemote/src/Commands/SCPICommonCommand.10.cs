@@ -15,18 +15,11 @@ using System.Threading.Tasks;
 using IXVOTRA.NngComm.BusinessModel.Calibration;
 
 using IXVOTRA.NngClient;
-using Obdalio.Comm.Protocols.Serial;
 using Obdalio.Log;
 using Obdalio.OS;
 using Obdalio.Core;
 using Obdalio.Protocols.Scpi;
 using Obdalio.Protocols.Scpi.Command;
-using Obdalio.Protocols.Scpi.Communication;
-using Obdalio.Protocols.Scpi.Communication.Serial;
-using Obdalio.Protocols.Scpi.Context;
-using Obdalio.Protocols.Scpi.Notification;
-using Obdalio.Protocols.Scpi.Parser;
-using Obdalio.Protocols.Scpi.Parser.ParameterParser;
 using System.Text;
 
 namespace IXVOTRA.Remote.Commands

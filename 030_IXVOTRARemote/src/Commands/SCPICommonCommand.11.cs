@@ -17,7 +17,6 @@ using IXVOTRA.NngComm.BusinessModel.SysData;
 using IXVOTRA.NngComm.BusinessModel.SysSettingModel;
 using IXVOTRA.Platform.API;
 using IXVOTRA.Remote.Instruction;
-using IXVOTRA.Remote.Instruction.Instructions;
 
 namespace IXVOTRA.Remote.Commands
 {

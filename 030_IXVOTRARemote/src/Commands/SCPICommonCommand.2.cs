@@ -5,6 +5,7 @@ using IXVOTRA.CloudClient.LinkToServer;
 using IXVOTRA.NngClient.API;
 using Obdalio.Protocols.Scpi;
 using Obdalio.Protocols.Scpi.Command;
+using CommandResponse = Obdalio.Protocols.Scpi.CommandResponse;
 using System.Text;
 
 namespace IXVOTRA.Remote.Commands
@@ -117,7 +118,7 @@ namespace IXVOTRA.Remote.Commands
                 new SCPICommand("DIAGnostics:LINK:PLATform?",GetLinkPlatform),
                 new SCPICommand("DIAGnostics:LINK:PLATform <platform>",SetLinkPlatform),
                 new SCPICommand("DIAGnostics:LINK:BROKer:SERVer?",GetLinkServerURL),
-                new SCPICommand("DIAGnostics:LINK::BROKer:SERVer <serverurl>,[port]",SetLinkServerURL),
+                new SCPICommand("DIAGnostics:LINK:BROKer:SERVer <serverurl>,[port]",SetLinkServerURL),
                 new SCPICommand("DIAGnostics:LINK:OTA:SERVer?",GetLinkOTAServerURL),
                 new SCPICommand("DIAGnostics:LINK:OTA:SERVer <serverurl>",SetLinkOTAServerURL),
                 new SCPICommand("SYSTem:BLE:HANDshake",BleHandShakeConfirm),

@@ -383,7 +383,7 @@ namespace IXVOTRA.Remote.Commands
                 return new CommandResponse(ExecutionError.ExecutionError);
             }
             string currentUnit =
-                 (value.PType == Obdalio.Core.PressureType.Gauge && unit != null && unit.PUnitType == Obdalio.Core.PressureUnitType.General) ?
+                 (value.PType == Obdalio.Core.PressureType.Gauge && unit != null && unit.PUnitType == Obdalio.Core.PressureUnitType.SpecialUnit) ?
                  $"{unit.CommunicationName}.a" : unit.CommunicationName;
             if (value.ControlStatus == IXVOTRA.Common.Enum.ControllerRunningStatus.Calibration)
             {

@@ -6,18 +6,14 @@ using System.Text;
 
 using Obdalio.Protocols.Scpi;
 using Obdalio.Core;
-using IXVOTRA.Scripts.Python;
-using IronPython.Modules;
 using IXVOTRA.NngClient;
 using IXVOTRA.NngClient.API;
 using IXVOTRA.NngComm.BusinessModel.SysData;
 using IXVOTRA.NngComm.BusinessModel;
 using Obdalio.Log;
-using System.Runtime.Intrinsics.X86;
 using IXVOTRA.NngClient.Manager;
 using IXVOTRA.Platform;
 using IXVOTRA.Platform.Upgrade;
-using Obdalio.Comm.Serial;
 using System.IO;
 using IXVOTRA.NngComm.BusinessModel.Controller;
 using System.Windows.Forms;

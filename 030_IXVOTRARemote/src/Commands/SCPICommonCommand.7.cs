@@ -82,7 +82,7 @@ namespace IXVOTRA.Remote.Commands
                 PressureUnit cur_unit = Units.GetUnitById(liveData.UnitID) as PressureUnit;
                 // The unit name gets ".a" only for gauge readings shown in MPa; every other
                 // combination uses the plain communication name.
-                string unit = liveData.PType == PressureType.Gauge && cur_unit.PUnitType == PressureUnitType.MPa ?
+                string unit = liveData.PType == PressureType.Gauge && cur_unit.PUnitType == PressureUnitType.SpecialUnit ?
                     $"{cur_unit.CommunicationName}.a" : $"{cur_unit.CommunicationName}";
                 StringBuilder sb = new();
                 NngRealTimeInfo info = liveData.RealTimeInfo;
@@ -101,7 +101,7 @@ namespace IXVOTRA.Remote.Commands
                         // controller's current unit before it is sent. For example, a module
                         // reading 100 kPa with the controller set to MPa sends 0.1.
                         double value = PressureUnit.Convert(info.IPML_PValue, uo, cur_unit);
-                        string uname = ptyp == PressureType.Gauge && cur_unit.PUnitType == PressureUnitType.MPa ?
+                        string uname = ptyp == PressureType.Gauge && cur_unit.PUnitType == PressureUnitType.SpecialUnit ?
                             $"{cur_unit.CommunicationName}.a" : $"{cur_unit.CommunicationName}";
                         sb.Append($"{Math.Round(value, 6)},{uname}").Append("&");
                     }
@@ -112,7 +112,7 @@ namespace IXVOTRA.Remote.Commands
                         PressureUnit uo = Units.GetUnitById(info.IPMH_UnitId) as PressureUnit;
                         PressureType ptyp = info.IPMH_PType;
                         double value = PressureUnit.Convert(info.IPMH_PValue, uo, cur_unit);
-                        string uname = ptyp == PressureType.Gauge && cur_unit.PUnitType == PressureUnitType.MPa ?
+                        string uname = ptyp == PressureType.Gauge && cur_unit.PUnitType == PressureUnitType.SpecialUnit ?
                             $"{cur_unit.CommunicationName}.a" : $"{cur_unit.CommunicationName}";
                         sb.Append($"{Math.Round(value, 6)},{uname}").Append("&");
                     }
@@ -133,7 +133,7 @@ namespace IXVOTRA.Remote.Commands
                         PressureUnit uo = Units.GetUnitById(info.Baro_UnitId) as PressureUnit;
                         PressureType ptyp = info.Baro_PType;
                         double value = PressureUnit.Convert(info.Baro_PValue, uo, cur_unit);
-                        string uname = ptyp == PressureType.Gauge && cur_unit.PUnitType == PressureUnitType.MPa ?
+                        string uname = ptyp == PressureType.Gauge && cur_unit.PUnitType == PressureUnitType.SpecialUnit ?
                             $"{cur_unit.CommunicationName}.a" : $"{cur_unit.CommunicationName}";
                         sb.Append($"{Math.Round(value, 6)},{uname}").Append("&");
                     }
@@ -144,7 +144,7 @@ namespace IXVOTRA.Remote.Commands
                         PressureUnit uo = Units.GetUnitById(info.ExtPM_UnitId) as PressureUnit;
                         PressureType ptyp = info.ExtPM_Ptype;
                         double value = PressureUnit.Convert(info.ExtPM_PValue, uo, cur_unit);
-                        string uname = ptyp == PressureType.Gauge && cur_unit.PUnitType == PressureUnitType.MPa ?
+                        string uname = ptyp == PressureType.Gauge && cur_unit.PUnitType == PressureUnitType.SpecialUnit ?
                             $"{cur_unit.CommunicationName}.a" : $"{cur_unit.CommunicationName}";
                         sb.Append($"{Math.Round(value, 6)},{uname}");
                     }
@@ -157,7 +157,7 @@ namespace IXVOTRA.Remote.Commands
                         PressureUnit uo = Units.GetUnitById(info.IPML_UnitId) as PressureUnit;
                         PressureType ptyp = info.IPML_PType;
                         double value = PressureUnit.Convert(info.IPML_PValue, uo, cur_unit);
-                        string uname = ptyp == PressureType.Gauge && cur_unit.PUnitType == PressureUnitType.MPa ?
+                        string uname = ptyp == PressureType.Gauge && cur_unit.PUnitType == PressureUnitType.SpecialUnit ?
                              $"{cur_unit.CommunicationName}.a" : $"{cur_unit.CommunicationName}";
                         sb.Append($"{Math.Round(value, 6)},{uname}").Append("&");
                     }
@@ -167,7 +167,7 @@ namespace IXVOTRA.Remote.Commands
                         PressureUnit uo = Units.GetUnitById(info.IPMH_UnitId) as PressureUnit;
                         PressureType ptyp = info.IPMH_PType;
                         double value = PressureUnit.Convert(info.IPMH_PValue, uo, cur_unit);
-                        string uname = ptyp == PressureType.Gauge && cur_unit.PUnitType == PressureUnitType.MPa ?
+                        string uname = ptyp == PressureType.Gauge && cur_unit.PUnitType == PressureUnitType.SpecialUnit ?
                              $"{cur_unit.CommunicationName}.a" : $"{cur_unit.CommunicationName}";
                         sb.Append($"{Math.Round(value, 6)},{uname}").Append("&");
                     }
@@ -181,7 +181,7 @@ namespace IXVOTRA.Remote.Commands
                         PressureUnit uo = Units.GetUnitById(info.Baro_UnitId) as PressureUnit;
                         PressureType ptyp = info.Baro_PType;
                         double value = PressureUnit.Convert(info.Baro_PValue, uo, cur_unit);
-                        string uname = ptyp == PressureType.Gauge && cur_unit.PUnitType == PressureUnitType.MPa ?
+                        string uname = ptyp == PressureType.Gauge && cur_unit.PUnitType == PressureUnitType.SpecialUnit ?
                              $"{cur_unit.CommunicationName}.a" : $"{cur_unit.CommunicationName}";
                         sb.Append($"{Math.Round(value, 6)},{uname}").Append("&");
                     }
@@ -192,7 +192,7 @@ namespace IXVOTRA.Remote.Commands
                         PressureUnit uo = Units.GetUnitById(info.ExtPM_UnitId) as PressureUnit;
                         PressureType ptyp = info.ExtPM_Ptype;
                         double value = PressureUnit.Convert(info.ExtPM_PValue, uo, cur_unit);
-                        string uname = ptyp == PressureType.Gauge && cur_unit.PUnitType == PressureUnitType.MPa ?
+                        string uname = ptyp == PressureType.Gauge && cur_unit.PUnitType == PressureUnitType.SpecialUnit ?
                             $"{cur_unit.CommunicationName}.a" : $"{cur_unit.CommunicationName}";
                         sb.Append($"{Math.Round(value, 6)},{uname}");
                     }
@@ -416,9 +416,9 @@ namespace IXVOTRA.Remote.Commands
                 // rights, and an unknown password gets the same hardware-error reply as a device
                 // failure.
                 if (user_Pwds.Contains(pwd))
-                    role = CalibrationRole.PRODUCER;
+                    role = CalibrationRole.User;
                 else if (mfc_Pwds.Contains(pwd))
-                    role = CalibrationRole.BASIC;
+                    role = CalibrationRole.Manufacturer;
                 else
                     return new(ExecutionError.HardwarError);
                 return ModuleAPI.Restore(moduleId, role) ? CommandResponse.Success : new(ExecutionError.HardwarError);
@@ -443,9 +443,9 @@ namespace IXVOTRA.Remote.Commands
                 string pwd = request.ParameterInfo.Params[1];
                 CalibrationRole role;
                 if (user_Pwds.Contains(pwd))
-                    role = CalibrationRole.PRODUCER;
+                    role = CalibrationRole.User;
                 else if (mfc_Pwds.Contains(pwd))
-                    role = CalibrationRole.BASIC;
+                    role = CalibrationRole.Manufacturer;
                 else
                     return new(ExecutionError.HardwarError);
                 // Points are read from whichever calibration set matches the module's multirange
@@ -494,7 +494,7 @@ namespace IXVOTRA.Remote.Commands
             string[] para = request.ParameterInfo.Params;
             bool result = false;
             string date = string.Empty;
-            CalibrationRole role = CalibrationRole.PRODUCER;
+            CalibrationRole role = CalibrationRole.User;
             NngModuleInfo? module = ModuleAPI.GetModuleInfoByIndex(moduleId);
             // Eight parameters are required: module ID, password, point count, ':'-separated
             // values, ':'-separated references, and year, month and day.
@@ -504,9 +504,9 @@ namespace IXVOTRA.Remote.Commands
                 {
                     string pwd = para[1];
                     if (user_Pwds.Contains(pwd))
-                        role = CalibrationRole.PRODUCER;
+                        role = CalibrationRole.User;
                     else if (mfc_Pwds.Contains(pwd))
-                        role = CalibrationRole.BASIC;
+                        role = CalibrationRole.Manufacturer;
                     else
                         return new(ExecutionError.HardwarError);
                     // The count decides how many points are written. If either list has fewer
@@ -578,7 +578,7 @@ namespace IXVOTRA.Remote.Commands
                 PressureUnit unit = Units.GetUnitById(module.MeasureSetupInfo.UnitId) as PressureUnit;
                 // Uses the same ".a" naming rule as the live-values reply, but based on the
                 // module's own pressure type and unit.
-                string resutl = module.MeasureSetupInfo.PType == PressureType.Gauge && unit.PUnitType == PressureUnitType.MPa ?
+                string resutl = module.MeasureSetupInfo.PType == PressureType.Gauge && unit.PUnitType == PressureUnitType.SpecialUnit ?
                          $"{unit.CommunicationName}.a" : $"{unit.CommunicationName}";
                 return new(resutl);
             }

@@ -783,7 +783,7 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
                 {
                     if (ATMRefModule.IsOnline)
                     {
-                        ATMRefModule.Channel.SetProcessValues(PressureType.GaugeP, PressureUnit.kPa,
+                        ATMRefModule.Channel.SetProcessValues(PressureType.Gauge, PressureUnit.kPa,
                             Livedata.Atmosphere);
                     }
                 }
@@ -932,7 +932,7 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
 
                     // For gauge control the atmosphere is subtracted. For example, 350 kPa
                     // filtered minus 100 kPa atmosphere gives 250 kPa.
-                    base.FilteredPressure_kPa_G = Livedata.CtrllingPressureType == PressureType.GaugeP ? base.FilteredPressure_kPa - Livedata.Atmosphere : base.FilteredPressure_kPa;
+                    base.FilteredPressure_kPa_G = Livedata.CtrllingPressureType == PressureType.Gauge ? base.FilteredPressure_kPa - Livedata.Atmosphere : base.FilteredPressure_kPa;
                 }
                 else
                 {
@@ -1090,7 +1090,7 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
             {
                 // Gauge pressure depends on the barometer, so losing it during a leak forces
                 // measure mode.
-                if (PressureType == PressureType.GaugeP && base.Status == ControllerRunningStatus.Leaking)
+                if (PressureType == PressureType.Gauge && base.Status == ControllerRunningStatus.Leaking)
                     base.SetMeasure();
 
                 pm.SetModuleStatus(ModuleStatus.Unknown);
@@ -1682,7 +1682,7 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
 
                     // For gauge control the atmosphere is subtracted, so the 100 kPa threshold
                     // applies to the gauge value.
-                    var testPcrl = Livedata.CtrllingPressureType == PressureType.GaugeP ? Livedata.SuperchargeFrontPressure - Livedata.Atmosphere : Livedata.SuperchargeFrontPressure;
+                    var testPcrl = Livedata.CtrllingPressureType == PressureType.Gauge ? Livedata.SuperchargeFrontPressure - Livedata.Atmosphere : Livedata.SuperchargeFrontPressure;
 
                     if (Livedata.IPMH_kPa_InnerPType < 1000 && testPcrl<100)
                     {
@@ -1775,7 +1775,7 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
                 // on, reversing what StartLoadVolumeExpanderTask did before the reset.
                 if(drv1IsLoadVolumeExpander)
                 {
-                    LoadVolumeExpanderMode mode = new LoadVolumeExpanderMode(Obdalio.Core.Switch.SwitchStatus.Off);
+                    LoadVolumeExpanderMode mode = new LoadVolumeExpanderMode(Obdalio.Core.Switch.SwitchStatus.Opened);
                     ExtendInterfaceService.Instance.SetDORunningMode("DRV1", mode);
                     ExtendInterfaceService.Instance?.DRV1?.SetStatus(true);
                 }
@@ -1863,7 +1863,7 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
                 // The limit is 500 kPa, or 600 kPa under gauge control to allow for atmosphere. A
                 // higher pump source pressure aborts the check.
                 double maxPressure = 500;
-                if (Instance.Livedata.CtrllingPressureType == PressureType.GaugeP)
+                if (Instance.Livedata.CtrllingPressureType == PressureType.Gauge)
                     maxPressure += 100;
                 if (Instance.Livedata.PumpSourcePressure > maxPressure)
                 {
@@ -1997,7 +1997,7 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
                 // The finally block in PowerOnPistonPositionReset restores it.
                 if(ExtendInterfaceService.Instance?.DRV1?.RunningMode?.Mode== ExtendInterfaceRunningMode.LoadVolumeExpander)
                 {
-                    ManualRunningMode mode = new ManualRunningMode(Obdalio.Core.Switch.SwitchStatus.Off);
+                    ManualRunningMode mode = new ManualRunningMode(Obdalio.Core.Switch.SwitchStatus.Opened);
                     ExtendInterfaceService.Instance.SetDORunningMode("DRV1", mode);
                     ExtendInterfaceService.Instance?.DRV1?.SetStatus(false);
                     drv1IsLoadVolumeExpander = true;
@@ -2153,7 +2153,7 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
 
                                 // The limit is 2000 kPa, or 2100 kPa under gauge control.
                                 var limitPresure = 2000;
-                                if (Livedata.CtrllingPressureType == PressureType.GaugeP)
+                                if (Livedata.CtrllingPressureType == PressureType.Gauge)
                                     limitPresure += 100;
                                 if (Livedata.PumpSourcePressure >= limitPresure)
                                 {

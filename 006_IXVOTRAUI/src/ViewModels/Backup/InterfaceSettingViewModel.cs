@@ -275,10 +275,10 @@ namespace IXVOTRA.UI.ViewModels.Backup
             ActiveStateList = ActiveState.GetTypeList();
             switch (_NngExtendInterfaceOption.ActiveState)
             {
-                case SwitchStatus.Open:
+                case SwitchStatus.Opened:
                     SelectActiveState = ActiveState.Open;
                     break;
-                case SwitchStatus.Close:
+                case SwitchStatus.Closed:
                     SelectActiveState = ActiveState.Close;
                     break;
             }
@@ -547,9 +547,9 @@ namespace IXVOTRA.UI.ViewModels.Backup
             NngExtendInterfaceOption options = _NngExtendInterfaceOption;
 
             if (SelectActiveState == ActiveState.Close)
-                options.ActiveState = SwitchStatus.Close;
+                options.ActiveState = SwitchStatus.Closed;
             else if (SelectActiveState == ActiveState.Open)
-                options.ActiveState = SwitchStatus.Open;
+                options.ActiveState = SwitchStatus.Opened;
 
             if (SelectExpansionInterfaceMode == ExpansionInterfaceMode.SwitchMode)
             {

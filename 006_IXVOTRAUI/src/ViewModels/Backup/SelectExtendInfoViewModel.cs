@@ -177,7 +177,7 @@ namespace IXVOTRA.UI.ViewModels.Backup
         /// Builds a display row from a controller entry. switchCategory only matters for the Switch
         /// type; a type not listed in the switch keeps empty Name and FullName.
         /// </summary>
-        private ExtendInfo GetExtendInfo(NngClient.Model.ExtendInfo nngExtendInfo, SwitchCategory switchCategory = SwitchCategory.Mechanical)
+        private ExtendInfo GetExtendInfo(NngClient.Model.ExtendInfo nngExtendInfo, SwitchCategory switchCategory = SwitchCategory.MechanicalSwitch)
         {
             var extendInfo = new ExtendInfo();
             extendInfo.Type = nngExtendInfo.Type;
@@ -259,7 +259,7 @@ namespace IXVOTRA.UI.ViewModels.Backup
                     // parameter default.
                     var switchString = switchCategory switch
                     {
-                        SwitchCategory.Mechanical => lang["LAN_MechanicalSwitch"],
+                        SwitchCategory.MechanicalSwitch => lang["LAN_MechanicalSwitch"],
                         SwitchCategory.ElectronicNpn => lang["LAN_ElectronicSwitchNPN"],
                         SwitchCategory.ElectronicPnp => lang["LAN_ElectronicSwitchPNP"],
                         _ => lang["LAN_MechanicalSwitch"]
@@ -333,7 +333,7 @@ namespace IXVOTRA.UI.ViewModels.Backup
                         LanguageResource lang = LanguageHelper.LanguageResource;
                         var switchString = switchCategory switch
                         {
-                            SwitchCategory.Mechanical => lang["LAN_MechanicalSwitch"],
+                            SwitchCategory.MechanicalSwitch => lang["LAN_MechanicalSwitch"],
                             SwitchCategory.ElectronicNpn => lang["LAN_ElectronicSwitchNPN"],
                             SwitchCategory.ElectronicPnp => lang["LAN_ElectronicSwitchPNP"],
                             _ => lang["LAN_MechanicalSwitch"]

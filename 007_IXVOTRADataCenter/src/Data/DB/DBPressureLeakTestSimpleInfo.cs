@@ -1,6 +1,5 @@
 using Dapper;
 using Microsoft.Data.Sqlite;
-using IXVOTRA.DataCenter.Data.DataBase;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,22 +14,22 @@ namespace IXVOTRA.DataCenter.Data.DB
     [DataTableInfo]
     public class DBPressureLeakTestSimpleInfo
     {
-        [DataColumnInfo("TEXT", 36, isNotNull: false, isPrimaryKey: true)]
+        [DataColumnInfo("TEXT", 36, isNullable: false, isPrimaryKey: true)]
         public string ID { get; set; }
 
         [DataColumnInfo("TEXT", 32)]
         public string Name { get; set; }
 
-        [DataColumnInfo("TEXT", 32, isNotNull: true)]
+        [DataColumnInfo("TEXT", 32, isNullable: true)]
         public string Operator { get; set; }
 
         [DataColumnInfo("INTEGER", 8)]
         public long ExecuteDateTimeTicks { get; set; }
 
-        [DataColumnInfo("TEXT", 32, isNotNull: true)]
+        [DataColumnInfo("TEXT", 32, isNullable: true)]
         public string Model { get; set; }
 
-        [DataColumnInfo("TEXT", 32, isNotNull: true)]
+        [DataColumnInfo("TEXT", 32, isNullable: true)]
         public string SN { get; set; }
 
         public int Insert()
@@ -44,7 +43,7 @@ namespace IXVOTRA.DataCenter.Data.DB
             // caller-supplied ID is kept as is.
             if (string.IsNullOrEmpty (info.ID)) info.ID = Guid.NewGuid().ToString();
             int count = 0;
-            using (SqliteConnection connection = DataBase.DataBase.DBConnection.GetConnection())
+            using (SqliteConnection connection = DataBase.DBConnection.GetConnection())
             {
                 connection.Open();
 
@@ -80,7 +79,7 @@ namespace IXVOTRA.DataCenter.Data.DB
             });
             int count = 0;
 
-            using (SqliteConnection connection = DataBase.DataBase.DBConnection.GetConnection())
+            using (SqliteConnection connection = DataBase.DBConnection.GetConnection())
             {
                 connection.Open();
 
@@ -150,7 +149,7 @@ namespace IXVOTRA.DataCenter.Data.DB
             // A null value is written as the NULL keyword instead of a parameter, so the mapped
             // symbol has to suit a NULL operand.
             string text = ((parameter2 == null) ? "NULL" : "@Value");
-            using (SqliteConnection connection = DataBase.DataBase.DBConnection.GetConnection())
+            using (SqliteConnection connection = DataBase.DBConnection.GetConnection())
             {
                 connection.Open();
                 // The column name comes from the member name, so it must match the column exactly;
@@ -170,7 +169,7 @@ namespace IXVOTRA.DataCenter.Data.DB
 
         public static int Update(DBPressureLeakTestSimpleInfo info)
         {
-            using (SqliteConnection connection = DataBase.DataBase.DBConnection.GetConnection())
+            using (SqliteConnection connection = DataBase.DBConnection.GetConnection())
             {
                 // Returns 0 when no row has this ID, which UpdateOrInsert relies on to fall back
                 // to an insert.
@@ -219,7 +218,7 @@ namespace IXVOTRA.DataCenter.Data.DB
             {
                 // Any failure is reported as a count of 0, so an error cannot be told apart from
                 // an empty table.
-                return (int)DataBase.DataBase.TablePressureLeakTestSimpleInfo.Count().GetEntity().Count;
+                return (int)DataBase.TablePressureLeakTestSimpleInfo.Count().GetEntity().Count;
             }
             catch (Exception ex)
             {
@@ -234,7 +233,7 @@ namespace IXVOTRA.DataCenter.Data.DB
                 List<DBPressureLeakTestSimpleInfo> list = new List<DBPressureLeakTestSimpleInfo>();
                 // Rows are paged by a zero-based page index and a page size, ordered by
                 // ExecuteDateTimeTicks descending so the newest tests come first.
-                var objects = DataBase.DataBase.TablePressureLeakTestSimpleInfo
+                var objects = DataBase.TablePressureLeakTestSimpleInfo
                                                 .Select(pageIndexFromZero, rowNumber)
                                                 .OrderByDesc(x => x.ExecuteDateTimeTicks)
                                                 .GetList();

@@ -1,6 +1,5 @@
 using Dapper;
 using Microsoft.Data.Sqlite;
-using IXVOTRA.DataCenter.Data.DataBase;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,13 +13,13 @@ namespace IXVOTRA.DataCenter.Data.DB
     [DataTableInfo]
     public class DBPressureSwitchTestInfo
     {
-        [DataColumnInfo("TEXT", 36, isNotNull:false, isPrimaryKey:true)]
+        [DataColumnInfo("TEXT", 36, isNullable:false, isPrimaryKey:true)]
         public string ID { get; set; }
 
         /// <summary>
-        /// Content has length 0 and must not be null, so a record without Content fails to insert.
+        /// Content has no length limit (0) and may be null.
         /// </summary>
-        [DataColumnInfo("TEXT", 0, isNotNull: true)]
+        [DataColumnInfo("TEXT", 0, isNullable: true)]
         public string Content { get; set; }
 
         public int Insert()
@@ -33,7 +32,7 @@ namespace IXVOTRA.DataCenter.Data.DB
             // An ID is assigned when absent so the caller's object carries the stored key.
             if (string.IsNullOrEmpty(info.ID)) info.ID = Guid.NewGuid().ToString();
             int count = 0;
-            using (SqliteConnection connection = DataBase.DataBase.DBConnection.GetConnection())
+            using (SqliteConnection connection = DataBase.DBConnection.GetConnection())
             {
                 connection.Open();
 
@@ -60,7 +59,7 @@ namespace IXVOTRA.DataCenter.Data.DB
             });
             int count = 0;
 
-            using (SqliteConnection connection = DataBase.DataBase.DBConnection.GetConnection())
+            using (SqliteConnection connection = DataBase.DBConnection.GetConnection())
             {
                 connection.Open();
 
@@ -88,7 +87,7 @@ namespace IXVOTRA.DataCenter.Data.DB
         public static int Delete(string id)
         {
             int count = 0;
-            using (SqliteConnection connection = DataBase.DataBase.DBConnection.GetConnection())
+            using (SqliteConnection connection = DataBase.DBConnection.GetConnection())
             {
                 connection.Open();
 
@@ -104,7 +103,7 @@ namespace IXVOTRA.DataCenter.Data.DB
         public static int DeleteAll()
         {
             int count = 0;
-            using (SqliteConnection connection = DataBase.DataBase.DBConnection.GetConnection())
+            using (SqliteConnection connection = DataBase.DBConnection.GetConnection())
             {
                 connection.Open();
 
@@ -124,7 +123,7 @@ namespace IXVOTRA.DataCenter.Data.DB
 
                 // GetEntity yields a single matching row or null; the result is copied into a new
                 // instance.
-                var objects = DataBase.DataBase.TablePressureSwitchTestInfo.Select().Where(exp).GetEntity();
+                var objects = DataBase.TablePressureSwitchTestInfo.Select().Where(exp).GetEntity();
                 
                 if (objects!=null)
                 {

@@ -1,7 +1,6 @@
 using Dapper;
 using Microsoft.Data.Sqlite;
 
-using IXVOTRA.DataCenter.Data.DataBase;
 
 using System;
 using System.Collections.Generic;

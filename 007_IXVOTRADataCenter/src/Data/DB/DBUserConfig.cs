@@ -1,5 +1,4 @@
 using Dapper;
-using IXVOTRA.Common.Model;
 using IXVOTRA.DataCenter.Data.DB;
 using Newtonsoft.Json;
 using System;

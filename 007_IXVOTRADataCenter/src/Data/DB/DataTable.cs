@@ -131,8 +131,9 @@ namespace IXVOTRA.DataCenter.Data.DB
                 string sql = GetSql();
                 Console.WriteLine(sql);
                 // Dapper's non-generic Query buffers results by default, so returning after the
-                // connection is disposed still yields the rows.
-                var result = connection.Query(sql);
+                // connection is disposed still yields the rows. The Where values travel as the
+                // builder's parameters.
+                var result = connection.Query(sql, sqlBuilder.AddTemplate(sql).Parameters);
                 // A fresh builder per query stops clauses from one query leaking into the next.
                 sqlBuilder = new SqlBuilder();
                 return result;
@@ -150,7 +151,7 @@ namespace IXVOTRA.DataCenter.Data.DB
                 connection.Open();
                 string sql = GetSql();
                 Console.WriteLine(sql);
-                var result = connection.Query(sql).FirstOrDefault();
+                var result = connection.Query(sql, sqlBuilder.AddTemplate(sql).Parameters).FirstOrDefault();
                 sqlBuilder = new SqlBuilder();
                 return result;
             }

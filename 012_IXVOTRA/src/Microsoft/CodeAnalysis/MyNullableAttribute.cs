@@ -2,7 +2,7 @@ namespace Microsoft.CodeAnalysis
 {
     // Summary:
     //     Indicates the attributed type is to be embedded in referencing assemblies.
-    [global::System.AttributeUsage(global::System.AttributeTargets.Class)]
+    [global::System.AttributeUsage(global::System.AttributeTargets.Class | global::System.AttributeTargets.Struct | global::System.AttributeTargets.Enum | global::System.AttributeTargets.Interface | global::System.AttributeTargets.Delegate)]
     internal sealed class EmbeddedAttribute : global::System.Attribute
     {
         //

@@ -1,6 +1,5 @@
 using IXVOTRA.Common.Enum;
 using ProtoBuf;
-using System;
 using System.Text;
 
 namespace IXVOTRA.Common.OperationDataModel.Liquid

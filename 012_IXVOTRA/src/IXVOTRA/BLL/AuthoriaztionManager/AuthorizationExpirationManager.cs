@@ -67,7 +67,7 @@ namespace IXVOTRA.BLL.AuthoriaztionManager
             TimeSpan result = new DateTime(info.NewSystemDate.Year, info.NewSystemDate.Month, info.NewSystemDate.Day) - new DateTime(info.OldSystemDate.Year, info.OldSystemDate.Month, info.OldSystemDate.Day); //计算天数差
             for (int i = 0; i < dtList.Count(); i++)
             {
-                if (GetDateByNumber(i) != DateTime.MaxValue)
+                if (!IsInvalidDateTime(GetDateByNumber(i)))
                 {
                     SetDateAdd(i, result.Days);//将所有的时间点向后或者向前移动
                 }

@@ -46,7 +46,7 @@ namespace IXVOTRA.Remote.Instruction.RenraRex
             new Tuple<int, string, PressureUnit>(26, "KG/CM 2", PressureUnit.kg_cm2), // "kg/cm2" - kilogram/sq. centimeter
             new Tuple<int, string, PressureUnit>(27, "MSW", unitUser[0]), // "mSW" - meter salt water
             new Tuple<int, string, PressureUnit>(28, "OSI", unitUser[0]), // "oSI" - OSI (oil weight PPG times TVD) 
-            new Tuple<int, string, PressureUnit>(29, "PSF", PressureUnit.psf), // "psf" - pounds/sq. foot
+            new Tuple<int, string, PressureUnit>(29, "PSF", PressureUnit.lb_ft2), // "psf" - pounds/sq. foot
             new Tuple<int, string, PressureUnit>(30, "TSF", unitUser[0]), // "tsf" - tons/sq. foot
             new Tuple<int, string, PressureUnit>(31, "%OFRANGE", unitUser[0]), // "%ofRange" - % of Range
             new Tuple<int, string, PressureUnit>(32, "UHG0C", unitUser[0]), // "uHg0oC" - micron Mercury @ 0oC

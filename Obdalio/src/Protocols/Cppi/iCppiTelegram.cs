@@ -1,0 +1,156 @@
+using Obdalio.Check.CRC;
+
+namespace Obdalio.Protocols.Cppi
+{
+    /// <summary>
+    /// An iCppi telegram: a request (board address, u16 command code, data block) or the board's
+    /// reply (status, error code, the request's code and a data block). Frame, all fields
+    /// big-endian:
+    /// <code>
+    /// offset  size  field
+    /// 0       1     SOF 0x7E
+    /// 1       2     LEN: number of BLOCK bytes
+    /// 3       1     ADDR: board bus address
+    /// 4       2     CODE: command code (a reply repeats the request's code)
+    /// 6       1     STATUS: 0x00 request, 0x01 OK, 0x02 C-class error (ERR holds a CPPIC_ERR), 0x03 other error
+    /// 7       2     ERR: error code (i16), 0 unless STATUS is an error
+    /// 9       LEN   BLOCK
+    /// 9+LEN   2     CRC-16/CCITT-FALSE over LEN .. BLOCK (bytes 1 .. 8+LEN)
+    /// </code>
+    /// </summary>
+    public class iCppiTelegram
+    {
+        public const byte SOF = 0x7E;
+        public const int HeaderLength = 9;
+        public const int FrameOverhead = HeaderLength + 2;
+        /// <summary>A LEN above this is taken as a false SOF.</summary>
+        public const int MaxBlockLength = 4096;
+
+        public const byte STATUS_REQUEST = 0x00;
+        public const byte STATUS_OK = 0x01;
+        public const byte STATUS_CERROR = 0x02;
+        public const byte STATUS_ERROR = 0x03;
+
+        public byte Address { get; private set; }
+        public ushort Code { get; private set; }
+        public byte Status { get; private set; }
+        public short ErrorCode { get; private set; }
+        public byte[] Block { get; private set; } = Array.Empty<byte>();
+        public int Length => Block.Length;
+
+        /// <summary>The whole frame as sent or received.</summary>
+        public byte[] Telegram { get; private set; }
+
+        /// <summary>False for bytes that are not one whole frame with a matching CRC.</summary>
+        public bool IsValid { get; private set; }
+
+        public iCppiTelegram(byte address, int code, byte[] block = null)
+        {
+            Address = address;
+            Code = (ushort)code;
+            Status = STATUS_REQUEST;
+            Block = block ?? Array.Empty<byte>();
+            Telegram = Build();
+            IsValid = true;
+        }
+
+        /// <summary>A telegram from its raw frame (as Telegram gives it).</summary>
+        public iCppiTelegram(byte[] telegram) : this(telegram, -1) { }
+
+        /// <summary>A telegram from its raw frame; not valid unless it carries the code given (-1: any code).</summary>
+        public iCppiTelegram(IList<byte> telegram, int code)
+        {
+            Telegram = telegram?.ToArray() ?? Array.Empty<byte>();
+            if (FrameLength(Telegram, 0, Telegram.Length) != Telegram.Length)
+                return;
+            Address = Telegram[3];
+            Code = (ushort)(Telegram[4] << 8 | Telegram[5]);
+            Status = Telegram[6];
+            ErrorCode = (short)(Telegram[7] << 8 | Telegram[8]);
+            Block = new byte[Telegram.Length - FrameOverhead];
+            Array.Copy(Telegram, HeaderLength, Block, 0, Block.Length);
+            IsValid = code < 0 || Code == code;
+        }
+
+        private byte[] Build()
+        {
+            var frame = new byte[FrameOverhead + Block.Length];
+            frame[0] = SOF;
+            frame[1] = (byte)(Block.Length >> 8);
+            frame[2] = (byte)Block.Length;
+            frame[3] = Address;
+            frame[4] = (byte)(Code >> 8);
+            frame[5] = (byte)Code;
+            frame[6] = Status;
+            frame[7] = (byte)(ErrorCode >> 8);
+            frame[8] = (byte)ErrorCode;
+            Block.CopyTo(frame, HeaderLength);
+            ushort crc = Crc(frame, frame.Length - 2);
+            frame[frame.Length - 2] = (byte)(crc >> 8);
+            frame[frame.Length - 1] = (byte)crc;
+            return frame;
+        }
+
+        private static ushort Crc(byte[] frame, int end)
+        {
+            var covered = new byte[end - 1];
+            Array.Copy(frame, 1, covered, 0, covered.Length);
+            return CRC16.CCITT_FALSE.CheckSum(covered);
+        }
+
+        /// <summary>
+        /// Length of the whole frame starting at index when the bytes up to end hold it and its CRC
+        /// matches; 0 when more bytes are needed; -1 when no frame starts there.
+        /// </summary>
+        internal static int FrameLength(byte[] buffer, int index, int end)
+        {
+            if (index >= end) return 0;
+            if (buffer[index] != SOF) return -1;
+            if (end - index < 3) return 0;
+            int blockLength = buffer[index + 1] << 8 | buffer[index + 2];
+            if (blockLength > MaxBlockLength) return -1;
+            int length = FrameOverhead + blockLength;
+            if (end - index < length) return 0;
+            var frame = new byte[length];
+            Array.Copy(buffer, index, frame, 0, length);
+            ushort crc = (ushort)(frame[length - 2] << 8 | frame[length - 1]);
+            return Crc(frame, length - 2) == crc ? length : -1;
+        }
+
+        public static bool IsStatusOk(iCppiTelegram telegram)
+        {
+            return telegram != null && telegram.IsValid && telegram.Status == STATUS_OK;
+        }
+
+        /// <summary>True for a reply whose status is a C-class error (ErrorCode tells which).</summary>
+        public static bool IsStatusCError(iCppiTelegram telegram)
+        {
+            return telegram != null && telegram.IsValid && telegram.Status == STATUS_CERROR;
+        }
+
+        /// <summary>
+        /// The whole telegrams in buffer from index up to count (the end of the filled part).
+        /// newIndex is where the next call resumes: after the last whole telegram and any bytes
+        /// that start none, at the start of an incomplete one.
+        /// </summary>
+        public static List<iCppiTelegram> Parse(byte[] buffer, int index, int count, out int newIndex)
+        {
+            var telegrams = new List<iCppiTelegram>();
+            int end = Math.Min(count, buffer.Length);
+            while (index < end)
+            {
+                int length = FrameLength(buffer, index, end);
+                if (length == 0) break;
+                if (length < 0)
+                {
+                    index++;
+                    continue;
+                }
+                telegrams.Add(new iCppiTelegram(new ArraySegment<byte>(buffer, index, length), -1));
+                index += length;
+            }
+            newIndex = index;
+            return telegrams;
+        }
+    }
+}
