@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Obdalio.Core;
 using Obdalio.Diagnosis;
-using IXVOTRA.BLL.Diagnosis.LiveDiagnosis;
 using IXVOTRA.BLL.ExtInterface;
 using Obdalio.Business.PressureModule;
 using System.Text;

@@ -772,10 +772,10 @@ namespace IXVOTRA.BLL.Controller
                 var limits = setPointLimits.GetSetpointLimits(pType, pUnit, srInfo.Decimals);
                 // Limits only narrow the range when they overlap it; limits wholly outside the
                 // range are ignored, so the result is never empty.
-                if (XMath.IsLess(limits.MinForUnitBaseRatio, srInfo.Urv) && XMath.IsGreater(limits.MaxForUnitBaseRatio, srInfo.Lrv))
+                if (XMath.IsLess(limits.Lrv, srInfo.Urv) && XMath.IsGreater(limits.Urv, srInfo.Lrv))
                 {
-                    srInfo.Lrv = Math.Max(limits.MinForUnitBaseRatio, srInfo.Lrv);
-                    srInfo.Urv = Math.Min(limits.MaxForUnitBaseRatio, srInfo.Urv);
+                    srInfo.Lrv = Math.Max(limits.Lrv, srInfo.Lrv);
+                    srInfo.Urv = Math.Min(limits.Urv, srInfo.Urv);
                 }
             }
             return srInfo;

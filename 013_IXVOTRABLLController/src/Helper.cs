@@ -668,7 +668,7 @@ namespace IXVOTRA.BLL.Controller
         /// <param name="targetUnit">目标单位</param>
         /// <param name="decimals">小数点后几位</param>
         /// <returns>（设定点下限，设定点上限，告警下限，告警上限）</returns>
-        public (double, double, double, double) GetSetpointLimits(PressureType targetPType, PressureUnit targetUnit, int decimals)
+        public (double Lrv, double Urv, double AlarmLrv, double AlarmUrv) GetSetpointLimits(PressureType targetPType, PressureUnit targetUnit, int decimals)
         {
             double setpointLowLimit, setpointUpLimit, alarmLowLimit, alarmUpLimit;
 

@@ -1,7 +1,6 @@
 using System;
 using IXVOTRA.Platform;
 using IXVOTRA.Common.Enum;
-using IXVOTRA.BLL.Controller.Impl;
 
 namespace IXVOTRA.BLL.ExtInterface
 {

@@ -145,7 +145,7 @@ namespace IXVOTRA.BLL.Electrical
             var failedCount = 0;
             while (!_IsExitCommunicatingThreadFlag)
             {
-                var currentTicks = Environment.TickCount64;
+                var currentTicks = Environment.TickCount;
                 if (Commands.GetLiveData(out var liveData))
                 {
                     failedCount = 0;
@@ -166,7 +166,7 @@ namespace IXVOTRA.BLL.Electrical
                     failedCount = 0;
                     LogHelper.Error("Electrical communication failed count >= 5");
                 }
-                var duringTicks = Environment.TickCount64 - currentTicks;
+                var duringTicks = Environment.TickCount - currentTicks;
                 // For example, a 30 ms request gives a 70 ms wait. A timed-out request of 200 ms
                 // gives a negative value, which is clamped to 0 so the next poll starts at once.
                 var waitTicks = _CommunicationMilliseconds - (int)duringTicks;
@@ -242,7 +242,7 @@ namespace IXVOTRA.BLL.Electrical
             bytesRead++;
             // Type O ends the block after two bytes. The result then has PointNumber 0, null
             // Points and Actuals, and a default Date.
-            if (calibrationData.DataType == CalibrationDataType.O)
+            if (calibrationData.DataType == CalibrationDataType.Unknown)
             {
                 return true;
             }
@@ -289,13 +289,13 @@ namespace IXVOTRA.BLL.Electrical
         {
             switch (dataType)
             {
-                case CalibrationDataType.F:
+                case CalibrationDataType.Factory:
                     return 0x46;
-                case CalibrationDataType.U:
+                case CalibrationDataType.FieldRealtime:
                     return 0x55;
-                case CalibrationDataType.O:
+                case CalibrationDataType.Unknown:
                     return 0x4F;
-                case CalibrationDataType.FAndU:
+                case CalibrationDataType.All:
                     return 0xFF;
                 default:
                     return 0x4F;
@@ -303,22 +303,22 @@ namespace IXVOTRA.BLL.Electrical
         }
 
         /// <summary>
-        /// Any unknown byte parses as O. TryParse then stops early for it.
+        /// Any unknown byte parses as Unknown (the O byte). TryParse then stops early for it.
         /// </summary>
         public static CalibrationDataType ByteToCalibrationDataType(byte dataTypeByte)
         {
             switch (dataTypeByte)
             {
                 case 0x46:
-                    return CalibrationDataType.F;
+                    return CalibrationDataType.Factory;
                 case 0x55:
-                    return CalibrationDataType.U;
+                    return CalibrationDataType.FieldRealtime;
                 case 0x4f:
-                    return CalibrationDataType.O;
+                    return CalibrationDataType.Unknown;
                 case 0xff:
-                    return CalibrationDataType.FAndU;
+                    return CalibrationDataType.All;
                 default:
-                    return CalibrationDataType.O;
+                    return CalibrationDataType.Unknown;
             }
         }
     }
@@ -639,7 +639,7 @@ namespace IXVOTRA.BLL.Electrical
         {
             const ushort functionCode = 0x0211;
 
-            item = MeasurementItem.Voltage;
+            item = MeasurementItem.DCV;
             configInfo = 0;
 
             var cmd = CreateRequestTelegram(functionCode);
@@ -746,11 +746,11 @@ namespace IXVOTRA.BLL.Electrical
         {
             get
             {
-                if (Item == MeasurementItem.Voltage && ConfigInfo == 0) return ElectricalCategory.Voltage_LowRanges;
-                if (Item == MeasurementItem.Voltage && ConfigInfo == 1) return ElectricalCategory.Voltage_HighRanges;
-                if (Item == MeasurementItem.Voltage && ConfigInfo == 2) return ElectricalCategory.Voltage_Pressure;
-                if (Item == MeasurementItem.Current && ConfigInfo == 0) return ElectricalCategory.Current_OutputMode;
-                if (Item == MeasurementItem.Current && ConfigInfo == 1) return ElectricalCategory.Current_SinkMode;
+                if (Item == MeasurementItem.DCV && ConfigInfo == 0) return ElectricalCategory.Voltage_LowRanges;
+                if (Item == MeasurementItem.DCV && ConfigInfo == 1) return ElectricalCategory.Voltage_HighRanges;
+                if (Item == MeasurementItem.DCV && ConfigInfo == 2) return ElectricalCategory.Voltage_Pressure;
+                if (Item == MeasurementItem.DCmA && ConfigInfo == 0) return ElectricalCategory.Current_OutputMode;
+                if (Item == MeasurementItem.DCmA && ConfigInfo == 1) return ElectricalCategory.Current_SinkMode;
                 return default;
             }
         }

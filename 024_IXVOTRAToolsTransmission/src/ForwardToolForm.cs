@@ -10,7 +10,6 @@ using System.Windows.Forms;
 using IXVOTRA.Common;
 using IXVOTRA.Common.Enum;
 using System.Data.SqlTypes;
-using IXVOTRA.Common.Helper;
 using Obdalio.Message.NNG.CommMsg;
 using Obdalio.Message.NNG.Serialization;
 using Obdalio.Message.NNG.Protocols;
@@ -214,6 +213,22 @@ namespace IXVOTRA.Tools.Transmission
                 Controller = new SerialPort("COM3", 115200, Parity.None, 8, StopBits.One);
                 Controller.DataReceived += Controller_DataReceived;
                 Controller.Open();
+                // Mono's SerialPort never raises DataReceived: there, a reader thread raises it for the open port.
+                var serialPort = Controller;
+                if (Type.GetType("Mono.Runtime") != null)
+                {
+                    new Thread(() =>
+                    {
+                        try
+                        {
+                            while (serialPort.IsOpen)
+                            {
+                                if (serialPort.BytesToRead > 0) Controller_DataReceived(serialPort, null); else Thread.Sleep(1);
+                            }
+                        }
+                        catch { }
+                    }) { IsBackground = true }.Start();
+                }
 
                 btnStart.Enabled = false;
                 btnStop.Enabled = true;

@@ -13,7 +13,6 @@ using IXVOTRA.NngComm.BusinessModel.APP;
 using IXVOTRA.BLL.App.Steps.Auto;
 using IXVOTRA.BLL.Controller.Board;
 using IXVOTRA.NngComm.BusinessModel.SysData;
-using IXVOTRA.BLL.Diagnosis;
 using IXVOTRA.Common;
 using Obdalio.Core;
 using Obdalio.Business.ProcessFunctions;
@@ -103,7 +102,7 @@ namespace IXVOTRA.BLL.NngService
                         // control info is the exception: it is sent every cycle.
                         if (ServiceManager.Controller.Board.IsLiquidControl)
                         {
-                            if (ServiceManager.Controller.Board.LiveDataRunningMode != RunningMode.Stop)
+                            if (ServiceManager.Controller.Board.LiveDataRunningMode != 0)
                             {
                                 liveData.NngLiquidCircuitInfo = GetLiquidCircuitInfo();
                                 liveData.LiquidBoardLiveData = GetNngLiquidBoardLiveData();
@@ -113,7 +112,7 @@ namespace IXVOTRA.BLL.NngService
                         {
                             liveData.NngGasCtrlInfo = GetGasControlInfo();
 
-                            if (ServiceManager.Controller.Board.LiveDataRunningMode != RunningMode.Stop)
+                            if (ServiceManager.Controller.Board.LiveDataRunningMode != 0)
                             {
                                 liveData.GasBoardLiveData = GetNngGasBoardLiveData();
                             }
@@ -170,12 +169,12 @@ namespace IXVOTRA.BLL.NngService
             liveData.SupplySourceUpperLimit = double.IsNaN(controller.Board.Feature.SupplySourceUpperLimit_kPa) ? double.NaN : Math.Round(PressureUnit.ConvertFromKPa(controller.Board.Feature.SupplySourceUpperLimit_kPa, controller.PressureUnit), 3);
             liveData.SupplySourceTestUpperLimit = double.IsNaN(controller.Board.Feature.SupplySourceTestUpperLimit_kPa) ? double.NaN : Math.Round(PressureUnit.ConvertFromKPa(controller.Board.Feature.SupplySourceTestUpperLimit_kPa, controller.PressureUnit), 3);
 
-            liveData.LRV = ((Obdalio.Business.TRange)controller.SelectedRange)?.LRV;
-            liveData.URV = ((Obdalio.Business.TRange)controller.SelectedRange)?.URV;
+            liveData.LRV = ((Obdalio.Business.TRange)controller.SelectedRange)?.LRV ?? double.NaN;
+            liveData.URV = ((Obdalio.Business.TRange)controller.SelectedRange)?.URV ?? double.NaN;
             liveData.RangeText = ((Obdalio.Business.TRange)controller.SelectedRange)?.RangeText;
             liveData.ControllerPMType = GetBoardPMTypeByFunctionItem(controller.SelectedControllingFuncItem);
             liveData.RangeId = ((Obdalio.Business.BaseFunctionalItem)controller.SelectedControllingFuncItem)?.Id.ToString();
-            liveData.RangeLogicalId = ((Obdalio.Business.BaseFunctionalItem)controller.SelectedControllingFuncItem)?.LogicalId;
+            liveData.RangeLogicalId = ((Obdalio.Business.BaseFunctionalItem)controller.SelectedControllingFuncItem)?.LogicalId ?? 0;
             liveData.RangeSelectionMode = controlOption.RangeSelectionMode;
             liveData.SetPointLimitsEnable = controlOption.SetpointLimits.Enabled;
             liveData.ControllerMode = controlOption.ControllerMode;

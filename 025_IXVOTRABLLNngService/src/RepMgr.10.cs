@@ -1,14 +1,9 @@
 using IXVOTRA.BLL.Controller;
 using IXVOTRA.BLL.Controller.Calculator;
 using IXVOTRA.BLL.Controller.Liquid.Board;
-using IXVOTRA.BLL.Diagnosis;
-using IXVOTRA.BLL.Extension;
 using IXVOTRA.Common.Enum;
-using IXVOTRA.Common.WinForm.Extension;
 using IXVOTRA.ConfigCenter;
 using IXVOTRA.DataCenter;
-using IXVOTRA.DataCenter.Models;
-using IXVOTRA.Misc;
 using IXVOTRA.NngComm.BusinessModel;
 using IXVOTRA.NngComm.BusinessModel.Controller;
 using Obdalio.Core;
@@ -19,7 +14,7 @@ namespace IXVOTRA.BLL.NngService
     /// Handlers for remote requests that change controller settings or manual stepping; each setter
     /// edits a clone of ControlOption and persists only after SetControlOption accepts it.
     /// </summary>
-    internal class RepMgr
+    internal partial class RepMgr
     {
         #region 控制器相关请求
         /// <summary>

@@ -12,8 +12,6 @@ using IXVOTRA.ConfigCenter.Config.Electrical;
 using IXVOTRA.NngComm.BusinessModel;
 using IXVOTRA.NngComm.BusinessModel.Module;
 using IXVOTRA.NngComm.BusinessModel.SysData;
-using IXVOTRA.NngComm.Net.Tcp;
-using IXVOTRA.NngComm.Net.Tcp.Sync;
 using Obdalio.Business;
 using Obdalio.Business.Config;
 using Obdalio.Business.PressureModule;
@@ -54,7 +52,7 @@ namespace IXVOTRA.BLL.NngService
                 // not carry keep their stored values.
                 var filterConfig = pfi.FuncMgr.configHelper.GetFilterConfig();
                 filterConfig.Enable = moduleInfo.MeasureSetupInfo.Filter.Enabled;
-                filterConfig.FilterType = moduleInfo.MeasureSetupInfo.Filter.FilterType;
+                filterConfig.FilterType = (moduleInfo.MeasureSetupInfo.Filter.FilterType == NngFilterType.Auto) ? FilterType.SelfAdaption : FilterType.Manual;
                 filterConfig.FirstOrderFilterFactor = (float)moduleInfo.MeasureSetupInfo.Filter.FirstOrderFilterFactor;
                 filterConfig.FilterTimeSeconds = (float)moduleInfo.MeasureSetupInfo.Filter.FilterTime;
                 pfi.FuncMgr.configHelper.SetFilterConfig(filterConfig);
@@ -103,7 +101,7 @@ namespace IXVOTRA.BLL.NngService
                 // Any filter type other than SelfAdaption is reported as Manual.
                 filter.FilterType = (fc.FilterType == FilterType.SelfAdaption ? NngFilterType.Auto : NngFilterType.Manual);
                 filter.FirstOrderFilterFactor = fc.FirstOrderFilterFactor;
-                filter.FilterTime = fc.FilterTimeSeconds;
+                filter.FilterTime = (int)fc.FilterTimeSeconds;
                 nngMeasureSetupInfo.Filter = filter;
 
                 nngMeasureSetupInfo.BoardPMType = ServiceManager

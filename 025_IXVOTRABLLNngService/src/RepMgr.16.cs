@@ -11,15 +11,9 @@ using System.Diagnostics;
 using IXVOTRA.ConfigCenter;
 using IXVOTRA.ConfigCenter.Config;
 using Obdalio.Core;
-using IXVOTRA.PC.Calibration;
-using IXVOTRA.BLL.Diagnosis;
 using System.Net.NetworkInformation;
 using IXVOTRA.DataCenter;
-using IXVOTRA.BLL.Diagnosis.Enum;
-using IXVOTRA.PC.Calibration.Enum;
 using IXVOTRA.Common.Enum;
-using Obdalio.Windows.Devices.Network.Route;
-using Obdalio.Windows.Devices.Network.SNTP;
 
 namespace IXVOTRA.BLL.NngService
 {

@@ -4,7 +4,6 @@ using IXVOTRA.ConfigCenter.Config;
 using IXVOTRA.ConfigCenter.Config.Communication.Remote;
 using IXVOTRA.ConfigCenter.Instruction;
 using IXVOTRA.Common.Enum;
-using IXVOTRA.DataCenter.Backup;
 using IXVOTRA.NngComm.BusinessModel;
 using IXVOTRA.NngComm.BusinessModel.Controller;
 using IXVOTRA.NngComm.BusinessModel.SysData;

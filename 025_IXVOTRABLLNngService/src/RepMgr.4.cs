@@ -40,7 +40,7 @@ namespace IXVOTRA.BLL.NngService
                     CalAbort(msg);
 
                     //进入到校验状态就开始使其处于DataCollect模式，数据访问不签名
-                    ServiceManager.Controller.Board.LiveDataRunningMode = DataCollectMode.DataCollect;
+                    ServiceManager.Controller.Board.LiveDataRunningMode = 1;
 
                     //存储执行校准前的controller的PType;
                     ServiceManager.CalibrationBeforePType = ServiceManager.Controller.PressureType;
@@ -272,7 +272,7 @@ namespace IXVOTRA.BLL.NngService
                     result = cms.IsMultiRange ? pm.PMCommands.CalAbort_MultiRange(cms.Role) : pm.PMCommands.CalAbort(cms.Role);
 
                     //执行一次此命令之后说明此压力模块已经完成校验流程，开始恢复
-                    ServiceManager.Controller.Board.LiveDataRunningMode = DataCollectMode.Normal;
+                    ServiceManager.Controller.Board.LiveDataRunningMode = 0;
 
                     // NONE means no session captured a type, so the current pressure type is left
                     // alone. If restoring the type fails, the session fields stay set.
@@ -324,7 +324,7 @@ namespace IXVOTRA.BLL.NngService
                     result = submit.IsMultiRange ? pm.PMCommands.CalSubmitWithDatet_MultiRange(pm.SWVersion, submit.Role, submit.Date) : pm.PMCommands.CalSubmitWithDate(pm.SWVersion, submit.Role, submit.Date);
 
                     // 执行一次此命令之后说明此压力模块已经完成校验流程，开始恢复
-                    ServiceManager.Controller.Board.LiveDataRunningMode = DataCollectMode.Normal;
+                    ServiceManager.Controller.Board.LiveDataRunningMode = 0;
 
                     if (ServiceManager.CalibrationBeforePType != PressureType.Unknown && ServiceManager.CalibrationBeforePType != ServiceManager.Controller.PressureType)
                     {

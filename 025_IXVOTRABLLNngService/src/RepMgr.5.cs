@@ -1,9 +1,6 @@
-using Business.Liquid.Service.DataService;
 using IXVOTRA.Common;
 using IXVOTRA.NngComm.BusinessModel;
-using IXVOTRA.NngComm.BusinessModel.Pressure;
 using IXVOTRA.NngComm.BusinessModel.SysData;
-using IXVOTRA.NngComm.BusinessModel.Vaccum;
 using Newtonsoft.Json.Linq;
 using Obdalio.Business.PressureModule;
 using Obdalio.Core;
@@ -11,10 +8,6 @@ using Obdalio.Log;
 using Obdalio.Message.NNG.CommMsg;
 using Obdalio.Platform.Elsaro;
 using Obdalio.Platform.Elsaro.ElsaroRelay;
-using static WindowsFormsLib.NativeApi;
-using static Obdalio.Business.PressureModule.NativeApi;
-using PdsDataFileSystem;
-using static IXVOTRA.ConfigCenter.System.PdsConfig;
 using IXVOTRA.DataCenter;
 using Windows.Foundation;
 using Windows.Devices.WiFi;
@@ -23,7 +16,6 @@ using Windows.Networking.Connectivity;
 using Windows.Networking;
 using System.Net.NetworkInformation;
 using Windows.Devices.Radios;
-using IXVOTRA.Common.CommonControlLibrary;
 using System.Security.Principal;
 
 namespace IXVOTRA.BLL.NngService

@@ -5,9 +5,7 @@ using Obdalio.Message.NNG.CommMsg;
 using IXVOTRA.NngComm.BusinessModel;
 using IXVOTRA.NngComm.BusinessModel.ConfigBackup;
 using IXVOTRA.NngComm.BusinessModel.Controller;
-using IXVOTRA.NngComm.BusinessModel.LiveData;
 using IXVOTRA.NngComm.BusinessModel.SysData;
-using IXVOTRA.NngComm.BusinessModel.Basic;
 using IXVOTRA.Common.Enum;
 using IXVOTRA.BLL.Controller.Gas.Board;
 

@@ -20,7 +20,7 @@ using IXVOTRA.BLL.App.Steps;
 
 namespace IXVOTRA.BLL.NngService
 {
-    internal class RepMgr
+    internal partial class RepMgr
     {
         /// <summary>
         /// Builds the full control-setup snapshot for the client from the current control option,

@@ -1,5 +1,4 @@
 using Obdalio.Message.NNG.Protocols;
-using IXVOTRA.BLL.HM;
 using IXVOTRA.Common;
 using System;
 using Obdalio.Message.NNG.CommMsg;

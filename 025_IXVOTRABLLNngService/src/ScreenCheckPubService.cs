@@ -1,5 +1,4 @@
 using System;
-using IXVOTRA.BLL.Mqtt;
 using IXVOTRA.Common;
 using IXVOTRA.Common.Enum;
 using Obdalio.Message.NNG.Serialization;

@@ -1,14 +1,12 @@
 using System.Net.NetworkInformation;
 using System.Runtime.Versioning;
 using System.Text.Json;
-using IXVOTRA.BLL.Diagnosis;
 using IXVOTRA.Common;
 using IXVOTRA.Common.Enum;
 using IXVOTRA.ConfigCenter;
 using IXVOTRA.ConfigCenter.Config;
 using IXVOTRA.NngComm;
 using IXVOTRA.NngComm.BusinessModel;
-using IXVOTRA.NngComm.BusinessModel.Common;
 using IXVOTRA.NngComm.BusinessModel.Controller;
 using IXVOTRA.NngComm.BusinessModel.Module;
 using IXVOTRA.NngComm.BusinessModel.SysData;
@@ -23,7 +21,6 @@ using Obdalio.Message.NNG.Serialization;
 using Obdalio.OS.Network;
 using Obdalio.OS.USB;
 using Obdalio.Windows.Devices.Bluetooths;
-using Obdalio.Windows.Devices.WiFi;
 
 namespace IXVOTRA.BLL.NngService
 {

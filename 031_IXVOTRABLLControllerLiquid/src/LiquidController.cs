@@ -5,7 +5,6 @@ using IXVOTRA.BLL.Controller.Liquid.Board;
 using IXVOTRA.Common;
 using IXVOTRA.Common.Enum;
 using IXVOTRA.DataCenter;
-using IXVOTRA.DataCenter.Processors;
 using IXVOTRA.Platform;
 using Obdalio.Business.PressureModule;
 using Obdalio.Core;
@@ -18,7 +17,6 @@ using Obdalio.Business.ProcessFunctions;
 using Obdalio.Log;
 using Obdalio.Business.Config;
 using Obdalio.DotNetEx;
-using IXVOTRA.BLL.Diagnosis;
 using IXVOTRA.DataCenter.Data.SystemStatus;
 
 namespace IXVOTRA.BLL.Controller.Liquid

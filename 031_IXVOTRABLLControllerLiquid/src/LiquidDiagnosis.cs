@@ -2,17 +2,14 @@ using System.Text;
 using IXVOTRA.BLL.Controller.Liquid.Board;
 using IXVOTRA.Common;
 using IXVOTRA.Common.Dictionary;
-using IXVOTRA.Common.LogModel;
 using Obdalio.Core;
 using Obdalio.Diagnosis;
 using Obdalio.DotNetEx;
 using IXVOTRA.Common.OperationDataModel;
 using IXVOTRA.OperatingData;
-using IXVOTRA.BLL.Diagnosis.LiveDiagnosis;
 using IXVOTRA.BLL.ExtInterface;
 using IXVOTRA.Common.Enum;
 using Obdalio.Check;
-using IXVOTRA.ConfigCenter.ControllerConfig.Model.Enums;
 
 namespace IXVOTRA.BLL.Controller.Liquid
 {

@@ -14,7 +14,6 @@ using Obdalio.Business.Pressure;
 using Obdalio.Business.PressureModule;
 using Obdalio.Business.PressureModule.Commands;
 using Obdalio.Business.ProcessFunctions;
-using Obdalio.Comm.Dispatcher;
 using Obdalio.Core;
 using Obdalio.Log;
 using Obdalio.Protocols.Ascii;

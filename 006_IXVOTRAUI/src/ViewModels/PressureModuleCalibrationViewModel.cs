@@ -36,7 +36,7 @@ namespace IXVOTRA.UI.ViewModels
         }
         private void SysCalibration(SysCalibrationModuleInfo obj)
         {
-            SysCalCommandListWindow window = new SysCalCommandListWindow(Role, obj);
+            SysCalCommandListWindow window = new SysCalCommandListWindow((Obdalio.Core.CalibrationRole)Role, obj);
             window.ShowDialog();
         }
         private void InitSysCalibrationInfo()

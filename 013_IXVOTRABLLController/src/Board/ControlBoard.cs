@@ -2,7 +2,6 @@ using IXVOTRA.BLL.Controller.Calculator;
 using IXVOTRA.BLL.Controller.Enums;
 using IXVOTRA.Common;
 using IXVOTRA.Common.Enum;
-using IXVOTRA.Common.ExMethod;
 using IXVOTRA.Platform;
 using System;
 using System.Collections.Concurrent;
@@ -24,7 +23,7 @@ using Obdalio.Core.Switch;
 using Obdalio.DotNetEx;
 using Obdalio.Log;
 using Obdalio.Protocols.Cppi;
-using static IXVOTRA.BLL.Controller.ControlBoardFeature;
+using static IXVOTRA.BLL.Controller.Board.ControlBoardFeature;
 
 namespace IXVOTRA.BLL.Controller.Board
 {

@@ -7,7 +7,7 @@ namespace IXVOTRA.BLL.Controller.Board
     /// <summary>
     /// Commands sent to the control board; each returns false when the command did not succeed.
     /// </summary>
-    public interface IControlCommands
+    public partial interface IControlCommands
     {
         /// <summary>
         /// Command set used by implementations to build the board messages.
@@ -39,12 +39,20 @@ namespace IXVOTRA.BLL.Controller.Board
         /// </summary>
         /// <param name="ventSettingParam">放气的参数设置，包括放气压力，放气速率.</param>
         /// <returns></returns>
-        bool SetToVent(VentSettings ventSettingParam)
+    }
+
+    public static class ControlCommandsExtensions
+    {
+        public static bool SetToVent(this IControlCommands commands, VentSettings ventSettingParam)
         {
             // Default implementation narrows the double settings to float and takes the rate meant
             // for the control command.
-            return this.SetToVent((float)ventSettingParam.InternalVentPressure_kPa, (float)ventSettingParam.VentSlewRateOption.SlewRate_kPa_sec_ForControlCommand);
+            return commands.SetToVent((float)ventSettingParam.InternalVentPressure_kPa, (float)ventSettingParam.VentSlewRateOption.SlewRate_kPa_sec_ForControlCommand);
         }
+    }
+
+    public partial interface IControlCommands
+    {
 
         bool SetToMeasure();
 

@@ -4,9 +4,9 @@ namespace IXVOTRA.BLL.Controller.ControlTask
 {
     public static class ControlTaskIDGenerator
     {
-        private static ulong s_TaskId;
+        private static long s_TaskId;
 
-        public static ulong CurrentTaskId => s_TaskId;
+        public static ulong CurrentTaskId => (ulong)s_TaskId;
 
         /// <summary>
         /// The counter starts at 0 and is incremented before it is read, so an issued ID is never
@@ -15,7 +15,7 @@ namespace IXVOTRA.BLL.Controller.ControlTask
         public static ulong GetNext()
         {
             Interlocked.Increment(ref s_TaskId);
-            return s_TaskId;
+            return (ulong)s_TaskId;
         }
     }
 }

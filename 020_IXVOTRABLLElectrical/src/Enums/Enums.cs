@@ -5,10 +5,10 @@ namespace IXVOTRA.BLL.Electrical.Enums
     /// </summary>
     public enum CalibrationDataType
     {
-        F = 0,
-        U = 1,
-        O = 2,
-        FAndU = 3,
+        Factory = 0,
+        FieldRealtime = 1,
+        Unknown = 2,
+        All = 3,
     }
 
     /// <summary>
@@ -24,15 +24,15 @@ namespace IXVOTRA.BLL.Electrical.Enums
         /// <summary>
         /// 1V
         /// </summary>
-        Voltage_1V = 1,
+        Calibration1V = 1,
         /// <summary>
         /// 10V
         /// </summary>
-        Voltage_10V = 2,
+        Calibration10V = 2,
         /// <summary>
         /// mA
         /// </summary>
-        Current_mA = 3,
+        Calibration22mA = 3,
         /// <summary>
         /// all
         /// </summary>
@@ -44,8 +44,9 @@ namespace IXVOTRA.BLL.Electrical.Enums
     /// </summary>
     public enum MeasurementItem
     {
-        Voltage = 0,
-        Current = 1,
+        DCV = 0,
+        DCmA = 1,
         HART = 2,
+        Auto = 3,
     }
 }

@@ -1,31 +1,14 @@
 using IXVOTRA.BLL.Controller;
 using IXVOTRA.BLL.Controller.Calculator;
-using IXVOTRA.BLL.Controller.Calculator.Convertor.InstrumentBy100Psi;
-using IXVOTRA.BLL.Controller.Func.Calculator.Adjust.Extention;
-using IXVOTRA.BLL.Controller.Func.Calculator.AnalogCalibration;
-using IXVOTRA.BLL.Controller.Func.Calculator.DigitalCalibration;
-using IXVOTRA.BLL.Controller.Func.Calculator.Duplicate;
-using IXVOTRA.BLL.Controller.Func.Calculator.Extra;
-using IXVOTRA.BLL.Controller.Func.Calculator.Switch3Way;
-using IXVOTRA.BLL.SetpointRange;
 using IXVOTRA.ConfigCenter;
 using IXVOTRA.ConfigCenter.Config;
 using Obdalio.DotNetEx;
 
 using IXVOTRA.Common.Enum;
 using IXVOTRA.BLL.App.Steps.Auto;
-using IXVOTRA.BLL.Controller.Func.Calculator.Leak;
 using IXVOTRA.BLL.App.Steps.Manual;
-using IXVOTRA.BLL.App.Steps.Auto.InstrumentBy100Psi;
-using IXVOTRA.BLL.Controller.Room;
 using Obdalio.Core;
-using PressureModule.BLL.PressureSensorReadinger;
-using PressureModule.BLL.PressureSensorReadinger.PressureSensorReadingers.TaltelioModule;
-using PressureManagement = IXVOTRA.BLL.Controller.PressureManagement;
-using Leak = IXVOTRA.BLL.Controller.Func.Calculator.Leak;
 using AutoStep = IXVOTRA.BLL.App.Steps.Auto;
-using DataCenter;
-using IXVOTRA.DataCenter.Infrastructure.Entities;
 
 namespace IXVOTRA.BLL.NngService.ConfigHelper
 {

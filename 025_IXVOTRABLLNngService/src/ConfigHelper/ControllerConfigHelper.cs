@@ -1,5 +1,7 @@
 using System;
 using System.Linq;
+using Core = Obdalio.Core;
+using DotNetEx = Obdalio.DotNetEx;
 
 namespace IXVOTRA.BLL.NngService.ConfigHelper
 {
@@ -79,8 +81,8 @@ namespace IXVOTRA.BLL.NngService.ConfigHelper
                 // The board reports its range in kPa absolute, so it is converted to the
                 // configured nominal unit and pressure type. 100 is passed as the atmospheric
                 // value for that conversion.
-                var trange_min = Common.CommonMethod.ConvertPValueByPUnitAndPType(controllerRangeMin, Core.PressureUnit.kPa, Core.PressureType.A, commonBoardFeatureConfig.NominalControlPressureUnit, commonBoardFeatureConfig.NominalControlPressurePType, 100d);
-                var trange_max = Common.CommonMethod.ConvertPValueByPUnitAndPType(controllerRangeMax, Core.PressureUnit.kPa, Core.PressureType.A, commonBoardFeatureConfig.NominalControlPressureUnit, commonBoardFeatureConfig.NominalControlPressurePType, 100d);
+                var trange_min = Common.CommonMethod.ConvertPValueByPUnitAndPType(controllerRangeMin, Core.PressureUnit.kPa, Core.PressureType.Absolute, commonBoardFeatureConfig.NominalControlPressureUnit, commonBoardFeatureConfig.NominalControlPressurePType, 100d);
+                var trange_max = Common.CommonMethod.ConvertPValueByPUnitAndPType(controllerRangeMax, Core.PressureUnit.kPa, Core.PressureType.Absolute, commonBoardFeatureConfig.NominalControlPressureUnit, commonBoardFeatureConfig.NominalControlPressurePType, 100d);
 
                 Controller.Feature.NominalControlPressureLower = Common.CommonMethod.ConvertDoubleTrim(trange_min, 7);
                 Controller.Feature.NominalControlPressureUpper = Common.CommonMethod.ConvertDoubleTrim(trange_max, 7);
@@ -156,7 +158,7 @@ namespace IXVOTRA.BLL.NngService.ConfigHelper
             {
                 // Gauge input gets a fixed 100 kPa added to become absolute, matching the
                 // upper-limit calculation.
-                if (Controller.Feature.NominalControlPressurePType == Core.PressureType.A)
+                if (Controller.Feature.NominalControlPressurePType == Core.PressureType.Absolute)
                     rslower = Core.PressureUnit.ConverttoKPa(Controller.Feature.NominalControlPressureLower, Controller.Feature.NominalControlPressureUnit);
                 else
                     rslower = Core.PressureUnit.ConverttoKPa(Controller.Feature.NominalControlPressureLower, Controller.Feature.NominalControlPressureUnit) + 100;
@@ -183,7 +185,7 @@ namespace IXVOTRA.BLL.NngService.ConfigHelper
             {
                 // Gauge values are turned into absolute values by adding a fixed 100 kPa. Nothing
                 // here reads the real atmospheric pressure.
-                if (Controller.Feature.NominalControlPressurePType == Core.PressureType.A)
+                if (Controller.Feature.NominalControlPressurePType == Core.PressureType.Absolute)
                     rsmax = Core.PressureUnit.ConverttoKPa(Controller.Feature.NominalControlPressureUpper, Controller.Feature.NominalControlPressureUnit);
                 else
                     rsmax = Core.PressureUnit.ConverttoKPa(Controller.Feature.NominalControlPressureUpper, Controller.Feature.NominalControlPressureUnit) + 100;
@@ -421,8 +423,8 @@ namespace IXVOTRA.BLL.NngService.ConfigHelper
             var limitConfig = ConfigCenter.UserConfigManager.GetControllerTargetLimitConfig();
             option.SetpointLimits.Enabled = limitConfig.Enabled;
             // Setpoint limits are stored and restored in kPa gauge on both load and save.
-            option.SetpointLimits.SetLowerValue(limitConfig.Lrv_kPa_G, Core.PressureType.G);
-            option.SetpointLimits.SetUpperValue(limitConfig.Urv_kPa_G, Core.PressureType.G);
+            option.SetpointLimits.SetLowerValue(limitConfig.Lrv_kPa_G, Core.PressureType.Gauge);
+            option.SetpointLimits.SetUpperValue(limitConfig.Urv_kPa_G, Core.PressureType.Gauge);
             #endregion
 
             //设置高度修正参数
@@ -506,8 +508,8 @@ namespace IXVOTRA.BLL.NngService.ConfigHelper
             var config = new ConfigCenter.Config.TargetLimitConfig();
             var option = Controller.ControlOption;
             config.Enabled = option.SetpointLimits.Enabled;
-            config.Lrv_kPa_G = option.SetpointLimits.GetLowerValue(Core.PressureType.G);
-            config.Urv_kPa_G = option.SetpointLimits.GetUpperValue(Core.PressureType.G);
+            config.Lrv_kPa_G = option.SetpointLimits.GetLowerValue(Core.PressureType.Gauge);
+            config.Urv_kPa_G = option.SetpointLimits.GetUpperValue(Core.PressureType.Gauge);
             ConfigCenter.UserConfigManager.SetControllerTargetLimitConfig(config);
         }
         /// <summary>

@@ -117,7 +117,7 @@ namespace IXVOTRA.BLL.NngService.ConfigHelper
                 mode = new SwitchWithoutDeadbandRunningMode(
                     config.VacuumPumpParameter.SwitchStatus,
                     Common.Enum.ExtendInterfaceRefProcessVariable.RefKPa,
-                    defaultRef);
+                    defaultRef, false, false, false);
             }
             else if (config.OutputMode == IXVOTRA.Common.Enum.ExtendInterfaceOutputMode.PositiveSupply)
             {

@@ -338,7 +338,7 @@ namespace IXVOTRA.Remote.Comm
                             // Clears stale input so the reply is not mixed with earlier bytes.
                             s_SerialServer?.SerialClient?.DiscardInputBuffer();
                             s_SerialServer?.SerialClient?.Client.Write(command);
-                            long time = Environment.TickCount64;
+                            var watch = System.Diagnostics.Stopwatch.StartNew();
                             while (true)
                             {
                                 Thread.Sleep(20);
@@ -348,7 +348,7 @@ namespace IXVOTRA.Remote.Comm
                                 {
                                     // The timeout restarts on each chunk, so a long reply that
                                     // keeps arriving is not cut off; only silence ends the wait.
-                                    time = Environment.TickCount64;
+                                    watch.Restart();
                                     recv += recvTemp ?? string.Empty;
                                     if (recv.Contains(endMark))
                                     {
@@ -357,7 +357,7 @@ namespace IXVOTRA.Remote.Comm
                                 }
                                 // Polling every 20 ms means the wait can exceed outtime by up to
                                 // about one interval.
-                                if (Environment.TickCount64 - time > outtime)
+                                if (watch.ElapsedMilliseconds > outtime)
                                 {
                                     break;
                                 }

@@ -1,10 +1,7 @@
 using IXVOTRA.Common;
 using IXVOTRA.Common.Enum;
-using IXVOTRA.Common.Log;
 using IXVOTRA.NngComm.BusinessModel.Controller;
 using IXVOTRA.NngComm.BusinessModel.SysData;
-using IXVOTRA.NngComm.UpdateManager;
-using IXVOTRA.NngCommon;
 using System.Collections.Concurrent;
 using IXVOTRA.DataCenter;
 using System;
@@ -12,7 +9,6 @@ using System.Buffers;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
-using IXVOTRA.NngComm.BusinessModel.Calibration;
 
 using IXVOTRA.NngClient;
 using Obdalio.Log;

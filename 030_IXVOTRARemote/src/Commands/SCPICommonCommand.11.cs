@@ -14,8 +14,6 @@ using IXVOTRA.NngClient.Model;
 using IXVOTRA.NngComm.BusinessModel.Electrical;
 using IXVOTRA.NngComm.BusinessModel.Module;
 using IXVOTRA.NngComm.BusinessModel.SysData;
-using IXVOTRA.NngComm.BusinessModel.SysSettingModel;
-using IXVOTRA.Platform.API;
 using IXVOTRA.Remote.Instruction;
 
 namespace IXVOTRA.Remote.Commands

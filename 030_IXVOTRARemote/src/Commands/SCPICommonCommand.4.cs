@@ -8,7 +8,6 @@ using IXVOTRA.NngComm.BusinessModel.SysData;
 using IXVOTRA.DataCenter;
 using Obdalio.Core;
 using IXVOTRA.Common.Enum;
-using IXVOTRA.NngComm.BusinessModel.System;
 using IXVOTRA.Common.Dictionary;
 using System.Text;
 using System.Timers;

@@ -3,8 +3,6 @@ using System.Linq;
 using IXVOTRA.Common.Enum;
 using IXVOTRA.NngClient.API;
 using IXVOTRA.NngComm.BusinessModel.SysData;
-using IXVOTRA.NngComm.EnumData;
-using IXVOTRA.NngComm.EnumData.SysData;
 using Obdalio.Core;
 using Obdalio.Protocols;
 using Obdalio.Protocols.Scpi;

@@ -24,7 +24,6 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
     using Obdalio.Business.PressureModule.Commands;
     using Obdalio.Business.ProcessFunctions;
     using Obdalio.Comm;
-    using Obdalio.Comm.Dispatcher;
     using Obdalio.Core;
     using Obdalio.Core.Switch;
     using Obdalio.DotNetEx;

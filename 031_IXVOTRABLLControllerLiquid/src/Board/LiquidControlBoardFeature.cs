@@ -1,5 +1,4 @@
 using IXVOTRA.BLL.Controller.Board;
-using IXVOTRA.BLL.ExtInterface.Enums;
 using Obdalio.Core;
 using Obdalio.DotNetEx;
 

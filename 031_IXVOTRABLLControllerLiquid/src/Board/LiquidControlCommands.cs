@@ -3,7 +3,6 @@ using System.Text;
 using Obdalio.Business;
 using Obdalio.Comm;
 using Obdalio.Comm.Client;
-using Obdalio.Comm.Dispatcher;
 using Obdalio.Core;
 using Obdalio.DotNetEx;
 using Obdalio.Protocols;
@@ -11,9 +10,6 @@ using Obdalio.Protocols.Cppi;
 using IXVOTRA.BLL.Controller;
 using IXVOTRA.BLL.Controller.Board;
 using IXVOTRA.Common;
-using IXVOTRA.Common.Config;
-using IXVOTRA.Common.CVTT;
-using IXVOTRA.Common.Diagnosis.ProcessItems;
 using IXVOTRA.Common.Enum;
 
 namespace IXVOTRA.BLL.Controller.Liquid.Board

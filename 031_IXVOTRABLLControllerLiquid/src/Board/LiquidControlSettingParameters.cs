@@ -3,7 +3,6 @@ using IXVOTRA.Common.Enum;
 using Obdalio.Check.CRC;
 using Obdalio.Core;
 using Obdalio.DotNetEx;
-using Obdalio.Protocols.LT3120;
 using System.Collections.Generic;
 
 namespace IXVOTRA.BLL.Controller.Liquid.Board

@@ -1,5 +1,3 @@
-using Newtonsoft.Json;
-
 namespace Obdalio.DotNetEx
 {
     public static class Extensions
@@ -28,12 +26,5 @@ namespace Obdalio.DotNetEx
         public static bool IsEqual(this float a, float b) => XMath.IsEqual(a, b);
 
         public static bool IsLess(this double a, double b) => XMath.IsLess(a, b);
-
-        /// <summary>A copy of the whole object graph, made by a JSON round trip of its runtime type.</summary>
-        public static T DeepClone<T>(this T source)
-        {
-            if (source == null) return default;
-            return (T)JsonConvert.DeserializeObject(JsonConvert.SerializeObject(source), source.GetType());
-        }
     }
 }
