@@ -1,5 +1,6 @@
 using IXVOTRA.BLL.Controller.Board;
 using IXVOTRA.BLL.Controller.Gas.Board;
+using IXVOTRA.BLL.Controller.Liquid.Board;
 using IXVOTRA.Common.Enum;
 using Obdalio.Business;
 using Obdalio.Business.Config;
@@ -226,7 +227,7 @@ namespace IXVOTRA.BLL.Controller.Gas
             bool isSetControlSettingParameterSuccess = true;
             if (need2SendBoard)
             {
-                if (!GasBoard.SetControlSettingParameters(new GasControlSettingParameters(option)))
+                if (!GasBoard.SetControlSettingParameters(new LiquidControlSettingParameters(option)))
                 {
                     isSetControlSettingParameterSuccess = false;
                 }

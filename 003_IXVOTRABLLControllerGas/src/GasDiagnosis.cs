@@ -8,6 +8,7 @@ using System.Text;
 using IXVOTRA.OperatingData;
 using IXVOTRA.Common;
 using IXVOTRA.BLL.Controller.Gas.Board;
+using IXVOTRA.BLL.Controller.Liquid.Board;
 using Obdalio.DotNetEx;
 using IXVOTRA.Common.OperationDataModel;
 using IXVOTRA.Common.Enum;

@@ -27,7 +27,7 @@ namespace IXVOTRA.BLL.ExtInterface
         {
             this.RunningMode = runningMode;
 
-            // Remote, manual and LVanded modes write their state once, forcing the write even if
+            // Remote, manual and load-volume expander modes write their state once, forcing the write even if
             // the pin already matches, and then stop Execute from changing the pin.
             switch (runningMode.Mode)
             {
@@ -43,7 +43,7 @@ namespace IXVOTRA.BLL.ExtInterface
                     this.SetStatus(runningMode.IsOn);
                     IsSetStatusForced = false;
                     break;
-                case Common.Enum.ExtendInterfaceRunningMode.LVanded:
+                case Common.Enum.ExtendInterfaceRunningMode.LoadVolumeExpander:
                     IsAutoExecute = false;
                     IsSetStatusForced = true;
                     this.SetStatus(runningMode.IsOn);

@@ -344,8 +344,8 @@ namespace IXVOTRA.BLL.NngService
             var controller = ServiceManager.Controller;
             NngLoadVolumeExpanderInfo info = null;
             // Expander info is produced only for a liquid board with IPMH online and DRV1 running
-            // in AutoZero. Otherwise the method returns null.
-            if (controller.Board.IsLiquidControl && LiquidControlBoard.Instance.IPMH.IsOnline && ExtendInterfaceService.Instance?.DOs["DRV1"]?.RunningMode?.Mode == IXVOTRA.Common.Enum.ExtendInterfaceRunningMode.AutoZero)
+            // in LoadVolumeExpander mode. Otherwise the method returns null.
+            if (controller.Board.IsLiquidControl && LiquidControlBoard.Instance.IPMH.IsOnline && ExtendInterfaceService.Instance?.DOs["DRV1"]?.RunningMode?.Mode == IXVOTRA.Common.Enum.ExtendInterfaceRunningMode.LoadVolumeExpander)
             {
                 var liveData = LiquidControlBoard.Instance.Livedata;
                 info = new NngLoadVolumeExpanderInfo();
@@ -362,7 +362,7 @@ namespace IXVOTRA.BLL.NngService
                 }
 
                 info.ExternalPVText = XConvert.ToString(pvOnBoard, controller.Decimals, true) + " " + controller.PressureUnitName;
-                var pgauge_kPa = LiquidControlBoard.Instance.Livedata.IPMH_kPa_InnerPType;
+                double pgauge_kPa = LiquidControlBoard.Instance.Livedata.IPMH_kPa_InnerPType;
                 var atm_kPa = LiquidControlBoard.Instance.GetAtmosphere_kPa_Abs();
                 // The internal reading is held in the board's own pressure type. When the
                 // controller shows absolute and the channel differs, atmosphere is added. Example:

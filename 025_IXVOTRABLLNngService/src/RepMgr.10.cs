@@ -24,7 +24,7 @@ namespace IXVOTRA.BLL.NngService
         private static NngBooleanModel SetControllerMode(Obdalio.Message.NNG.CommMsg.NngCommMsg msg, bool isSave)
         {
             var model = msg.GetNngModel<NngStringModel>();
-            if (Enum.TryParse(typeof(ControlWorkingPattern), model.StringValue, out object res)
+            if (Enum.TryParse(model.StringValue, out ControlWorkingPattern res)
                 && Enum.IsDefined(typeof(ControlWorkingPattern), res))
             {
                 var config = ConfigHelper.ControllerConfigHelper.GetSpecialBoardFeatureConfig();
@@ -614,7 +614,7 @@ namespace IXVOTRA.BLL.NngService
             var model = msg.GetNngModel<NngIntgerModel>();
             // The integer is parsed as a string, and IsDefined rejects numbers that are not
             // defined in StepMode.
-            if (Enum.TryParse(typeof(StepMode), model.IntgerValue.ToString(), out object res)
+            if (Enum.TryParse(model.IntgerValue.ToString(), out StepMode res)
                 && Enum.IsDefined(typeof(StepMode), res))
             {
                 if (ServiceManager.ManualStep.ManualStepMode != (StepMode)res)

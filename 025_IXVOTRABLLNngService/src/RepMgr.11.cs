@@ -9,6 +9,7 @@ using IXVOTRA.NngComm.BusinessModel.Electrical;
 using Obdalio.Message.NNG.CommMsg;
 using Obdalio.DotNetEx;
 using IXVOTRA.Platform;
+using IXVOTRA.BLL.Electrical;
 using IXVOTRA.BLL.Electrical.Enums;
 using IXVOTRA.ConfigCenter;
 using IXVOTRA.ConfigCenter.Config.Electrical;
@@ -385,7 +386,7 @@ namespace IXVOTRA.BLL.NngService
                     // when no meter is found.
                     return new NngElectricalHistoricalCalibrationData();
                 }
-                if (electrical.Commands.GetCalibrationData(item, dataType, ref calibrationData))
+                if (electrical.Commands.GetCalibrationData(item, dataType, out calibrationData))
                 {
                     // A read that succeeds still only counts as calibration data when its type is
                     // known and it has at least one point.

@@ -39,8 +39,8 @@ namespace IXVOTRA.BLL.NngService
             mftParametersSetting.DrvLowPower = IXVOTRA.Platform.InterfaceManager.DrvLowpowerPWM;
             mftParametersSetting.CPSAutoCheckEnable = IXVOTRA.BLL.ExtInterface.ExtendInterfaceService.Instance.CPSAutomaticCheckingEnable;
             BLL.Controller.ControlOption controlOption = ServiceManager.Controller.ControlOption.Clone();
-            // Any volume type other than VariableVolume counts as fixed.
-            mftParametersSetting.VolumeTypeIsFixed = controlOption.VolumeType != BLL.Controller.VolumeType.VariableVolume;
+            // Any volume type other than Variable counts as fixed.
+            mftParametersSetting.VolumeTypeIsFixed = controlOption.VolumeType != Common.Enum.VesselVolumeType.Variable;
             mftParametersSetting.VolumeML = (int)controlOption.VolumeML_Fixed;
             mftParametersSetting.EditControlPressureRangeEnable = ServiceManager.Controller.Board.Feature.BoardCategory != Common.Enum.ControlBoardCategory.BuildinModuleNoSupportVariableVolume;
             mftParametersSetting.SystemControlPressureRange.ControlPressureLower = ServiceManager.Controller.Feature.NominalControlPressureLower;
@@ -522,10 +522,10 @@ namespace IXVOTRA.BLL.NngService
         }
         private static NngCommLib.BusinessModel.NngBooleanModel SetBoosterReturn(CommLibrary.CommMsg.NngCommMsg msg)
         {
-            // Each preset starts from the current valve status and overwrites Mode and Item2 to
+            // Each preset starts from the current valve status and overwrites switchingValve and Item2 to
             // Item7. Fields outside that list keep their current values.
             var status = GetLiquidValvesStatus();
-            status.Mode = 1;
+            status.switchingValve = 1;
             status.Item2 = 1;
             status.Item3 = 0;
             status.Item4 = 0;
@@ -538,7 +538,7 @@ namespace IXVOTRA.BLL.NngService
         private static NngCommLib.BusinessModel.NngBooleanModel SetForwardPush(CommLibrary.CommMsg.NngCommMsg msg)
         {
             var status = GetLiquidValvesStatus();
-            status.Mode = 1;
+            status.switchingValve = 1;
             status.Item2 = 0;
             status.Item3 = 1;
             status.Item4 = 1;
@@ -551,7 +551,7 @@ namespace IXVOTRA.BLL.NngService
         private static NngCommLib.BusinessModel.NngBooleanModel SetReversePush(CommLibrary.CommMsg.NngCommMsg msg)
         {
             var status = GetLiquidValvesStatus();
-            status.Mode = 1;
+            status.switchingValve = 1;
             status.Item2 = 1;
             status.Item3 = 0;
             status.Item4 = 0;
@@ -564,7 +564,7 @@ namespace IXVOTRA.BLL.NngService
         private static NngCommLib.BusinessModel.NngBooleanModel SetForwardStart(CommLibrary.CommMsg.NngCommMsg msg)
         {
             var status = GetLiquidValvesStatus();
-            status.Mode = 1;
+            status.switchingValve = 1;
             status.Item2 = 1;
             status.Item3 = 0;
             status.Item4 = 0;
@@ -577,7 +577,7 @@ namespace IXVOTRA.BLL.NngService
         private static NngCommLib.BusinessModel.NngBooleanModel SetForwardStop(CommLibrary.CommMsg.NngCommMsg msg)
         {
             var status = GetLiquidValvesStatus();
-            status.Mode = 1;
+            status.switchingValve = 1;
             status.Item2 = 1;
             status.Item3 = 0;
             status.Item4 = 0;
@@ -593,14 +593,14 @@ namespace IXVOTRA.BLL.NngService
             var status = GetLiquidValvesStatus();
             if (nngBooleanModel.BooleanValue)
             {
-                // Only bit 0 of Mode is set or cleared. The other bits of the current mode are
+                // Only bit 0 of switchingValve is set or cleared. The other bits of the current byte are
                 // kept.
-                status.Mode = (byte)(status.Mode | 0x01);
+                status.switchingValve = (byte)(status.switchingValve | 0x01);
             }
             else
             {
                 // 0xFE clears only bit 0.
-                status.Mode = (byte)(status.Mode & 0xFE);
+                status.switchingValve = (byte)(status.switchingValve & 0xFE);
             }
             var rst = SetLiquidValvesStatus(status);
             return new NngCommLib.BusinessModel.NngBooleanModel(rst);

@@ -342,7 +342,7 @@ namespace IXVOTRA.BLL.NngService
                     var lastWifiNetWorkId = ServiceManager.Wifi?.NetworkAdapter?.NetworkAdapterId.ToString("B").ToUpper();
                     var netWork = netWorks.FirstOrDefault(o => lastWifiNetWorkId.IsNotNullOrEmpty() && o.Id.ToUpper() == lastWifiNetWorkId);
                     //如果上次记录为空或与本次查询不一致，则重新初始化当前WiFi网络
-                    if (lastWifiNetWorkId.IsNullOrEmpty() || lastWifiNetWorkId != netWork?.Id.ToUpper())
+                    if (string.IsNullOrEmpty(lastWifiNetWorkId) || lastWifiNetWorkId != netWork?.Id.ToUpper())
                     {
                         GC.Collect();
                         ServiceManager.Wifi = WiFiAdapter.FindAllAdaptersAsync().AsTask().Result.FirstOrDefault();
@@ -356,7 +356,7 @@ namespace IXVOTRA.BLL.NngService
                         // This check compares against the id from before the rescan above, so a
                         // rescan can happen twice in one call. The second rescan filters against
                         // netWork.Id as returned, without upper-casing.
-                        if (lastWifiNetWorkId.IsNullOrEmpty() || lastWifiNetWorkId != netWorkId)
+                        if (string.IsNullOrEmpty(lastWifiNetWorkId) || lastWifiNetWorkId != netWorkId)
                         {
                             GC.Collect();
                             ServiceManager.Wifi = WiFiAdapter.FindAllAdaptersAsync().AsTask().Result.FirstOrDefault(wifi => wifi.NetworkAdapter.NetworkAdapterId.ToString("B").ToUpper() == netWork.Id);

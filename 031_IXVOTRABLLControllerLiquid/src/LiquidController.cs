@@ -296,7 +296,7 @@ namespace IXVOTRA.BLL.Controller.Liquid
                 return;
             this.SetVent();
             frontDoorContext.SetExecuteStage(FrontDoorExecuteStage.Vented);
-            this.LiquidBoard.CheckingAccumulator((progress) => { return frontDoorContext.SetProgress(progress); }, frontDoorContext.Manager.Progress, 100, frontDoorContext.ClosedEvents);
+            this.LiquidBoard.CheckingAccumulator((progress) => { return frontDoorContext.SetProgress(progress); }, frontDoorContext.Manager.Progress, 100, frontDoorContext.ClosedEvents, false);
         }
 
         /// <summary>
@@ -329,7 +329,7 @@ namespace IXVOTRA.BLL.Controller.Liquid
                     // This one-shot timer sets the event after the timeout, ending the accumulator
                     // check through its wait handle.
                     Timer t = new Timer(CheckPowerOnDiagnosisTimeout, mre1, timeoutMilliseconds, Timeout.Infinite);
-                    LiquidBoard.CheckingAccumulator((newProgress) => { return setProgress.Invoke(newProgress); }, min, 60, new EventWaitHandle[] { mre1 });
+                    LiquidBoard.CheckingAccumulator((newProgress) => { return setProgress.Invoke(newProgress); }, min, 60, new EventWaitHandle[] { mre1 }, true);
                     t.Dispose();
                     mre1.Close();
                 }

@@ -1,6 +1,7 @@
 using Obdalio.Business.Pressure;
 using Obdalio.Core;
 using IXVOTRA.Common.Enum;
+using IXVOTRA.BLL.Controller.Liquid.Board;
 
 
 namespace IXVOTRA.BLL.Controller.Gas.Board

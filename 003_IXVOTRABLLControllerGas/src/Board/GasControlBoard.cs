@@ -1,5 +1,6 @@
 using IXVOTRA.BLL.Controller.Board;
 using IXVOTRA.BLL.Controller.ControlTask;
+using IXVOTRA.BLL.Controller.Liquid.Board;
 using IXVOTRA.Common;
 using IXVOTRA.Common.Dictionary;
 using IXVOTRA.Common.Enum;
@@ -227,11 +228,11 @@ namespace IXVOTRA.BLL.Controller.Gas.Board {
             }
         }
 
-        private GasControlSettingParameters _ControlSettingParams = new GasControlSettingParameters();
+        private LiquidControlSettingParameters _ControlSettingParams = LiquidControlSettingParameters.Empty;
         /// <summary>
         /// 控制参数
         /// </summary>
-        internal GasControlSettingParameters ControlSettingParams {
+        internal LiquidControlSettingParameters ControlSettingParams {
             get => _ControlSettingParams;
             private set => _ControlSettingParams = value;
         }
@@ -374,7 +375,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board {
                             // The vent threshold depends on the target range level (see
                             // GetValueLimit_kPa_ForVenting).
                             var t_kPa = GetValueLimit_kPa_ForVenting(pFuncItem);
-                            if (ControlCommands.SetToVent(settings: ventSettings)) {
+                            if (ControlCommands.SetToVent(ventSettingParam: ventSettings)) {
                                 SetControlRunningStatus(ControllerRunningStatus.AutoVenting, (int)GasAutoOptionProcess.VentInExecuting);
 
                                 bool isCancelWait = false;
@@ -726,7 +727,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board {
         /// </summary>
         /// <param name="ctrlSettingParams"></param>
         /// <returns></returns>
-        internal bool SetControlSettingParameters(GasControlSettingParameters ctrlSettingParams) {
+        internal bool SetControlSettingParameters(LiquidControlSettingParameters ctrlSettingParams) {
             if (Commands.SetControlSettingParams(ctrlSettingParams)) {
                 // The local copy changes only after the board accepts the parameters, so both stay
                 // in step.
@@ -842,7 +843,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board {
             // then 0, one per cycle.
             while (!_IsExitCommunicatingThreadFlag) {
                 var oldTicks = Environment.TickCount64;
-                if (LiveDataRunningMode == LiveDataRunningMode.Lite) index = 0; else {
+                if (LiveDataRunningMode == 0) index = 0; else {
                     index++;
                     if (index > 5) index = 0;
                 }
@@ -886,7 +887,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board {
                     if (!ControlBoard.CheckConnection(out var firmwareVersion, out var hardwareVersion)) {
                         LogHelper.Error("Controller board is not connected");
                         _SuspendEvent.Reset();
-                        ConnectionStatus = BoardConnectionStatus.ConnectedAndLoopExcpectionStop;
+                        ConnectionStatus = BoardConnectionStatus.Disaster;
                     }
                 }
 
@@ -1787,7 +1788,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board {
             upper_KPa_A = 0;
             controlParameter = 0;
             try {
-                if (Commands.GetControlProductConfig(out GasControlProductConfig config)) {
+                if (Commands.GetControlProductConfig(out LiquidControlPressureRangeConfig config)) {
                     // A zero limit means the range is not configured, so the method returns false
                     // and leaves the outputs at 0.
                     if (config is not null && config.PressureAbility_LowLimit_kPa_Abs != 0 && config.PressureAbility_HighLimit_kPa_Abs != 0) {
@@ -1812,7 +1813,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board {
         /// <returns></returns>
         public override bool SetControllerPressureRange(float lower_KPa_A, float upper_KPa_A, byte controlParameter) {
             try {
-                GasControlProductConfig config = new GasControlProductConfig();
+                LiquidControlPressureRangeConfig config = new LiquidControlPressureRangeConfig();
                 config.PressureAbility_LowLimit_kPa_Abs = lower_KPa_A;
                 config.PressureAbility_HighLimit_kPa_Abs = upper_KPa_A;
                 config.ControlParameter = controlParameter;

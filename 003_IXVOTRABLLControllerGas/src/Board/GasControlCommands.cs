@@ -10,6 +10,7 @@ using Obdalio.Protocols.Cppi;
 
 using IXVOTRA.Common.Enum;
 using IXVOTRA.Common;
+using IXVOTRA.BLL.Controller.Liquid.Board;
 
 namespace IXVOTRA.BLL.Controller.Gas.Board
 {
@@ -277,10 +278,10 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
         /// <summary>
         /// update the control product configuration
         /// </summary> 
-        public bool SetControlProductConfig(GasControlProductConfig pCfg)
+        public bool SetControlProductConfig(LiquidControlPressureRangeConfig pCfg)
         {
             // Unlike most setters here, this one writes no operation log entry.
-            iCppiTelegram retTelegram = this.Dispatcher.Execute(new iCppiTelegram(this.Address, (ushort)CppiCommand.SetControlProductConfig, GasControlProductConfig.GetBytes(pCfg))) as iCppiTelegram;
+            iCppiTelegram retTelegram = this.Dispatcher.Execute(new iCppiTelegram(this.Address, (ushort)CppiCommand.SetControlProductConfig, LiquidControlPressureRangeConfig.GetBytes(pCfg))) as iCppiTelegram;
             if (iCppiTelegram.IsStatusOk(retTelegram))
             {
                 return true;
@@ -289,7 +290,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
         }
 
 
-        public bool GetControlProductConfig(out GasControlProductConfig pCfg)
+        public bool GetControlProductConfig(out LiquidControlPressureRangeConfig pCfg)
         {
             pCfg = null;
             iCppiTelegram retTelegram = this.Dispatcher.Execute(new iCppiTelegram(this.Address, (ushort)CppiCommand.GetControlProductConfig)) as iCppiTelegram;
@@ -297,7 +298,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
             {
                 // The result of Parse is returned as is and the method still reports true,
                 // whatever Parse yields for a short block.
-                pCfg = GasControlProductConfig.Parse(retTelegram.Block);
+                pCfg = LiquidControlPressureRangeConfig.Parse(retTelegram.Block);
                 return true;
             }
             return false;
@@ -577,7 +578,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
         /// <summary>
         /// 配置调压相关参数
         /// </summary>
-        public bool SetControlSettingParams(GasControlSettingParameters settingParams)
+        public bool SetControlSettingParams(LiquidControlSettingParameters settingParams)
         {
             iCppiTelegram retTelegram = this.Dispatcher.Execute(new iCppiTelegram(this.Address, (ushort)CppiCommand.SetControlSettingParams, settingParams.Telegram)) as iCppiTelegram;
             bool ok = iCppiTelegram.IsStatusOk(retTelegram);

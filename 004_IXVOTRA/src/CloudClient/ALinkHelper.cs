@@ -3,7 +3,6 @@ using IXVOTRA.Common.Enum;
 using IXVOTRA.NngClient.API;
 using IXVOTRA.NngClient.Model;
 using IXVOTRA.NngComm.BusinessModel.Controller;
-using IXVOTRA.NngComm.NngDataModels.ControlModule;
 using System;
 using System.Collections.Generic;
 

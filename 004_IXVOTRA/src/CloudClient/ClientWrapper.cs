@@ -7,19 +7,13 @@ using IXVOTRA.NngClient.API;
 using IXVOTRA.NngClient.Model;
 using IXVOTRA.NngComm.BusinessModel.Controller;
 using IXVOTRA.NngComm.BusinessModel.SysData;
-using IXVOTRA.NngComm.NngDataModels.ControlModule;
-using IXVOTRA.NngComm.NngDataModels.ExternalM;
-using IXVOTRA.NngComm.NngDataModels.VirtualPM;
 using MQTTnet;
-using MQTTnet.Exceptions;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
-using Obdalio.Comm.Base;
-using Obdalio.Comm.BasicUtil;
 using Obdalio.IO.Profile;
 using Obdalio.Log;
 using static IXVOTRA.CloudClient.LinkToServer.ALinkLiveData;
@@ -259,7 +253,7 @@ namespace IXVOTRA.CloudClient
                 bindResult.VerifyReplyInfo = new VerifyReplyInfo();
                 bindResult.VerifyReplyInfo.IsAllowed = true;
                 bindResult.VerifyReplyInfo.UserId = request.BindVerifyInfo.UserId;
-                MqttSendParm sendParm = new MqttSendParm(bindvTopic, bindResult.ToByteArray(), qos: 1);
+                MqttSendParm sendParm = new MqttSendParm(bindvTopic, bindResult.ToByteArray(), QosLevel: 1);
                 _MqttContext.Publish(sendParm);
                 if (LinkProfile.LogEnable)
                     LogHelper.Info($"Time:{DateTime.Now}, Topic:{bindvTopic}");
@@ -273,7 +267,7 @@ namespace IXVOTRA.CloudClient
                 bindResult.VerifyReplyInfo = new VerifyReplyInfo();
                 bindResult.VerifyReplyInfo.UserId = request.BindVerifyInfo.UserId;
                 bindResult.VerifyReplyInfo.IsAllowed = false;
-                MqttSendParm sendParm = new MqttSendParm(bindvTopic, bindResult.ToByteArray(), qos: 1);
+                MqttSendParm sendParm = new MqttSendParm(bindvTopic, bindResult.ToByteArray(), QosLevel: 1);
                 _MqttContext.Publish(sendParm);
                 if (LinkProfile.LogEnable)
                     LogHelper.Info($"Time:{DateTime.Now}, Topic:{bindvTopic}");
@@ -313,7 +307,7 @@ namespace IXVOTRA.CloudClient
                     request.RequestId = _RequestId;
                     request.DeviceInfo = deviceInfo;
 
-                    MqttSendParm sendParm = new MqttSendParm(topic, request.ToByteArray(), qos: 1);
+                    MqttSendParm sendParm = new MqttSendParm(topic, request.ToByteArray(), QosLevel: 1);
                     _MqttContext.Publish(sendParm);
                     if (LinkProfile.LogEnable)
                         LogHelper.Info($"Time:{DateTime.Now}, Topic:{topic}");
@@ -341,7 +335,7 @@ namespace IXVOTRA.CloudClient
                     request.RequestId = _RequestId;
                     request.Content = _Device.SN;
 
-                    MqttSendParm sendParm = new MqttSendParm(topic, request.ToByteArray(), qos: 1);
+                    MqttSendParm sendParm = new MqttSendParm(topic, request.ToByteArray(), QosLevel: 1);
                     _MqttContext.Publish(sendParm);
                     if (LinkProfile.LogEnable)
                         LogHelper.Info($"Time:{DateTime.Now}, Topic:{topic}");
@@ -383,7 +377,7 @@ namespace IXVOTRA.CloudClient
             request.RequestId = _RequestId;
             request.DeviceInfo = deviceInfo;
             request.Content = _Device.SN;
-            MqttSendParm sendParm = new MqttSendParm(topic, request.ToByteArray(), qos: 1);
+            MqttSendParm sendParm = new MqttSendParm(topic, request.ToByteArray(), QosLevel: 1);
             _MqttContext.Publish(sendParm);
         }
 
@@ -399,7 +393,7 @@ namespace IXVOTRA.CloudClient
             request.RequestId = _RequestId;
             request.DeviceInfo = deviceInfo;
             request.Content = _Device.SN;
-            MqttSendParm sendParm = new MqttSendParm(topic, request.ToByteArray(), qos: 1);
+            MqttSendParm sendParm = new MqttSendParm(topic, request.ToByteArray(), QosLevel: 1);
             _MqttContext.Publish(sendParm);
         }
 
@@ -414,7 +408,7 @@ namespace IXVOTRA.CloudClient
             _RequestId = Guid.NewGuid().ToString();
             request.RequestId = _RequestId;
             request.Content = _Device.SN;
-            MqttSendParm sendParm = new MqttSendParm(topic, request.ToByteArray(), qos: 1);
+            MqttSendParm sendParm = new MqttSendParm(topic, request.ToByteArray(), QosLevel: 1);
             _MqttContext.Publish(sendParm);
             _MqttContext.Dispose();
             _Device.Dispose();

@@ -1,9 +1,7 @@
 using Base;
 using Google.Protobuf;
 using IXVOTRA.CloudClient.LinkToServer;
-using IXVOTRA.CloudClient.LinkToServer.JsonModel;
 using IXVOTRA.Common.Enum;
-using IXVOTRA.Common.Tools;
 using IXVOTRA.MqttR.Client;
 using IXVOTRA.NngClient.API;
 using IXVOTRA.NngClient.Model;
@@ -15,8 +13,6 @@ using System.Net;
 using System.Text;
 using System.Threading;
 using Obdalio.Comm;
-using Obdalio.Comm.Base;
-using Obdalio.Comm.BasicUtil;
 using Obdalio.Comm.Client;
 
 namespace IXVOTRA.CloudClient

@@ -1,7 +1,7 @@
 using MQTTnet;
-using MQTTnet.Client;
 using MQTTnet.Packets;
 using System;
+using System.Buffers;
 using System.Collections.Generic;
 using System.Linq;
 using Obdalio.Log;
@@ -140,7 +140,7 @@ namespace IXVOTRA.CloudClient
                 .WithCleanSession(config.CleanSession)
                 .Build();
 
-            var mqttFactory = new MqttFactory();
+            var mqttFactory = new MqttClientFactory();
             MqttClient = mqttFactory.CreateMqttClient();
 
             // A custom SubscribeAction takes precedence, and SubscribeTopics is then ignored
@@ -169,7 +169,7 @@ namespace IXVOTRA.CloudClient
             {
                 // Assumes MsgPublishReceivedAction is set; a null action would throw inside the
                 // receive handler for every message.
-                await config.MsgPublishReceivedAction(new MqttSubscribeParm(args.ApplicationMessage.Topic, args.ApplicationMessage.PayloadSegment.ToArray()));
+                await config.MsgPublishReceivedAction(new MqttSubscribeParm(args.ApplicationMessage.Topic, args.ApplicationMessage.Payload.ToArray()));
             };
 
             MqttClient.DisconnectedAsync += async e =>

@@ -1,5 +1,4 @@
 using MQTTnet;
-using MQTTnet.Client;
 using System.Collections.Generic;
 
 namespace IXVOTRA.CloudClient;
@@ -18,7 +17,7 @@ namespace IXVOTRA.CloudClient;
 /// <param name="MsgPublishReceivedAction">收到订阅的消息的委托</param>
 public record MqttClientConfig(string Host, int Port, string ClientId, string Username, string Password,
     bool CleanSession, ushort KeepAlivePeriod, Dictionary<string, byte> SubscribeTopics,
-    Func<MqttSubscribeParm, Task> MsgPublishReceivedAction, Action<MqttFactory, IMqttClient>? SubscribeAction = null);
+    Func<MqttSubscribeParm, Task> MsgPublishReceivedAction, Action<MqttClientFactory, IMqttClient>? SubscribeAction = null);
 
 /// <summary>
 /// 发布的消息

@@ -43,7 +43,7 @@ namespace IXVOTRA.BLL.ExtInterface.Modes
 
             switch (refVar)
             {
-                case ExtendInterfaceRefProcessVariable.Supply:
+                case ExtendInterfaceRefProcessVariable.VSupply:
                     value = controller.Board.BoardLiveData.VSupply_kPa;
                     if (option.PressureType == PressureType.Gauge)
                     {
@@ -51,7 +51,7 @@ namespace IXVOTRA.BLL.ExtInterface.Modes
                     }
                     break;
 
-                case ExtendInterfaceRefProcessVariable.Main:
+                case ExtendInterfaceRefProcessVariable.Supply:
                     value = controller.Board.BoardLiveData.Supply_kPa;
                     if (option.PressureType == PressureType.Gauge)
                     {

@@ -15,7 +15,7 @@ namespace IXVOTRA.BLL.ExtInterface.Modes
         /// DOInterface applies this mode once and does not re-run it; IsActive is always true.
         /// </summary>
         public LoadVolumeExpanderMode(SwitchStatus activeState)
-            : base(activeState, ExtendInterfaceRunningMode.LVanded)
+            : base(activeState, ExtendInterfaceRunningMode.LoadVolumeExpander)
         {
         }
 

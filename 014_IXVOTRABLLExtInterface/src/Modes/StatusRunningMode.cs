@@ -124,11 +124,11 @@ namespace IXVOTRA.BLL.ExtInterface.Modes
                 return isActive;
 
             if (isActive == false && IsControllingStatusSelected)
-                if (controller.Status == ControllerRunningStatus.Slew)
+                if (controller.Status == ControllerRunningStatus.Control)
                     isActive = true;
 
             if (isActive == false && IsMeasuringStatusSelected)
-                if (controller.Status == ControllerRunningStatus.Static)
+                if (controller.Status == ControllerRunningStatus.Measure)
                     isActive = true;
 
             if (isActive == false && IsVentingStatusSelected)

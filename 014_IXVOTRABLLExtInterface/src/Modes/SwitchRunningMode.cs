@@ -106,11 +106,11 @@ namespace IXVOTRA.BLL.ExtInterface.Modes
                 bool isSelectedStatusActive = false;
 
                 if (isSelectedStatusActive == false && IsControllingStatusSelected)
-                    if (controller.Status == Common.Enum.ControllerRunningStatus.Slew)
+                    if (controller.Status == Common.Enum.ControllerRunningStatus.Control)
                         isSelectedStatusActive = true;
 
                 if (isSelectedStatusActive == false && IsMeasuringStatusSelected) 
-                    if (controller.Status == Common.Enum.ControllerRunningStatus.Static)
+                    if (controller.Status == Common.Enum.ControllerRunningStatus.Measure)
                         isSelectedStatusActive = true;
 
                 if (isSelectedStatusActive == false && IsVentingStatusSelected)

@@ -37,7 +37,7 @@ namespace IXVOTRA.BLL.ExtInterface.Modes
                         isActive = true;
                     }
                 }
-                else if(Option.Medium == PressureMedium.Liquid)
+                else if(Option.Medium == PressureMedium.Water || Option.Medium == PressureMedium.Oil)
                 {
                     // Liquid also needs the average change rate over the configured window to fall
                     // below its limit, as well as the pressure being under the opened limit.

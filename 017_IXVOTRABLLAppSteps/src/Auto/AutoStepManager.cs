@@ -101,7 +101,7 @@ namespace IXVOTRA.BLL.App.Steps.Auto
         }
 
         AutoStepRunningInfo _RunningInfo = new AutoStepRunningInfo(AutoStepOption.Empty);
-        AutoStepRunningState _RunningState = AutoStepRunningState.Invalid;
+        AutoStepRunningState _RunningState = AutoStepRunningState.Unkown;
         OutputMethod _OutputMethod = null;
 
         AutoResetEvent _NextStepEvent = new AutoResetEvent(false);
@@ -112,7 +112,7 @@ namespace IXVOTRA.BLL.App.Steps.Auto
         private AutoStepManager()
         {
             this.SetOption(new AutoStepOption(StepMode.Point, TravelMode.Repeat, 5, 1, 0, 0, 100, PressureUnit.kPa, PressureType.Gauge, 2));
-            RunningState = AutoStepRunningState.Stoped;
+            RunningState = AutoStepRunningState.Stopped;
         }
 
         public AutoStepManager SetOption(AutoStepOption Option)
@@ -138,7 +138,7 @@ namespace IXVOTRA.BLL.App.Steps.Auto
             _PreviousStepEvent.Reset();
             _ExitStepRunningThreadEvent.Reset();
 
-            XEnvironment.SystemStatus = SystemStatus.AutoStepRunning;
+            XEnvironment.SystemStatus = SystemStatus.AutoStep;
             XEnvironment.OnSystemStatusChangedEvent -= this.XEnvironment_OnSystemStatusChangedEvent;
             XEnvironment.OnSystemStatusChangedEvent += this.XEnvironment_OnSystemStatusChangedEvent;
 
@@ -154,11 +154,11 @@ namespace IXVOTRA.BLL.App.Steps.Auto
         }
 
         /// <summary>
-        /// Any system status other than auto stepping pauses output, but the thread keeps waiting.
+        /// A system status ranked differently from auto stepping pauses output, but the thread keeps waiting.
         /// </summary>
         private void XEnvironment_OnSystemStatusChangedEvent(SystemStatus newStatus)
         {
-            if (XEnvironment.CompareStatusPriority(newStatus, SystemStatus.AutoStepRunning) != 0)
+            if (XEnvironment.CompareStatusPriority(newStatus, SystemStatus.AutoStep) != 0)
                 Pause();
         }
 
@@ -172,25 +172,25 @@ namespace IXVOTRA.BLL.App.Steps.Auto
             _ExitStepRunningThreadEvent?.Set();
             _StepRunningThread?.Join(200);
             _StepRunningThread = null;
-            RunningState = AutoStepRunningState.Stoped;
+            RunningState = AutoStepRunningState.Stopped;
 
             XEnvironment.OnSystemStatusChangedEvent -= this.XEnvironment_OnSystemStatusChangedEvent;
-            // Returns to the earlier status, or to Idle if that status was also auto stepping.
-            XEnvironment.SystemStatus = XEnvironment.LastSystemStatus == SystemStatus.AutoStepRunning ?
-                        SystemStatus.Idle : XEnvironment.LastSystemStatus;
+            // Returns to the earlier status, or to Normal if that status was also auto stepping.
+            XEnvironment.SystemStatus = XEnvironment.LastSystemStatus == SystemStatus.AutoStep ?
+                        SystemStatus.Normal : XEnvironment.LastSystemStatus;
         }
 
         public void Pause()
         {
             _OutputMethod?.StopOutput();
-            RunningState = AutoStepRunningState.Paused;
+            RunningState = AutoStepRunningState.Pausing;
         }
 
         public void Continue()
         {
-            if (XEnvironment.SystemStatus != SystemStatus.AutoStepRunning)
+            if (XEnvironment.SystemStatus != SystemStatus.AutoStep)
             {
-                XEnvironment.SystemStatus = SystemStatus.AutoStepRunning;
+                XEnvironment.SystemStatus = SystemStatus.AutoStep;
             }
             _OutputMethod?.RestartOutput();
             RunningState = AutoStepRunningState.Running;
@@ -198,9 +198,9 @@ namespace IXVOTRA.BLL.App.Steps.Auto
 
         public void MoveToTheNextPoint()
         {
-            if (XEnvironment.SystemStatus != SystemStatus.AutoStepRunning)
+            if (XEnvironment.SystemStatus != SystemStatus.AutoStep)
             {
-                XEnvironment.SystemStatus = SystemStatus.AutoStepRunning;
+                XEnvironment.SystemStatus = SystemStatus.AutoStep;
             }
             // Refreshes the output before the worker is signalled, so the next StartOutput follows
             // from current state.
@@ -211,9 +211,9 @@ namespace IXVOTRA.BLL.App.Steps.Auto
 
         public void MoveToThePrevPoint()
         {
-            if (XEnvironment.SystemStatus != SystemStatus.AutoStepRunning)
+            if (XEnvironment.SystemStatus != SystemStatus.AutoStep)
             {
-                XEnvironment.SystemStatus = SystemStatus.AutoStepRunning;
+                XEnvironment.SystemStatus = SystemStatus.AutoStep;
             }
             _OutputMethod?.RefreshOutput();
             _PreviousStepEvent?.Set();
@@ -260,7 +260,7 @@ namespace IXVOTRA.BLL.App.Steps.Auto
             if (RunningInfo.CycleIndex >= RunningInfo.Cycles || isExitThread)
             {
                 _StepRunningThread = null;
-                RunningState = AutoStepRunningState.Stoped;
+                RunningState = AutoStepRunningState.Stopped;
             }
         }
 

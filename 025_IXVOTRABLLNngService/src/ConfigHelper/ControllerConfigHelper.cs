@@ -354,7 +354,7 @@ namespace IXVOTRA.BLL.NngService.ConfigHelper
                 value = minimum;
             }
 
-            option.FixedATMPV_kPa_Abs = DotNetEx.XConvert.ConvertToFloat(value);
+            option.FixedATMPV_kPa_Abs = DotNetEx.XConvert.ToFloat(value);
             option.MuteControlEnable = config.MuteControlEnable;
             option.ZeroPointCtrlStrategy = config.ZeroPointCtrlStrategy;
             option.AutoVentPressurekPa = config.VentPressure_kPa;

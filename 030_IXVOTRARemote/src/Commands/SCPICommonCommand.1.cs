@@ -10,7 +10,9 @@ namespace IXVOTRA.Remote.Commands
         /// <summary>
         /// Stores the SCPI instance first, because each Initialize_* group reads s_SCPIEntity and
         /// registers nothing while it is null. Then registers the common IEEE 488.2 commands and
-        /// every group.
+        /// every group. The error queue commands answer from the engine they are registered in:
+        /// the current and the long-term instruction set each have one, and s_SCPIEntity only
+        /// holds the one initialized last.
         /// </summary>
         public static void Initialize(SCPI scpi)
         {
@@ -19,8 +21,8 @@ namespace IXVOTRA.Remote.Commands
             {
                 new SCPICommand("*IDN?", QueryIdentification),
                 new SCPICommand("*RST", Reset),
-                new SCPICommand("*CLS", ClearStatus),
-                new SCPICommand("SYSTem:ERRor[:NEXT]?", QueryErrorMessage),
+                new SCPICommand("*CLS", request => ClearStatus(scpi)),
+                new SCPICommand("SYSTem:ERRor[:NEXT]?", request => QueryErrorMessage(scpi)),
             });
 
             Initialize_Calibrations();
@@ -50,17 +52,17 @@ namespace IXVOTRA.Remote.Commands
         {
             return CommandResponse.Success;
         }
-        static CommandResponse ClearStatus(CommandRequest request)
+        static CommandResponse ClearStatus(SCPI scpi)
         {
-            s_SCPIEntity?.ErrorMgr.ClearErrorStack();
+            scpi.ErrorMgr.ClearErrorStack();
             return CommandResponse.Success;
         }
         /// <summary>
         /// Each query removes the error it returns; an empty stack answers the code-0 entry.
         /// </summary>
-        static CommandResponse QueryErrorMessage(CommandRequest request)
+        static CommandResponse QueryErrorMessage(SCPI scpi)
         {
-            return new CommandResponse(s_SCPIEntity?.ErrorMgr.PopErrorStack());
+            return new CommandResponse(scpi.ErrorMgr.PopErrorStack());
         }
         #endregion
 

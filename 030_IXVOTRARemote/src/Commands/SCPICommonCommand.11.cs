@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using Obdalio.Core;
 using Obdalio.Log;
 using Obdalio.Protocols.Scpi;
-using IXVOTRA.Communication.BLE;
 using IXVOTRA.Common;
 using IXVOTRA.NngClient.API;
 using IXVOTRA.NngClient.Model;

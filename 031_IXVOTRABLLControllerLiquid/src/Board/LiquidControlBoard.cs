@@ -642,7 +642,7 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
                     {
                         LogHelper.Error($"Controller board is not connected");
                         _SuspendEvent.Reset();
-                        this.ConnectionStatus = BoardConnectionStatus.Error;
+                        this.ConnectionStatus = BoardConnectionStatus.Disaster;
                     }
                 }
 

@@ -54,7 +54,7 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
         /// Defaults are gauge mode, 500 kPa auto-vent, internal reference, small vessel with zero
         /// volume, and gas.
         /// </summary>
-        public readonly static LiquidControlSettingParameters Empty = new LiquidControlSettingParameters(PressureType.Gauge, 0, 100, 500, ATMReferenceType.Internal,VesselVolumeType.Small, 0, PressureMedium.Gas);
+        public readonly static LiquidControlSettingParameters Empty = new LiquidControlSettingParameters(PressureType.Gauge, 0, 100, 500, ATMReferenceType.InternalBMP,VesselVolumeType.Small, 0, PressureMedium.Gas);
 
         public SlewRateOption ControlSlewRateOption { get; private set; }
 

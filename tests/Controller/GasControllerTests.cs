@@ -1,0 +1,96 @@
+using IXVOTRA.BLL.Controller.Gas;
+using IXVOTRA.Common;
+using IXVOTRA.Common.Enum;
+using Obdalio.Business.PressureModule;
+using Obdalio.Business.Pressure;
+using Obdalio.Core;
+using Xunit;
+
+namespace IXVOTRA.Tests.Controller
+{
+    [Collection("COM3")]
+    public class GasControllerTests : IClassFixture<GasControllerFixture>
+    {
+        private readonly GasControllerFixture _Fixture;
+        private readonly GasController _Gas;
+
+        public GasControllerTests(GasControllerFixture fixture)
+        {
+            _Fixture = fixture;
+            _Gas = Assert.IsType<GasController>(fixture.Controller);
+        }
+
+        private double Pressure_kPa => _Fixture.Pressure_kPa;
+
+        private void ControlTo(double target_kPa)
+        {
+            Assert.True(XResult.IsSuccess(_Gas.SetControl(PressureType.Gauge, target_kPa, PressureUnit.kPa)));
+            Assert.True(ControllerFixture.WaitFor(() => Math.Abs(Pressure_kPa - target_kPa) < 0.01), $"{Pressure_kPa} kPa, not {target_kPa}");
+        }
+
+        [Fact]
+        public void InitializeBringsTheBoardsModulesOnline()
+        {
+            Assert.True(_Fixture.IsInitialized);
+            Assert.True(_Gas.GasBoard.IPMH.IsOnline && _Gas.GasBoard.IPML.IsOnline && _Gas.GasBoard.OuterBPM.IsOnline);
+            Assert.Equal(2000, _Gas.GasBoard.IPMH.Channel.UnionRange.URV);
+            Assert.Same(_Gas.GasBoard.IPMH.Channel, _Gas.SelectedControllingFuncItem.Channel);
+        }
+
+        [Fact]
+        public void ControlDrivesTheLivePressureToTheTarget()
+        {
+            double start = Pressure_kPa, target = start + 60;
+            Assert.True(XResult.IsSuccess(_Gas.SetControl(PressureType.Gauge, target, PressureUnit.kPa)));
+
+            Assert.True(ControllerFixture.WaitFor(() => Pressure_kPa > start + 5 && Pressure_kPa < target - 5), "not on its way");
+            Assert.True(ControllerFixture.WaitFor(() => Math.Abs(Pressure_kPa - target) < 0.01), $"{Pressure_kPa} kPa, not {target}");
+            Assert.Equal(ControllerRunningStatus.Control, _Gas.Board.BoardLiveData.ControlStatus);
+        }
+
+        [Fact]
+        public void VentReturnsThePressureToAtmosphere()
+        {
+            ControlTo(40);
+
+            Assert.True(_Gas.SetVent());
+
+            Assert.True(ControllerFixture.WaitFor(() => Math.Abs(Pressure_kPa) < 0.01), $"{Pressure_kPa} kPa after vent");
+            Assert.Equal(ControllerRunningStatus.Vent, _Gas.Board.BoardLiveData.ControlStatus);
+        }
+
+        [Fact]
+        public void ZeroMakesTheControllingModuleReadZeroAtThePresentPressure()
+        {
+            ControlTo(20);
+            Assert.True(_Gas.SetMeasure());
+            try
+            {
+                Assert.True(_Gas.Zero());
+
+                Assert.True(ControllerFixture.WaitFor(() => Math.Abs(Pressure_kPa) < 0.01), $"{Pressure_kPa} kPa after zero");
+            }
+            finally
+            {
+                ((TelveriaPressureModule)_Gas.Board.ControllingModule).PMCommands.ResetZero();
+            }
+        }
+
+        [Fact]
+        public void ChangedUnitShowsThePressureInIt()
+        {
+            ControlTo(50);
+            try
+            {
+                Assert.True(_Gas.SetPressureUnit(PressureUnit.bar));
+
+                var pv = (TPressureVar)_Gas.SelectedControllingFuncItem.VarMgr.Ref.PV;
+                Assert.True(ControllerFixture.WaitFor(() => pv.PUnit == PressureUnit.bar && Math.Abs(pv.Value - 0.5) < 0.0001), $"{pv.Value} {pv.PUnit}");
+            }
+            finally
+            {
+                _Gas.SetPressureUnit(PressureUnit.kPa);
+            }
+        }
+    }
+}
