@@ -6,13 +6,12 @@ namespace IXVOTRA.BLL
     {
         /// <summary>
         /// These calls must come before any window is created; Windows Forms rejects them
-        /// afterwards.
+        /// afterwards. net48 has no high-DPI mode call.
         /// </summary>
         public static void Initialize()
         {
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
-            Application.SetHighDpiMode(HighDpiMode.SystemAware);
         }
     }
 }

@@ -15,7 +15,7 @@ namespace IXVOTRA.CloudClient
             NngLiveData linkData = ControllerAPI.GetNngLiveData();
             LiveData data = ControllerAPI.GetLiveData();
             ALinkLiveData aLinkLiveData = new ALinkLiveData();
-            aLinkLiveData.ControlState = linkData.ControlStatus;
+            aLinkLiveData.ControlState = linkData.ControlStatus == ControllerRunningStatus.VirtualProcessTest ? ControlState.VirtualProcessTest : (ControlState)linkData.ControlStatus;
             aLinkLiveData.CPS = ((linkData.ExtendInterfaceStatus & 1 << (int)IXVOTRA.Common.Enum.ExtendInterfaceStatus.CPS_Status) == 0 ? 0 : 1) > 0;
             aLinkLiveData.Step = double.Parse(linkData.ManualStepInfo.ValueStep.ValueStepText);
             aLinkLiveData.DoorState = linkData.FrontDoorInfo.IsOpen;
@@ -24,18 +24,18 @@ namespace IXVOTRA.CloudClient
             aLinkLiveData.UnitId = linkData.UnitID;
             aLinkLiveData.SetPoint = linkData.TargetValue;
             aLinkLiveData.IsExtModuleOnline = data.IsExternalModuleOnline;
-            aLinkLiveData.ControlMode = linkData.ControllerMode;
+            aLinkLiveData.ControlMode = (ControlMode)linkData.ControllerMode;
             aLinkLiveData.IsAutoRange = linkData.RangeSelectionMode == RangeSelectionMode.Auto;
             aLinkLiveData.IsRunCPS = data.ExtendInterfaceStatus.VentMode == ExtendInterfaceOutputMode.ON;
-            aLinkLiveData.SystemStatus = linkData.SystemStatus;
+            aLinkLiveData.SystemStatus = (UploadSystemStatus)linkData.SystemStatus;
 
             aLinkLiveData.CurrentModuleInfo = new ControlModuleInfo()
             {
-                ModuleType = linkData.ControllerPMType,
+                ModuleType = (LinkToServer.ModuleType)linkData.ControllerPMType,
                 Range = linkData.RangeText,
                 Value = linkData.Value,
                 Stable = linkData.IsStabled,
-                PressureType = linkData.PType,
+                PressureType = (PressureType)linkData.PType,
                 IsFilterEnable = linkData.FilterEnable,
                 IsTareEnable = linkData.TareEnable,
                 IsHeightCorrection = linkData.HeightCorrectionEnable,
@@ -73,7 +73,7 @@ namespace IXVOTRA.CloudClient
                 {
                     aLinkLiveData.ExtendInfos.Add(new ExtendStatistics()
                     {
-                        ExtendType = info.Type,
+                        ExtendType = (ExtendType)info.Type,
                         Value = info.ValueText,
                         UnitText = info.UnitText,
                         IsSelctive = info.IsChecked
@@ -86,7 +86,7 @@ namespace IXVOTRA.CloudClient
                     {
                         aLinkLiveData.ExtendInfos.Add(new ExtendStatistics()
                         {
-                            ExtendType = info.Type,
+                            ExtendType = (ExtendType)info.Type,
                             Value = info.ValueText,
                             UnitText = info.UnitText,
                             IsSelctive = info.IsChecked
@@ -96,12 +96,17 @@ namespace IXVOTRA.CloudClient
                     {
                         aLinkLiveData.ExtendInfos.Add(new ExtendSwitch()
                         {
-                            ExtendType = info.Type,
-                            Current_Status = info.SwitchStatus,
+                            ExtendType = (ExtendType)info.Type,
+                            Current_Status = info.SwitchStatus == Obdalio.Core.Switch.SwitchStatus.Opened ? LinkToServer.SwitchState.Open : LinkToServer.SwitchState.Closed,
                             IsSelctive = info.IsChecked,
                             SwitchValue1 = new SwitchValue() { Value = info.SwitchOpenValueText, Status = LinkToServer.SwitchState.Open },
                             SwitchValue2 = new SwitchValue() { Value = info.SwitchCloseValueText, Status = LinkToServer.SwitchState.Closed },
-                            Category = data.PressureSwitchCategory
+                            Category = data.PressureSwitchCategory switch
+                            {
+                                Obdalio.Core.Switch.SwitchCategory.ElectronicNpn => LinkToServer.SwitchCategory.NPN,
+                                Obdalio.Core.Switch.SwitchCategory.ElectronicPnp => LinkToServer.SwitchCategory.PNP,
+                                _ => LinkToServer.SwitchCategory.Normal,
+                            }
                         });
                     }
                 }

@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using IXVOTRA.Remote.Instruction.DPI520;
-using Obdalio.Comm.Common;
 using Obdalio.Comm.Server;
 
 #endregion

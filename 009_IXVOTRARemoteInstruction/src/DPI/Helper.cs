@@ -1,5 +1,4 @@
 using System.Text;
-using Obdalio.Comm.Common;
 
 namespace IXVOTRA.Remote.Instruction.DPI
 {

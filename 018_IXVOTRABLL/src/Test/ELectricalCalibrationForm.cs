@@ -1,8 +1,5 @@
-using IXVOTRA.BLL.App.Iface;
 using IXVOTRA.BLL.Electrical;
 using IXVOTRA.BLL.Electrical.Enums;
-using IXVOTRA.OperationData;
-using IXVOTRA.OperationData.Diagnosis;
 using System;
 using System.Linq;
 using System.Text;
@@ -41,7 +38,7 @@ namespace IXVOTRA.BLL.Test
             var electrical = electricals.FirstOrDefault();
             CalibrationItem calibrationItem;
             CalibrationDataType calibrationDataType;
-            // Starts as the default value. GetCalibrationData fills it through the ref parameter.
+            // Starts as the default value. GetCalibrationData fills it through the out parameter.
             ElectricalCalibrationData data = default;
             if (electrical != null)
             {
@@ -57,7 +54,7 @@ namespace IXVOTRA.BLL.Test
                     return;
                 }
 
-                if (!electrical.Commands.GetCalibrationData(calibrationItem, calibrationDataType, ref data))
+                if (!electrical.Commands.GetCalibrationData(calibrationItem, calibrationDataType, out data))
                 {
                     MessageBox.Show("获取数据失败");
                 }
@@ -98,7 +95,7 @@ namespace IXVOTRA.BLL.Test
                 // SetZero(false) is sent. A false return from the device is reported to the user.
                 if (!electrical.Commands.SetZero(false))
                 {
-                    MessageBox.Show($"{MeasurementItem.Voltage_mV.ToString()} 取消清理失败");
+                    MessageBox.Show($"{MeasurementItem.DCV.ToString()} 取消清理失败");
                 }
             }
         }
@@ -128,13 +125,13 @@ namespace IXVOTRA.BLL.Test
                 data.Item = item;
                 data.DataType = dataType;
                 data.Points = new System.Collections.Generic.List<double>();
-                if (item == CalibrationItem.Current_mA)
+                if (item == CalibrationItem.Calibration22mA)
                 {
                     // double.Parse uses the current culture and throws FormatException on
                     // non-numeric text, and this handler does not catch it.
                     if (!string.IsNullOrEmpty(this.tbstandard1.Text.Trim()))
                     {
-                        // Current_mA values are scaled by 0.001 before sending, so entering 20
+                        // Calibration22mA values are scaled by 0.001 before sending, so entering 20
                         // stores 0.02; the other items go through unscaled.
                         data.Points.Add(double.Parse(this.tbstandard1.Text.Trim()) * 0.001);
                     }
@@ -166,7 +163,7 @@ namespace IXVOTRA.BLL.Test
                 // blank boxes, so a gap shifts the later values forward and the two lists can have
                 // different lengths.
                 data.Actuals = new System.Collections.Generic.List<double>();
-                if (item == CalibrationItem.Current_mA)
+                if (item == CalibrationItem.Calibration22mA)
                 {
                     if (!string.IsNullOrEmpty(this.tbPoint1.Text.Trim()))
                     {
@@ -245,7 +242,7 @@ namespace IXVOTRA.BLL.Test
             {
                 // Each range button sends a fixed second argument to SetMeasurementItem. The
                 // number is passed through as it stands.
-                electrical.Commands.SetMeasurementItem(MeasurementItem.Voltage_mV, 2);
+                electrical.Commands.SetMeasurementItem(MeasurementItem.DCV, 2);
             }
         }
 
@@ -255,7 +252,7 @@ namespace IXVOTRA.BLL.Test
             var electrical = electricals.FirstOrDefault();
             if (electrical != null)
             {
-                electrical.Commands.SetMeasurementItem(MeasurementItem.Voltage_mV, 1);
+                electrical.Commands.SetMeasurementItem(MeasurementItem.DCV, 1);
             }
         }
 
@@ -265,7 +262,7 @@ namespace IXVOTRA.BLL.Test
             var electrical = electricals.FirstOrDefault();
             if (electrical != null)
             {
-                electrical.Commands.SetMeasurementItem(MeasurementItem.Current_mA, 0);
+                electrical.Commands.SetMeasurementItem(MeasurementItem.DCmA, 0);
             }
         }
 
@@ -275,7 +272,7 @@ namespace IXVOTRA.BLL.Test
             var electrical = electricals.FirstOrDefault();
             if (electrical != null)
             {
-                electrical.Commands.SetMeasurementItem(MeasurementItem.Current_mA, 1);
+                electrical.Commands.SetMeasurementItem(MeasurementItem.DCmA, 1);
             }
         }
     }

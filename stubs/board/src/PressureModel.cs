@@ -6,8 +6,9 @@ namespace BoardStandIn
     /// <summary>
     /// The true (absolute, kPa) pressure of the board's volume, advanced by the time passed:
     /// Control drives it to the goal and Vent/Exhaust to the atmosphere at the slew rate (0: the
-    /// board's maximum rate; Vent opens its valve near the atmosphere), Measure holds it, ManualControl follows the valves, SwitchTest ramps
-    /// between two limits, and the timed procedures (auto-tune, process test) only run their progress to 100.
+    /// board's maximum rate; Vent opens its valve near the atmosphere), Measure holds it,
+    /// ManualControl follows the valves, SwitchTest ramps between two limits, and the timed
+    /// procedures (auto-tune, process test) only run their progress to 100.
     /// </summary>
     public class PressureModel
     {

@@ -20,7 +20,7 @@ namespace Valraren.Protocol.Command
             AddCommand(new MCPICommand(header, handler));
         }
 
-        public void AddCommands(MCPICommand[] commands)
+        public void AddCommands(params MCPICommand[] commands)
         {
             if (commands != null)
             {

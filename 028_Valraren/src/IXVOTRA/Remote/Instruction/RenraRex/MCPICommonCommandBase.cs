@@ -779,7 +779,7 @@ namespace IXVOTRA.Remote.Instruction.RenraRex
                 }
 
                 // Applies the language to the running app without restarting it.
-                return SystemAPI.SetLanguage(languageId, setApp: true, restartApp: false)
+                return SystemAPI.SetLanguage(languageId, isUpdateUI: true)
                     ? CommandResponse.Success
                     : new CommandResponse(ExecutionError.Execution_error);
             }

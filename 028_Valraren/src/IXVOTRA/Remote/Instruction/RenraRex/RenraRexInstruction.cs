@@ -148,7 +148,7 @@ namespace IXVOTRA.Remote.Instruction.RenraRex
         /// Each entry pairs a numeric unit code with its text. The last three entries share code 0,
         /// so a lookup by code cannot tell them apart.
         /// </summary>
-        internal static Tuple<int,string>[] PRESSURE_UNITS = new Tuple<int,string>[20] {
+        public static Tuple<int,string>[] PRESSURE_UNITS = new Tuple<int,string>[20] {
             Tuple.Create<int,string>(1137,"bar"),
             Tuple.Create<int,string>(1138,"mbar"),
             Tuple.Create<int,string>(1130,"Pa"),
