@@ -9,13 +9,13 @@ namespace IXVOTRA.Remote.Instruction.SELRENO
     {
         public override void InitializeSelreno(SCPI scpi)
         {
-            // No model-specific setup is needed when a session starts, so this override does
-            // nothing.
-            ;
+            // No model-specific setup is needed when a session starts; the base registers the
+            // shared commands.
+            base.InitializeSelreno(scpi);
         }
         public override void UnInitializeSelreno()
         {
-            ;
+            base.UnInitializeSelreno();
         }
     }
 }

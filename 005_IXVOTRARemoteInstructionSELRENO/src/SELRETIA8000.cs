@@ -9,11 +9,11 @@ namespace IXVOTRA.Remote.Instruction.SELRENO
     {
         public override void InitializeSelreno(SCPI scpi)
         {
-            ;
+            base.InitializeSelreno(scpi);
         }
         public override void UnInitializeSelreno()
         {
-            ;
+            base.UnInitializeSelreno();
         }
     }
 }

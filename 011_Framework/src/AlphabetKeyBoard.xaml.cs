@@ -152,6 +152,14 @@ namespace Framework
         //符号键盘
         private Dictionary<RowType, List<Object>> _symbolWord;
 
+        private AlphabetKeyBoard(bool isSourceInitialize = false) : base(isSourceInitialize)
+        {
+            _candidateStrs = new List<string>();
+            _candidates = new ObservableCollection<CandidateItemInfo>();
+            InitializeComponent();
+            this.Loaded += OnLoaded;
+        }
+
         /// <summary>
         /// 构造方法
         /// </summary>

@@ -1,4 +1,3 @@
-using IXVOTRA.Common.Log;
 using System;
 using System.Security.Permissions;
 using System.Windows.Threading;

@@ -1,7 +1,6 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using Configuration;
-using Localizations.Enums;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Input;

@@ -5,7 +5,6 @@ using IXVOTRA.NngClient.API;
 using IXVOTRA.NngClient.Model;
 using IXVOTRA.Common.Enum;
 using IXVOTRA.NngComm.BusinessModel.Controller;
-using IXVOTRA.NngComm.BusinessModel.Common;
 
 namespace Framework
 {

@@ -1,4 +1,3 @@
-using Framework.Helper;
 using IXVOTRA;
 using System.Windows;
 using System.Windows.Controls;

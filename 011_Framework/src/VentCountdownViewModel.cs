@@ -2,19 +2,12 @@ using Configuration;
 using IXVOTRA.Common.Enum;
 using IXVOTRA.NngClient.Model;
 using System.Windows;
-using IXVOTRA.DataCenter.Models;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using IXVOTRA.NngClient.API;
-using IXVOTRA.NngComm.Http.Request;
-using ViewModels;
-using IXVOTRA.NngComm.Http;
 using IXVOTRA.NngComm.BusinessModel.Controller;
-using IXVOTRA.NngComm.BusinessModel.Common;
-using IXVOTRA.NngComm.BusinessModel.Controller.Config;
 using AutoMapper;
 using IXVOTRA.DataCenter;
-using IXVOTRA.NngComm.Http.Response;
 
 namespace Framework
 {

@@ -124,10 +124,10 @@ namespace Framework
         public virtual void GoHomepage()
         {
             // Stops the auto sequence first when it is in any state other than None or
-            // StopComplete. Null live data skips the stop.
+            // Stopped. Null live data skips the stop.
             if (ControllerAPI.GetLiveData()?.AutoStepInfo is IXVOTRA.NngClient.Model.AutoStepInfo autoStepInfo &&
-                autoStepInfo.RunningState != IXVOTRA.Common.Enum.AutoStepRunningStatus.None &&
-                autoStepInfo.RunningState != IXVOTRA.Common.Enum.AutoStepRunningStatus.StopComplete)
+                autoStepInfo.RunningState != IXVOTRA.Common.Enum.AutoStepRunningState.None &&
+                autoStepInfo.RunningState != IXVOTRA.Common.Enum.AutoStepRunningState.Stopped)
             {
                 APPAPI.AutoStepStop();
             }

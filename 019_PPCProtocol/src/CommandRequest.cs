@@ -80,8 +80,7 @@ namespace PPC.Protocol
 			if (!string.IsNullOrEmpty(msg))
 			{
 				msg = msg.Trim();
-				// Only the COM1 parser runs, so every request is marked as a query and its header
-				// ends at the first '='.
+				// Only the COM1 parser runs, so a header ends at the first '='.
 				ProcessCOM1PortCommand(msg, request);
 			}
 			// Runs even when msg is null or empty; Header then stays string.Empty and the parse
@@ -96,9 +95,9 @@ namespace PPC.Protocol
 		/// <param name="request"></param>
 		private void ProcessCOM1PortCommand(string msg, Obdalio.Comm.Server.IRequest request)
 		{
-			// Set unconditionally, so a set command such as "VOL=15" is also flagged as a query.
-			IsQuery = true;
+			// Only a message without '=' is a query: "VOL" asks, "VOL=15" sets.
 			int equalSignIdx = msg.IndexOf('=');
+			IsQuery = equalSignIdx == -1;
 			if (equalSignIdx != -1)
 			{
 				Header = msg.Substring(0, equalSignIdx);

@@ -95,8 +95,10 @@ namespace PPC.Protocol
 			PPCCommand command = null;
 			if (cmdReq == null || string.IsNullOrEmpty(cmdReq.Header))
 				return command;
-			// Lookup uses the raw request header, lowercased, including any '?' and digits.
-			_Commands.TryGetValue(cmdReq.Header.ToLower(), out command);
+			// Lookup uses the raw request header, lowercased, including any '?' and digits. A COM1
+			// query has no '?' ("DATE"), so its registered query form ("date?") is tried first.
+			if (!cmdReq.IsQuery || !_Commands.TryGetValue(cmdReq.Header.ToLower() + "?", out command))
+				_Commands.TryGetValue(cmdReq.Header.ToLower(), out command);
 			if (command != null && command.IsNumericSuffix)
 			{
 				// A second range check, because a shared base-name key can map a request whose

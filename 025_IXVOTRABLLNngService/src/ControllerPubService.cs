@@ -701,7 +701,7 @@ namespace IXVOTRA.BLL.NngService
                 case ExtendInterfaceRunningMode.Preset:
                     target = ExtendInterfaceOutputMode.Preset;
                     break;
-                case ExtendInterfaceRunningMode.AutoZero:
+                case ExtendInterfaceRunningMode.LoadVolumeExpander:
                     target = ExtendInterfaceOutputMode.AutoZero;
                     break;
             }

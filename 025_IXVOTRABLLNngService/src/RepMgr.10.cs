@@ -467,7 +467,7 @@ namespace IXVOTRA.BLL.NngService
             var result = ServiceManager.Controller.CalculateSetpointRangeForSelectedControllingFuncItem();
             var mConfig = UserConfigManager.GetControllerManualStepConfig();
             var ret = false;
-            // Every mode other than CustomPoints falls through to value stepping.
+            // Every mode other than CustomPoints and Point falls through to value stepping.
             switch (ServiceManager.ManualStep.ManualStepMode)
             {
                 default:
@@ -532,6 +532,10 @@ namespace IXVOTRA.BLL.NngService
                             ret = ServiceManager.ManualStep.ManualStep.MoveToThePrevious();
                         }
                     }
+                    break;
+
+                case StepMode.Point:
+                    ret = ServiceManager.ManualStep.ManualStep.MoveToThePrevious();
                     break;
             }
             return new NngResultModel(ret);
@@ -599,6 +603,10 @@ namespace IXVOTRA.BLL.NngService
                             ret = ServiceManager.ManualStep.ManualStep.MoveToTheNext();
                         }
                     }
+                    break;
+
+                case StepMode.Point:
+                    ret = ServiceManager.ManualStep.ManualStep.MoveToTheNext();
                     break;
             }
             return new NngResultModel(ret);

@@ -92,6 +92,8 @@ namespace IXVOTRA.Remote.Instruction.TelroRel
                 // engine is started.
                 SCPIEntity.SetLogFunction(this.LogInfo, this.LogError);
                 SCPICommonCommand.Initialize(SCPIEntity);
+                // Query replies carry their command header, as FormatSCPIResponse builds them.
+                SCPIEntity.SetFormatResponseHandle(FormatSCPIResponse);
                 SCPIEntity?.Initialize();
             }
         }

@@ -280,7 +280,7 @@ namespace IXVOTRA.BLL.Controller.Liquid
 
 
         /// <summary>
-        /// Only ZeroReturnerAutomatic and ZeroReturnerPump are passed to the base class. Any other
+        /// Only Manual (not connected), ZeroReturnerAutomatic and ZeroReturnerPump are passed to the base class. Any other
         /// mode leaves RunningMode unchanged and returns false.
         /// </summary>
         public override bool SetRunningMode(BaseRunningMode runningMode)
@@ -293,7 +293,8 @@ namespace IXVOTRA.BLL.Controller.Liquid
                 bool isModeChanged = true;
                 if (RunningMode != null)
                     isModeChanged = !(RunningMode.Mode == runningMode.Mode);
-                if (runningMode.Mode == ExtendInterfaceRunningMode.ZeroReturnerAutomatic
+                if (runningMode.Mode == ExtendInterfaceRunningMode.Manual
+                    || runningMode.Mode == ExtendInterfaceRunningMode.ZeroReturnerAutomatic
                     || runningMode.Mode == ExtendInterfaceRunningMode.ZeroReturnerPump)
                 {
                     result = base.SetRunningMode(runningMode);

@@ -81,8 +81,7 @@ namespace IXVOTRA.Remote.Instruction.DPI
         }
 
         /// <summary>
-        /// Returns the literal backslash sequences as text, not control characters, and an empty
-        /// string for codes above 3.
+        /// E0 CR LF, E1 CR, E2 LF, E3 NUL; an empty string for codes above 3.
         /// </summary>
         public static string Terminator
         {
@@ -90,13 +89,13 @@ namespace IXVOTRA.Remote.Instruction.DPI
             {
                 string terminator = string.Empty;
                 if (Settings.Instance.TerminatorCode == 0)
-                    terminator = @"\r\n";
+                    terminator = "\r\n";
                 else if (Settings.Instance.TerminatorCode == 1)
-                    terminator = @"\r";
+                    terminator = "\r";
                 else if (Settings.Instance.TerminatorCode == 2)
-                    terminator = @"\n";
+                    terminator = "\n";
                 else if (Settings.Instance.TerminatorCode == 3)
-                    terminator = @"\0";
+                    terminator = "\0";
 
                 return terminator;
             }

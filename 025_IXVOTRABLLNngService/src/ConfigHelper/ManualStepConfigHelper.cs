@@ -14,8 +14,8 @@ namespace IXVOTRA.BLL.NngService.ConfigHelper
         }
 
         /// <summary>
-        /// Builds the manual-step manager from the saved config. Any mode other than Custom is
-        /// stored as Value mode.
+        /// Builds the manual-step manager from the saved config. Point mode steps through the selected
+        /// group of custom points; any mode other than Point and Custom is stored as Value mode.
         /// </summary>
         internal static ManualStepManager GetManualStepManager(ManualStepConfig mconfig)
         {
@@ -31,6 +31,11 @@ namespace IXVOTRA.BLL.NngService.ConfigHelper
                     if (customIndex >= (mconfig.CustomPoints_kPa?.Count ?? 0) || customIndex < 0) customIndex = 0;
                     // When CustomPoints_kPa is null, CustomStep receives null.
                     step = new CustomStep(ServiceManager.Controller, mconfig.CustomPoints_kPa?[customIndex], ServiceManager.Controller.ControlOption.PressureType);
+                    break;
+                case Common.Enum.StepMode.Point:
+                    var pointIndex = mconfig.CustomPointIndex;
+                    if (pointIndex >= (mconfig.CustomPoints_kPa?.Count ?? 0) || pointIndex < 0) pointIndex = 0;
+                    step = new PointStep(ServiceManager.Controller, PressureUnit.kPa, mconfig.CustomPoints_kPa?[pointIndex]);
                     break;
                 default:
                     stepMode = Common.Enum.StepMode.Value;

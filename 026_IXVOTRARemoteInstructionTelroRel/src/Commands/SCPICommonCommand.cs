@@ -4,7 +4,6 @@ using IXVOTRA.NngComm.BusinessModel.Module;
 using IXVOTRA.NngComm.BusinessModel.SysData;
 using IXVOTRA.Remote.Instruction.GlobalFeature;
 using System.IO.Ports;
-using Obdalio.Comm.RS232;
 using Obdalio.Core;
 using Obdalio.OS.Native;
 using Obdalio.Protocols.Scpi;
@@ -546,7 +545,7 @@ namespace IXVOTRA.Remote.Instruction.TelroRel.Commands
                     new SCPICommand("[SOURce:]CORRection[:STATe]  <enable>", SetHeightDifferenceCorrectionEnable),
                     new SCPICommand("[SOURce:]CORRection[:STATe]?", GetHeightDifferenceCorrectionEnable),
 
-                    new SCPICommand("[SOURce:]CORRection:DATA <METRic>,<height>,<density>，<gravity>", SetHeightDifferenceCorrectionInfo),
+                    new SCPICommand("[SOURce:]CORRection:DATA <METRic>,<height>,<density>,<gravity>", SetHeightDifferenceCorrectionInfo),
                     new SCPICommand("[SOURce:]CORRection:DATA?", GetHeightDifferenceCorrectionInfo),
                     new SCPICommand("[SOURce:]CORRection:OFFSet?", GetHeightDifferenceCorrectionOffset),
 
@@ -1300,7 +1299,7 @@ namespace IXVOTRA.Remote.Instruction.TelroRel.Commands
                     new SCPICommand("SYSTem:DATE?", GetSystemDate),
                     new SCPICommand("SYSTem:TIME?", GetSystemTime),
                     new SCPICommand("SYSTem:KLOCk   <Boolean>", SystemLock),
-                    new SCPICommand("SYSTem:KLOCk？", GetSystemLock),
+                    new SCPICommand("SYSTem:KLOCk?", GetSystemLock),
                     new SCPICommand("SYSTem:RESet", Reset),
                     new SCPICommand("SYSTem:COMMunicate:SERial:PARAmeter?", GetSystemRS232Info),
                     new SCPICommand("SYSTem:COMMunicate:SERial:PARAmeter <baud>,<DataBits>,<StopBits>, <Parity>", SetSystemRS232));

@@ -40,6 +40,9 @@ namespace MQTTnet
         private Stream _Stream;
         private CancellationTokenSource _Run;
         private int _PacketId;
+        // Received messages go to the handlers one after another, apart from the reading, so that a
+        // handler may await a publish (its PUBACK is read meanwhile), as in MQTTnet.
+        private Task _Delivery = Task.CompletedTask;
 
         public bool IsConnected { get; private set; }
 
@@ -143,7 +146,7 @@ namespace MQTTnet
                 {
                     var (type, body) = await ReadPacketAsync(stream);
                     if ((type & 0xF0) == PUBLISH)
-                        await Received(type, body);
+                        _Delivery = _Delivery.ContinueWith(_ => Received(type, body)).Unwrap();
                     else if ((type == PUBACK || type == SUBACK || type == UNSUBACK) && _Pending.TryRemove(ReadUInt16(body, 0), out var done))
                         done.TrySetResult(true);
                 }

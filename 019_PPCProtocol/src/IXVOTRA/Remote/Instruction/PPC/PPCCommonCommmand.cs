@@ -1,7 +1,6 @@
 using IXVOTRA.Common;
 using IXVOTRA.Common.Enum;
 using IXVOTRA.NngClient.API;
-using IXVOTRA.NngClient.API.Controller;
 using IXVOTRA.NngClient.API.Module;
 using IXVOTRA.NngClient.Model;
 using IXVOTRA.NngComm.BusinessModel;
@@ -87,6 +86,18 @@ namespace IXVOTRA.Remote.Instruction.PPC
         private static CommandResponse QueryIdentification(CommandRequest request)
         {
             return new CommandResponse("DPI, PPC4, 00000, V0.0.0.0");
+        }
+
+        private static CommandResponse Reset(CommandRequest request)
+        {
+            // *RST is acknowledged without resetting any controller state.
+            return CommandResponse.Success;
+        }
+
+        private static CommandResponse ClearStatus(CommandRequest request)
+        {
+            s_SCPIEntity?.ErrorMgr.ClearErrorStack();
+            return CommandResponse.Success;
         }
 
         /// <summary>

@@ -4,9 +4,8 @@ using IXVOTRA.NngClient.API;
 namespace IXVOTRA.Remote.Instruction.RenraRex
 {
     /// <summary>
-    /// Marked as an error, so any use of this class fails to compile.
+    /// The CPC4000 command set: the common commands and its own "Id?".
     /// </summary>
-    [Obsolete("此类不再使用!", true)]
     public class MCPICommonCommandCPC4000 : MCPICommonCommandBase
     {
         public override void Initialize(MCPI scpi)

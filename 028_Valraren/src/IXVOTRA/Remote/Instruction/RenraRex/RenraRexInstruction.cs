@@ -40,8 +40,14 @@ namespace IXVOTRA.Remote.Instruction.RenraRex
             if (CPIEntity == null)
             {
                 CPIEntity = new Valraren.Protocol.MCPI();
-                // The name given here is what QueryID puts in the model field of the "Id?" reply.
-                _SCPICommonCommand = new MCPICommonCommandCPC6000(name);
+                // The command class of the model the name gives; any other name gets the CPC6000
+                // set, whose "Id?" reply puts the name in the model field.
+                _SCPICommonCommand = name switch
+                {
+                    "CPC8000" => new MCPICommonCommandCPC8000(),
+                    "CPC4000" => new MCPICommonCommandCPC4000(),
+                    _ => new MCPICommonCommandCPC6000(name),
+                };
                 // UnInitialize runs before Initialize so the command object starts empty; it then
                 // registers its commands on the new entity.
                 _SCPICommonCommand?.UnInitialize();

@@ -11,9 +11,8 @@ using IXVOTRA.NngClient.API;
 namespace IXVOTRA.Remote.Instruction.RenraRex.Commands
 {
     /// <summary>
-    /// The attribute is marked as an error, so any code that uses this class will not compile.
+    /// The CPC8000 command set: the common commands and its own "Id?".
     /// </summary>
-    [Obsolete("此类不再使用!",true)]
     public class MCPICommonCommandCPC8000 : MCPICommonCommandBase
     {
         public override void Initialize(MCPI mcpi)

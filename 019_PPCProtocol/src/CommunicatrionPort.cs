@@ -1,0 +1,10 @@
+namespace PPC.Protocol
+{
+    /// <summary>
+    /// Port whose command rules apply (CommandConfigure.Port).
+    /// </summary>
+    public enum CommunicatrionPort
+    {
+        COM1
+    }
+}
