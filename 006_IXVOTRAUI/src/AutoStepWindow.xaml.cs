@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Configuration;
 using Framework;
-using IXVOTRA.NngClient.API.Calibrator;
 using IXVOTRA.NngComm.BusinessModel.SysData;
 using IXVOTRA.UI.ViewModels;
 namespace IXVOTRA.UI

@@ -10,7 +10,6 @@ using Configuration;
 using IXVOTRA.DataCenter;
 using IXVOTRA.DataCenter.Data;
 using IXVOTRA.DataCenter.Data.DB;
-using IXVOTRA.DataCenter.Devices;
 using IXVOTRA.NngClient;
 using IXVOTRA.NngClient.API;
 using IXVOTRA.NngClient.API.Module;

@@ -15,7 +15,6 @@ using InputSimulatorEx;
 using InputSimulatorEx.Native;
 using IngameIME_Sharp;
 using CommunityToolkit.Mvvm.ComponentModel;
-using MaterialDesignThemes.Wpf;
 
 namespace Framework
 {

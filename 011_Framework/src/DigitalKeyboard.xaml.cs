@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using Configuration;
-using MaterialDesignThemes.Wpf;
 using MaterialDesignThemesBase;
 using IXVOTRA.Common.Enum;
 using IXVOTRA.DataCenter;
@@ -20,6 +19,14 @@ namespace Framework
     {
         private IXVOTRA.Common.Enum.AltitudeTipInfoType HintType { get; set; }
         private string HintInfo { get; set; }
+        /// <summary>
+        /// 是否显示提示按钮
+        /// </summary>
+        public bool IsShowHint { get; set; }
+        /// <summary>
+        /// 显示提示
+        /// </summary>
+        public ICommand ShowHintCommand { get; set; }
         /// <summary>
         /// 密码匹配
         /// </summary>

@@ -96,6 +96,16 @@ namespace Framework
         private string HintInfo { get; set; }
 
         /// <summary>
+        /// 是否显示提示按钮
+        /// </summary>
+        public bool IsShowHint { get; set; }
+
+        /// <summary>
+        /// 显示提示
+        /// </summary>
+        public ICommand ShowHintCommand { get; set; }
+
+        /// <summary>
         /// 密码检测集合
         /// </summary>
         private List<string> CheckPasswords { get; set; }

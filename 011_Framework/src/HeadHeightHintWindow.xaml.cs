@@ -1,4 +1,3 @@
-using MaterialDesignThemes.Wpf;
 using IXVOTRA.Common.Enum;
 using IXVOTRA.DataCenter;
 using System.Windows;

@@ -1,4 +1,3 @@
-using MaterialDesignThemes.Wpf;
 using System.Windows;
 using System.Windows.Controls;
 

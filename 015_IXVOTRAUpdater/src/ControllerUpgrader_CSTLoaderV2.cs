@@ -2,7 +2,6 @@ using Configuration;
 using IXVOTRA.Platform;
 using System;
 using Obdalio.Comm.Client;
-using IBoot;
 using System.IO;
 using System.IO.Ports;
 using System.Threading;

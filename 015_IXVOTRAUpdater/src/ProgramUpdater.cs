@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using CommunityToolkit.Mvvm;
+using IXVOTRA.Common;
 using IXVOTRA.Updater.Helper;
 using Obdalio.Log;
 
@@ -183,10 +183,9 @@ namespace IXVOTRA.Updater
 
                 for (int i = 0; i < dirList.Length ; i ++)
                 {
-                    // The full path is split, not just the folder name. An underscore in a parent
-                    // directory would shift the tokens, and only the last path segment of token[0]
-                    // is parsed as the index.
-                    var token = dirList[i].Split('_', StringSplitOptions.None);
+                    // Only the folder name is split, so an underscore in a parent directory does
+                    // not shift the tokens.
+                    var token = Path.GetFileName(dirList[i]).Split('_', StringSplitOptions.None);
                     // Folders with no underscore, or with a prefix that is not numeric, are
                     // skipped.
                     if (token == null || token.Length < 2)
@@ -219,14 +218,15 @@ namespace IXVOTRA.Updater
             LogHelper.Info("CopyUpdatingProgramToCurrent srcProgramPath=" + srcPath + " ");
             // The total source size is passed to the copy so that progress can be reported against
             // it.
-            var srcDirSize = DirectoryHelper.GetDirectorySize(srcPath);
+            var srcDirSize = FileSysHelper.GetDirectorySize(srcPath);
             double copiedDirSize = 0;
 
             try
             {
                 // Exceptions from the copy are logged and turned into false, so Execute stops
                 // instead of throwing.
-                return DirectoryHelper.Copy(srcPath, targetPath, srcDirSize, ref copiedDirSize, updateProgress);
+                FileSysHelper.CopyDirectory(srcPath, targetPath, true, true, srcDirSize, ref copiedDirSize, updateProgress.Invoke);
+                return true;
             }
             catch (Exception ex)
             {

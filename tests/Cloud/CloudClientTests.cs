@@ -22,6 +22,7 @@ namespace IXVOTRA.Tests.Cloud
         public void Dispose()
         {
             Session.GoOffline();
+            AppDomain.Unload(_Domain);
             _Broker.Dispose();
         }
     }

@@ -31,7 +31,7 @@ namespace IXVOTRA.Tests.Cloud
         public const string SN = "SN860001", ProductKey = "PK860", Identity = "Contoso,860,SN860001,1.0";
         public static readonly NngLiveData Frame = new NngLiveData
         {
-            BoardType = ControllerBoardType.Gas, UnitID = 3, UnitName = "kPa", UnitText = "kPa", ValueText = "12.345", TargetValue = 12.5,
+            BoardType = ControllerBoardType.Gas, UnitID = 3, UnitName = "kPa", UnitText = "kPa", RateUnitText = "/s", ValueText = "12.345", TargetValue = 12.5,
             AuxiliaryInfo = new List<string>(), ManualStepInfo = new NngManualStepInfo { ValueStep = new NngValueStep { ValueStepText = "0.5" } },
         };
 

@@ -3,7 +3,6 @@ using Framework;
 using IXVOTRA.UI.MasterStyle;
 using IXVOTRA.UI.Views;
 using Configuration;
-using LiveChartsCore.Extensions;
 using IXVOTRA.Common.Enum;
 using IXVOTRA.NngClient.API;
 using IXVOTRA.NngClient.Model;

@@ -8,7 +8,6 @@ using System.Threading.Tasks;
 using System.Threading;
 using System.Windows;
 using System.Windows.Threading;
-using IXVOTRA.Common.Tools;
 using IXVOTRA.Common.Enum;
 
 namespace IXVOTRA.UI.ViewModels

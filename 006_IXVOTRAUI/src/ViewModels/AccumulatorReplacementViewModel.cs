@@ -2,7 +2,6 @@ using CommunityToolkit.Mvvm.Input;
 using Configuration;
 using Framework;
 using IXVOTRA.Common.Enum;
-using IXVOTRA.Common.Tools;
 using IXVOTRA.NngClient.API;
 using IXVOTRA.NngClient.Model;
 using IXVOTRA.NngComm.BusinessModel;

@@ -7,7 +7,6 @@ using IXVOTRA.NngClient;
 using IXVOTRA.NngComm;
 using IXVOTRA.NngComm.BusinessModel.SysData;
 using IXVOTRA.UI.Views;
-using IXVOTRA.Obdalio.Enum;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

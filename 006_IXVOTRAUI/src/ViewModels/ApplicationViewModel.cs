@@ -11,8 +11,6 @@ using System.Linq;
 using System;
 using IXVOTRA.NngClient.API;
 using IXVOTRA.Common.Enum;
-using IXVOTRA.UI.Utils;
-using IXVOTRA.Common.Models;
 
 namespace IXVOTRA.UI.ViewModels
 {

@@ -2,8 +2,6 @@ using CommunityToolkit.Mvvm.Input;
 using Configuration;
 using Framework;
 using IXVOTRA.NngClient.API;
-using IXVOTRA.UI.AssistantPages;
-using IXVOTRA.UI.MasterPages;
 using IXVOTRA.UI.MasterStyle;
 using IXVOTRA.UI.Models;
 using IXVOTRA.UI.Views;

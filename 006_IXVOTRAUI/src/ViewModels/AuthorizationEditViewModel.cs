@@ -1,9 +1,7 @@
 using CommunityToolkit.Mvvm.Input;
 using Framework;
-using IXVOTRA.Common.Tools;
 using IXVOTRA.NngClient;
 using IXVOTRA.NngComm.BusinessModel.SysData;
-using IXVOTRA.Obdalio.Enum;
 using System;
 using System.Collections.ObjectModel;
 using System.Windows;

@@ -5,7 +5,6 @@ using MaterialDesignThemes.Wpf;
 using MaterialDesignThemesBase;
 using IXVOTRA.Common;
 using IXVOTRA.Common.Enum;
-using IXVOTRA.CPA.MasterFiles.Classes;
 using IXVOTRA.NngClient.API;
 using IXVOTRA.NngClient.API.Module;
 using IXVOTRA.NngComm.BusinessModel.Module;

@@ -5,7 +5,6 @@ using MaterialDesignThemesBase;
 using IXVOTRA.Common;
 using IXVOTRA.NngClient;
 using IXVOTRA.NngClient.API;
-using IXVOTRA.NngClient.EventArg;
 using IXVOTRA.NngClient.Model;
 using IXVOTRA.UI.MasterStyle;
 using IXVOTRA.UI.Views;

@@ -1,6 +1,5 @@
 using CommunityToolkit.Mvvm.Input;
 using IXVOTRA.UI.Views;
-using IXVOTRA.Obdalio.Enum;
 using System.Collections.Generic;
 using System.Windows.Input;
 

@@ -7,8 +7,6 @@ using System.Windows;
 using System.Windows.Input;
 using IXVOTRA.Common.Enum;
 using IXVOTRA.NngClient.API;
-using IXVOTRA.NngComm.BusinessModel.EventArg;
-using IXVOTRA.UI.Controls;
 using IXVOTRA.UI.MasterStyle;
 using IXVOTRA.UI.Views;
 using CommunityToolkit.Mvvm.Input;

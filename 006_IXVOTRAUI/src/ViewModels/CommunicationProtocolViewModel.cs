@@ -5,7 +5,6 @@ using CommunityToolkit.Mvvm.Input;
 using IXVOTRA.NngClient.API;
 using IXVOTRA.UI.Views;
 using Framework;
-using Framework.Animations;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -2,7 +2,6 @@ using CommunityToolkit.Mvvm.Input;
 using Framework;
 using IXVOTRA.NngClient.API;
 using IXVOTRA.NngComm.BusinessModel.SysData;
-using IXVOTRA.NngComm.ProtocolHandler.IXVOTRA;
 using System.Windows;
 using System.Windows.Input;
 

@@ -6,7 +6,6 @@ using MaterialDesignThemes.Wpf;
 using MaterialDesignThemesBase;
 using IXVOTRA.Common.Enum;
 using IXVOTRA.NngClient.API;
-using IXVOTRA.Protocols;
 using IXVOTRA.UI.MasterStyle;
 using IXVOTRA.UI.Views;
 using System;

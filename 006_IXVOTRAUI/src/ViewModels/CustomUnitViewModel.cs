@@ -4,8 +4,6 @@ using Configuration;
 using Framework;
 using MaterialDesignThemes.Wpf;
 using MaterialDesignThemesBase;
-using IXVOTRA.UI.Common;
-using IXVOTRA.UI.Common.Helpers;
 using IXVOTRA.UI.Views;
 using IXVOTRA.Common.Enum;
 using System;

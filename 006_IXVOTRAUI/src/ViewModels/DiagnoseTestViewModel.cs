@@ -3,7 +3,6 @@ using Configuration;
 using Framework;
 using IXVOTRA.Common;
 using IXVOTRA.Common.Enum;
-using IXVOTRA.Common.ProductInfo;
 using IXVOTRA.DataCenter;
 using IXVOTRA.NngClient;
 using IXVOTRA.NngClient.API;

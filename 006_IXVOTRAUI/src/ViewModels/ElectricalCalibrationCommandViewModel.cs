@@ -4,11 +4,8 @@ using Framework;
 using IXVOTRA.Common.Enum;
 using IXVOTRA.NngClient.API;
 using IXVOTRA.NngClient.API.Module;
-using IXVOTRA.NngComm.Tools;
-using IXVOTRA.UI.Components.Controls;
 using IXVOTRA.UI.MasterStyle;
 using IXVOTRA.UI.Views;
-using IXVOTRA.UI.Views.Home;
 using System.Collections.Generic;
 using System.Windows;
 

@@ -5,7 +5,6 @@ using Framework;
 using IXVOTRA.Common.Enum;
 using IXVOTRA.NngClient.API;
 using IXVOTRA.NngClient.API.Module;
-using IXVOTRA.NngComm.Tools;
 using IXVOTRA.UI.MasterStyle;
 using IXVOTRA.UI.Views;
 using System.Collections.ObjectModel;

@@ -12,7 +12,6 @@ using IXVOTRA.NngClient.Model;
 using IXVOTRA.NngComm.BusinessModel;
 using IXVOTRA.NngComm.BusinessModel.Controller;
 using IXVOTRA.NngComm.BusinessModel.Module;
-using IXVOTRA.UI.Views.Pages;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

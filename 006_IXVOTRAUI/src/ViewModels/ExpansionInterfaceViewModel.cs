@@ -3,7 +3,6 @@ using Configuration;
 using MaterialDesignThemes.Wpf;
 using IXVOTRA.Common.Enum;
 using IXVOTRA.NngClient.API;
-using IXVOTRA.Protocols;
 using IXVOTRA.UI.MasterStyle;
 using IXVOTRA.UI.Views;
 using System;

@@ -5,7 +5,6 @@ using IXVOTRA.Common.Enum;
 using IXVOTRA.NngClient.API;
 using IXVOTRA.NngClient.Model;
 using IXVOTRA.UI.Views.Diglog;
-using IXVOTRA.UI.Views.Tools;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -6,7 +6,6 @@ using MaterialDesignThemesBase;
 using IXVOTRA.Common.Enum;
 using IXVOTRA.NngClient.API;
 using IXVOTRA.NngClient.Model;
-using IXVOTRA.NngClient.RangeConfiguration;
 using IXVOTRA.UI.Views;
 using System;
 using System.Windows;

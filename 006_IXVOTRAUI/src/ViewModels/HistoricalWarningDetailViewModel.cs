@@ -3,8 +3,6 @@ using CommunityToolkit.Mvvm.Input;
 using Configuration;
 using Framework;
 using IXVOTRA.NngComm.BusinessModel.SysData;
-using IXVOTRA.NngComm.Enum;
-using IXVOTRA.NngComm.SystemDiagnosisTool;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 

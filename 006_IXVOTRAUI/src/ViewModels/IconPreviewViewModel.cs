@@ -6,7 +6,6 @@ using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using System.Windows;
 using IXVOTRA.UI.MasterStyle;
-using IXVOTRA.UI.Wrapper;
 
 namespace IXVOTRA.UI.ViewModels
 {

@@ -12,7 +12,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows.Input;
-using static IXVOTRA.UI.ViewModels.SetSystemParameterViewModel;
 using IXVOTRA.Common.Enum;
 
 namespace IXVOTRA.UI.ViewModels

@@ -5,8 +5,6 @@ using System.Collections.ObjectModel;
 using System.Windows.Input;
 using IXVOTRA.NngClient.API.Module;
 using IXVOTRA.NngComm.BusinessModel;
-using NngProtocol;
-using IXVOTRA.NngComm.TCP.Data;
 using IXVOTRA.UI.MasterStyle;
 using Configuration;
 using IXVOTRA.UI.Views;

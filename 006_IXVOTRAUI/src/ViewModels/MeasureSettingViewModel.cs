@@ -3,7 +3,6 @@ using CommunityToolkit.Mvvm.Input;
 using ICSharpCode.SharpZipLib.Tar;
 using IXVOTRA.Common.Enum;
 using IXVOTRA.NngComm.BusinessModel.Module;
-using IXVOTRA.NngComm.BusinessModel.User;
 using IXVOTRA.UI.Helper;
 using IXVOTRA.UI.MasterStyle;
 using IXVOTRA.UI.Views;

@@ -4,7 +4,6 @@ using Configuration;
 using Framework;
 using MaterialDesignThemesBase;
 using IXVOTRA.Common.Enum;
-using IXVOTRA.Common.Extension;
 using IXVOTRA.NngClient.API;
 using IXVOTRA.NngClient.API.Module;
 using IXVOTRA.NngClient.Model;

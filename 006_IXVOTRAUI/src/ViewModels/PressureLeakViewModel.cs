@@ -10,7 +10,6 @@ using System.Windows;
 using System.Windows.Input;
 using IXVOTRA.UI.Views;
 using IXVOTRA.DataCenter.Data.DB;
-using IXVOTRA.DataCenter.Data.DBF;
 using IXVOTRA.UI.MasterStyle;
 using IXVOTRA.Common.Enum;
 

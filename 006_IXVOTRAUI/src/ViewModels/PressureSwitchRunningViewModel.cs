@@ -12,7 +12,6 @@ using LiveChartsCore.SkiaSharpView.Painting;
 using IXVOTRA.Common.Enum;
 using IXVOTRA.NngClient.API;
 using IXVOTRA.NngClient.API.Module;
-using IXVOTRA.NngClient.API.SwitchCycleTest;
 using IXVOTRA.NngClient.Model;
 using IXVOTRA.UI.MasterStyle;
 using SkiaSharp;

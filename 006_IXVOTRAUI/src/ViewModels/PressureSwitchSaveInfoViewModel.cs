@@ -7,8 +7,6 @@ using IXVOTRA.Common;
 using IXVOTRA.DataCenter.Data.DB;
 using IXVOTRA.NngComm.BusinessModel.Module;
 using IXVOTRA.NngClient.API.Module;
-using IXVOTRA.NngComm.BusinessModel.Setting;
-using IXVOTRA.NngClient.API.Setting;
 using System;
 using System.IO;
 using System.Text;

@@ -8,7 +8,6 @@ using IXVOTRA.Common.Enum;
 using IXVOTRA.NngClient.API;
 using IXVOTRA.NngClient.API.Module;
 using IXVOTRA.NngComm.BusinessModel.APP;
-using IXVOTRA.NngComm.BusinessModel.LS;
 using IXVOTRA.NngComm.BusinessModel.Module;
 using IXVOTRA.UI.MasterStyle;
 using IXVOTRA.UI.Views;

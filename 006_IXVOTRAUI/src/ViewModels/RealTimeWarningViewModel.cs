@@ -3,19 +3,14 @@ using CommunityToolkit.Mvvm.Input;
 using Configuration;
 using Framework;
 using IXVOTRA.Common.Enum;
-using IXVOTRA.MasterData;
 using IXVOTRA.NngClient.API;
 using IXVOTRA.NngComm.BusinessModel.SysData;
-using IXVOTRA.NngComm.Enum;
-using IXVOTRA.NngComm.SystemDiagnosisTool;
-using IXVOTRA.UI.Utilities;
 using IXVOTRA.UI.Views;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using System.Runtime.InteropServices.ObjectiveC;
 using System.Windows;
 
 namespace IXVOTRA.UI.ViewModels

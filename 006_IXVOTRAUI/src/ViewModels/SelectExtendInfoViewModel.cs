@@ -2,7 +2,6 @@ using CommunityToolkit.Mvvm.Input;
 using Configuration;
 using Framework;
 using LiveChartsCore.Defaults;
-using PInvoke;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

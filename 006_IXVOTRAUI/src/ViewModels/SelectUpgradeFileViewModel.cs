@@ -20,7 +20,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using Obdalio.Core;
-using static IXVOTRA.NngClient.API.AutoCalibrationAPI;
 
 namespace IXVOTRA.UI.ViewModels
 {

@@ -13,11 +13,9 @@ using System.Linq;
 using IXVOTRA.NngComm.BusinessModel;
 using IXVOTRA.NngComm.BusinessModel.Module;
 using Obdalio.Business.Config;
-using Obdalio.Business.Config.ProgramConfig;
 using Obdalio.Core;
 using Units = Obdalio.Core.Units;
 using System.Collections.Generic;
-using MaterialDesignThemes.Wpf.Converters;
 
 namespace IXVOTRA.UI.ViewModels
 {

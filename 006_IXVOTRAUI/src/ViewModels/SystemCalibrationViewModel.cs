@@ -7,7 +7,6 @@ using CommunityToolkit.Mvvm.Input;
 using Configuration;
 using IXVOTRA.Common.Enum;
 using IXVOTRA.NngClient.API;
-using IXVOTRA.UI.Controls.SPControls;
 using IXVOTRA.UI.MasterStyle;
 using IXVOTRA.UI.Views;
 

@@ -7,10 +7,8 @@ using Framework;
 using IXVOTRA.Common.Enum;
 using IXVOTRA.NngClient.API;
 using IXVOTRA.NngClient.Model;
-using IXVOTRA.UI.Controls.SPControls;
 using IXVOTRA.UI.MasterStyle;
 using IXVOTRA.UI.Views;
-using IXVOTRA.UI.Views.Settings.Setting;
 using EventArgs = System.EventArgs;
 
 namespace IXVOTRA.UI.ViewModels

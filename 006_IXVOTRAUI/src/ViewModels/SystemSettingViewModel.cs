@@ -7,10 +7,8 @@ using MaterialDesignThemes.Wpf;
 using MaterialDesignThemesBase;
 using IXVOTRA.Common.Enum;
 using IXVOTRA.NngClient.API;
-using IXVOTRA.UI.Controls.SPControls;
 using IXVOTRA.UI.MasterStyle;
 using IXVOTRA.UI.Views;
-using IXVOTRA.UI.Views.Settings.Setting;
 
 namespace IXVOTRA.UI.ViewModels
 {

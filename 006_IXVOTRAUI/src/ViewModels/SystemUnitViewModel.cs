@@ -3,7 +3,6 @@ using Configuration;
 using Framework;
 
 using IXVOTRA.Common.Enum;
-using IXVOTRA.NngClient.API.Controller;
 using IXVOTRA.NngClient.API.Module;
 using IXVOTRA.UI.MasterStyle;
 using IXVOTRA.UI.Views;

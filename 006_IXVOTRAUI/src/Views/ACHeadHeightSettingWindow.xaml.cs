@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Input;
 using Framework;
-using Framework.Dialogs;
 using IXVOTRA.UI.Views;
 
 namespace IXVOTRA.UI.Views

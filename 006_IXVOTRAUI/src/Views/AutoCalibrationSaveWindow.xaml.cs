@@ -1,6 +1,4 @@
 using Framework;
-using Framework.Dialogs;
-using IXVOTRA.UI.Properties;
 using IXVOTRA.UI.ViewModels;
 using IXVOTRA.UI.Views;
 using System.Collections.ObjectModel;

@@ -1,6 +1,5 @@
 using Framework;
 using IXVOTRA.Common.Enum;
-using IXVOTRA.Models.Common.ViewModel;
 using IXVOTRA.UI.ViewModels;
 using System.Windows.Input;
 

@@ -1,6 +1,4 @@
 using Framework;
-using Framework.Utils;
-using IXVOTRA.Common.Const;
 using IXVOTRA.UI.ViewModels;
 using System.Windows;
 

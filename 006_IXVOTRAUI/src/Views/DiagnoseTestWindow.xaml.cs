@@ -1,7 +1,6 @@
 using Framework;
 using IXVOTRA.UI.ViewModels;
 using IXVOTRA.Common.Enum;
-using IXVOTRA.DataCenter.Constant;
 
 namespace IXVOTRA.UI.Views
 {

@@ -2,7 +2,6 @@ using Configuration;
 using Framework;
 using MaterialDesignThemesBase;
 using IXVOTRA.Common.Enum;
-using IXVOTRA.UI.Resources;
 using IXVOTRA.UI.ViewModels;
 using System;
 using System.Windows;

@@ -1,4 +1,3 @@
-using Configuration.Model;
 using Framework;
 using IXVOTRA.NngClient;
 using IXVOTRA.NngClient.API;
@@ -9,11 +8,9 @@ using IXVOTRA.NngClient.Model;
 using IXVOTRA.NngComm.BusinessModel;
 using IXVOTRA.NngComm.BusinessModel.Controller;
 using IXVOTRA.NngComm.BusinessModel.SysData;
-using IXVOTRA.UI.Views.Settings;
 using Configuration;
 using Img = Configuration.ImageResource;
 using IXVOTRA.Common.Enum;
-using IXVOTRA.UI.Converts;
 
 namespace IXVOTRA.UI.Views
 {

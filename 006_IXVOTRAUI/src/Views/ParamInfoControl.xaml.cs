@@ -1,4 +1,3 @@
-using IXVOTRA.UI.Utils;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;

@@ -1,7 +1,6 @@
 using Configuration;
 using Framework;
 using MaterialDesignThemesBase;
-using IXVOTRA.UI.Common;
 using System;
 using System.Collections.Generic;
 using System.Windows;

@@ -1,6 +1,5 @@
 using System.Windows;
 using Framework;
-using Framework.Dialogs;
 using IXVOTRA.UI.Views;
 
 namespace IXVOTRA.UI.Views

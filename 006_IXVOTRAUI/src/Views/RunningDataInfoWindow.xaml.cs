@@ -1,5 +1,4 @@
 using Framework;
-using Framework.Dialogs;
 using IXVOTRA.UI.Views;
 using System.Windows;
 using System.Windows.Input;

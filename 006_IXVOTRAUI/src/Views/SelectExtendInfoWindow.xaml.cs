@@ -1,7 +1,5 @@
 using IXVOTRA.Common;
-using IXVOTRA.Common.Ext;
 using IXVOTRA.UI.Models;
-using IXVOTRA.UI.UserControls;
 using IXVOTRA.UI.ViewModels;
 using System.Windows;
 using System.Windows.Input;

@@ -1,6 +1,5 @@
 using Framework;
 using IXVOTRA.UI.ViewModels;
-using IXVOTRA.DataCenter.Constant;
 
 namespace IXVOTRA.UI.Views
 {

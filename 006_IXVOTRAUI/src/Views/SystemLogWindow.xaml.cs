@@ -1,6 +1,5 @@
 using System.Windows;
 using Framework;
-using Framework.Dialogs;
 using IXVOTRA.UI.Views;
 using IXVOTRA.Common.Enum;
 namespace IXVOTRA.UI.Views

@@ -1,5 +1,4 @@
 using Framework;
-using Framework.Dialogs;
 using System.Windows;
 
 namespace IXVOTRA.UI.Views

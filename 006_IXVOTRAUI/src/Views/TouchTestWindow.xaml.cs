@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Input;
 using Framework;
-using Framework.Dialogs;
 using IXVOTRA.UI.Views;
 using IXVOTRA.Common.Enum;
 using System.Windows.Controls;

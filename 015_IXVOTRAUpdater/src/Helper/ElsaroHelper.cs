@@ -1,3 +1,4 @@
+using IXVOTRA.Common;
 using Microsoft.Win32;
 using System;
 using System.Diagnostics;
@@ -71,9 +72,9 @@ namespace IXVOTRA.Updater.Helper
                 }
 
                 if (Directory.Exists(destinationFolder))
-                    DirectoryHelper.Delete(destinationFolder);
+                    FileSysHelper.DirectoryDelete(destinationFolder);
 
-                DirectoryHelper.Copy(programFolder, destinationFolder);
+                FileSysHelper.CopyDirectory(programFolder, destinationFolder, true, true);
 
                 // Set up the process start info
                 ProcessStartInfo psi = new ProcessStartInfo
@@ -126,7 +127,7 @@ namespace IXVOTRA.Updater.Helper
                 // argument of the REG command.
                 var safeKeyPath = (registryKeyPath ?? string.Empty).Replace("\"", string.Empty).Replace("%", string.Empty);
                 var cmdStr = "REG DELETE \"" + safeKeyPath + "\"" + " /f";
-                CmdHelper.RunCmd(cmdStr, out str);
+                str = CommonMethod.executeCmd(cmdStr);
                 LogHelper.Info($"Uninstall finish. Registry key path = " + registryKeyPath + ". Result = " + str);
             }
             catch (Exception ex)

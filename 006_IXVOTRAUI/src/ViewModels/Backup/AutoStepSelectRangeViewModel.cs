@@ -1,5 +1,4 @@
 using IXVOTRA.Common.Enum;
-using IXVOTRA.ConfigCenter.Manager;
 using IXVOTRA.NngClient.API.Module;
 using IXVOTRA.UI.MasterStyle;
 

@@ -9,7 +9,6 @@ using System.Collections.Generic;
 using IXVOTRA.NngClient.Model;
 using IXVOTRA.NngClient.API;
 using IXVOTRA.Common;
-using IXVOTRA.NngComm.MasterTraceManagement.Model;
 
 namespace IXVOTRA.UI.ViewModels.Backup
 {

@@ -1,6 +1,5 @@
 using Configuration;
 using IXVOTRA.NngClient.API;
-using IXVOTRA.NngClient.Extension;
 using CommunityToolkit.Mvvm.ComponentModel;
 using Framework;
 using System.Collections.Generic;

@@ -1,0 +1,50 @@
+using Xunit;
+
+namespace IXVOTRA.Tests.Plugins
+{
+    public class PluginFixture
+    {
+        private readonly AppDomain _Domain = AppDomain.CreateDomain("Plugins", null, AppDomain.CurrentDomain.SetupInformation);
+
+        public PluginSession Session { get; }
+
+        public PluginFixture()
+        {
+            Session = (PluginSession)_Domain.CreateInstanceAndUnwrap(typeof(PluginSession).Assembly.FullName, typeof(PluginSession).FullName);
+            Session.Start();
+        }
+    }
+
+    /// <summary>Each plug-in chosen by its instruction-list name answers one command of its own from the backend's data.</summary>
+    public class PluginTests : IClassFixture<PluginFixture>
+    {
+        private readonly PluginSession _Session;
+
+        public PluginTests(PluginFixture fixture) => _Session = fixture.Session;
+
+        [Fact]
+        public void DpiAnswersAnEmptyLineWithItsStatusEndedByCrLf()
+        {
+            // N0: pressure, local, R0, scale 0, data select 0, then terminator E0 (CR LF) and the line's own LF.
+            Assert.Equal("  12.345LOCR0S0D0\r\n\n", _Session.Ask("DPI520", "IXVOTRA.Remote.Instruction.dll", "\n"));
+        }
+
+        [Fact]
+        public void PaceAnswersThePressureQueryWithItsHeader()
+        {
+            Assert.Equal(":SENS:PRES 12.345", _Session.Ask("PACE5000/6000", "IXVOTRA.Remote.Instruction.PACE6000.dll", ":SENS:PRES?\r\n")?.TrimEnd('\r', '\n'));
+        }
+
+        [Fact]
+        public void TelroRelAnswersTheUnitQueryWithItsHeaderAndUnitName()
+        {
+            Assert.Equal(":UNIT kPa\r\n", _Session.Ask("Telveria780", "IXVOTRA.Remote.Instruction.TelroRel.dll", "UNIT?\r\n"));
+        }
+
+        [Fact]
+        public void CpcChosenAsCpc8000IdentifiesAsCpc8000()
+        {
+            Assert.Equal($"VALRAREN,CPC8000,{PluginSession.SN},1.2.3\r\n", _Session.Ask("CPC8000", "Valraren.dll", "Id?\r\n"));
+        }
+    }
+}

@@ -1,0 +1,44 @@
+using System.Net;
+using System.Net.Sockets;
+using IXVOTRA.Remote.Instruction;
+using Obdalio.Comm.Server;
+using Xunit;
+
+namespace IXVOTRA.Tests.Plugins2
+{
+    public class InstructionPluginTests
+    {
+        // Each plug-in is loaded by its instruction-list name and DLL the way Remote does, served on a TCP
+        // port like 8000 and asked one command of its own.
+        [Theory]
+        [InlineData("PPC3", "PPC.Protocol.dll", "ERR", "0,\"No error\"")] // COM1 query without '?' reaches ERR?
+        [InlineData("6270A", "IXVOTRA.Remote.Instruction.FLUKE627.dll", "*IDN?", "FLUKE,6270A,12345678,1.00")]
+        [InlineData("7250", "IXVOTRA.Remote.Instruction.Fluke725.dll", "*IDN?", "FLUKE,7250,12345678,1.00")]
+        public void PluginChosenByNameAnswersItsOwnCommandOverTcp(string name, string dllPath, string command, string reply)
+        {
+            IInstruction instruction = InstructionInfo.LoadInstruction(name, dllPath);
+            Assert.NotNull(instruction);
+            instruction.Initialize(name);
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            var server = new XTcpServer(instruction.CreateProtocol(), port);
+            server.Start();
+            try
+            {
+                using var tcp = new TcpClient("127.0.0.1", port);
+                using var reader = new StreamReader(tcp.GetStream());
+                tcp.ReceiveTimeout = 5000;
+                var bytes = System.Text.Encoding.ASCII.GetBytes(command + "\r\n");
+                tcp.GetStream().Write(bytes, 0, bytes.Length);
+                Assert.Equal(reply, reader.ReadLine());
+            }
+            finally
+            {
+                server.Stop();
+                instruction.Uninitialize();
+            }
+        }
+    }
+}
