@@ -4,6 +4,7 @@ using IXVOTRA.NngComm.BusinessModel.Controller;
 using IXVOTRA.NngComm.BusinessModel.Module;
 using IXVOTRA.NngComm.BusinessModel.SysData;
 using IXVOTRA.Common.Enum;
+using IXVOTRA.Remote.Instruction.RenraRex;
 using System;
 using System.Linq;
 using System.Text;

@@ -10,6 +10,7 @@ using IXVOTRA.UI.Helper;
 using IXVOTRA.UI.MasterStyle;
 using IXVOTRA.UI.ViewModels;
 using IXVOTRA.UI.Views;
+using IXVOTRA.UI.Views.Backup;
 using IXVOTRA.UI.Views.Diglog;
 using System;
 using System.Collections.Generic;

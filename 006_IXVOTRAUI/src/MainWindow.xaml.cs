@@ -51,7 +51,7 @@ namespace IXVOTRA.UI
         private void bdSwitchRange_PreviewMouseLeftButtonUp(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
             if (UserConfig.Instance.IsEnableButtonTone) MaterialDesignThemesBase.SoundHelper.PlayKeyTone();
-            LiveData liveData = ControllerAPI.GetLiveData();
+            IXVOTRA.NngClient.Model.LiveData liveData = ControllerAPI.GetLiveData();
             var controllerType = liveData.BoardType;
             var rangeSelectionMode = liveData.RangeSelectionMode;
             NngControlRangeInfo rangeInfo = ControllerAPI.GetRangeInfo();

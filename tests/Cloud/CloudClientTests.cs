@@ -22,7 +22,6 @@ namespace IXVOTRA.Tests.Cloud
         public void Dispose()
         {
             Session.GoOffline();
-            AppDomain.Unload(_Domain);
             _Broker.Dispose();
         }
     }

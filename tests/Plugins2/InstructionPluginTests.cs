@@ -12,6 +12,7 @@ namespace IXVOTRA.Tests.Plugins2
         // port like 8000 and asked one command of its own.
         [Theory]
         [InlineData("PPC3", "PPC.Protocol.dll", "ERR", "0,\"No error\"")] // COM1 query without '?' reaches ERR?
+        [InlineData("SELRENO_SCPI", "IXVOTRA.Remote.Instruction.SELRENO.dll", "*IDN?", "VALRAREN,CPC6050,41000HDI,2.29.0")] // the model registers the shared set
         [InlineData("6270A", "IXVOTRA.Remote.Instruction.FLUKE627.dll", "*IDN?", "FLUKE,6270A,12345678,1.00")]
         [InlineData("7250", "IXVOTRA.Remote.Instruction.Fluke725.dll", "*IDN?", "FLUKE,7250,12345678,1.00")]
         public void PluginChosenByNameAnswersItsOwnCommandOverTcp(string name, string dllPath, string command, string reply)

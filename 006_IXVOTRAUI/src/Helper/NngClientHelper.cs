@@ -17,7 +17,7 @@ namespace IXVOTRA.UI.Helper
         /// order. Only checked items are kept, up to four. ExtendInfoList is then updated in place
         /// so that existing bound items keep their identity.
         /// </summary>
-        public static void GetExtendInfoList(LiveData liveData, ObservableCollection<ExtendInfo> ExtendInfoList,List<IXVOTRA.NngClient.Model.ExtendInfo> controlExtendInfoList, List<IXVOTRA.NngClient.Model.ExtendInfo> measureExtendInfoList)
+        public static void GetExtendInfoList(IXVOTRA.NngClient.Model.LiveData liveData, ObservableCollection<ExtendInfo> ExtendInfoList,List<IXVOTRA.NngClient.Model.ExtendInfo> controlExtendInfoList, List<IXVOTRA.NngClient.Model.ExtendInfo> measureExtendInfoList)
         {
             // A copy is made so that AddRange does not change the caller's control list.
             List<IXVOTRA.NngClient.Model.ExtendInfo> tempExtendInfoList = new List<IXVOTRA.NngClient.Model.ExtendInfo>(controlExtendInfoList);

@@ -1,6 +1,7 @@
 using CommunityToolkit.Mvvm.Input;
 using IXVOTRA.UI.MasterStyle;
 using IXVOTRA.UI.Views;
+using IXVOTRA.UI.Views.Backup;
 using System.Collections.Generic;
 using System.Windows.Input;
 using MaterialDesignThemes.Wpf;

@@ -8,6 +8,8 @@ using IXVOTRA.NngClient.API;
 using IXVOTRA.NngClient.Model;
 using IXVOTRA.UI.MasterStyle;
 using IXVOTRA.UI.Views;
+using IXVOTRA.UI.Views.Backup;
+using IXVOTRA.UI.WindowModels;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -243,7 +245,7 @@ namespace IXVOTRA.UI.ViewModels
             }
 
             //刷新范围选择图标
-            LiveData liveData = ControllerAPI.GetLiveData();
+            IXVOTRA.NngClient.Model.LiveData liveData = ControllerAPI.GetLiveData();
             // The icon depends on the live sensor type and the theme. PMc maps to different icons
             // on a pressure controller and a vacuum controller.
             switch (liveData.ControllerPMType)
@@ -804,7 +806,7 @@ namespace IXVOTRA.UI.ViewModels
             {
                 return;
             }
-            LiveData liveData = ControllerAPI.GetLiveData();
+            IXVOTRA.NngClient.Model.LiveData liveData = ControllerAPI.GetLiveData();
             Common.Enum.ControllerBoardType controllerBoardType = liveData.BoardType;
             Common.Enum.RangeSelectionMode rangeSelectionMode = this._RangeSelectionMode;
             NngControlRangeInfo rangeInfo = ControllerAPI.GetRangeInfo();

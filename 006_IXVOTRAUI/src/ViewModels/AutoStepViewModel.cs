@@ -7,6 +7,7 @@ using IXVOTRA.NngClient.API;
 using IXVOTRA.NngClient.Model;
 using IXVOTRA.UI.Helper;
 using IXVOTRA.UI.Views;
+using IXVOTRA.UI.Views.Backup;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -141,7 +141,7 @@ namespace IXVOTRA.UI.ViewModels
         }
 
         //接收实时数据
-        private void ReceiveLiveData(LiveData liveData)
+        private void ReceiveLiveData(IXVOTRA.NngClient.Model.LiveData liveData)
         {
             CPSIsOn = liveData.ExtendInterfaceStatus.Vent;
             DRV1IsOn = liveData.ExtendInterfaceStatus.DRV1;

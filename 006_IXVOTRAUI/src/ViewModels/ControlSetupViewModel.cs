@@ -1,6 +1,7 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using Configuration;
+using Framework;
 using LiveChartsCore.SkiaSharpView.Painting;
 using MaterialDesignThemes.Wpf;
 using MaterialDesignThemesBase;

@@ -149,7 +149,7 @@ namespace IXVOTRA.UI.ViewModels
         /// 获取实时测量值的回调
         /// </summary>
         /// <param name="liveData"></param>
-        private void ReceiveLiveData(LiveData? liveData)
+        private void ReceiveLiveData(IXVOTRA.NngClient.Model.LiveData? liveData)
         {
             if (liveData != null)
             {

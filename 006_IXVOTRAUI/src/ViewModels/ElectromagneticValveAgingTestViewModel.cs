@@ -503,7 +503,7 @@ namespace IXVOTRA.UI.ViewModels
 
         #region 接收控制器信息
 
-        private void ReceiveLiveData(LiveData liveData)
+        private void ReceiveLiveData(IXVOTRA.NngClient.Model.LiveData liveData)
         {
             // Live data can arrive off the UI thread, so bound properties are updated through the
             // dispatcher.

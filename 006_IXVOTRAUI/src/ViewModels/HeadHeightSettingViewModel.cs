@@ -157,7 +157,7 @@ namespace IXVOTRA.UI.ViewModels
         /// <summary>
         /// 接收实时数据
         /// </summary>
-        private void ReceiveLiveData(LiveData liveData)
+        private void ReceiveLiveData(IXVOTRA.NngClient.Model.LiveData liveData)
         {
             // Raised from the live-data source; if that is not the UI thread, the binding update
             // relies on WPF marshalling property change notifications for scalar properties.

@@ -213,7 +213,7 @@ namespace IXVOTRA.UI.ViewModels
             ControllerAPI.LiveDataReceived += ReceiveLiveData;
         }
 
-        void ReceiveLiveData(LiveData liveData)
+        void ReceiveLiveData(IXVOTRA.NngClient.Model.LiveData liveData)
         {
             // The text is cleared when correction is off, so the row shows nothing instead of a
             // stale value.

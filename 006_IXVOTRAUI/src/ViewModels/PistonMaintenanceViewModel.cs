@@ -167,7 +167,7 @@ namespace IXVOTRA.UI.ViewModels
         }
 
         //接收实时压力回调
-        private void ReceiveLiveData(LiveData liveData)
+        private void ReceiveLiveData(IXVOTRA.NngClient.Model.LiveData liveData)
         {
             double PMH = 0;
             bool viso = false;
@@ -483,7 +483,7 @@ namespace IXVOTRA.UI.ViewModels
                 return;
             }
 
-            LiveData liveData = ControllerAPI.GetLiveData();
+            IXVOTRA.NngClient.Model.LiveData liveData = ControllerAPI.GetLiveData();
 
             LiveData.UnitID = liveData.UnitID;
 

@@ -14,6 +14,7 @@ using IXVOTRA.NngComm.BusinessModel.Controller;
 using IXVOTRA.NngComm.BusinessModel.Module;
 using IXVOTRA.UI.MasterStyle;
 using IXVOTRA.UI.Views;
+using IXVOTRA.UI.WindowModels;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
@@ -319,7 +320,7 @@ namespace IXVOTRA.UI.ViewModels
                 }
             }
 
-            LiveData liveData = ControllerAPI.GetLiveData();
+            IXVOTRA.NngClient.Model.LiveData liveData = ControllerAPI.GetLiveData();
 
             // The range icon follows the live controller module type and the theme. On a single
             // board a PMH module uses the INT icon.

@@ -682,7 +682,7 @@ namespace IXVOTRA.UI.ViewModels
         }
 
         #endregion
-        private void ReceiveLiveData(LiveData liveData)
+        private void ReceiveLiveData(IXVOTRA.NngClient.Model.LiveData liveData)
         {
             Application.Current.Dispatcher.Invoke(() =>
             {

@@ -27,7 +27,7 @@ namespace IXVOTRA.UI.ViewModels
         /// Last live frame received; GetExtendInfo reads it when building a Supply entry, so it
         /// must be set before any list is built.
         /// </summary>
-        private LiveData _NngLiveData;
+        private IXVOTRA.NngClient.Model.LiveData _NngLiveData;
 
         private ObservableCollection<ExtendInfo> _StatisticsInfoList = new ObservableCollection<ExtendInfo>();
         public ObservableCollection<ExtendInfo> StatisticsInfoList
@@ -108,7 +108,7 @@ namespace IXVOTRA.UI.ViewModels
         /// Runs on every live frame. The first frame that carries items builds the lists; later
         /// frames only update entries already present by type.
         /// </summary>
-        private void ReceiveLiveData(LiveData liveData)
+        private void ReceiveLiveData(IXVOTRA.NngClient.Model.LiveData liveData)
         {
             // Live data can arrive off the UI thread; bound collections and properties must be
             // changed on the dispatcher.

@@ -386,7 +386,7 @@ namespace IXVOTRA.UI.ViewModels
         /// range closes the window. A different range, seen after the change started or more than 1
         /// s after confirming, ends the wait but keeps the window open so the user can try again.
         /// </summary>
-        private void ReceiveLiveData(LiveData liveData)
+        private void ReceiveLiveData(IXVOTRA.NngClient.Model.LiveData liveData)
         {
             if (liveData.ControlStatus == ControllerRunningStatus.ControlModuleChange)
             {

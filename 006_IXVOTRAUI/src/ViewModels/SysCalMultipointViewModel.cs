@@ -250,7 +250,7 @@ namespace IXVOTRA.UI.ViewModels
         /// </summary>
         private void InitCorrectionAltitudePressure()
         {
-            LiveData live = ControllerAPI.GetLiveData();
+            IXVOTRA.NngClient.Model.LiveData live = ControllerAPI.GetLiveData();
 
             UnitsType usiFlag = heightCorrection.IsMetric ? UnitsType.MetricSystem : UnitsType.ImperialSystem;
             PressureUnit UnitController = Units.GetUnitByName(ControlModule.Unit) as PressureUnit;
@@ -367,7 +367,7 @@ namespace IXVOTRA.UI.ViewModels
         /// <summary>
         /// Get live data and pass it to UI element
         /// </summary>
-        private void ReceiveLiveData(LiveData liveData)
+        private void ReceiveLiveData(IXVOTRA.NngClient.Model.LiveData liveData)
         {
 
             if (liveData != null)
@@ -401,7 +401,7 @@ namespace IXVOTRA.UI.ViewModels
         /// Picks the live reading text for a module type. Unknown types give an empty string, which
         /// shows as blank.
         /// </summary>
-        private string GetModuleLiveData(LiveData liveData, BoardPMType moduleType)
+        private string GetModuleLiveData(IXVOTRA.NngClient.Model.LiveData liveData, BoardPMType moduleType)
         {
             if (moduleType == BoardPMType.InternalHighPM)
             {

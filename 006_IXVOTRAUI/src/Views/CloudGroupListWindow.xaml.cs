@@ -1,3 +1,4 @@
+using Framework;
 using IXVOTRA.UI.ViewModels.Settings.Communication;
 using System.Windows;
 

@@ -1,3 +1,4 @@
+using Framework;
 using System.Runtime.ConstrainedExecution;
 using System.Windows;
 

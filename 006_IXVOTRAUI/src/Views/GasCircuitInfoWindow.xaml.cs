@@ -9,7 +9,6 @@ using IXVOTRA.NngComm.BusinessModel;
 using IXVOTRA.NngComm.BusinessModel.Controller;
 using IXVOTRA.NngComm.BusinessModel.SysData;
 using Configuration;
-using Img = Configuration.ImageResource;
 using IXVOTRA.Common.Enum;
 
 namespace IXVOTRA.UI.Views

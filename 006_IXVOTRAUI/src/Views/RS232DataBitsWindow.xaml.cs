@@ -1,3 +1,4 @@
+using Framework;
 using IXVOTRA.Common;
 using IXVOTRA.Common.Enum;
 using IXVOTRA.UI.Models;

@@ -1,3 +1,4 @@
+using Framework;
 using IXVOTRA.UI.Models;
 using IXVOTRA.UI.ViewModels;
 

@@ -1,3 +1,4 @@
+using Framework;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,5 +1,6 @@
 // Stand-in for the gas/liquid control board: its serial side, device information, module proxy and controlling state.
 using System.Text;
+using System.Text.RegularExpressions;
 using Obdalio.Check.CRC;
 using Obdalio.Comm.Client;
 using Obdalio.DotNetEx;
@@ -13,7 +14,12 @@ namespace BoardStandIn
     /// firmware, 2 hardware, 3 serial number, 7 extended firmware text; code 5 + 3 writes the
     /// serial number), the pressure modules behind the proxy code, FeRAM; the gas and liquid
     /// command sets are in the subclasses. Pressures on the wire are kPa in the controlling
-    /// pressure type, the barometer absolute.
+    /// pressure type, the barometer absolute. The updater's side: the board's boot loader (CST
+    /// loader V2 over Flash, taken as just reset when its handshake comes; its firmware version is
+    /// then the one in the image written), and a pressure module's loader (after the module's
+    /// power-on) through the forwarding modes: forward (request bytes in a write telegram, the
+    /// module's reply in reply telegrams of at most the trigger size) and transparent (raw bytes
+    /// both ways until the board is restarted), each at a baud rate the module must be set to.
     /// </summary>
     public abstract class ControlBoardStandIn
     {
@@ -21,11 +27,26 @@ namespace BoardStandIn
         const ushort WriteDeviceInfoCode = 5, ReadDeviceInfoCode = 6;
 
         protected static readonly byte[] Empty = new byte[0];
-        readonly ushort _ProxyCode;
-        readonly Dictionary<byte, byte[]> _FeRam = new Dictionary<byte, byte[]>();
+        const int BoardBaudRate = 115200, ModuleLoaderBaudRate = 9600, FlashSize = 0x40000, ModuleFlashSize = 0x10000;
 
-        protected ControlBoardStandIn(string category, string hardwareVersion, ushort proxyCode, PressureModel model)
+        readonly ushort _ProxyCode;
+        readonly ushort[] _ForwardingCodes;
+        readonly Dictionary<byte, byte[]> _FeRam = new Dictionary<byte, byte[]>();
+        LoaderStandIn _BootLoader;
+        readonly Dictionary<byte, byte[]> _ModuleFlash = new Dictionary<byte, byte[]>();
+        readonly Dictionary<byte, LoaderStandIn> _ModuleLoaders = new Dictionary<byte, LoaderStandIn>();
+        /// <summary>the module the board forwards to and at which baud rate; the reply telegrams' size trigger</summary>
+        byte _LinkedModule;
+        int _LinkBaudRate, _ForwardTriggerBytes;
+        bool _IsForwarding, _IsTransparent;
+        /// <summary>frames to send after the reply to the current request</summary>
+        readonly List<byte[]> _AfterReply = new List<byte[]>();
+
+        /// <summary>forwardingCodes: transparent, forward enter, forward exit, forward write, forwarded reply</summary>
+        protected ControlBoardStandIn(string category, string hardwareVersion, ushort proxyCode, ushort[] forwardingCodes, PressureModel model)
         {
+            _ForwardingCodes = forwardingCodes;
+            _BootLoader = new LoaderStandIn(Flash, BoardBaudRate);
             FirmwareVersion = $"{category} V1.0.0.0";
             HardwareVersion = $"{category} {hardwareVersion}";
             _ProxyCode = proxyCode;
@@ -36,10 +57,17 @@ namespace BoardStandIn
         public static ControlBoardStandIn Create(string kind)
             => kind == "liquid" ? new LiquidBoardStandIn() : (ControlBoardStandIn)new GasBoardStandIn();
 
-        public string FirmwareVersion { get; }
+        public string FirmwareVersion { get; private set; }
         public string HardwareVersion { get; }
         public string SerialNumber { get; private set; } = "BRD" + Environment.TickCount.ToString("X8");
         public PressureModel Model { get; }
+
+        /// <summary>the board's program memory, as its boot loader writes it</summary>
+        public byte[] Flash { get; } = Enumerable.Repeat((byte)0xFF, FlashSize).ToArray();
+
+        /// <summary>a module's program memory, as its boot loader writes it</summary>
+        public byte[] ModuleFlash(byte address)
+            => _ModuleFlash.TryGetValue(address, out var flash) ? flash : _ModuleFlash[address] = Enumerable.Repeat((byte)0xFF, ModuleFlashSize).ToArray();
 
         /// <summary>the modules on the module bus by proxy address, and those whose supply is switched off</summary>
         protected Dictionary<byte, ModuleStandIn> Modules { get; } = new Dictionary<byte, ModuleStandIn>();
@@ -70,7 +98,13 @@ namespace BoardStandIn
         protected void Power(bool on, params byte[] addresses)
         {
             foreach (var address in addresses)
-                if (on) UnpoweredModules.Remove(address); else UnpoweredModules.Add(address);
+            {
+                // a module powered on listens for its boot loader's handshake
+                if (on && UnpoweredModules.Remove(address) && Modules.ContainsKey(address))
+                    _ModuleLoaders[address] = new LoaderStandIn(ModuleFlash(address), ModuleLoaderBaudRate);
+                if (!on && UnpoweredModules.Add(address))
+                    _ModuleLoaders.Remove(address);
+            }
         }
 
         /// <summary>a present module's reading in the controlling type, its untrimmed reading (0 when absent)</summary>
@@ -140,12 +174,30 @@ namespace BoardStandIn
                         continue;
                     }
                     filled += client.Receive(buffer, filled, Math.Min(available, buffer.Length - filled));
+                    if (_IsTransparent)
+                    {
+                        client.Send(ModuleLoaderReceive(buffer.Take(filled)));
+                        filled = 0;
+                        continue;
+                    }
+                    var loaderReply = _BootLoader.Receive(buffer.Take(filled), BoardBaudRate);
+                    if (_BootLoader.IsConnected)
+                    {
+                        client.Send(loaderReply);
+                        filled = 0;
+                        if (_BootLoader.IsExited) StartFirmware();
+                        continue;
+                    }
                     var requests = iCppiTelegram.Parse(buffer, 0, filled, out int next);
                     filled -= next;
                     Array.Copy(buffer, next, buffer, 0, filled);
                     foreach (var request in requests)
                         if (request.Status == iCppiTelegram.STATUS_REQUEST && request.Address == Address)
+                        {
                             client.Send(Answer(request));
+                            foreach (var frame in _AfterReply) client.Send(frame);
+                            _AfterReply.Clear();
+                        }
                     if (filled == buffer.Length) filled = 0;
                 }
             }
@@ -172,7 +224,12 @@ namespace BoardStandIn
                     reply = Reply.Error;
                 }
             }
-            var frame = new iCppiTelegram(request.Address, request.Code, reply.Block).Telegram;
+            return Frame(request.Address, request.Code, reply);
+        }
+
+        static byte[] Frame(byte address, ushort code, Reply reply)
+        {
+            var frame = new iCppiTelegram(address, code, reply.Block).Telegram;
             frame[6] = reply.Status;
             frame[7] = (byte)(reply.ErrorCode >> 8);
             frame[8] = (byte)reply.ErrorCode;
@@ -215,7 +272,49 @@ namespace BoardStandIn
                 if (module == null) return null;
                 return Reply.Ok(Encoding.ASCII.GetBytes(module.Answer(Encoding.ASCII.GetString(block, 1, block.Length - 1))));
             }
+            int forwarding = Array.IndexOf(_ForwardingCodes, code);
+            switch (forwarding)
+            {
+                case 0:
+                case 1:
+                    // module address, baud rate u32, 8, 2, 0, 0, and to forward: trigger bytes, trigger ms
+                    if (Module(block[0]) == null || block.Length < (forwarding == 0 ? 9 : 11)) return null;
+                    _LinkedModule = block[0];
+                    _LinkBaudRate = XBitConverter.ToInt32(block, 1, false);
+                    _IsTransparent = forwarding == 0;
+                    _IsForwarding = forwarding == 1;
+                    _ForwardTriggerBytes = _IsForwarding ? Math.Max((int)block[9], 1) : 0;
+                    return Reply.Ok();
+                case 2:
+                    _IsForwarding = false;
+                    return Reply.Ok();
+                case 3:
+                    {
+                        if (!_IsForwarding) return null;
+                        var answer = ModuleLoaderReceive(block);
+                        for (int i = 0; i < answer.Length; i += _ForwardTriggerBytes)
+                            _AfterReply.Add(Frame(Address, _ForwardingCodes[4], Reply.Ok(answer.Skip(i).Take(_ForwardTriggerBytes).ToArray())));
+                        return Reply.Ok();
+                    }
+            }
             return null;
+        }
+
+        /// <summary>the linked module's loader's reply to bytes forwarded to it (none when it is not in its loader)</summary>
+        byte[] ModuleLoaderReceive(IEnumerable<byte> bytes)
+        {
+            if (Module(_LinkedModule) == null || !_ModuleLoaders.TryGetValue(_LinkedModule, out var loader)) return Empty;
+            var reply = loader.Receive(bytes, _LinkBaudRate);
+            if (loader.IsExited) _ModuleLoaders.Remove(_LinkedModule);
+            return reply;
+        }
+
+        /// <summary>after the boot loader: the board runs the image written, whose version text it reports</summary>
+        void StartFirmware()
+        {
+            var version = Regex.Match(Encoding.ASCII.GetString(Flash), @"IXVOTRA-\S+ V\d+(\.\d+){3}");
+            if (version.Success) FirmwareVersion = version.Value;
+            _BootLoader = new LoaderStandIn(Flash, BoardBaudRate);
         }
 
         /// <summary>FeRAM read: index u8, address u16, length u16</summary>

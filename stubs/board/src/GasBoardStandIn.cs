@@ -18,7 +18,7 @@ namespace BoardStandIn
         byte[] _ProductConfig;
 
         public GasBoardStandIn()
-            : base("IXVOTRA-HP", "V5_0_0_3", 0x64, new PressureModel(50, 101.325 + 2200, 6))
+            : base("IXVOTRA-HP", "V5_0_0_3", 0x64, new ushort[] { 0x69, 0x65, 0x66, 0x67, 0x68 }, new PressureModel(50, 101.325 + 2200, 6))
         {
             Func<double> volume = () => Model.Pressure_kPa_Abs, atmosphere = () => Model.Atmosphere_kPa_Abs;
             Modules[0x81] = new ModuleStandIn(0x81, "TPM", "G81" + SerialNumber, false, volume, atmosphere, Range(-100, 2000, 3));

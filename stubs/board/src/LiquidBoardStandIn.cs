@@ -22,7 +22,7 @@ namespace BoardStandIn
         byte _AtmReference, _ProcessTestItem;
 
         public LiquidBoardStandIn()
-            : base("IXVOTRA-HPL", "V3_0_0_1", 0x15, new PressureModel(5000, 101.325 + 100000, 101.325))
+            : base("IXVOTRA-HPL", "V3_0_0_1", 0x15, new ushort[] { 0x22A, 0x22B, 0x22C, 0x22D, 0x4B3 }, new PressureModel(5000, 101.325 + 100000, 101.325))
         {
             Func<double> volume = () => Model.Pressure_kPa_Abs, atmosphere = () => Model.Atmosphere_kPa_Abs;
             Modules[0x81] = new ModuleStandIn(0x81, "TPM", "L81" + SerialNumber, false, volume, atmosphere, GasBoardStandIn.Range(0, 70000, 1));

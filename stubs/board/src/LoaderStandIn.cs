@@ -1,4 +1,4 @@
-// Stand-in for a device's boot loader (CST loader V2): the control board's own and a pressure module's.
+// Stand-in for a device's boot loader (CST loader V2): the control board's own, a pressure module's and the electrical module's.
 using Obdalio.Check.CRC;
 using Obdalio.DotNetEx;
 using Obdalio.Protocols.CSTLoaderV2;
@@ -29,6 +29,9 @@ namespace BoardStandIn
 
         public int BaudRate { get; private set; }
 
+        /// <summary>set by the handshake; before it (the window after a reset) other commands go unanswered</summary>
+        public bool IsConnected { get; private set; }
+
         /// <summary>set once the host has told the loader to start the firmware</summary>
         public bool IsExited { get; private set; }
 
@@ -39,7 +42,10 @@ namespace BoardStandIn
             if (lineBaudRate != BaudRate || IsExited) return reply.ToArray();
             _Received.AddRange(bytes);
             while (TakeFrame(out byte master, out byte slave, out byte code, out byte[] data))
-                reply.AddRange(new CSTLoaderV2Command(master, slave, code, Answer(code, data)).Telegram);
+            {
+                IsConnected |= code == (byte)CSTLoaderV2CommandType.HandShake;
+                if (IsConnected) reply.AddRange(new CSTLoaderV2Command(master, slave, code, Answer(code, data)).Telegram);
+            }
             return reply.ToArray();
         }
 
@@ -85,7 +91,7 @@ namespace BoardStandIn
                 case CSTLoaderV2CommandType.GetDownloadParams:
                     if (data.Length < 1 || data[0] != 0) break;
                     foreach (var value in new[] { PackageLength, PackageResponseTime, EraseTime }) reply.AddRange(XBitConverter.GetBytes(value));
-                    foreach (var value in new[] { 0, VectorTableLength, 0, VectorTableLength, (uint)_Flash.Length - VectorTableLength, VectorTableLength })
+                    foreach (var value in new uint[] { 0, VectorTableLength, 0, VectorTableLength, (uint)_Flash.Length - VectorTableLength, VectorTableLength })
                         reply.AddRange(XBitConverter.GetBytes(value));
                     return reply.ToArray();
                 case CSTLoaderV2CommandType.GetFirmwareCheckSum:

@@ -1,5 +1,6 @@
 // Stand-in for the electrical measurement module: answers CppiV3 on its serial line from its own model of the signal at its terminals.
 using System.Text;
+using BoardStandIn;
 using Obdalio.Comm.Client;
 using Obdalio.DotNetEx;
 using Obdalio.Protocols.CppiV3;
@@ -13,7 +14,9 @@ namespace ElectricalStandIn
     /// the voltage terminals), less the offset taken at zeroing, and keeps the calibration tables
     /// written to it (an item and type with none reads as type 'O' with no points). Live data:
     /// item, value (f64), AD = the reading before the zero offset (f64), config, little-endian.
-    /// A reply's first data byte is 0 on success, 1 on a refused request.
+    /// A reply's first data byte is 0 on success, 1 on a refused request. Reset (0x0101) starts its
+    /// boot loader (CST loader V2 over Flash, at 115200), which takes the line once handshaken
+    /// until it is told to exit.
     /// </summary>
     public class ElectricalModule
     {
@@ -26,6 +29,7 @@ namespace ElectricalStandIn
         readonly Dictionary<ushort, byte[]> _CalibrationTables = new Dictionary<ushort, byte[]>();
         byte _Item = ItemVoltage, _Config;
         double _ZeroOffset;
+        LoaderStandIn _Loader;
 
         public string SerialNumber { get; set; } = "EM-STANDIN-0001";
         public string FirmwareVersion { get; set; } = "V1.0.0";
@@ -33,6 +37,9 @@ namespace ElectricalStandIn
         public string BootLoaderVersion { get; set; } = "V1.0";
         public double InputVolts { get; set; }
         public double InputAmperes { get; set; }
+
+        /// <summary>the module's program memory, as its boot loader writes it</summary>
+        public byte[] Flash { get; } = Enumerable.Repeat((byte)0xFF, 0x20000).ToArray();
 
         public ElectricalModule(ICommClient line)
         {
@@ -53,6 +60,17 @@ namespace ElectricalStandIn
                 }
                 int count = _Line.Receive(chunk, 0, Math.Min(chunk.Length, _Line.Available));
                 received.AddRange(chunk.Take(count));
+                if (_Loader != null)
+                {
+                    var reply = _Loader.Receive(chunk.Take(count), 115200);
+                    if (_Loader.IsConnected)
+                    {
+                        _Line.Send(reply);
+                        received.Clear();
+                        if (_Loader.IsExited) _Loader = null;
+                        continue;
+                    }
+                }
                 while (TakeTelegram(received) is CppiV3Telegram request)
                     Answer(request);
             }
@@ -101,6 +119,9 @@ namespace ElectricalStandIn
         {
             switch (functionCode)
             {
+                case 0x0101:
+                    _Loader = new LoaderStandIn(Flash, 115200);
+                    return Empty;
                 case 0x0104: return Encoding.ASCII.GetBytes(SerialNumber);
                 case 0x0106: return Encoding.ASCII.GetBytes(FirmwareVersion);
                 case 0x0108: return Encoding.ASCII.GetBytes(HardwareVersion);

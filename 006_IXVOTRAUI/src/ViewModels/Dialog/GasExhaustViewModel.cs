@@ -49,7 +49,7 @@ namespace IXVOTRA.UI.ViewModels.Dialog
         /// <summary>
         /// 接收底层上送的实时数据
         /// </summary>
-        private void ControllerAPI_LiveDataReceived(LiveData liveData)
+        private void ControllerAPI_LiveDataReceived(IXVOTRA.NngClient.Model.LiveData liveData)
         {
             // Confirm only sets the token; the dialog actually closes on the next live data frame,
             // so nothing happens while no data arrives.

@@ -31,7 +31,7 @@ namespace IXVOTRA.UI.ViewModels.Dialog
         /// 接收底层推送的实时数据，处理复位状态
         /// </summary>
         /// <param name="liveData">实时数据模型</param>
-        private void ReceiveLiveData(LiveData liveData)
+        private void ReceiveLiveData(IXVOTRA.NngClient.Model.LiveData liveData)
         {
             // 初始化复位流程启动状态
             if (!startVirtualProcessTest && (int)liveData.ControlStatus == (int)ControllerRunningStatus.ExecutingLoadVolumeExpanderReset)

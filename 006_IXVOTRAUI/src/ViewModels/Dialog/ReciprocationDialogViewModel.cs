@@ -142,7 +142,7 @@ namespace IXVOTRA.UI.ViewModels.Dialog
         /// <summary>
         /// 接收底层上送的实时数据
         /// </summary>
-        private void ControllerAPI_LiveDataReceived(LiveData liveData)
+        private void ControllerAPI_LiveDataReceived(IXVOTRA.NngClient.Model.LiveData liveData)
         {
             // 仅处理往返运动阶段的数据
             if (liveData?.LoadVolumeExpanderInfo?.ExecuteStage == ReciprocationExecuteStage.Reciprocating)

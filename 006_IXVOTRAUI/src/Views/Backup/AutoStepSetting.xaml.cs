@@ -2,7 +2,7 @@
 
 using System.Windows.Input;
 using Framework;
-using IXVOTRA.UI.ViewModels.Backup;
+using IXVOTRA.UI.ViewModels;
 
 #nullable enable
 namespace IXVOTRA.UI.Views.Backup;

@@ -1,7 +1,7 @@
 #pragma warning disable
 
 using Framework;
-using IXVOTRA.UI.ViewModels.Backup;
+using IXVOTRA.UI.ViewModels;
 
 #nullable enable
 namespace IXVOTRA.UI.Views.Backup;
