@@ -16,7 +16,15 @@ namespace IXVOTRA.Tests.Cloud
         public CloudFixture()
         {
             Session = (CloudSession)_Domain.CreateInstanceAndUnwrap(typeof(CloudSession).Assembly.FullName, typeof(CloudSession).FullName);
-            Session.GoOnline(_Broker.Port);
+            try
+            {
+                Session.GoOnline(_Broker.Port);
+            }
+            catch
+            {
+                _Broker.Dispose();
+                throw;
+            }
         }
 
         public void Dispose()

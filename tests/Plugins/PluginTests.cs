@@ -25,8 +25,8 @@ namespace IXVOTRA.Tests.Plugins
         [Fact]
         public void DpiAnswersAnEmptyLineWithItsStatusEndedByCrLf()
         {
-            // N0: pressure, local, R0, scale 0, data select 0, then terminator E0 (CR LF) and the line's own LF.
-            Assert.Equal("  12.345LOCR0S0D0\r\n\n", _Session.Ask("DPI520", "IXVOTRA.Remote.Instruction.dll", "\n"));
+            // N0: pressure, local, R0, scale 0, data select 0, status @05, then terminator E0 (CR LF) and the line's own LF.
+            Assert.Equal("  12.345LOCR0S0D0@05\r\n\n", _Session.Ask("DPI520", "IXVOTRA.Remote.Instruction.dll", "\n"));
         }
 
         [Fact]
@@ -38,7 +38,7 @@ namespace IXVOTRA.Tests.Plugins
         [Fact]
         public void TelroRelAnswersTheUnitQueryWithItsHeaderAndUnitName()
         {
-            Assert.Equal(":UNIT kPa\r\n", _Session.Ask("Telveria780", "IXVOTRA.Remote.Instruction.TelroRel.dll", "UNIT?\r\n"));
+            Assert.Equal(":UNIT:PRES kPa\r\n", _Session.Ask("Telveria780", "IXVOTRA.Remote.Instruction.TelroRel.dll", "UNIT?\r\n"));
         }
 
         [Fact]

@@ -5,6 +5,7 @@ using Obdalio.Check.CRC;
 using Obdalio.Comm.Client;
 using Obdalio.DotNetEx;
 using Obdalio.Protocols.Cppi;
+using Obdalio.Protocols.CSTLoaderV2;
 
 namespace BoardStandIn
 {
@@ -180,13 +181,17 @@ namespace BoardStandIn
                         filled = 0;
                         continue;
                     }
-                    var loaderReply = _BootLoader.Receive(buffer.Take(filled), BoardBaudRate);
-                    if (_BootLoader.IsConnected)
+                    // the boot loader: its handshake (a frame of its own, not in a telegram) after a reset, then all until it exits
+                    if (_BootLoader.IsConnected || filled >= 2 && buffer[0] == CSTLoaderV2Command.Header1 && buffer[1] == CSTLoaderV2Command.Header2)
                     {
-                        client.Send(loaderReply);
-                        filled = 0;
-                        if (_BootLoader.IsExited) StartFirmware();
-                        continue;
+                        var loaderReply = _BootLoader.Receive(buffer.Take(filled), BoardBaudRate);
+                        if (_BootLoader.IsConnected)
+                        {
+                            filled = 0;
+                            if (_BootLoader.IsExited) StartFirmware();
+                            client.Send(loaderReply);
+                            continue;
+                        }
                     }
                     var requests = iCppiTelegram.Parse(buffer, 0, filled, out int next);
                     filled -= next;
