@@ -91,6 +91,12 @@ namespace IXVOTRA.Remote.Commands
                         ModuleVersion = "ModuleVersion=" + ModuleVersion + ";";
                         ModuleType = "ModuleType=" + ModuleType + ";";
                         ModuleSN = "ModuleSN=" + ModuleSN + ";";
+                        // The electrical modules go as the four EM_ keys the updater reads, comma-joined like the modules.
+                        var electricals = productInfo.Electricals ?? new List<IXVOTRA.NngComm.BusinessModel.SysData.NngProductElectrical>();
+                        var emFirmwareVersion = "EM_FirmwareVersion=" + string.Join(",", electricals.Select(e => e.FirmwareVersion)) + ";";
+                        var emHardwareVersion = "EM_HardwareVersion=" + string.Join(",", electricals.Select(e => e.HardWareVersion)) + ";";
+                        var emSN = "EM_SN=" + string.Join(",", electricals.Select(e => e.SN)) + ";";
+                        var emPortName = "EM_PortName=" + string.Join(",", electricals.Select(e => e.PortName)) + ";";
 
                         var Theme = "Theme=" + NngClient.API.PersonalizationAPI.GetTheme().ToString() + ";";
                         var Language = "Language=" + NngClient.API.SystemAPI.GetCurrentLanguage() + ";";
@@ -109,6 +115,10 @@ namespace IXVOTRA.Remote.Commands
                             .Append(ModuleVersion)
                             .Append(ModuleType)
                             .Append(ModuleSN)
+                            .Append(emFirmwareVersion)
+                            .Append(emHardwareVersion)
+                            .Append(emSN)
+                            .Append(emPortName)
                             .ToString();
 
                         // The user upgrade package folder is used as the updater's base directory,
