@@ -191,7 +191,7 @@ namespace IXVOTRA.Remote.Instruction.PPC
         {
             bool bIsOK = false;
             byte index = Convert.ToByte( request.HeaderInfo.NumericSuffix );
-            ExtendInterfaceType type = ( index == 1 ) ? ExtendInterfaceType.First : ExtendInterfaceType.Second;
+            ExtendInterfaceType type = ( index == 1 ) ? ExtendInterfaceType.DRV1 : ExtendInterfaceType.DRV2;
             int bIsOn;
             // Only 0 or 1 is accepted. Any suffix other than 1 is treated as the second port.
             if ( request.ParameterInfo.Params.Length != 0 &&  int.TryParse( request.ParameterInfo.Params[0], out bIsOn ) &&
@@ -413,7 +413,7 @@ namespace IXVOTRA.Remote.Instruction.PPC
 
                 if ( sParams[ 0 ].Equals( "1" ) )
                 {
-                    cps.OutputMode = ExtendInterfaceOutputMode.Cps;
+                    cps.OutputMode = ExtendInterfaceOutputMode.CPSOutput;
                 }
                 else if ( sParams[ 0 ].Equals( "0" ) )
                 {
@@ -431,7 +431,7 @@ namespace IXVOTRA.Remote.Instruction.PPC
             if ( cps != null )
             {
                 // 1 means the output is in purge mode, and any other output mode reads as 0.
-                return cps.OutputMode == ExtendInterfaceOutputMode.Cps ? new CommandResponse( "1" ) : new CommandResponse( "0" );
+                return cps.OutputMode == ExtendInterfaceOutputMode.CPSOutput ? new CommandResponse( "1" ) : new CommandResponse( "0" );
             }
             else
                 return new CommandResponse( ExecutionError.Execution_error );
@@ -511,7 +511,7 @@ namespace IXVOTRA.Remote.Instruction.PPC
                         {
                             if ( range.URV == dValue )
                             {
-                                ControllerAPI.SetRangeSelectionMode( RangeSelectionMode.OneLevel );
+                                ControllerAPI.SetRangeSelectionMode( RangeSelectionMode.Manual );
                                 ControllerAPI.SetRangeSelectedIndex( range.RangeIndex );
                                 break;
                             }

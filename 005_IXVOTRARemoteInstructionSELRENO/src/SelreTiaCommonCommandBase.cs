@@ -154,7 +154,7 @@ namespace IXVOTRA.Remote.Instruction.SELRENO
 
             // The rate is the text of the ZD_RATE statistics entry.
             var data = ControllerAPI.GetLiveData();
-            var statisticsInfo = data.StatisticsInfo.FirstOrDefault(o => o.Type == IXVOTRA.Common.Enum.ExtendInfoType.ZD_RATE);
+            var statisticsInfo = data.StatisticsInfo.FirstOrDefault(o => o.Type == IXVOTRA.Common.Enum.ExtendInfoType.ChangeRate);
 
             return new CommandResponse(statisticsInfo.ValueText);
         }
@@ -331,7 +331,7 @@ namespace IXVOTRA.Remote.Instruction.SELRENO
                     if (module != null && module.IsOnline)
                     {
                         // Range selection is forced to manual before a range index is chosen.
-                        ControllerAPI.SetRangeSelectionMode(RangeSelectionMode.MS_Manual);
+                        ControllerAPI.SetRangeSelectionMode(RangeSelectionMode.Manual);
                         isSuces= ControllerAPI.SetRangeSelectedIndex(21);
                     }
                 }
@@ -341,7 +341,7 @@ namespace IXVOTRA.Remote.Instruction.SELRENO
                     var module = IXVOTRA.NngClient.API.Module.ModuleAPI.GetModuleInfoByIndex(3);
                     if (module != null && module.IsOnline)
                     {
-                        ControllerAPI.SetRangeSelectionMode(RangeSelectionMode.MS_Manual);
+                        ControllerAPI.SetRangeSelectionMode(RangeSelectionMode.Manual);
                         isSuces=ControllerAPI.SetRangeSelectedIndex(31);
                     }
                 }
@@ -558,9 +558,9 @@ namespace IXVOTRA.Remote.Instruction.SELRENO
                 // ON or 1 selects automatic range selection and OFF or 0 selects manual. Other
                 // text returns E101, and no parameter at all returns E200.
                 if (param[0].Equals(ON, StringComparison.CurrentCultureIgnoreCase) || param[0].Equals("1"))
-                    value = RangeSelectionMode.MS_Auto;
+                    value = RangeSelectionMode.Auto;
                 else if (param[0].Equals(OFF, StringComparison.CurrentCultureIgnoreCase) || param[0].Equals("0"))
-                    value = RangeSelectionMode.MS_Manual;
+                    value = RangeSelectionMode.Manual;
                 else
                     return new CommandResponse(CommandError.E101);
 
@@ -573,7 +573,7 @@ namespace IXVOTRA.Remote.Instruction.SELRENO
         private CommandResponse QueryAutoRange(CommandRequest request)
         {
             // The reply is 1 only for automatic range selection; every other mode reports 0.
-            if (ControllerAPI.GetLiveData().RangeSelectionMode == RangeSelectionMode.MS_Auto)
+            if (ControllerAPI.GetLiveData().RangeSelectionMode == RangeSelectionMode.Auto)
                 return new CommandResponse("1");
             return new CommandResponse("0");
         }
@@ -766,13 +766,13 @@ namespace IXVOTRA.Remote.Instruction.SELRENO
                 (request.ParameterInfo.Params[0].Equals(ON, StringComparison.CurrentCultureIgnoreCase) || request.ParameterInfo.Params[0].Equals(OFF, StringComparison.CurrentCultureIgnoreCase)))
             {
                 bool isOn = (request.ParameterInfo.Params[0].Equals(ON, StringComparison.CurrentCultureIgnoreCase) ? true : false);
-                ExtendInterfaceType eit = IXVOTRA.Common.Enum.ExtendInterfaceType.DOC1;
+                ExtendInterfaceType eit = IXVOTRA.Common.Enum.ExtendInterfaceType.DO1;
                 if (relayCh == 1)
-                    eit = IXVOTRA.Common.Enum.ExtendInterfaceType.DOC1;
+                    eit = IXVOTRA.Common.Enum.ExtendInterfaceType.DO1;
                 else if (relayCh == 2)
-                    eit = IXVOTRA.Common.Enum.ExtendInterfaceType.DOC2;
+                    eit = IXVOTRA.Common.Enum.ExtendInterfaceType.DO2;
                 else if (relayCh == 3)
-                    eit = IXVOTRA.Common.Enum.ExtendInterfaceType.DOC3;
+                    eit = IXVOTRA.Common.Enum.ExtendInterfaceType.DO3;
                 ret = SystemAPI.SetExtendInterfaceDOIsOn(eit, isOn);
             }
 

@@ -57,7 +57,7 @@ namespace IXVOTRA.UI
         /// The two entries carry the RemindType passed to ComboxItemMouseUpCommand, so the list
         /// order only affects display.
         /// </summary>
-        public ObservableCollection<ComboItem> comboItems { get; set; } = new ObservableCollection<ComboItem>() { new ComboItem() { Display = LanguageHelper.LanguageResource["LAN_DateTimeRemid"], RemindType = RemindType.DateTime },
+        public ObservableCollection<ComboItem> comboItems { get; set; } = new ObservableCollection<ComboItem>() { new ComboItem() { Display = LanguageHelper.LanguageResource["LAN_DateTimeRemid"], RemindType = RemindType.FixedDateTime },
                                                                                                                   new ComboItem() { Display = LanguageHelper.LanguageResource["LAN_PeriodRemid"], RemindType = RemindType.Period }};
 
         public CalibrationRemindConfigModel(NngRemindTime remindTimeConfig, string title)
@@ -108,7 +108,7 @@ namespace IXVOTRA.UI
                 if (ushort.TryParse(reValue, out ushort days))
                     RemindDays = days;
             }
-            else if (Type == RemindType.DateTime)
+            else if (Type == RemindType.FixedDateTime)
             {
                 opendSettingWindow = OpenDateTimeDialog();
             }
@@ -143,7 +143,7 @@ namespace IXVOTRA.UI
                                                         0,
                                                         false,
                                                         false,
-                                                        AltitudeTipInfoType.Default);
+                                                        AltitudeTipInfoType.Unknow);
             // The cast throws if ShowDialog returns null.
             bool result = (bool)kType.ShowDialog();
             strReturnValue = kType.ReturnValue;

@@ -214,9 +214,9 @@ namespace IXVOTRA.UI
             set { SetProperty(ref _IsEnable, value); }
         }
         /// <summary>
-        /// Starts at PressureSourceState.Normal and changes only when assigned.
+        /// Starts at PressureSourceState.Enough and changes only when assigned.
         /// </summary>
-        private IXVOTRA.Common.Enum.PressureSourceState _SourceState = IXVOTRA.Common.Enum.PressureSourceState.Normal;
+        private IXVOTRA.Common.Enum.PressureSourceState _SourceState = IXVOTRA.Common.Enum.PressureSourceState.Enough;
         /// <summary>
         /// 压力源转换状态
         /// </summary>
@@ -253,9 +253,9 @@ namespace IXVOTRA.UI
         }
 
         /// <summary>
-        /// Starts at ElectricalCategory.Nonel, the same default that ElectricalItem.Category uses.
+        /// Starts at ElectricalCategory.Unknown, the same default that ElectricalItem.Category uses.
         /// </summary>
-        private IXVOTRA.Common.Enum.ElectricalCategory _CurrentCategory = IXVOTRA.Common.Enum.ElectricalCategory.Nonel;
+        private IXVOTRA.Common.Enum.ElectricalCategory _CurrentCategory = IXVOTRA.Common.Enum.ElectricalCategory.Unknown;
         /// <summary>
         /// 当前正在查看单项详情
         /// </summary>
@@ -269,7 +269,7 @@ namespace IXVOTRA.UI
 
     public partial class ElectricalItem : ObservableObject
     {
-        private IXVOTRA.Common.Enum.ElectricalCategory _Category = IXVOTRA.Common.Enum.ElectricalCategory.Nonel;
+        private IXVOTRA.Common.Enum.ElectricalCategory _Category = IXVOTRA.Common.Enum.ElectricalCategory.Unknown;
         /// <summary>
         /// 电学项类型
         /// </summary>

@@ -104,7 +104,7 @@ namespace IXVOTRA.UI
         private IXVOTRA.UI.Views.Diglog.CloudServiceVerifyWindow CloudServiceVirifyWindow;
 
         private bool _IsEnterReciprocation = false;
-        ControllerRunningStatus LoadVolumeExpanderErrorControlStatus = ControllerRunningStatus.UnKnow;
+        ControllerRunningStatus LoadVolumeExpanderErrorControlStatus = ControllerRunningStatus.Unkown;
 
         private IXVOTRA.UI.Views.MaintenancePressureReliefRemoteWindow maintenancePressureReliefRemoteWindow;
         private bool _IsPressureReliefOpened = false;
@@ -244,10 +244,10 @@ namespace IXVOTRA.UI
                         var title = string.Empty;
                         switch (arg1)
                         {
-                            case ProcessItem.Calibration:
+                            case ProcessItem.CalibrationAuto:
                                 title = LangRes["LAN_ValvesSelfCalibration"];
                                 break;
-                            case ProcessItem.LiquidSourceModuleCalibration:
+                            case ProcessItem.CalibrationSourceModule:
                                 title = LangRes["LAN_LiquidSourceModuleCalibration"];
                                 break;
                             case ProcessItem.SystemPressureRelief:
@@ -327,16 +327,16 @@ namespace IXVOTRA.UI
                         break;
                     case ControllerProcessTestType.ManualValveLeakTest:
                         break;
-                    case ControllerProcessTestType.BoosterCylinderPistonRunningIn:
+                    case ControllerProcessTestType.BoosterCylinderPistonRunningIn_114:
                         strDiagnoseType = "RunningInOfBoosterCylinderPiston";
                         break;
-                    case ControllerProcessTestType.BoosterCylinderMotorSpeedTest:
+                    case ControllerProcessTestType.BoosterCylinderMotorSpeed_115:
                         strDiagnoseType = "BoosterCylinderMotorSpeedTest";
                         break;
-                    case ControllerProcessTestType.PressureControlTest:
+                    case ControllerProcessTestType.PressureControl_130:
                         strDiagnoseType = "PressureControl";
                         break;
-                    case ControllerProcessTestType.SensorZeroTest:
+                    case ControllerProcessTestType.SensorZeroPointDetection_150:
                         strDiagnoseType = "SensorZeroDetection";
                         break;
                     case ControllerProcessTestType.ComponentInspectionTest:
@@ -403,9 +403,9 @@ namespace IXVOTRA.UI
             this.LiveData.ControlStatus = liveData.ControlStatus;
             this.LiveData.ManualStepMode = liveData.ManualStepInfo.ManualStepMode;
             this.LiveData.ManualStepValueText = liveData.ManualStepInfo.ValueStep.ValueStepText;
-            // Step2 means value-step mode. Any other manual step mode is treated as custom step
+            // Value means value-step mode. Any other manual step mode is treated as custom step
             // points in SetStepValue.
-            IsStepMode = this.LiveData.ManualStepMode == StepMode.Step2;
+            IsStepMode = this.LiveData.ManualStepMode == Common.Enum.StepMode.Value;
 
             this.ManualCustomStep.NextPointText = liveData.ManualStepInfo.CustomStep.NextPointText;
             this.ManualCustomStep.PreviousPointText = liveData.ManualStepInfo.CustomStep.PreviousPointText;
@@ -481,7 +481,7 @@ namespace IXVOTRA.UI
             this.LiveData.ControllerMode = liveData.ControllerMode;
             switch (this.LiveData.ControllerMode)
             {
-                case ControlWorkingPattern.HighSpeed:
+                case ControlWorkingPattern.Fast:
                     this.LiveData.ControlModeIconSource = "highSpeedControlMode_ControlSetting_DrawingImage";
                     break;
                 case ControlWorkingPattern.Standard:
@@ -527,7 +527,7 @@ namespace IXVOTRA.UI
             {
                 this.LiveData.RangeModeIconSource = "manualRange_AutoStep_DrawingImage";
             }
-            else if (liveData.RangeSelectionMode == RangeSelectionMode.Automatic)
+            else if (liveData.RangeSelectionMode == RangeSelectionMode.Auto)
             {
                 this.LiveData.RangeModeIconSource = "autoRange_AutoStep_DrawingImage";
             }
@@ -689,7 +689,7 @@ namespace IXVOTRA.UI
                     // Only GotoTarget or Vent is remembered as the state to resume. Any other
                     // status leaves the previously stored value unchanged, so a stale GotoTarget
                     // or Vent from an earlier fault can still be resumed.
-                    if(liveData.ControlStatus == ControllerRunningStatus.GotoTarget || liveData.ControlStatus == ControllerRunningStatus.Vent)
+                    if(liveData.ControlStatus == ControllerRunningStatus.Control || liveData.ControlStatus == ControllerRunningStatus.Vent)
                     {
                         this.LoadVolumeExpanderErrorControlStatus = liveData.ControlStatus;
                     }
@@ -730,7 +730,7 @@ namespace IXVOTRA.UI
                                             // mode it was in when the fault appeared: GotoTarget
                                             // becomes Control, and Vent becomes Vent. Anything
                                             // else falls back to Measure.
-                                            if (this.LoadVolumeExpanderErrorControlStatus == ControllerRunningStatus.GotoTarget)
+                                            if (this.LoadVolumeExpanderErrorControlStatus == ControllerRunningStatus.Control)
                                             {
                                                 ControllerAPI.SetControl();
                                             }
@@ -792,7 +792,7 @@ namespace IXVOTRA.UI
                                                 }
                                                 else
                                                 {
-                                                    if (this.LoadVolumeExpanderErrorControlStatus == ControllerRunningStatus.GotoTarget)
+                                                    if (this.LoadVolumeExpanderErrorControlStatus == ControllerRunningStatus.Control)
                                                     {
                                                         ControllerAPI.SetControl();
                                                     }

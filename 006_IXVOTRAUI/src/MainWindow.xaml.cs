@@ -235,7 +235,7 @@ namespace IXVOTRA.UI
             {
                 if (!config.Enable)
                     return false;
-                if (config.Type == RemindType.ByDate)
+                if (config.Type == RemindType.FixedDateTime)
                 {
                     return DateTime.Now >= config.RemindDate;
                 }
@@ -244,7 +244,7 @@ namespace IXVOTRA.UI
                     if (!DateTime.TryParse(dateStr, out var caliDateTime))
                         return false;
 
-                    if (config.Type == RemindType.ByDay)
+                    if (config.Type == RemindType.Period)
                     {
                         return (DateTime.Now - caliDateTime).Days >= config.RemindDays;
                     }

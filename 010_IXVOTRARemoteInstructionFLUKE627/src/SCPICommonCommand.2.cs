@@ -259,7 +259,7 @@ namespace IXVOTRA.Remote.Instruction.FLUKE6270
         static CommandResponse QueryControllerIsControl(CommandRequest request)
         {
             var info = IXVOTRA.NngClient.API.ControllerAPI.GetLiveData();
-            if(info.ControlStatus == ControllerRunningStatus.Controlling)
+            if(info.ControlStatus == ControllerRunningStatus.Control)
             {
                 return new CommandResponse("1");
             }
@@ -348,7 +348,7 @@ namespace IXVOTRA.Remote.Instruction.FLUKE6270
             if (info != null)
             {
                 // If no SlewRate statistic exists, slew is null and the reply is an empty string.
-                var slew = info.StatisticsInfo.FirstOrDefault(o => o.Type == IXVOTRA.Common.Enum.ExtendInfoType.SlewRate)?.Value * 60;
+                var slew = info.StatisticsInfo.FirstOrDefault(o => o.Type == IXVOTRA.Common.Enum.ExtendInfoType.ChangeRate)?.Value * 60;
                 return new CommandResponse(slew.ToString());
             }
             return new CommandResponse(ExecutionError.SettingsConflict);

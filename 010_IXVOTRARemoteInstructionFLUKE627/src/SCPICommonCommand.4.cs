@@ -88,7 +88,7 @@ namespace IXVOTRA.Remote.Instruction.FLUKE6270
             var result = IXVOTRA.NngClient.API.ControllerAPI.GetLiveData();
             UInt64 status = 0x0u;
             status = result.IsStabled ? status & ~2u : status | 2u;
-            status = result.ControlStatus == ControllerRunningStatus.Measuring ? status | 0x10u : status & ~0x10u;
+            status = result.ControlStatus == ControllerRunningStatus.Measure ? status | 0x10u : status & ~0x10u;
             return new CommandResponse(status.ToString());
         }
 
@@ -226,7 +226,7 @@ namespace IXVOTRA.Remote.Instruction.FLUKE6270
         static CommandResponse SetNormalMode(CommandRequest request)
         {
             var info = IXVOTRA.NngClient.API.ControllerAPI.GetLiveData();
-            if (info.ControlStatus != ControllerRunningStatus.Measuring)
+            if (info.ControlStatus != ControllerRunningStatus.Measure)
                 IXVOTRA.NngClient.API.ControllerAPI.SetMeasure();
             return CommandResponse.Success;
         }

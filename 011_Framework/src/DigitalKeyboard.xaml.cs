@@ -319,7 +319,7 @@ namespace Framework
         /// <param name="isEnableExp"></param>
         /// <param name="isCanEmpty"></param>
         /// <param name="hintType"></param>
-        public DigitalKeyboard(object title, ValueRangeType keyboardValueRange, string currentValue = "", int accuracy = -1, bool isEnableExp = false, bool isCanEmpty = false, AltitudeTipInfoType hintType = AltitudeTipInfoType.Null) : this()
+        public DigitalKeyboard(object title, ValueRangeType keyboardValueRange, string currentValue = "", int accuracy = -1, bool isEnableExp = false, bool isCanEmpty = false, AltitudeTipInfoType hintType = AltitudeTipInfoType.Unknow) : this()
         {
             this.CurrentValue = currentValue;
             this.KeyboardValueRange = keyboardValueRange;
@@ -330,7 +330,7 @@ namespace Framework
             this.IsCanEmpty = isCanEmpty;
             FormatCurrentValue();
             CurrentPattern = KeyboardPattern.Range;
-            if (hintType != AltitudeTipInfoType.Null)
+            if (hintType != AltitudeTipInfoType.Unknow)
             {
                 this.IsShowHint = true;
                 this.HintType = hintType;

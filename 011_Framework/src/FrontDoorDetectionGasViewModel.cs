@@ -131,7 +131,7 @@ namespace Framework
 
             // If no accumulator entry is present, the last shown value, unit and colour stay on
             // screen unchanged.
-            var infoZC = liveData.RealTimeInfo.FirstOrDefault(o => o.Type == ExtendInfoType.AccumulatorInflationPressure);
+            var infoZC = liveData.RealTimeInfo.FirstOrDefault(o => o.Type == ExtendInfoType.Accumulator);
             if (infoZC != null)
             {
                 AccumulatorPressure = infoZC.ValueText;
@@ -149,7 +149,7 @@ namespace Framework
             }
 
             //模块信息
-            var infoH = ModuleInfoList.FirstOrDefault(o => o.ModuleType == BoardPMType.IPMH);
+            var infoH = ModuleInfoList.FirstOrDefault(o => o.ModuleType == BoardPMType.PMH);
             // A change in IPMH online state rebuilds the whole list from the cabin info rather
             // than patching one entry. Rebuilding also refreshes the range rows and the IsOnline
             // flags.
@@ -167,7 +167,7 @@ namespace Framework
                 infoH.PressureUnit = liveData.IPMH_UnitText;
             }
 
-            var infoL = ModuleInfoList.FirstOrDefault(o => o.ModuleType == BoardPMType.IPML);
+            var infoL = ModuleInfoList.FirstOrDefault(o => o.ModuleType == BoardPMType.PML);
             if(infoL != null && infoL.IsOnline != liveData.IPMLIsOnline)
             {
                 //重新建立模块信息

@@ -141,7 +141,7 @@ namespace Framework
             RealTimePressure = liveData.ValueText + " " + liveData.UnitText;
 
             // If no accumulator entry is present, the last shown value, unit and colour are kept.
-            var infoZC = liveData.RealTimeInfo.FirstOrDefault(o => o.Type == ExtendInfoType.AccumulatorInflationPressure);
+            var infoZC = liveData.RealTimeInfo.FirstOrDefault(o => o.Type == ExtendInfoType.Accumulator);
             if (infoZC != null)
             {
                 AccumulatorPressure = infoZC.ValueText;
@@ -159,7 +159,7 @@ namespace Framework
             }
 
             //模块信息
-            var infoH = ModuleInfoList.FirstOrDefault(o => o.ModuleType == BoardPMType.IPMH);
+            var infoH = ModuleInfoList.FirstOrDefault(o => o.ModuleType == BoardPMType.PMH);
             // A change in online state rebuilds the whole list instead of updating just this
             // entry.
             if (infoH != null && infoH.IsOnline != liveData.IPMHIsOnline)

@@ -38,7 +38,7 @@ namespace Framework
         /// </summary>
         private AltitudeTipInfoType _TipInfoType;
 
-        public HeadHeightHintWindow(AltitudeTipInfoType infoType = AltitudeTipInfoType.CurrentAltitudeHint) : base(false)
+        public HeadHeightHintWindow(AltitudeTipInfoType infoType = AltitudeTipInfoType.AltitudeDiff) : base(false)
         {
             _TipInfoType = infoType;
             // Runs before InitializeComponent so the dependency properties already hold their
@@ -56,7 +56,7 @@ namespace Framework
             // An enum value not listed here leaves the text empty and the image unset.
             switch (_TipInfoType)
             {
-                case AltitudeTipInfoType.CurrentAltitudeHint:
+                case AltitudeTipInfoType.AltitudeDiff:
                     // Only the inner and external difference hints set the reference level
                     // visible.
                     this.IsReferenceLevelVisible = false;
@@ -65,12 +65,12 @@ namespace Framework
                     // constructor would fail for that hint type.
                     this.TipImage = (ImageSource)app.FindResource("module_Hint_AltitudeDiff_DrawingImage");
                     break;
-                case AltitudeTipInfoType.InnerAltitudeDiffHint:
+                case AltitudeTipInfoType.InnerPressureSource:
                     this.IsReferenceLevelVisible = true;
                     this.TipText = langResource["LAN_InnerAltitudeDiffHint"];
                     this.TipImage = (ImageSource)app.FindResource("In_Altitude_DrawingImage");
                     break;
-                case AltitudeTipInfoType.ExtAltitudeDiffHint:
+                case AltitudeTipInfoType.ExternPressureSource:
                     this.IsReferenceLevelVisible = true;
                     this.TipText = langResource["LAN_ExtAltitudeDiffHint"];
                     this.TipImage = (ImageSource)app.FindResource("Ext_Altitude_DrawingImage");

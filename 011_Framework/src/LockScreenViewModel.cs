@@ -79,7 +79,7 @@ namespace Framework
             {
                 // None and any unlisted status leave the text as it was, so the last known status
                 // stays shown.
-                case ControllerRunningStatus.None:
+                case ControllerRunningStatus.Unkown:
                     break;
                 case ControllerRunningStatus.Measure:
                     ControlStatusText = languages["LAN_Measure"];
@@ -87,19 +87,19 @@ namespace Framework
                 case ControllerRunningStatus.Control:
                     ControlStatusText = languages["LAN_Control"];
                     break;
-                case ControllerRunningStatus.Evacuate:
+                case ControllerRunningStatus.Vent:
                     ControlStatusText = languages["LAN_Evacuate"];
                     break;
-                case ControllerRunningStatus.ModuleChanging:
+                case ControllerRunningStatus.CtrlModuleChanging:
                     ControlStatusText = languages["LAN_ModuleChanging"];
                     break;
                 case ControllerRunningStatus.SwitchTest:
                     ControlStatusText = languages["LAN_SwitchTest"];
                     break;
-                case ControllerRunningStatus.SupllyModuleCalibration:
+                case ControllerRunningStatus.SupplyPressureModuleCalibration:
                     ControlStatusText = languages["LAN_SupplyModuleCalibration"];
                     break;
-                case ControllerRunningStatus.AutoTune:
+                case ControllerRunningStatus.CtrlValveCalibration:
                     ControlStatusText = languages["LAN_AutoTune"];
                     break;
                 case ControllerRunningStatus.Exhaust:

@@ -27,7 +27,7 @@ namespace Framework
             info.ExceptionCode = nngDiagnosis.ExceptionCode;
             info.TimeText = nngDiagnosis.ExceptionDateTime.ToString();
             //设备移除状态：避免增加Code情况下，其他货方处于未开发状态，暂时在此处理
-            if (nngDiagnosis.ExceptionTriggerType==TriggerType.Remove)
+            if (nngDiagnosis.ExceptionTriggerType==TriggerType.Disappeared)
             {
                 // A Remove trigger returns before the code is looked at, so a removal always shows
                 // only the removal title, whatever ExceptionCode it carries.

@@ -178,7 +178,7 @@ namespace Framework
             // the current page.
             DigitalKeyboard digitalKeyboard = new DigitalKeyboard(languageInfo["LAN_StartingNumber"],
                 new ValueRangeType(1.0, PageCount == 0 ? 1 : PageCount, string.Empty, true, true, double.NaN), PageIndex.ToString(), 0, false, false,
-                AltitudeTipInfoType.None);
+                AltitudeTipInfoType.Unknow);
             bool? bl = digitalKeyboard.ShowDialog();
             // Only a confirmed entry (true) changes the page. Assigning PageIndex below also runs
             // PageIndexChange. When the number differs and AllItemsSource and Button_Prev are set,

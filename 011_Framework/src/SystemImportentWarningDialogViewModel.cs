@@ -62,7 +62,7 @@ namespace Framework
         /// <param name="isImportent">重要警告</param>
         /// <param name="strategy">窗口展示策略</param>
         /// <param name="delay">延迟时间</param>
-        public void LoadSystemWarningInfos(List<IXVOTRA.NngComm.BusinessModel.SysData.NngDiagnosis> nngDiagnoses, bool isImportent = false, WarningWindowStrategy strategy = WarningWindowStrategy.SingleWindow, int delay = 0)
+        public void LoadSystemWarningInfos(List<IXVOTRA.NngComm.BusinessModel.SysData.NngDiagnosis> nngDiagnoses, bool isImportent = false, WarningWindowStrategy strategy = WarningWindowStrategy.ManualClose, int delay = 0)
         {
             IsImportentWarning = isImportent;
             WarningInfoList.Clear();
@@ -71,7 +71,7 @@ namespace Framework
                 WarningInfoList.Add(NngMutualInfoHelper.GetSystemWarningInfo(nngDiagnoses[i]));
             }
 
-            if (strategy == WarningWindowStrategy.SingleWindowWithTiming)
+            if (strategy == WarningWindowStrategy.DelayClose)
             {
                 // A fresh source is made for each timed load, so a cancel from an earlier load
                 // does not stop the new countdown.

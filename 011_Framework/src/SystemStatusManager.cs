@@ -219,7 +219,7 @@ namespace Framework
                     {
                         case FrontDoorExecuteStage.None:
                             break;
-                        case FrontDoorExecuteStage.Vent:
+                        case FrontDoorExecuteStage.OpenVenting:
                             Application.Current.Dispatcher.Invoke(() =>
                             {
                                 if (ventCountdownWindow == null)
@@ -229,7 +229,7 @@ namespace Framework
                                 }
                             });
                             break;
-                        case FrontDoorExecuteStage.OpenFrontDoorDetection:
+                        case FrontDoorExecuteStage.OpenAccumulatorChecking:
                             Application.Current.Dispatcher.Invoke(() =>
                             {
                                 if (doorDetectionWindow != null)
@@ -238,35 +238,35 @@ namespace Framework
                                     // new stage, so the user sees the stage change without the
                                     // window being recreated.
                                     doorDetectionWindow._ViewModel = new OpenFrontDoorDetectionViewModel();
-                                    (doorDetectionWindow._ViewModel as OpenFrontDoorDetectionViewModel).SetFrontDoorState(FrontDoorExecuteStage.OpenFrontDoorDetection);
+                                    (doorDetectionWindow._ViewModel as OpenFrontDoorDetectionViewModel).SetFrontDoorState(FrontDoorExecuteStage.OpenAccumulatorChecking);
                                 }
                                 else
                                 {
                                     // The view model is set before Show, so the window opens
                                     // already in the requested stage.
                                     doorDetectionWindow = new OpenFrontDoorDetectionWindow();
-                                    (doorDetectionWindow._ViewModel as OpenFrontDoorDetectionViewModel).SetFrontDoorState(FrontDoorExecuteStage.OpenFrontDoorDetection);
+                                    (doorDetectionWindow._ViewModel as OpenFrontDoorDetectionViewModel).SetFrontDoorState(FrontDoorExecuteStage.OpenAccumulatorChecking);
                                     doorDetectionWindow.Show();
                                 }
                             });
                             break;
-                        case FrontDoorExecuteStage.OpenFrontDoorSuccess:
+                        case FrontDoorExecuteStage.OpenFinished:
                             Application.Current.Dispatcher.Invoke(() =>
                             {
                                 if (doorDetectionWindow != null)
                                 {
                                     doorDetectionWindow._ViewModel = new OpenFrontDoorDetectionViewModel();
-                                    (doorDetectionWindow._ViewModel as OpenFrontDoorDetectionViewModel).SetFrontDoorState(FrontDoorExecuteStage.OpenFrontDoorSuccess);
+                                    (doorDetectionWindow._ViewModel as OpenFrontDoorDetectionViewModel).SetFrontDoorState(FrontDoorExecuteStage.OpenFinished);
                                 }
                                 else
                                 {
                                     doorDetectionWindow = new OpenFrontDoorDetectionWindow();
-                                    (doorDetectionWindow._ViewModel as OpenFrontDoorDetectionViewModel).SetFrontDoorState(FrontDoorExecuteStage.OpenFrontDoorSuccess);
+                                    (doorDetectionWindow._ViewModel as OpenFrontDoorDetectionViewModel).SetFrontDoorState(FrontDoorExecuteStage.OpenFinished);
                                     doorDetectionWindow.Show();
                                 }
                             });
                             break;
-                        case FrontDoorExecuteStage.Finished:
+                        case FrontDoorExecuteStage.CloseFinished:
                             Application.Current.Dispatcher.Invoke(() =>
                             {
                                 // The liquid or gas window is chosen from the current
@@ -314,18 +314,18 @@ namespace Framework
                     // here; other stages fall through to the generic close checks below.
                     switch (liveData.FrontDoorExecuteStage)
                     {
-                        case FrontDoorExecuteStage.CloseFrontDoorDetection:
+                        case FrontDoorExecuteStage.CloseAccumulatorChecking:
                             Application.Current.Dispatcher.Invoke(() =>
                             {
                                 if (doorDetectionWindow != null)
                                 {
                                     doorDetectionWindow._ViewModel = new OpenFrontDoorDetectionViewModel();
-                                    (doorDetectionWindow._ViewModel as OpenFrontDoorDetectionViewModel).SetFrontDoorState(FrontDoorExecuteStage.CloseFrontDoorDetection);
+                                    (doorDetectionWindow._ViewModel as OpenFrontDoorDetectionViewModel).SetFrontDoorState(FrontDoorExecuteStage.CloseAccumulatorChecking);
                                 }
                                 else
                                 {
                                     doorDetectionWindow = new OpenFrontDoorDetectionWindow();
-                                    (doorDetectionWindow._ViewModel as OpenFrontDoorDetectionViewModel).SetFrontDoorState(FrontDoorExecuteStage.CloseFrontDoorDetection);
+                                    (doorDetectionWindow._ViewModel as OpenFrontDoorDetectionViewModel).SetFrontDoorState(FrontDoorExecuteStage.CloseAccumulatorChecking);
                                     doorDetectionWindow.Show();
                                 }
                             });
@@ -379,7 +379,7 @@ namespace Framework
                 }
 
                 //关闭放气倒计时弹窗
-                if (liveData.FrontDoorExecuteStage != FrontDoorExecuteStage.Vent)
+                if (liveData.FrontDoorExecuteStage != FrontDoorExecuteStage.OpenVenting)
                 {
                     Application.Current.Dispatcher.Invoke(() =>
                     {
@@ -451,7 +451,7 @@ namespace Framework
             if (liveData.ImportanceUsersDiagnosis.DiagnosisList.Count > 0)
             {
                 //不再提示
-                if (liveData.ImportanceUsersDiagnosis.WarningWindowStrategy == WarningWindowStrategy.NoLongPromptForever)
+                if (liveData.ImportanceUsersDiagnosis.WarningWindowStrategy == WarningWindowStrategy.NotPrompt)
                     return;
 
                 Application.Current.Dispatcher.Invoke(() =>
@@ -490,7 +490,7 @@ namespace Framework
                 if (liveData.CommonUserDiagnosis.DiagnosisList.Count > 0)
                 {
                     //不再提示
-                    if (liveData.CommonUserDiagnosis.WarningWindowStrategy == WarningWindowStrategy.NoLongPromptForever)
+                    if (liveData.CommonUserDiagnosis.WarningWindowStrategy == WarningWindowStrategy.NotPrompt)
                         return;
 
                     Application.Current.Dispatcher.Invoke(() =>
@@ -594,7 +594,7 @@ namespace Framework
             var report =  IXVOTRA.NngClient.API.ControllerAPI.GetLiveData()?.AutoStepInfo;
             // An automatic step in any state other than None or Running is stopped before the
             // screens are closed. A Running step is left alone.
-            if (report!=null && (report.RunningState != IXVOTRA.Common.Enum.AutoStepRunningState.None && report.RunningState != IXVOTRA.Common.Enum.AutoStepRunningState.Running))
+            if (report!=null && (report.RunningState != IXVOTRA.Common.Enum.AutoStepRunningState.Unkown && report.RunningState != IXVOTRA.Common.Enum.AutoStepRunningState.Running))
             {
                 APPAPI.AutoStepStop();
             }

@@ -152,7 +152,7 @@ namespace Framework
         {
             // Passes dark when the current theme is not dark, so each press toggles between light
             // and dark.
-            ApplyLightDarkTheme(UserConfig.Instance.Theme != ThemeType.DarkTheme);
+            ApplyLightDarkTheme(UserConfig.Instance.Theme != ThemeType.Dark);
 
             if (_ViewModel != null && _ViewModel.RefreshThemeAction != null)
             {
@@ -201,11 +201,11 @@ namespace Framework
             {
                 if (isDark)
                 {
-                    UserConfig.Instance.Theme = ThemeType.DarkTheme;
+                    UserConfig.Instance.Theme = ThemeType.Dark;
                 }
                 else
                 {
-                    UserConfig.Instance.Theme = ThemeType.LightTheme;
+                    UserConfig.Instance.Theme = ThemeType.Light;
                 }
                 UserConfig.Instance.Save();
             });

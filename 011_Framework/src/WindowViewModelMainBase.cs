@@ -126,7 +126,7 @@ namespace Framework
             // Stops the auto sequence first when it is in any state other than None or
             // Stopped. Null live data skips the stop.
             if (ControllerAPI.GetLiveData()?.AutoStepInfo is IXVOTRA.NngClient.Model.AutoStepInfo autoStepInfo &&
-                autoStepInfo.RunningState != IXVOTRA.Common.Enum.AutoStepRunningState.None &&
+                autoStepInfo.RunningState != IXVOTRA.Common.Enum.AutoStepRunningState.Unkown &&
                 autoStepInfo.RunningState != IXVOTRA.Common.Enum.AutoStepRunningState.Stopped)
             {
                 APPAPI.AutoStepStop();

@@ -329,17 +329,17 @@ namespace IXVOTRA.BLL.Controller
         /// <summary>
         /// 当前控制器的运行状态是否为受控
         /// </summary>
-        public bool IsControlling => Status == ControllerRunningStatus.Controlling;
+        public bool IsControlling => Status == ControllerRunningStatus.Control;
 
         /// <summary>
         /// 当前控制器的运行状态是否为排气状态
         /// </summary>
-        public bool IsVenting => Status == ControllerRunningStatus.Venting;
+        public bool IsVenting => Status == ControllerRunningStatus.Vent;
 
         /// <summary>
         /// 当前控制器的运行状态是否为测量状态
         /// </summary>
-        public bool IsMeasuring => Status == ControllerRunningStatus.Measuring;
+        public bool IsMeasuring => Status == ControllerRunningStatus.Measure;
 
         /// <summary>
         /// 当前控制进度

@@ -153,7 +153,7 @@ namespace IXVOTRA.BLL.Controller
             _ExitThreadEvent = null;
 
             _Initialized = false;
-            ExecuteStage = FrontDoorExecuteStage.NoWorking;
+            ExecuteStage = FrontDoorExecuteStage.None;
         }
 
 
@@ -175,20 +175,20 @@ namespace IXVOTRA.BLL.Controller
                 // Clears any earlier BreakOpenedWaiting signal so it cannot cut this countdown
                 // short.
                 _OpenWaitingEvent.Reset();
-                ExecuteStage = FrontDoorExecuteStage.NoWorking;
+                ExecuteStage = FrontDoorExecuteStage.None;
                 OpenWaitingSeconds = Controller.Feature.FrontDoor_OpenWaitingTimeSeconds;
 
-                XEnvironment.SystemStatus = SystemStatus.FrontDoorOpened;
+                XEnvironment.SystemStatus = SystemStatus.FrontDoorOpen;
                 bool userCloseFrontDoor = false;  //用户主动关门了，此时取消执行开门计划
                 // One pass per second. OpenWaitingSeconds counts down and can be read as the
                 // seconds left before the routine starts.
                 for (; OpenWaitingSeconds > 0; OpenWaitingSeconds--)
                 {
-                    ExecuteStage = FrontDoorExecuteStage.WaitingCloseFrontDoor;
+                    ExecuteStage = FrontDoorExecuteStage.OpenFinished;
                     i = EventWaitHandle.WaitAny(readyEvents, 1000);
                     if (i == 1)
                     {
-                        ExecuteStage = FrontDoorExecuteStage.NoWorking;
+                        ExecuteStage = FrontDoorExecuteStage.None;
                         XEnvironment.SystemStatus = XEnvironment.LastSystemStatus;  //用户主动关门了，此时取消执行开门计划,回退到上一个工作状态
                         userCloseFrontDoor = true;
                         break;
@@ -206,7 +206,7 @@ namespace IXVOTRA.BLL.Controller
                     continue;
                 }
 
-                ExecuteStage = FrontDoorExecuteStage.Executing;
+                ExecuteStage = FrontDoorExecuteStage.OpenVenting;
                 Progress = 5;
                 // The handler runs on the thread pool while this thread blocks until it returns.
                 // It receives closedEvents so it can stop on exit or when the door closes.
@@ -222,7 +222,7 @@ namespace IXVOTRA.BLL.Controller
                 task.Wait();
                 Progress = 100;
 
-                ExecuteStage = FrontDoorExecuteStage.ExecutedWaitingClose;
+                ExecuteStage = FrontDoorExecuteStage.OpenFinished;
                 long tickCount = Environment.TickCount64;
                 // There is no timeout, so the thread stays here until the door closes or exit is
                 // signaled.
@@ -236,9 +236,9 @@ namespace IXVOTRA.BLL.Controller
 
                 Progress = 0;
                 Progress = 100;
-                ExecuteStage = FrontDoorExecuteStage.Completed;
+                ExecuteStage = FrontDoorExecuteStage.CloseFinished;
             }
-            ExecuteStage = FrontDoorExecuteStage.NoWorking;
+            ExecuteStage = FrontDoorExecuteStage.None;
         }
 
         public void BreakOpenedWaiting()

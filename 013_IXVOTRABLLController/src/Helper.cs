@@ -271,7 +271,7 @@ namespace IXVOTRA.BLL.Controller
 
 
         /// <summary> 气瓶、真空类型 </summary>
-        private VesselVolumeType _VolumeType = VesselVolumeType.Variable;
+        private VesselVolumeType _VolumeType = VesselVolumeType.Adaption;
 
         /// <summary> 气瓶、真空类型 </summary>
         public VesselVolumeType VolumeType { get => _VolumeType; set => _VolumeType = value; }

@@ -30,7 +30,7 @@ namespace IXVOTRA.Updater
         /// <summary>
         /// 模块类型
         /// </summary>
-        private readonly BoardPMType _ModuleType = BoardPMType.INNER_HIGH;
+        private readonly BoardPMType _ModuleType = BoardPMType.PMH;
 
         /// <summary>
         /// 模块SPRC码
@@ -73,16 +73,16 @@ namespace IXVOTRA.Updater
             byte canModel = 0x81;
             switch (_ModuleType)
             {
-                case BoardPMType.INNER_HIGH:
+                case BoardPMType.PMH:
                     canModel = 0x81;
                     break;
-                case BoardPMType.INNER_LOW:
+                case BoardPMType.PML:
                     canModel = 0x82;
                     break;
-                case BoardPMType.OUTER_HIGH:
+                case BoardPMType.ExtA:
                     canModel = 0x83;
                     break;
-                case BoardPMType.BAROMETER:
+                case BoardPMType.ATM:
                     canModel = 0x85;
                     break;
                 default:
@@ -420,13 +420,13 @@ namespace IXVOTRA.Updater
             var value = LanguageHelper.LanguageResource;
             switch (moduleType)
             {
-                case BoardPMType.INNER_HIGH:
+                case BoardPMType.PMH:
                     return value["LAN_RunningInfo_IPMH"];
-                case BoardPMType.INNER_LOW:
+                case BoardPMType.PML:
                     return value["LAN_RunningInfo_IPML"];
-                case BoardPMType.OUTER_HIGH:
+                case BoardPMType.ExtA:
                     return value["LAN_RunningInfo_Ext"];
-                case BoardPMType.BAROMETER:
+                case BoardPMType.ATM:
                     return value["LAN_BarometerModule"];
                 default:
                     return string.Empty;

@@ -22,7 +22,7 @@ namespace IXVOTRA.Updater
     public static class Program
     {
         /// <summary>the pressure module types the updater flashes</summary>
-        private static readonly BoardPMType[] _ModuleTypes = { BoardPMType.INNER_HIGH, BoardPMType.INNER_LOW, BoardPMType.OUTER_HIGH, BoardPMType.BAROMETER };
+        private static readonly BoardPMType[] _ModuleTypes = { BoardPMType.PMH, BoardPMType.PML, BoardPMType.ExtA, BoardPMType.ATM };
 
         [STAThread]
         public static int Main(string[] args)

@@ -72,7 +72,7 @@ namespace IXVOTRA.BLL
             int intervalMilliseconds = 2000;
             // Relies on enum order: any status below Connected arms a reconnection on the first
             // pass.
-            if (Program.Controller != null && (int)Program.Controller.Board.ConnectionStatus < (int)Common.Enum.BoardConnectionStatus.Connected)
+            if (Program.Controller != null && (int)Program.Controller.Board.ConnectionStatus < (int)Common.Enum.BoardConnectionStatus.Initialized)
                 s_CtrolBoardReconnectionEvent.Set();
 
             Task task = new Task(() =>

@@ -32,7 +32,7 @@ namespace IXVOTRA.BLL
                     return Progress;
                 }, Progress, 100, 1000 * 120);
 
-            XEnvironment.SystemStatus = SystemStatus.Ready;
+            XEnvironment.SystemStatus = SystemStatus.Normal;
         }
     }
 }

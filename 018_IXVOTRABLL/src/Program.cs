@@ -64,7 +64,7 @@ namespace IXVOTRA.BLL
                 }
 
 
-                XEnvironment.SystemStatus = Common.Enum.SystemStatus.PoweringOn;
+                XEnvironment.SystemStatus = Common.Enum.SystemStatus.Initializing;
 
                 MfrConfigManager.LoadProduct();
                 UserConfigManager.LoadConfig();

@@ -179,7 +179,7 @@ namespace IXVOTRA.BLL.NngService
             liveData.SetPointLimitsEnable = controlOption.SetpointLimits.Enabled;
             liveData.ControllerMode = controlOption.ControllerMode;
             liveData.MuteControlEnable = controlOption.MuteControlEnable;
-            liveData.VolumeTypeIsFixed = controlOption.VolumeType == VesselVolumeType.Fixed;
+            liveData.VolumeTypeIsFixed = controlOption.VolumeType == VesselVolumeType.Manual;
             liveData.AutoZeroEnable = controlOption.IsAutoZero;
             liveData.HeightCorrectionEnable = ((Obdalio.Business.BaseFunctionalItem)controller.SelectedControllingFuncItem)?.FuncMgr.configHelper.GetHeightCorrectionConfig()?.Enable ?? false;
             liveData.TareEnable = ((Obdalio.Business.BaseFunctionalItem)controller.SelectedControllingFuncItem)?.FuncMgr.configHelper.GetTareConfig()?.Enable ?? false;
@@ -243,7 +243,7 @@ namespace IXVOTRA.BLL.NngService
             // running liquid boards.
             liveData.NngLiquidCircuitInfo = null;
 
-            liveData.ATMType = controller.Board.ATMRefModule.IsInnerModule ? BoardPMType.InnerBarometer : BoardPMType.OuterBarometer;
+            liveData.ATMType = controller.Board.ATMRefModule.IsInnerModule ? BoardPMType.ATM : BoardPMType.BPM;
 
             // This is true when at least one live diagnostic is logged at Exception level,
             // regardless of its ExceptionLevel.
@@ -376,7 +376,7 @@ namespace IXVOTRA.BLL.NngService
                 info.ExpanderStep = liveData.ExpanderStep;
                 info.ExpanderErrorCode = liveData.ExpanderErrorCode;
                 // Expander step 0 means idle (Ready). Any other step is reported as Running.
-                info.ExecuteStage = liveData.ExpanderStep == 0 ? ReciprocationExecuteStage.Ready : ReciprocationExecuteStage.Running;
+                info.ExecuteStage = liveData.ExpanderStep == 0 ? ReciprocationExecuteStage.Stop : ReciprocationExecuteStage.Executing;
                 info.IsBoardStopOutput = liveData.IsBoardStopOutput;
 
             }
@@ -404,7 +404,7 @@ namespace IXVOTRA.BLL.NngService
                     var liveData = LiquidControlBoard.Instance.Livedata;
                     atm_kpa = liveData.Atmosphere;
 
-                    if (ServiceManager.CalibrationPMType == BoardPMType.OuterBarometer)
+                    if (ServiceManager.CalibrationPMType == BoardPMType.BPM)
                     {
                         ServiceManager.CalibrationPFItem.SetProcessValues(PressureType.Absolute, PressureUnit.kPa, liveData.Atmosphere);
                     }
@@ -417,11 +417,11 @@ namespace IXVOTRA.BLL.NngService
                 {
                     var livedata = GasControlBoard.Instance.Livedata;
                     atm_kpa = livedata.BPMPressure_kPa_Abs;
-                    if (ServiceManager.CalibrationPMType == BoardPMType.OuterBarometer)
+                    if (ServiceManager.CalibrationPMType == BoardPMType.BPM)
                     {
                         ServiceManager.CalibrationPFItem.SetProcessValues(PressureType.Absolute, PressureUnit.kPa, livedata.CalibrationData.BPMRaw_kPa);
                     }
-                    else if (ServiceManager.CalibrationPMType == BoardPMType.InnerBarometer)
+                    else if (ServiceManager.CalibrationPMType == BoardPMType.ATM)
                     {
                         var atmP = double.NaN;
                         // The inner barometer value is written only when the board command
@@ -435,15 +435,15 @@ namespace IXVOTRA.BLL.NngService
                     else
                     {
                         var kPa_p = double.NaN;
-                        if (ServiceManager.CalibrationPMType == BoardPMType.ControllerH)
+                        if (ServiceManager.CalibrationPMType == BoardPMType.PMH)
                         {
                             kPa_p = livedata.CalibrationData.IPMHRaw_kPa;
                         }
-                        else if (ServiceManager.CalibrationPMType == BoardPMType.ControllerL)
+                        else if (ServiceManager.CalibrationPMType == BoardPMType.PML)
                         {
                             kPa_p = livedata.CalibrationData.IPMLRaw_kPa;
                         }
-                        else if (ServiceManager.CalibrationPMType == BoardPMType.External)
+                        else if (ServiceManager.CalibrationPMType == BoardPMType.ExtA)
                         {
                             kPa_p = livedata.CalibrationData.EPMRaw_kPa;
                         }
@@ -543,14 +543,14 @@ namespace IXVOTRA.BLL.NngService
             autoStepInfo.CyclesIndex = AutoStepManager.Instance.RunningInfo.CycleIndex;
             // In Double travel mode the point list holds the upward pass and the return pass, so
             // the count shown to users is half. Example: 10 stored points are shown as 5.
-            autoStepInfo.PointCount = AutoStepManager.Instance.Option.TravelMode == TravelMode.Double ? AutoStepManager.Instance.RunningInfo.StepPointsCount / 2 : AutoStepManager.Instance.RunningInfo.StepPointsCount;
+            autoStepInfo.PointCount = AutoStepManager.Instance.Option.TravelMode == TravelMode.RoundTrip ? AutoStepManager.Instance.RunningInfo.StepPointsCount / 2 : AutoStepManager.Instance.RunningInfo.StepPointsCount;
             autoStepInfo.PointIndex = AutoStepManager.Instance.RunningInfo.StepPointsIndex;
 
             var unit = ServiceManager.Controller.PressureUnit;
             var rangeUnit = AutoStepManager.Instance.RunningInfo.Option.RangeUnit as PressureUnit;
             var digits = ServiceManager.Controller.Decimals;
 
-            if (AutoStepManager.Instance.RunningInfo.StepPoints.Count > 0 && AutoStepManager.Instance.RunningState != AutoStepRunningState.Stop && AutoStepManager.Instance.RunningState != AutoStepRunningState.Unknown)
+            if (AutoStepManager.Instance.RunningInfo.StepPoints.Count > 0 && AutoStepManager.Instance.RunningState != AutoStepRunningState.Stopped && AutoStepManager.Instance.RunningState != AutoStepRunningState.Unkown)
             {
                 // This indexes StepPoints with the raw 0-based index before the increment below.
                 // The index must be inside the list whenever this branch runs.
@@ -590,7 +590,7 @@ namespace IXVOTRA.BLL.NngService
             // folded back. Example: with 10 stored points (count 5), stored index 6 becomes 7
             // after the increment, then 10 − 7 + 1 = 4.
             autoStepInfo.PointIndex++;
-            if (AutoStepManager.Instance.Option.TravelMode == TravelMode.Double && autoStepInfo.PointIndex > autoStepInfo.PointCount)
+            if (AutoStepManager.Instance.Option.TravelMode == TravelMode.RoundTrip && autoStepInfo.PointIndex > autoStepInfo.PointCount)
             {
                 autoStepInfo.PointIndex = AutoStepManager.Instance.RunningInfo.StepPointsCount - autoStepInfo.PointIndex + 1;
             }
@@ -695,7 +695,7 @@ namespace IXVOTRA.BLL.NngService
                 case ExtendInterfaceRunningMode.Pwm:
                     target = ExtendInterfaceOutputMode.Pwm;
                     break;
-                case ExtendInterfaceRunningMode.Swicth:
+                case ExtendInterfaceRunningMode.Switch:
                     target = ExtendInterfaceOutputMode.Switch;
                     break;
                 case ExtendInterfaceRunningMode.Preset:
@@ -1006,7 +1006,7 @@ namespace IXVOTRA.BLL.NngService
                     // A module with an Invalid category is switched back to automatic measurement
                     // and left out of this snapshot. It can appear once a later cycle sees a valid
                     // category.
-                    if (electrical.Livedata.Category == ElectricalCategory.Invalid)
+                    if (electrical.Livedata.Category == ElectricalCategory.Unknown)
                     {
                         electrical.Commands.SetMeasurementItem(MeasurementItem.Auto, 2);
                         continue;
@@ -1034,8 +1034,8 @@ namespace IXVOTRA.BLL.NngService
                     // is shown from −0.5 to 10.5.
                     info.MeasureItems = new List<NngElectricalRange>() {      new NngElectricalRange(ElectricalCategory.Ratiometric, 22, 0, ElectricUnit.mA, config.Digitals_22mA,-22.5,22.5),
                                                                                              new NngElectricalRange(ElectricalCategory._4_20mA, 22, 0, ElectricUnit.mA, config.Digitals_22mA,-22.5,22.5),
-                                                                                             new NngElectricalRange(ElectricalCategory.Voltage_10V, 10, 0, ElectricUnit.V, config.Digitals_10V,-0.5,10.5),
-                                                                                             new NngElectricalRange(ElectricalCategory.Voltage_1V, 1, 0, ElectricUnit.V, config.Digitals_1V,-0.05,1.05),
+                                                                                             new NngElectricalRange(ElectricalCategory._10V, 10, 0, ElectricUnit.V, config.Digitals_10V,-0.5,10.5),
+                                                                                             new NngElectricalRange(ElectricalCategory._1V, 1, 0, ElectricUnit.V, config.Digitals_1V,-0.05,1.05),
 
 
                     };
@@ -1255,16 +1255,16 @@ namespace IXVOTRA.BLL.NngService
             {
                 // On liquid boards, only IPMH, the atmospheric reference and the external module
                 // are recognised, so a liquid IPML maps to Unknown.
-                if (item.Channel.Module == LiquidControlBoard.Instance.IPMH) return BoardPMType.ControllerH;
-                if (item.Channel.Module == LiquidControlBoard.Instance.ATMRefModule) return BoardPMType.OuterBarometer;
-                if (LiquidControlBoard.Instance.IsExternalModuleOnline && item.Channel.Module == LiquidControlBoard.Instance.ExternalModules[0]) return BoardPMType.External;
+                if (item.Channel.Module == LiquidControlBoard.Instance.IPMH) return BoardPMType.PMH;
+                if (item.Channel.Module == LiquidControlBoard.Instance.ATMRefModule) return BoardPMType.BPM;
+                if (LiquidControlBoard.Instance.IsExternalModuleOnline && item.Channel.Module == LiquidControlBoard.Instance.ExternalModules[0]) return BoardPMType.ExtA;
                 return BoardPMType.Unknown;
             }
-            if (item.Channel.Module == GasControlBoard.Instance.IPMH) return BoardPMType.ControllerH;
-            if (item.Channel.Module == GasControlBoard.Instance.IPML) return BoardPMType.ControllerL;
-            if (item.Channel.Module == GasControlBoard.Instance.OuterBPM) return BoardPMType.OuterBarometer;
-            if (item.Channel.Module == GasControlBoard.Instance.InnerBPM) return BoardPMType.InnerBarometer;
-            if (GasControlBoard.Instance.IsExternalModuleOnline && item.Channel.Module == GasControlBoard.Instance.ExternalModules[0]) return BoardPMType.External;
+            if (item.Channel.Module == GasControlBoard.Instance.IPMH) return BoardPMType.PMH;
+            if (item.Channel.Module == GasControlBoard.Instance.IPML) return BoardPMType.PML;
+            if (item.Channel.Module == GasControlBoard.Instance.OuterBPM) return BoardPMType.BPM;
+            if (item.Channel.Module == GasControlBoard.Instance.InnerBPM) return BoardPMType.ATM;
+            if (GasControlBoard.Instance.IsExternalModuleOnline && item.Channel.Module == GasControlBoard.Instance.ExternalModules[0]) return BoardPMType.ExtA;
             return BoardPMType.Unknown;
         }
 
@@ -1311,7 +1311,7 @@ namespace IXVOTRA.BLL.NngService
                     }
                     if (productConfifg.ImportanceUsersDiagnosis.Contains(item.Value.ErrorCode))
                     {
-                        diagnosisCollections.DiagnosisList.Add(new NngDiagnosis() { ExceptionCode = item.Value.ErrorCode, ExceptionTriggerType = TriggerType.Occur, Level = item.Value.ExceptionLevel, ExceptionParams = item.Value.Params?.ToList() ?? new List<string>(), ExceptionDateTime = item.Value.ExceptionDateTime, ExceptionSpecialFlag = item.Value.SpecialFlag });
+                        diagnosisCollections.DiagnosisList.Add(new NngDiagnosis() { ExceptionCode = item.Value.ErrorCode, ExceptionTriggerType = TriggerType.Increased, Level = item.Value.ExceptionLevel, ExceptionParams = item.Value.Params?.ToList() ?? new List<string>(), ExceptionDateTime = item.Value.ExceptionDateTime, ExceptionSpecialFlag = item.Value.SpecialFlag });
                     }
                 }
             }
@@ -1370,7 +1370,7 @@ namespace IXVOTRA.BLL.NngService
                     {
                         continue;
                     }
-                    diagnosisCollections.DiagnosisList.Add(new NngDiagnosis() { ExceptionCode = item.Value.ErrorCode, ExceptionTriggerType = TriggerType.Occur, Level = item.Value.ExceptionLevel, ExceptionParams = item.Value.Params?.ToList() ?? new List<string>(), ExceptionDateTime = item.Value.ExceptionDateTime, ExceptionSpecialFlag = item.Value.SpecialFlag });
+                    diagnosisCollections.DiagnosisList.Add(new NngDiagnosis() { ExceptionCode = item.Value.ErrorCode, ExceptionTriggerType = TriggerType.Increased, Level = item.Value.ExceptionLevel, ExceptionParams = item.Value.Params?.ToList() ?? new List<string>(), ExceptionDateTime = item.Value.ExceptionDateTime, ExceptionSpecialFlag = item.Value.SpecialFlag });
                 }
             }
 

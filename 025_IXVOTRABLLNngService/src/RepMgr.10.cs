@@ -36,7 +36,7 @@ namespace IXVOTRA.BLL.NngService
                 // rate and stability settings.
                 switch (res)
                 {
-                    case ControlWorkingPattern.FastMode:
+                    case ControlWorkingPattern.Fast:
                         {
                             // Fast and standard modes force the slew rate on at the board's upper
                             // limit and take stability from board config rather than user config.
@@ -47,7 +47,7 @@ namespace IXVOTRA.BLL.NngService
                         }
                         break;
 
-                    case ControlWorkingPattern.StandardMode:
+                    case ControlWorkingPattern.Standard:
                         {
                             option.ControlSlewRateOption.Set(true, config.ControlRateUpper_kPaPreSecond);
                             option.StabilityOption.IsStabilityValueInPercent = true;
@@ -56,7 +56,7 @@ namespace IXVOTRA.BLL.NngService
                         }
                         break;
 
-                    case ControlWorkingPattern.AdvancedModel:
+                    case ControlWorkingPattern.Custom:
                         {
                             // Advanced mode restores the user's saved slew rate and stability, so
                             // switching back to it brings back earlier custom values.
@@ -130,7 +130,7 @@ namespace IXVOTRA.BLL.NngService
             var model = msg.GetNngModel<NngSlewRate>();
             var config = ConfigHelper.ControllerConfigHelper.GetSpecialBoardFeatureConfig();
             var option = ServiceManager.Controller.ControlOption.Clone();
-            if (option.ControllerMode != ControlWorkingPattern.AdvancedModel)
+            if (option.ControllerMode != ControlWorkingPattern.Custom)
             {
                 return new NngBooleanModel(false);
             }
@@ -229,7 +229,7 @@ namespace IXVOTRA.BLL.NngService
             var model = msg.GetNngModel<NngStability>();
             var option = ServiceManager.Controller.ControlOption.Clone();
 
-            if (option.ControllerMode != ControlWorkingPattern.AdvancedModel)
+            if (option.ControllerMode != ControlWorkingPattern.Custom)
             {
                 return new NngBooleanModel(false);
             }
@@ -448,7 +448,7 @@ namespace IXVOTRA.BLL.NngService
                 mConfig.CustomPoints_kPa[mConfig.CustomPointIndex] = l_kPas;
                 // The step manager is rebuilt only when custom-points mode is active and the
                 // points changed, so an unchanged resend keeps the current position.
-                if (flag && mConfig.ManualStepMode == StepMode.CustomPoints)
+                if (flag && mConfig.ManualStepMode == StepMode.Custom)
                 {
                     ServiceManager.ManualStep = ConfigHelper.ManualStepConfigHelper.GetManualStepManager(mConfig);
                 }
@@ -505,7 +505,7 @@ namespace IXVOTRA.BLL.NngService
                                     ret = step.SetCurrent(ctrl.PressureUnit, ctrl.TargetPressure).SetStep(v).MoveToThePrevious();
                                 }
                                 else
-                                    return new NngResultModel(false, APIResultCode.PressureOutOfRange,
+                                    return new NngResultModel(false, APIResultCode.SetPoint_OverRange,
                                         new string[] { val.ToString(ServiceManager.DoubleToStrFormat) });
                             }
                             else
@@ -516,7 +516,7 @@ namespace IXVOTRA.BLL.NngService
                     }
                     break;
 
-                case StepMode.CustomPoints:
+                case StepMode.Custom:
                     {
                         if (ServiceManager.ManualStep.ManualStep is IXVOTRA.BLL.App.Steps.Manual.CustomStep step)
                         {
@@ -526,7 +526,7 @@ namespace IXVOTRA.BLL.NngService
                             if (val < result.Lrv || val > result.Urv)
                             {
                                 step.SetPointIndexPrevious();
-                                return new NngResultModel(false, APIResultCode.PressureOutOfRange,
+                                return new NngResultModel(false, APIResultCode.SetPoint_OverRange,
                                     new string[] { val.ToString(ServiceManager.DoubleToStrFormat) });
                             }
                             ret = ServiceManager.ManualStep.ManualStep.MoveToThePrevious();
@@ -578,7 +578,7 @@ namespace IXVOTRA.BLL.NngService
                                     ret = step.SetCurrent(ctrl.PressureUnit, ctrl.TargetPressure).SetStep(v).MoveToTheNext();
                                 }
                                 else
-                                    return new NngResultModel(false, APIResultCode.PressureOutOfRange,
+                                    return new NngResultModel(false, APIResultCode.SetPoint_OverRange,
                                         new string[] { val.ToString(ServiceManager.DoubleToStrFormat) });
                             }
                             else
@@ -589,7 +589,7 @@ namespace IXVOTRA.BLL.NngService
                     }
                     break;
 
-                case StepMode.CustomPoints:
+                case StepMode.Custom:
                     {
                         if (ServiceManager.ManualStep.ManualStep is IXVOTRA.BLL.App.Steps.Manual.CustomStep step)
                         {
@@ -597,7 +597,7 @@ namespace IXVOTRA.BLL.NngService
                             if (val < result.Lrv || val > result.Urv)
                             {
                                 step.SetPointIndexNext();
-                                return new NngResultModel(false, APIResultCode.PressureOutOfRange,
+                                return new NngResultModel(false, APIResultCode.SetPoint_OverRange,
                                     new string[] { val.ToString(ServiceManager.DoubleToStrFormat) });
                             }
                             ret = ServiceManager.ManualStep.ManualStep.MoveToTheNext();

@@ -297,9 +297,9 @@ namespace IXVOTRA.BLL.NngService
                 //校准不同通道只需要少数字段用于界面凉显示，不需要创建更多的校准通道。因此就不重复创建ElectricalCalibrationChannel实例了。
                 channelInfos.Channels = new List<NngElectricalCalibrationChannel>
                 {
-                    new NngElectricalCalibrationChannel(ElectricalCalibrationChannelType.Channel1V,ElectricalCategory.V1,"1V",0,1,ElectricUnit.V,6),
-                    new NngElectricalCalibrationChannel(ElectricalCalibrationChannelType.Channel10V,ElectricalCategory.V10,"10V",0,10,ElectricUnit.V,6),
-                    new NngElectricalCalibrationChannel(ElectricalCalibrationChannelType.Channel22mA,ElectricalCategory.mA,"22mA",0,22,ElectricUnit.mA,6),
+                    new NngElectricalCalibrationChannel(ElectricalCalibrationChannelType._1V,ElectricalCategory._1V,"1V",0,1,ElectricUnit.V,6),
+                    new NngElectricalCalibrationChannel(ElectricalCalibrationChannelType._10V,ElectricalCategory._10V,"10V",0,10,ElectricUnit.V,6),
+                    new NngElectricalCalibrationChannel(ElectricalCalibrationChannelType._22mA,ElectricalCategory._22mA,"22mA",0,22,ElectricUnit.mA,6),
                     };
             }
             return channelInfos;
@@ -315,7 +315,7 @@ namespace IXVOTRA.BLL.NngService
                 CalibrationDataType dataType;
                 // Any role other than Field is treated as Factory, so unknown roles act on factory
                 // data.
-                if (para.Role == NngCalibrationRole.Field)
+                if (para.Role == NngCalibrationRole.User)
                 {
                     dataType = CalibrationDataType.FieldRealtime;
                 }
@@ -324,15 +324,15 @@ namespace IXVOTRA.BLL.NngService
                     dataType = CalibrationDataType.Factory;
                 }
                 CalibrationItem item;
-                if (para.ChannelType == ElectricalCalibrationChannelType.Channel1V)
+                if (para.ChannelType == ElectricalCalibrationChannelType._1V)
                 {
                     item = CalibrationItem.Calibration1V;
                 }
-                else if (para.ChannelType == ElectricalCalibrationChannelType.Channel10V)
+                else if (para.ChannelType == ElectricalCalibrationChannelType._10V)
                 {
                     item = CalibrationItem.Calibration10V;
                 }
-                else if (para.ChannelType == ElectricalCalibrationChannelType.Channel22mA)
+                else if (para.ChannelType == ElectricalCalibrationChannelType._22mA)
                 {
                     item = CalibrationItem.Calibration22mA;
                 }
@@ -357,7 +357,7 @@ namespace IXVOTRA.BLL.NngService
             ElectricalCalibrationData calibrationData = new ElectricalCalibrationData();
             if (electrical != null)
             {
-                if (para.Role == NngCalibrationRole.Field)
+                if (para.Role == NngCalibrationRole.User)
                 {
                     dataType = CalibrationDataType.FieldRealtime;
                 }
@@ -365,20 +365,20 @@ namespace IXVOTRA.BLL.NngService
                 {
                     dataType = CalibrationDataType.Factory;
                 }
-                if (para.ChannelType == ElectricalCalibrationChannelType.Channel1V)
+                if (para.ChannelType == ElectricalCalibrationChannelType._1V)
                 {
                     item = CalibrationItem.Calibration1V;
-                    data.Channel = new NngElectricalCalibrationChannel(ElectricalCalibrationChannelType.Channel1V, ElectricalCategory.V1, "1V", 0, 1, ElectricUnit.V, 6);
+                    data.Channel = new NngElectricalCalibrationChannel(ElectricalCalibrationChannelType._1V, ElectricalCategory._1V, "1V", 0, 1, ElectricUnit.V, 6);
                 }
-                else if (para.ChannelType == ElectricalCalibrationChannelType.Channel10V)
+                else if (para.ChannelType == ElectricalCalibrationChannelType._10V)
                 {
                     item = CalibrationItem.Calibration10V;
-                    data.Channel = new NngElectricalCalibrationChannel(ElectricalCalibrationChannelType.Channel10V, ElectricalCategory.V10, "10V", 0, 10, ElectricUnit.V, 6);
+                    data.Channel = new NngElectricalCalibrationChannel(ElectricalCalibrationChannelType._10V, ElectricalCategory._10V, "10V", 0, 10, ElectricUnit.V, 6);
                 }
-                else if (para.ChannelType == ElectricalCalibrationChannelType.Channel22mA)
+                else if (para.ChannelType == ElectricalCalibrationChannelType._22mA)
                 {
                     item = CalibrationItem.Calibration22mA;
-                    data.Channel = new NngElectricalCalibrationChannel(ElectricalCalibrationChannelType.Channel22mA, ElectricalCategory.mA, "22mA", 0, 22, ElectricUnit.mA, 6);
+                    data.Channel = new NngElectricalCalibrationChannel(ElectricalCalibrationChannelType._22mA, ElectricalCategory._22mA, "22mA", 0, 22, ElectricUnit.mA, 6);
                 }
                 else
                 {
@@ -403,7 +403,7 @@ namespace IXVOTRA.BLL.NngService
                             // so it passes or fails for every index alike.
                             if (calibrationData.Actuals?.Count >= calibrationData.PointNumber && calibrationData.Points.Count >= calibrationData.PointNumber)
                             {
-                                if (para.ChannelType == ElectricalCalibrationChannelType.Channel22mA)
+                                if (para.ChannelType == ElectricalCalibrationChannelType._22mA)
                                 {
                                     // The meter stores the 22mA channel in amperes and the client
                                     // works in milliamperes, so stored values are multiplied by
@@ -435,23 +435,23 @@ namespace IXVOTRA.BLL.NngService
             var config = UserConfigManager.GetElectricalConfig();
             if (electrical != null)
             {
-                if (para.ChannelType == ElectricalCalibrationChannelType.Channel1V)
+                if (para.ChannelType == ElectricalCalibrationChannelType._1V)
                 {
-                    points.Channel = new NngElectricalCalibrationChannel(ElectricalCalibrationChannelType.Channel1V, ElectricalCategory.V1, "1V", 0, 1, ElectricUnit.V, config.Digitals_1V);
+                    points.Channel = new NngElectricalCalibrationChannel(ElectricalCalibrationChannelType._1V, ElectricalCategory._1V, "1V", 0, 1, ElectricUnit.V, config.Digitals_1V);
                     points.CheckRealFactor = 0.1;
                     points.CheckStandardFactor = 0.1;
                     points.Points = new List<double> { 0, 1 };
                 }
-                else if (para.ChannelType == ElectricalCalibrationChannelType.Channel10V)
+                else if (para.ChannelType == ElectricalCalibrationChannelType._10V)
                 {
-                    points.Channel = new NngElectricalCalibrationChannel(ElectricalCalibrationChannelType.Channel10V, ElectricalCategory.V10, "10V", 0, 10, ElectricUnit.V, config.Digitals_10V);
+                    points.Channel = new NngElectricalCalibrationChannel(ElectricalCalibrationChannelType._10V, ElectricalCategory._10V, "10V", 0, 10, ElectricUnit.V, config.Digitals_10V);
                     points.CheckRealFactor = 0.1;
                     points.CheckStandardFactor = 0.1;
                     points.Points = new List<double> { 0, 10 };
                 }
-                else if (para.ChannelType == ElectricalCalibrationChannelType.Channel22mA)
+                else if (para.ChannelType == ElectricalCalibrationChannelType._22mA)
                 {
-                    points.Channel = new NngElectricalCalibrationChannel(ElectricalCalibrationChannelType.Channel22mA, ElectricalCategory.mA, "22mA", 0, 22, ElectricUnit.mA, config.Digitals_22mA);
+                    points.Channel = new NngElectricalCalibrationChannel(ElectricalCalibrationChannelType._22mA, ElectricalCategory._22mA, "22mA", 0, 22, ElectricUnit.mA, config.Digitals_22mA);
                     points.CheckRealFactor = 0.1;
                     points.CheckStandardFactor = 0.1;
                     // The 22mA channel is calibrated at -20, 0 and 20 in milliamperes; the voltage
@@ -477,7 +477,7 @@ namespace IXVOTRA.BLL.NngService
             if (electrical != null && para?.Points?.Count > 0)
             {
                 CalibrationDataType dataType;
-                if (para.Role == NngCalibrationRole.Field)
+                if (para.Role == NngCalibrationRole.User)
                 {
                     dataType = CalibrationDataType.FieldRealtime;
                 }
@@ -486,15 +486,15 @@ namespace IXVOTRA.BLL.NngService
                     dataType = CalibrationDataType.Factory;
                 }
                 CalibrationItem item;
-                if (para.ChannelType == ElectricalCalibrationChannelType.Channel1V)
+                if (para.ChannelType == ElectricalCalibrationChannelType._1V)
                 {
                     item = CalibrationItem.Calibration1V;
                 }
-                else if (para.ChannelType == ElectricalCalibrationChannelType.Channel10V)
+                else if (para.ChannelType == ElectricalCalibrationChannelType._10V)
                 {
                     item = CalibrationItem.Calibration10V;
                 }
-                else if (para.ChannelType == ElectricalCalibrationChannelType.Channel22mA)
+                else if (para.ChannelType == ElectricalCalibrationChannelType._22mA)
                 {
                     item = CalibrationItem.Calibration22mA;
                 }
@@ -516,7 +516,7 @@ namespace IXVOTRA.BLL.NngService
                 List<double> actuals = new List<double>();
                 foreach (var point in para.Points)
                 {
-                    if (para.ChannelType == ElectricalCalibrationChannelType.Channel22mA)
+                    if (para.ChannelType == ElectricalCalibrationChannelType._22mA)
                     {
                         // The client sends 22mA points in milliamperes and the meter takes
                         // amperes, e.g. 20 becomes 0.02; the voltage channels pass through

@@ -96,7 +96,7 @@ namespace IXVOTRA.BLL.NngService
             ExtendInterfaceService.Instance.Suspend();
 
             var cpsConfig = UserConfigManager.GetCPSConfig();
-            cpsConfig.OutputMode = ExtendInterfaceOutputMode.ManualMode;
+            cpsConfig.OutputMode = ExtendInterfaceOutputMode.Manual;
             cpsConfig.CPSOutputParameter.SwitchStatus = SwitchStatus.Closed;
             ExtendInterfaceService.Instance.SetDORunningMode("CPS", ExtendInterfaceConfigHelper.GetCPSByConfig(cpsConfig));
 
@@ -151,7 +151,7 @@ namespace IXVOTRA.BLL.NngService
                     // In remote mode, a switch request only succeeds when the output is already
                     // running in remote-controlling mode. In every other case it is refused, even
                     // while the service is suspended.
-                    if (doItem.RunningMode.Mode == ExtendInterfaceRunningMode.RemoteControllingMode)
+                    if (doItem.RunningMode.Mode == ExtendInterfaceRunningMode.RemoteControl)
                         result =  doItem.SetStatus(type.IsOn);
                     else 
                         result = false;
@@ -161,7 +161,7 @@ namespace IXVOTRA.BLL.NngService
                     // In local mode, the output can be switched when it is in manual mode or when
                     // the service is suspended, as it is between test start and test end.
                     // Otherwise the request is refused and false is returned.
-                    if (doItem.RunningMode.Mode == ExtendInterfaceRunningMode.ManualMode ||
+                    if (doItem.RunningMode.Mode == ExtendInterfaceRunningMode.Manual ||
                         ExtendInterfaceService.Instance.IsSuspend)
                         result = doItem.SetStatus(type.IsOn);
                     else
@@ -182,11 +182,11 @@ namespace IXVOTRA.BLL.NngService
             var result = new NngExtendInterfaceCPSOption
             {
                 Type = ExtendInterfaceType.CPS, 
-                OutputMode = ExtendInterfaceService.Instance.DOs["CPS"].RunningMode?.Mode == ExtendInterfaceRunningMode.ManualMode ? ExtendInterfaceOutputMode.ManualMode : ExtendInterfaceOutputMode.CPSMode
+                OutputMode = ExtendInterfaceService.Instance.DOs["CPS"].RunningMode?.Mode == ExtendInterfaceRunningMode.Manual ? ExtendInterfaceOutputMode.Manual : ExtendInterfaceOutputMode.CPSOutput
             };
            
-            result.OutputModeList.Add(ExtendInterfaceOutputMode.ManualMode);
-            result.OutputModeList.Add(ExtendInterfaceOutputMode.CPSMode);
+            result.OutputModeList.Add(ExtendInterfaceOutputMode.Manual);
+            result.OutputModeList.Add(ExtendInterfaceOutputMode.CPSOutput);
             result.ManualActiveState = ExtendInterfaceService.Instance.DOs["CPS"].IsOn ? SwitchStatus.Closed : SwitchStatus.Opened;
             result.ManualActiveStateEnable = false;
             result.CPSActiveState = SwitchStatus.Closed;
@@ -204,8 +204,8 @@ namespace IXVOTRA.BLL.NngService
             config.OutputMode = model.OutputMode;
             // Only manual and CPS modes are accepted. Any other mode returns false before anything
             // is applied or saved.
-            if (model.OutputMode != ExtendInterfaceOutputMode.ManualMode && 
-                model.OutputMode != ExtendInterfaceOutputMode.CPSMode) return new NngBooleanModel(false);
+            if (model.OutputMode != ExtendInterfaceOutputMode.Manual && 
+                model.OutputMode != ExtendInterfaceOutputMode.CPSOutput) return new NngBooleanModel(false);
             config.ManualParameter = new ManualParameter
             {
                 SwitchStatus = ExtendInterfaceService.Instance.DOs["CPS"].IsOn ? SwitchStatus.Closed : SwitchStatus.Opened
@@ -253,11 +253,11 @@ namespace IXVOTRA.BLL.NngService
                 return result;
 
             result.OutputMode = config.OutputMode;
-            result.OutputModeList.Add(ExtendInterfaceOutputMode.ManualMode);
+            result.OutputModeList.Add(ExtendInterfaceOutputMode.Manual);
             result.ManualActiveState = ExtendInterfaceService.Instance.DOs[name].IsOn ? SwitchStatus.Closed : SwitchStatus.Opened;
             result.ManualActiveStateEnable = false;
 
-            result.OutputModeList.Add(ExtendInterfaceOutputMode.RemoteControlMode);
+            result.OutputModeList.Add(ExtendInterfaceOutputMode.RemoteControl);
             result.RemoteControlActiveState = ExtendInterfaceService.Instance.DOs[name].IsOn ? SwitchStatus.Closed : SwitchStatus.Opened;
             result.RemoteControlStateActiveEnable = false;
 
@@ -268,18 +268,18 @@ namespace IXVOTRA.BLL.NngService
                                                       !GasControlBoard.Instance.GasFeature.IsPumpAssemblySupport;
             if (result.ExistVacuumPumpAndPositiveSupply)
             {
-                result.OutputModeList.Add(ExtendInterfaceOutputMode.VacuumPumpMode);
+                result.OutputModeList.Add(ExtendInterfaceOutputMode.VacuumPump);
                 result.VacuumPumpActiveState = SwitchStatus.Closed;
                 result.VacuumPumpActiveStateEnable = false;
 
-                result.OutputModeList.Add(ExtendInterfaceOutputMode.PositiveSupplyMode);
+                result.OutputModeList.Add(ExtendInterfaceOutputMode.PositiveSupply);
                 result.PositiveSupplyActiveState = SwitchStatus.Closed;
                 result.PositiveSupplyActiveStateEnable = false;
             }
             // Reciprocation control is offered only on a liquid control board, and only for DRV1.
             if (ServiceManager.Controller.Board.IsLiquidControl && type == ExtendInterfaceType.DRV1)
             {
-                result.OutputModeList.Add(ExtendInterfaceOutputMode.ReciprocationControlMode);
+                result.OutputModeList.Add(ExtendInterfaceOutputMode.ReciprocationControl);
                 result.ReciprocationControlActiveState = ExtendInterfaceService.Instance.DOs[name].IsOn ? SwitchStatus.Closed : SwitchStatus.Opened;
                 result.ReciprocationControlStateActiveEnable = false;
             }
@@ -356,11 +356,11 @@ namespace IXVOTRA.BLL.NngService
                 return result;
 
             result.OutputMode = config.OutputMode;
-            result.OutputModeList.Add(ExtendInterfaceOutputMode.ManualMode);
+            result.OutputModeList.Add(ExtendInterfaceOutputMode.Manual);
             result.ManualActiveState = ExtendInterfaceService.Instance.DOs[name].IsOn ? SwitchStatus.Closed : SwitchStatus.Opened;
             result.ManualActiveStateEnable = false;
 
-            result.OutputModeList.Add(ExtendInterfaceOutputMode.StatusMode);
+            result.OutputModeList.Add(ExtendInterfaceOutputMode.Status);
             result.StatusModeActiveState = config.StatusModeParameter.SwitchStatus;
             result.StatusModeActiveStateEnable = true;
 
@@ -372,7 +372,7 @@ namespace IXVOTRA.BLL.NngService
                 // offered. Every other value of the enum is listed, and it is marked selected when
                 // the stored status option contains it.
                 if (ServiceManager.Controller.Board.IsLiquidControl && 
-                    (v == ExtendInterfaceSystemStatus.VACUUM || v == ExtendInterfaceSystemStatus.POSITIVE_SUPPLY))
+                    (v == ExtendInterfaceSystemStatus.VaccumSupplyPressureOverrange || v == ExtendInterfaceSystemStatus.PositiveSupplyPressureOverrange))
                     continue;
                 else
                     result.StatusModeSystemStatusList.Add(new NngStatusModeSystemStatus

@@ -300,7 +300,7 @@ namespace IXVOTRA.BLL.NngService
             // Only this module's items are changed in single-range mode, when the module is not
             // one of the board's controllable modules, or on a liquid board; otherwise the unit is
             // applied to every controllable module so they stay in step.
-            if (!(ServiceManager.Controller.ControlOption.RangeSelectionMode != RangeSelectionMode.SingleRange
+            if (!(ServiceManager.Controller.ControlOption.RangeSelectionMode != RangeSelectionMode.Manual
                 && ServiceManager.Controller.Board.ControllableModules.FirstOrDefault(o => o == module) != null)
                 || ServiceManager.Controller.Board.IsLiquidControl)
             {
@@ -413,7 +413,7 @@ namespace IXVOTRA.BLL.NngService
 
                 if (pos < 0)
                 {
-                    return new NngResultModel(false, APIResultCode.CustomUnitIsNotExists);
+                    return new NngResultModel(false, APIResultCode.CustomPUnit_NotFound);
                 }
 
                 // Names must be unique among all units, while a unit's own id is excluded so it
@@ -421,7 +421,7 @@ namespace IXVOTRA.BLL.NngService
                 var unit = ServiceManager.GetAllPUnitCollection().FirstOrDefault(o => o.Id != para.Id && o.Name == para.Name);
                 if (unit != null)
                 {
-                    return new NngResultModel(false, APIResultCode.CustomUnitIsExists);
+                    return new NngResultModel(false, APIResultCode.CustomPUnit_SameNameExist);
                 }
 
                 // The id is narrowed to short to fit the custom unit record.

@@ -52,7 +52,7 @@ namespace IXVOTRA.BLL.NngService
                 // not carry keep their stored values.
                 var filterConfig = pfi.FuncMgr.configHelper.GetFilterConfig();
                 filterConfig.Enable = moduleInfo.MeasureSetupInfo.Filter.Enabled;
-                filterConfig.FilterType = (moduleInfo.MeasureSetupInfo.Filter.FilterType == NngFilterType.Auto) ? FilterType.SelfAdaption : FilterType.Manual;
+                filterConfig.FilterType = (moduleInfo.MeasureSetupInfo.Filter.FilterType == NngFilterType.Average) ? FilterType.SelfAdaption : FilterType.Manual;
                 filterConfig.FirstOrderFilterFactor = (float)moduleInfo.MeasureSetupInfo.Filter.FirstOrderFilterFactor;
                 filterConfig.FilterTimeSeconds = (float)moduleInfo.MeasureSetupInfo.Filter.FilterTime;
                 pfi.FuncMgr.configHelper.SetFilterConfig(filterConfig);
@@ -99,7 +99,7 @@ namespace IXVOTRA.BLL.NngService
                 filter.RangeId = pfunctionalItem.Id.ToString();
                 filter.Enabled = fc.Enable;
                 // Any filter type other than SelfAdaption is reported as Manual.
-                filter.FilterType = (fc.FilterType == FilterType.SelfAdaption ? NngFilterType.Auto : NngFilterType.Manual);
+                filter.FilterType = (fc.FilterType == FilterType.SelfAdaption ? NngFilterType.Average : NngFilterType.FirstOrder);
                 filter.FirstOrderFilterFactor = fc.FirstOrderFilterFactor;
                 filter.FilterTime = (int)fc.FilterTimeSeconds;
                 nngMeasureSetupInfo.Filter = filter;
@@ -125,13 +125,13 @@ namespace IXVOTRA.BLL.NngService
                 // current choice comes from the stored electrical config.
                 nngElectricalMeasureSetupInfo.CategorySetupInfoList.Add(new NnsgElectricalMeasureCategorySetupInfo()
                 {
-                    Category = ElectricalCategory.Current_22mA,
+                    Category = ElectricalCategory._22mA,
                     DigtalsList = new List<int>(){5, 6, 7},
                     CurrentDigitals = elecricalConfig.Digitals_22mA
                 });
                 nngElectricalMeasureSetupInfo.CategorySetupInfoList.Add(new NnsgElectricalMeasureCategorySetupInfo()
                 {
-                    Category = ElectricalCategory.Voltage_10V,
+                    Category = ElectricalCategory._10V,
                     DigtalsList = new List<int>() { 5,6,7 },
                     CurrentDigitals = elecricalConfig.Digitals_10V
                 });
@@ -162,14 +162,14 @@ namespace IXVOTRA.BLL.NngService
                 if (LiquidControlBoard.Instance.IPMH.IsOnline)
                     list.Add(CreateMeasureSetupInfoModule(
                         LiquidControlBoard.Instance.IPMH,
-                        BoardPMType.IPMH,
+                        BoardPMType.PMH,
                         LiquidControlBoard.Instance.IPMH.Channel.PressureFunctionalItems.FirstOrDefault(
                             o => o.Id == pfunctionalItem.Id) != null));
                 // Only the first external module is reported, even when several are present.
                 if (LiquidControlBoard.Instance.IsExternalModuleOnline)
                     list.Add(CreateMeasureSetupInfoModule(
                         LiquidControlBoard.Instance.ExternalModules[0],
-                        BoardPMType.External,
+                        BoardPMType.ExtA,
                         LiquidControlBoard.Instance.ExternalModules[0].Channel.PressureFunctionalItems
                             .FirstOrDefault(o => o.Id == pfunctionalItem.Id) != null));
                 // The atmospheric reference module is reported as IPMA_T when it is inner and as
@@ -187,19 +187,19 @@ namespace IXVOTRA.BLL.NngService
                 if (GasControlBoard.Instance.IPMH.IsOnline)
                     list.Add(CreateMeasureSetupInfoModule(
                         GasControlBoard.Instance.IPMH,
-                        BoardPMType.IPMH,
+                        BoardPMType.PMH,
                         GasControlBoard.Instance.IPMH.Channel.PressureFunctionalItems.FirstOrDefault(
                             o => o.Id == pfunctionalItem.Id) != null));
                 if (GasControlBoard.Instance.IPML.IsOnline)
                     list.Add(CreateMeasureSetupInfoModule(
                         GasControlBoard.Instance.IPML,
-                        BoardPMType.IPML,
+                        BoardPMType.PML,
                         GasControlBoard.Instance.IPML.Channel.PressureFunctionalItems.FirstOrDefault(
                             o => o.Id == pfunctionalItem.Id) != null));
                 if (GasControlBoard.Instance.IsExternalModuleOnline)
                     list.Add(CreateMeasureSetupInfoModule(
                         GasControlBoard.Instance.ExternalModules[0],
-                        BoardPMType.External,
+                        BoardPMType.ExtA,
                         GasControlBoard.Instance.ExternalModules[0].Channel.PressureFunctionalItems
                             .FirstOrDefault(o => o.Id == pfunctionalItem.Id) != null));
                 if (GasControlBoard.Instance.ATMRefModule.IsOnline)
@@ -351,7 +351,7 @@ namespace IXVOTRA.BLL.NngService
                     // stay as stored, so they come back when the filter is re-enabled.
                     if(f.Enabled)
                     {
-                        filterConfig.FilterType = (f.FilterType == NngFilterType.Auto) ? FilterType.SelfAdaption : FilterType.Manual;
+                        filterConfig.FilterType = (f.FilterType == NngFilterType.Average) ? FilterType.SelfAdaption : FilterType.Manual;
                         // The filter's maximum step is taken from the board's control stability
                         // value and is always given in kPa.
                         filterConfig.MaxDelta = ServiceManager.Controller.Board.ControllingStability.StabilityValue;

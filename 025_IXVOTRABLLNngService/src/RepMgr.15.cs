@@ -641,7 +641,7 @@ namespace IXVOTRA.BLL.NngService
                 var scpiprocess = new NngSCPIProcessItem()
                 {
                     Role = (NngCalibrationRole)intgerModel.IntgerValue,
-                    Item = ProcessItem.PneumaticEmptying,
+                    Item = ProcessItem.Exhaust,
                 };
                 SystemPubService.SCPIProcessUIStart(scpiprocess);
             }
@@ -661,7 +661,7 @@ namespace IXVOTRA.BLL.NngService
                 var scpiprocess = new NngSCPIProcessItem()
                 {
                     Role = (NngCalibrationRole)intgerModel.IntgerValue,
-                    Item = ProcessItem.PneumaticEmptying,
+                    Item = ProcessItem.Exhaust,
                 };
 
                 SystemPubService.SCPIProcessUIStop(scpiprocess);

@@ -433,7 +433,7 @@ namespace IXVOTRA.BLL.NngService
                     var module = LiquidControlBoard.Instance.IPMH;
                     var p = new NngProductPM()
                     {
-                        PMType=BoardPMType.IPMH,
+                        PMType=BoardPMType.PMH,
                         SN = module.SN,
                         Version = module.SWVersion.Text
                     };
@@ -452,7 +452,7 @@ namespace IXVOTRA.BLL.NngService
                     var module = ServiceManager.Controller.Board.ATMRefModule;
                     var p = new NngProductPM()
                     {
-                        PMType = BoardPMType.ATMRef,
+                        PMType = BoardPMType.BPM,
                         SN = module.SN,
                         Version = module.SWVersion.Text
                     };
@@ -494,7 +494,7 @@ namespace IXVOTRA.BLL.NngService
                     var module = gasBoard.IPMH;
                     var p = new NngProductPM()
                     {
-                        PMType = BoardPMType.IPMH,
+                        PMType = BoardPMType.PMH,
                         SN = module.SN,
                         Version = module.SWVersion.Text
                     };
@@ -513,7 +513,7 @@ namespace IXVOTRA.BLL.NngService
                     var module = gasBoard.IPML;
                     var p = new NngProductPM()
                     {
-                        PMType = BoardPMType.IPML,
+                        PMType = BoardPMType.PML,
                         SN = module.SN,
                         Version = module.SWVersion.Text
                     };
@@ -535,7 +535,7 @@ namespace IXVOTRA.BLL.NngService
                     // with an empty accuracy.
                     var p = new NngProductPM()
                     {
-                        PMType = module.IsInnerModule?BoardPMType.ATMInner: BoardPMType.ATMRef,
+                        PMType = module.IsInnerModule?BoardPMType.ATM: BoardPMType.BPM,
                         SN = module.SN,
                         Version = module.SWVersion.Text
                     };

@@ -42,7 +42,7 @@ namespace IXVOTRA.BLL.NngService
 
                 NngPMInfo imp = new NngPMInfo();
                 imp.IsOnline = IPMH.IsOnline;
-                imp.PMType = BoardPMType.High;
+                imp.PMType = BoardPMType.PMH;
 
                 if (IPMH.IsOnline)
                 {
@@ -80,7 +80,7 @@ namespace IXVOTRA.BLL.NngService
 
                 NngPMInfo imp = new NngPMInfo();
                 imp.IsOnline = IPMH.IsOnline;
-                imp.PMType = BoardPMType.High;
+                imp.PMType = BoardPMType.PMH;
 
                 if (IPMH.IsOnline)
                 {
@@ -100,7 +100,7 @@ namespace IXVOTRA.BLL.NngService
 
                 NngPMInfo imp2 = new NngPMInfo();
                 imp2.IsOnline = IPML.IsOnline;
-                imp2.PMType = BoardPMType.Low;
+                imp2.PMType = BoardPMType.PML;
 
                 if (IPML.IsOnline)
                 {
@@ -417,7 +417,7 @@ namespace IXVOTRA.BLL.NngService
 
                     if (str_TriggerType == ("+"))
                     {
-                        triggerType = TriggerType.TRIGGER;
+                        triggerType = TriggerType.Increased;
 
                         string str_params = eInfos.FirstOrDefault(o => o.StartsWith("Params: "))?.Replace("Params: ", "").Trim();
 
@@ -437,7 +437,7 @@ namespace IXVOTRA.BLL.NngService
                         }
                     }
                     else if (str_TriggerType == ("-"))
-                        triggerType = TriggerType.RESTORE;
+                        triggerType = TriggerType.Disappeared;
                     else
                         continue;
 
@@ -584,7 +584,7 @@ namespace IXVOTRA.BLL.NngService
                 nngDiagnosisCollections.DiagnosisList.Add(new NngDiagnosis()
                 {
                     ExceptionCode = item.Value.ErrorCode,
-                    ExceptionTriggerType = TriggerType.TRIGGER,
+                    ExceptionTriggerType = TriggerType.Increased,
                     ExceptionParams = item.Value.Params?.ToList() ?? new List<string>(),
                     ExceptionDateTime = item.Value.ExceptionDateTime,
                     ExceptionSpecialFlag = item.Value.SpecialFlag

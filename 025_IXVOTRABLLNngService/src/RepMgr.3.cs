@@ -53,7 +53,7 @@ namespace IXVOTRA.BLL.NngService
                 if (LiquidControlBoard.Instance.IPMH.IsOnline)
                 {
                     var ipmH = LiquidControlBoard.Instance.IPMH;
-                    pms.Modules.Add(GetCalibrationPM(ipmH, BoardPMType.InternalHart));
+                    pms.Modules.Add(GetCalibrationPM(ipmH, BoardPMType.PMH));
                 }
                 #endregion
 
@@ -65,13 +65,13 @@ namespace IXVOTRA.BLL.NngService
                 {
                     //内置数字表
                     var ipmH = GasControlBoard.Instance.IPMH;
-                    pms.Modules.Add(GetCalibrationPM(ipmH, BoardPMType.InternalHart));
+                    pms.Modules.Add(GetCalibrationPM(ipmH, BoardPMType.PMH));
                 }
                 if (GasControlBoard.Instance.IPML.IsOnline)//也只支持PGH+PGL组列
                 {
                     //内置数字表
                     var gp = GasControlBoard.Instance.IPML;
-                    pms.Modules.Add(GetCalibrationPM(gp, BoardPMType.InternalLowRangeCaliPM));
+                    pms.Modules.Add(GetCalibrationPM(gp, BoardPMType.PML));
 
                 }
                 #endregion
@@ -83,7 +83,7 @@ namespace IXVOTRA.BLL.NngService
             if (ServiceManager.Controller.Board.ExternalModules != null && ServiceManager.Controller.Board.ExternalModules.Count > 0 && ServiceManager.Controller.Board.ExternalModules[0].IsOnline)
             {
                 var extr = ServiceManager.Controller.Board.ExternalModules[0];
-                pms.Modules.Add(GetCalibrationPM(extr, BoardPMType.ExternalHart));
+                pms.Modules.Add(GetCalibrationPM(extr, BoardPMType.ExtA));
             }
             #endregion
 
@@ -95,14 +95,14 @@ namespace IXVOTRA.BLL.NngService
                 var ipcatm = ServiceManager.Controller.Board.ATMRefModule;
                 // The reference module is reported as an internal low-range reference when it sits
                 // inside the unit, and as an external low-pressure reference otherwise.
-                pms.Modules.Add(GetCalibrationPM(ipcatm, ipcatm.IsInnerModule ? BoardPMType.InternalLowRangeRef : BoardPMType.ExternalLPRef));
+                pms.Modules.Add(GetCalibrationPM(ipcatm, ipcatm.IsInnerModule ? BoardPMType.BPM : BoardPMType.ATM));
 
                 //关于内部副表，需要单独读取
                 if (!ipcatm.IsInnerModule && (ServiceManager.Controller.Board.Feature.BoardCategory == ControlBoardCategory.Extension || ServiceManager.Controller.Board.Feature.BoardCategory == ControlBoardCategory.LiveGas))
                 {
                     //液体不用处理 
                     var pmd = GasControlBoard.Instance.InnerBPM;
-                    pms.Modules.Add(GetCalibrationPM(pmd, BoardPMType.InternalLowRangeRef));
+                    pms.Modules.Add(GetCalibrationPM(pmd, BoardPMType.BPM));
                 }
             }
             #endregion 

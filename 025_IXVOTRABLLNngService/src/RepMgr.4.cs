@@ -292,7 +292,7 @@ namespace IXVOTRA.BLL.NngService
                     // from restoring the type again.
                     ServiceManager.CalibrationPFItem = null;
                     ServiceManager.CalibrationBeforePType = PressureType.Unknown;
-                    ServiceManager.CalibrationPMType = BoardPMType.NONE;
+                    ServiceManager.CalibrationPMType = BoardPMType.Unknown;
                     ServiceManager.CalibrationControlStability = null;
                     ServiceManager.CalibrationVentStability = null;
                     ServiceManager.CalibrationPM = null;
@@ -338,7 +338,7 @@ namespace IXVOTRA.BLL.NngService
 
                     ServiceManager.CalibrationPFItem = null;
                     ServiceManager.CalibrationBeforePType = PressureType.Unknown;
-                    ServiceManager.CalibrationPMType = BoardPMType.NONE;
+                    ServiceManager.CalibrationPMType = BoardPMType.Unknown;
                     ServiceManager.CalibrationControlStability = null;
                     ServiceManager.CalibrationVentStability = null;
                     ServiceManager.CalibrationPM = null;

@@ -96,7 +96,7 @@ namespace IXVOTRA.BLL.NngService
         {
             var model = msg.GetNngModel<NngConfigBackup>();
 
-            var res = IXVOTRA.ConfigCenter.ConfigBackupHelper.Backup(model.Name, model.Role == IXVOTRA.Common.Enum.PasswordRole.Manufacture, true, true);
+            var res = IXVOTRA.ConfigCenter.ConfigBackupHelper.Backup(model.Name, model.Role == IXVOTRA.Common.Enum.PasswordRole.Manufacturer, true, true);
             return new NngBooleanModel(res);
         }
 
@@ -109,7 +109,7 @@ namespace IXVOTRA.BLL.NngService
         {
             var model = msg.GetNngModel<NngConfigBackup>();
 
-            var res = IXVOTRA.ConfigCenter.ConfigBackupHelper.Restore(model.Name, model.Role == IXVOTRA.Common.Enum.PasswordRole.Manufacture, true, true);
+            var res = IXVOTRA.ConfigCenter.ConfigBackupHelper.Restore(model.Name, model.Role == IXVOTRA.Common.Enum.PasswordRole.Manufacturer, true, true);
             return new NngBooleanModel(res);
         }
 
@@ -122,7 +122,7 @@ namespace IXVOTRA.BLL.NngService
         {
             var model = msg.GetNngModel<NngConfigBackup>();
 
-            var res = IXVOTRA.ConfigCenter.ConfigBackupHelper.RestoreFormLast(model.Role == IXVOTRA.Common.Enum.PasswordRole.Manufacture, true, true);
+            var res = IXVOTRA.ConfigCenter.ConfigBackupHelper.RestoreFormLast(model.Role == IXVOTRA.Common.Enum.PasswordRole.Manufacturer, true, true);
             return new NngBooleanModel(res);
         }
 

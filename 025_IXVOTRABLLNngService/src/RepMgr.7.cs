@@ -40,7 +40,7 @@ namespace IXVOTRA.BLL.NngService
             mftParametersSetting.CPSAutoCheckEnable = IXVOTRA.BLL.ExtInterface.ExtendInterfaceService.Instance.CPSAutomaticCheckingEnable;
             BLL.Controller.ControlOption controlOption = ServiceManager.Controller.ControlOption.Clone();
             // Any volume type other than Variable counts as fixed.
-            mftParametersSetting.VolumeTypeIsFixed = controlOption.VolumeType != Common.Enum.VesselVolumeType.Variable;
+            mftParametersSetting.VolumeTypeIsFixed = controlOption.VolumeType != Common.Enum.VesselVolumeType.Adaption;
             mftParametersSetting.VolumeML = (int)controlOption.VolumeML_Fixed;
             mftParametersSetting.EditControlPressureRangeEnable = ServiceManager.Controller.Board.Feature.BoardCategory != Common.Enum.ControlBoardCategory.BuildinModuleNoSupportVariableVolume;
             mftParametersSetting.SystemControlPressureRange.ControlPressureLower = ServiceManager.Controller.Feature.NominalControlPressureLower;
@@ -293,18 +293,18 @@ namespace IXVOTRA.BLL.NngService
             {
                 if (!IXVOTRA.BLL.Controller.Liquid.Board.LiquidControlBoard.Instance.IPMH.IsOnline)
                 {
-                    return new NngCommLib.BusinessModel.NngResultModel(false, Common.Enum.APIResultCode.ErrorData_IPMH_offline);
+                    return new NngCommLib.BusinessModel.NngResultModel(false, Common.Enum.APIResultCode.HPM_IsOffLine);
                 }
                 if (!IXVOTRA.BLL.Controller.Liquid.Board.LiquidControlBoard.Instance.IPML.IsOnline)
                 {
-                    return new NngCommLib.BusinessModel.NngResultModel(false, Common.Enum.APIResultCode.ErrorData_IPML_offline);
+                    return new NngCommLib.BusinessModel.NngResultModel(false, Common.Enum.APIResultCode.LPM_IsOffLine);
                 }
             }
             else
             {
                 if (!IXVOTRA.BLL.Controller.Gas.Board.GasControlBoard.Instance.IPMH.IsOnline)
                 {
-                    return new NngCommLib.BusinessModel.NngResultModel(false, Common.Enum.APIResultCode.ErrorData_IPMH_offline);
+                    return new NngCommLib.BusinessModel.NngResultModel(false, Common.Enum.APIResultCode.HPM_IsOffLine);
                 }
             }
 
@@ -325,18 +325,18 @@ namespace IXVOTRA.BLL.NngService
             {
                 if (!IXVOTRA.BLL.Controller.Liquid.Board.LiquidControlBoard.Instance.IPMH.IsOnline)
                 {
-                    return new NngCommLib.BusinessModel.NngResultModel(false, Common.Enum.APIResultCode.ErrorData_IPMH_offline);
+                    return new NngCommLib.BusinessModel.NngResultModel(false, Common.Enum.APIResultCode.HPM_IsOffLine);
                 }
                 if (!IXVOTRA.BLL.Controller.Liquid.Board.LiquidControlBoard.Instance.IPML.IsOnline)
                 {
-                    return new NngCommLib.BusinessModel.NngResultModel(false, Common.Enum.APIResultCode.ErrorData_IPML_offline);
+                    return new NngCommLib.BusinessModel.NngResultModel(false, Common.Enum.APIResultCode.LPM_IsOffLine);
                 }
             }
             else
             {
                 if (!IXVOTRA.BLL.Controller.Gas.Board.GasControlBoard.Instance.IPMH.IsOnline)
                 {
-                    return new NngCommLib.BusinessModel.NngResultModel(false, Common.Enum.APIResultCode.ErrorData_IPMH_offline);
+                    return new NngCommLib.BusinessModel.NngResultModel(false, Common.Enum.APIResultCode.HPM_IsOffLine);
                 }
             }
 

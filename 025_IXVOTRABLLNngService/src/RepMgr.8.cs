@@ -414,13 +414,13 @@ namespace IXVOTRA.BLL.NngService
             {
                 if (liquidBoard.IPMH.IsOnline)
                 {
-                    var high_pmRange = GetNngControlPM(liquidBoard.IPMH, BoardPMType.Internal_H, rangeInfo.SelectedControlRangeIndex);
+                    var high_pmRange = GetNngControlPM(liquidBoard.IPMH, BoardPMType.PMH, rangeInfo.SelectedControlRangeIndex);
                     rangeInfo.Modules.Add(high_pmRange);
                 }
 
                 if (liquidBoard.IsExternalModuleOnline)
                 {
-                    var external_pmRange = GetNngControlPM(liquidBoard.ExternalModules[0], BoardPMType.External, rangeInfo.SelectedControlRangeIndex);
+                    var external_pmRange = GetNngControlPM(liquidBoard.ExternalModules[0], BoardPMType.ExtA, rangeInfo.SelectedControlRangeIndex);
                     rangeInfo.Modules.Add(external_pmRange);
                 }
                 return rangeInfo;
@@ -430,13 +430,13 @@ namespace IXVOTRA.BLL.NngService
             {
                 if (gasBoard.IPMH.IsOnline)
                 {
-                    var high_pmRange = GetNngControlPM(gasBoard.IPMH, BoardPMType.Internal_H, rangeInfo.SelectedControlRangeIndex);
+                    var high_pmRange = GetNngControlPM(gasBoard.IPMH, BoardPMType.PMH, rangeInfo.SelectedControlRangeIndex);
                     rangeInfo.Modules.Add(high_pmRange);
                 }
 
                 if (gasBoard.IPML.IsOnline)
                 {
-                    var low_pmRange = GetNngControlPM(gasBoard.IPML, BoardPMType.Internal_L, rangeInfo.SelectedControlRangeIndex);
+                    var low_pmRange = GetNngControlPM(gasBoard.IPML, BoardPMType.PML, rangeInfo.SelectedControlRangeIndex);
                     // When the high module is online, the low module's auto-range unit is taken
                     // from the high module, so both report auto range in one unit.
                     if (gasBoard.IPMH.IsOnline)
@@ -449,7 +449,7 @@ namespace IXVOTRA.BLL.NngService
 
                 if (gasBoard.GasFeature.IsSupplyExternalPMControl && gasBoard.IsExternalModuleOnline)
                 {
-                    var external_pmRange = GetNngControlPM(gasBoard.ExternalModules[0], BoardPMType.External, rangeInfo.SelectedControlRangeIndex);
+                    var external_pmRange = GetNngControlPM(gasBoard.ExternalModules[0], BoardPMType.ExtA, rangeInfo.SelectedControlRangeIndex);
                     rangeInfo.Modules.Add(external_pmRange);
                 }
             }
@@ -535,7 +535,7 @@ namespace IXVOTRA.BLL.NngService
 
                 // Automatic steps are stopped before the range changes, because they were set up
                 // for the old range's setpoints. Idle and Disabled are the only states left alone.
-                if (AutoStepManager.Instance.RunningState != AutoStepRunningState.Idle && AutoStepManager.Instance.RunningState != AutoStepRunningState.Disabled)
+                if (AutoStepManager.Instance.RunningState != AutoStepRunningState.Stopped && AutoStepManager.Instance.RunningState != AutoStepRunningState.Unkown)
                 {
                     AutoStepManager.Instance.Stop();
                 }

@@ -288,7 +288,7 @@ namespace IXVOTRA.BLL.NngService
             info.Tare = nngtare;
 
             NngVolumeOption nngvo = new();
-            nngvo.VolumeTypeIsFixed = op.VolumeType == VesselVolumeType.Fixed;
+            nngvo.VolumeTypeIsFixed = op.VolumeType == VesselVolumeType.Manual;
             // The cast truncates any fractional millilitres.
             nngvo.VolumeML = (int)(op.VolumeML_Fixed);
 
@@ -347,7 +347,7 @@ namespace IXVOTRA.BLL.NngService
 
             // Any volume type that is not fixed maps to Unknown. The fixed volume is still stored
             // either way.
-            op.VolumeType = nngVo.VolumeTypeIsFixed ? VesselVolumeType.Fixed : VesselVolumeType.Unknown;
+            op.VolumeType = nngVo.VolumeTypeIsFixed ? VesselVolumeType.Manual : VesselVolumeType.Unknown;
             op.VolumeML_Fixed = nngVo.VolumeML;
 
             bool bok = false;

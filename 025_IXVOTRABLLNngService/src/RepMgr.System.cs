@@ -63,7 +63,7 @@ namespace IXVOTRA.BLL.NngService
             {
                 SystemPubService.SCPIProcessUIStart(new NngSCPIProcessItem()
                 {
-                    Role = NngCalibrationRole.Customer,
+                    Role = NngCalibrationRole.User,
                     Item = ProcessItem.Exhaust
                 });
             }
@@ -81,7 +81,7 @@ namespace IXVOTRA.BLL.NngService
             {
                 SystemPubService.SCPIProcessUIStop(new NngSCPIProcessItem()
                 {
-                    Role = NngCalibrationRole.Customer,
+                    Role = NngCalibrationRole.User,
                     Item = ProcessItem.Exhaust
                 });
             }

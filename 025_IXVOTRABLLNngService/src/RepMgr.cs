@@ -36,8 +36,8 @@ namespace IXVOTRA.BLL.NngService
         {
             // A run that is still active is stopped first, so entering auto step never leaves an
             // old sequence driving the pressure.
-            if (IXVOTRA.BLL.App.Steps.Auto.AutoStepManager.Instance.RunningState != IXVOTRA.Common.Enum.AutoStepRunningState.None &&
-                IXVOTRA.BLL.App.Steps.Auto.AutoStepManager.Instance.RunningState != IXVOTRA.Common.Enum.AutoStepRunningState.Stop)
+            if (IXVOTRA.BLL.App.Steps.Auto.AutoStepManager.Instance.RunningState != IXVOTRA.Common.Enum.AutoStepRunningState.Unkown &&
+                IXVOTRA.BLL.App.Steps.Auto.AutoStepManager.Instance.RunningState != IXVOTRA.Common.Enum.AutoStepRunningState.Stopped)
             {
                 IXVOTRA.BLL.App.Steps.Auto.AutoStepManager.Instance.Stop();
             }
@@ -193,7 +193,7 @@ namespace IXVOTRA.BLL.NngService
             // ExecuteFailed.
             if (IXVOTRA.BLL.App.Steps.Auto.AutoStepManager.Instance.RunningInfo.StepPoints.Count < 1)
             {
-                return new IXVOTRA.NngComm.BusinessModel.NngResultModel(false, IXVOTRA.Common.Enum.APIResultCode.ExecuteFailed);
+                return new IXVOTRA.NngComm.BusinessModel.NngResultModel(false, IXVOTRA.Common.Enum.APIResultCode.Execution_Error);
             }
             //开启自动升降压
 
@@ -204,8 +204,8 @@ namespace IXVOTRA.BLL.NngService
         private static IXVOTRA.NngComm.BusinessModel.NngBooleanModel AutoStepNext(Obdalio.Message.NNG.CommMsg.NngCommMsg msg)
         {
             // Next and previous are refused unless a sequence is started or paused.
-            if (IXVOTRA.BLL.App.Steps.Auto.AutoStepManager.Instance.RunningState != IXVOTRA.Common.Enum.AutoStepRunningState.Start &&
-                IXVOTRA.BLL.App.Steps.Auto.AutoStepManager.Instance.RunningState != IXVOTRA.Common.Enum.AutoStepRunningState.Pause)
+            if (IXVOTRA.BLL.App.Steps.Auto.AutoStepManager.Instance.RunningState != IXVOTRA.Common.Enum.AutoStepRunningState.Running &&
+                IXVOTRA.BLL.App.Steps.Auto.AutoStepManager.Instance.RunningState != IXVOTRA.Common.Enum.AutoStepRunningState.Pausing)
             {
                 return new IXVOTRA.NngComm.BusinessModel.NngBooleanModel(false);
             }
@@ -228,8 +228,8 @@ namespace IXVOTRA.BLL.NngService
 
         private static IXVOTRA.NngComm.BusinessModel.NngBooleanModel AutoStepPrevious(Obdalio.Message.NNG.CommMsg.NngCommMsg msg)
         {
-            if (IXVOTRA.BLL.App.Steps.Auto.AutoStepManager.Instance.RunningState != IXVOTRA.Common.Enum.AutoStepRunningState.Start &&
-                IXVOTRA.BLL.App.Steps.Auto.AutoStepManager.Instance.RunningState != IXVOTRA.Common.Enum.AutoStepRunningState.Pause)
+            if (IXVOTRA.BLL.App.Steps.Auto.AutoStepManager.Instance.RunningState != IXVOTRA.Common.Enum.AutoStepRunningState.Running &&
+                IXVOTRA.BLL.App.Steps.Auto.AutoStepManager.Instance.RunningState != IXVOTRA.Common.Enum.AutoStepRunningState.Pausing)
             {
                 return new IXVOTRA.NngComm.BusinessModel.NngBooleanModel(false);
             }
@@ -321,9 +321,9 @@ namespace IXVOTRA.BLL.NngService
             int decimals = ServiceManager.Controller.Decimals;
             switch (stepMode)
             {
-                case IXVOTRA.Common.Enum.StepMode.StepByPointCount:
-                case IXVOTRA.Common.Enum.StepMode.StepByPercentValue:
-                case IXVOTRA.Common.Enum.StepMode.StepByValue:
+                case IXVOTRA.Common.Enum.StepMode.Point:
+                case IXVOTRA.Common.Enum.StepMode.Percent:
+                case IXVOTRA.Common.Enum.StepMode.Value:
                     var setpoints = AutoStepOption.GetStepPoints(stepMode, rangeLower, rangeUpper, stepValue);
                     foreach (var point in setpoints)
                     {
@@ -334,7 +334,7 @@ namespace IXVOTRA.BLL.NngService
                         });
                     }
                     break;
-                case IXVOTRA.Common.Enum.StepMode.StepByCustom:
+                case IXVOTRA.Common.Enum.StepMode.Custom:
                     var autoStepConfig = UserConfigManager.GetAutoStepConfig();
 
                     var pressureUnit = Units.GetUnitById(pUnitId) as PressureUnit;
@@ -401,35 +401,35 @@ namespace IXVOTRA.BLL.NngService
             {
                 if (LiquidControlBoard.Instance.IPMH.IsOnline)
                 {
-                    pms.PMs.Add(GetNngErrorCalculationPMByTelveriaPM(LiquidControlBoard.Instance.IPMH, IXVOTRA.Common.Enum.BoardPMType.IPMH));
+                    pms.PMs.Add(GetNngErrorCalculationPMByTelveriaPM(LiquidControlBoard.Instance.IPMH, IXVOTRA.Common.Enum.BoardPMType.PMH));
                 }
                 // Only the first external module is reported.
                 if (LiquidControlBoard.Instance.IsExternalModuleOnline)
                 {
-                    pms.PMs.Add(GetNngErrorCalculationPMByTelveriaPM(LiquidControlBoard.Instance.ExternalModules[0] as TelveriaPressureModule, IXVOTRA.Common.Enum.BoardPMType.ExtModule));
+                    pms.PMs.Add(GetNngErrorCalculationPMByTelveriaPM(LiquidControlBoard.Instance.ExternalModules[0] as TelveriaPressureModule, IXVOTRA.Common.Enum.BoardPMType.ExtA));
                 }
                 if (LiquidControlBoard.Instance.ATMRefModule.IsOnline)
                 {
-                    pms.PMs.Add(GetNngErrorCalculationPMByTelveriaPM(LiquidControlBoard.Instance.ATMRefModule as TelveriaPressureModule, IXVOTRA.Common.Enum.BoardPMType.ATMRef));
+                    pms.PMs.Add(GetNngErrorCalculationPMByTelveriaPM(LiquidControlBoard.Instance.ATMRefModule as TelveriaPressureModule, IXVOTRA.Common.Enum.BoardPMType.BPM));
                 }
             }
             else
             {
                 if (GasControlBoard.Instance.IPMH.IsOnline)
                 {
-                    pms.PMs.Add(GetNngErrorCalculationPMByTelveriaPM(GasControlBoard.Instance.IPMH, IXVOTRA.Common.Enum.BoardPMType.IPMH));
+                    pms.PMs.Add(GetNngErrorCalculationPMByTelveriaPM(GasControlBoard.Instance.IPMH, IXVOTRA.Common.Enum.BoardPMType.PMH));
                 }
                 if (GasControlBoard.Instance.IPML.IsOnline)
                 {
-                    pms.PMs.Add(GetNngErrorCalculationPMByTelveriaPM(GasControlBoard.Instance.IPML, IXVOTRA.Common.Enum.BoardPMType.IPML));
+                    pms.PMs.Add(GetNngErrorCalculationPMByTelveriaPM(GasControlBoard.Instance.IPML, IXVOTRA.Common.Enum.BoardPMType.PML));
                 }
                 if (GasControlBoard.Instance.IsExternalModuleOnline)
                 {
-                    pms.PMs.Add(GetNngErrorCalculationPMByTelveriaPM(GasControlBoard.Instance.ExternalModules[0] as TelveriaPressureModule, IXVOTRA.Common.Enum.BoardPMType.ExtModule));
+                    pms.PMs.Add(GetNngErrorCalculationPMByTelveriaPM(GasControlBoard.Instance.ExternalModules[0] as TelveriaPressureModule, IXVOTRA.Common.Enum.BoardPMType.ExtA));
                 }
                 if (GasControlBoard.Instance.ATMRefModule.IsOnline)
                 {
-                    pms.PMs.Add(GetNngErrorCalculationPMByTelveriaPM(GasControlBoard.Instance.ATMRefModule as TelveriaPressureModule, IXVOTRA.Common.Enum.BoardPMType.ATMRef));
+                    pms.PMs.Add(GetNngErrorCalculationPMByTelveriaPM(GasControlBoard.Instance.ATMRefModule as TelveriaPressureModule, IXVOTRA.Common.Enum.BoardPMType.BPM));
                 }
             }
 

@@ -398,7 +398,7 @@ namespace IXVOTRA.BLL.NngService
             }
             // NONE is folded into the same -1 sentinel that marks an unknown type, so callers
             // check only one value.
-            if (boardPMType == BoardPMType.NONE)
+            if (boardPMType == BoardPMType.Unknown)
             {
                 boardPMType = (BoardPMType)(-1);
             }

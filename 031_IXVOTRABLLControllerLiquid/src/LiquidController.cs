@@ -147,7 +147,7 @@ namespace IXVOTRA.BLL.Controller.Liquid
                         offset += 1;
                         _ControlableFuncItems.Add(functionalItem); 
                     }
-                    pm.Channel.SetIsAutoRangeEnabled(ControlOption.RangeSelectionMode == Common.Enum.RangeSelectionMode.Multi);
+                    pm.Channel.SetIsAutoRangeEnabled(ControlOption.RangeSelectionMode == Common.Enum.RangeSelectionMode.Auto);
                 }
 
                 if (LiquidBoard.IsExternalModuleOnline && LiquidBoard.ExternalModules[0] == pm)
@@ -159,7 +159,7 @@ namespace IXVOTRA.BLL.Controller.Liquid
                         offset += 1;
                         _ControlableFuncItems.Add(functionalItem);
                     }
-                    pm.Channel.SetIsAutoRangeEnabled(ControlOption.RangeSelectionMode == Common.Enum.RangeSelectionMode.Multi);
+                    pm.Channel.SetIsAutoRangeEnabled(ControlOption.RangeSelectionMode == Common.Enum.RangeSelectionMode.Auto);
                 }
             }
             else
@@ -263,7 +263,7 @@ namespace IXVOTRA.BLL.Controller.Liquid
                 if (pressureTypeChanged)
                 {
                     // Run state is kept: the controller restarts only if it was running.
-                    SetControl(this.PressureType, theNewTargetPressure, this.PressureUnit, this.Status == ControllerRunningStatus.Running);
+                    SetControl(this.PressureType, theNewTargetPressure, this.PressureUnit, this.Status == ControllerRunningStatus.Control);
                     this.Board.SwitchAction.Reset();
                     this.OnPressureTypeChanged(option.PressureType);
                 }

@@ -242,7 +242,7 @@ namespace IXVOTRA.BLL.Controller.Liquid
                     }
                     // A lost external line forces the system idle and vents, instead of only
                     // dropping to measure as the over-pressure checks do.
-                    IXVOTRA.Common.XEnvironment.SystemStatus = Common.Enum.SystemStatus.Idle;
+                    IXVOTRA.Common.XEnvironment.SystemStatus = Common.Enum.SystemStatus.Normal;
                     innerDiagnosis.Controller.SetVent();
                     exceptions.Add(exception);
                 }

@@ -118,12 +118,12 @@ namespace IXVOTRA.BLL.Controller.Liquid
         /// </summary>
         private void Instance_OnCPSAutomaticCheckingEnableChangedEvent(bool cpsAutomaticCheckingEnable)
         {
-            IXVOTRA.Common.Enum.PressureMedium pType = IXVOTRA.Common.Enum.PressureMedium.OIL;
+            IXVOTRA.Common.Enum.PressureMedium pType = IXVOTRA.Common.Enum.PressureMedium.Oil;
             double pressure = 60.0;
             if (Controller != null)
             {
                 pType = Controller.Feature.Medium;
-                if (pType == IXVOTRA.Common.Enum.PressureMedium.OIL)
+                if (pType == IXVOTRA.Common.Enum.PressureMedium.Oil)
                 {
                     pressure = Controller.ControlOption.OilZeroReturnerLimitPressurekPa;
                 }
@@ -294,7 +294,7 @@ namespace IXVOTRA.BLL.Controller.Liquid
                 if (RunningMode != null)
                     isModeChanged = !(RunningMode.Mode == runningMode.Mode);
                 if (runningMode.Mode == ExtendInterfaceRunningMode.Manual
-                    || runningMode.Mode == ExtendInterfaceRunningMode.ZeroReturnerAutomatic
+                    || runningMode.Mode == ExtendInterfaceRunningMode.ZeroReturner
                     || runningMode.Mode == ExtendInterfaceRunningMode.ZeroReturnerPump)
                 {
                     result = base.SetRunningMode(runningMode);
@@ -303,7 +303,7 @@ namespace IXVOTRA.BLL.Controller.Liquid
                 // On entering automatic mode, the valve and any pulse loop are reset to closed and
                 // Stopped. Without this, a pulse started under the previous mode would keep
                 // running.
-                if (isModeChanged && RunningMode?.Mode == ExtendInterfaceRunningMode.ZeroReturnerAutomatic)
+                if (isModeChanged && RunningMode?.Mode == ExtendInterfaceRunningMode.ZeroReturner)
                 {
                     _LowPowerTimer.Change(-1, -1);
                     // Locking again here is fine because Monitor is reentrant.
@@ -335,7 +335,7 @@ namespace IXVOTRA.BLL.Controller.Liquid
                 if (IsRunning)// current status is running
                 {
                     // controller status is not running
-                    if (ctrlingStatus != ControllerRunningStatus.Running)
+                    if (ctrlingStatus != ControllerRunningStatus.Control)
                     {
                         lock (_LockingObj)
                         {
@@ -349,7 +349,7 @@ namespace IXVOTRA.BLL.Controller.Liquid
                 }
                 else // _RunningState == ZeroReturnerRunningState.Stopped
                 {
-                    if (ctrlingStatus == ControllerRunningStatus.Running)
+                    if (ctrlingStatus == ControllerRunningStatus.Control)
                     {
                         if (RunningMode.IsActive(controller))
                         {

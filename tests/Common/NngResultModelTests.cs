@@ -13,7 +13,7 @@ namespace IXVOTRA.Tests.Common
         public void OverRangeReply_RoundTripsWithCodeAndSetpoint()
         {
             var settings = new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.Auto };
-            var sent = new NngResultModel(false, APIResultCode.PressureOutOfRange, new string[] { "12.5" });
+            var sent = new NngResultModel(false, APIResultCode.SetPoint_OverRange, new string[] { "12.5" });
 
             string json = JsonConvert.SerializeObject(sent, typeof(NngResultModel), settings);
             var received = JsonConvert.DeserializeObject<NngResultModel>(json, settings);

@@ -118,7 +118,7 @@ namespace IXVOTRA.Tests.Updater
             Launch(isLiquidControl);
             string image = Image(0x800, "TPM V3.0.0");
 
-            Assert.True(new PressureModuleUpdater(PressureModuleLoaderMode.CSTV2, BoardPMType.INNER_HIGH, false) { UpgradeFilePath = image }.Execute(Info, Progress));
+            Assert.True(new PressureModuleUpdater(PressureModuleLoaderMode.CSTV2, BoardPMType.PMH, false) { UpgradeFilePath = image }.Execute(Info, Progress));
             Assert.Equal(File.ReadAllBytes(image), link.Board.ModuleFlash(0x81).Take(0x800));
         }
 

@@ -305,13 +305,13 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
                 // first.
                 if ((ExceptionBytes[2] & 0x01) == 0x01)
                 {
-                    return PressureSourceState.NotEnough;
+                    return PressureSourceState.Insufficient;
                 }
                 else if ((ExceptionBytes[2] & 0x02) == 0x02)
                 {
-                    return PressureSourceState.OverPressure;
+                    return PressureSourceState.Overpressure;
                 }
-                return PressureSourceState.Good;
+                return PressureSourceState.Enough;
             }
         }
 
@@ -333,13 +333,13 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
                 // both are set.
                 if ((ExceptionBytes[2] & 0x04) == 0x04)
                 {
-                    return PressureSourceState.NotEnough;
+                    return PressureSourceState.Insufficient;
                 }
                 else if ((ExceptionBytes[2] & 0x08) == 0x08)
                 {
-                    return PressureSourceState.OverPressure;
+                    return PressureSourceState.Overpressure;
                 }
-                return PressureSourceState.Good;
+                return PressureSourceState.Enough;
             }
         }
     }

@@ -196,7 +196,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
                 lastCtrlStatus = execParams.CtrlStatus;
                 // Entering Controlling restarts the control clock and re-arms the one-time dead
                 // band adjust attempt.
-                if (execParams.CtrlStatus == ControllerRunningStatus.Controlling)
+                if (execParams.CtrlStatus == ControllerRunningStatus.Control)
                 {
                     isControlChanged = true;
                     _StartControlTick = Environment.TickCount64;
@@ -205,7 +205,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
             }
             else // status not change, but target has been changed 
             {
-                if (execParams.CtrlStatus == ControllerRunningStatus.Controlling)
+                if (execParams.CtrlStatus == ControllerRunningStatus.Control)
                 {
                     // A new target or slew rate while still controlling counts as a fresh control
                     // start; the slew check is skipped once the target already triggered it.
@@ -234,8 +234,8 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
             // flag and its timer.
             if (
                 (!GasControlBoard.Instance.GasFeature.HardwareInfo.HasElecPressureRugulator) ||
-                execParams.CtrlStatus != ControllerRunningStatus.Controlling ||
-                execParams?.SupplySourceState != PressureSourceState.NotEnough)
+                execParams.CtrlStatus != ControllerRunningStatus.Control ||
+                execParams?.SupplySourceState != PressureSourceState.Insufficient)
             {
                 _EnterPSupplyInsufficient = false;
                 IsPSupplyInsufficient = false;
@@ -243,8 +243,8 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
             else
             {
                 if (GasControlBoard.Instance.GasFeature.HardwareInfo.HasElecPressureRugulator &&
-                    execParams.CtrlStatus == ControllerRunningStatus.Controlling &&
-                    execParams?.SupplySourceState == PressureSourceState.NotEnough &&
+                    execParams.CtrlStatus == ControllerRunningStatus.Control &&
+                    execParams?.SupplySourceState == PressureSourceState.Insufficient &&
                     (!_EnterPSupplyInsufficient))
                 {
                     _EnterPSupplyInsufficient = true;
@@ -265,14 +265,14 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
             // above the target, for example target -80 with supply -76, starts the 180 s timer.
             if (
                 (!GasControlBoard.Instance.GasFeature.HardwareInfo.HasElecPressureRugulator) ||
-                execParams.CtrlStatus != ControllerRunningStatus.Controlling ||
+                execParams.CtrlStatus != ControllerRunningStatus.Control ||
                 (execParams.Target_kPa_G < 0 && (execParams.VSupply_kPa_G - execParams.Target_kPa_G <= 2.5d)))
             {
                 _EnterVSupplyInsufficient = false;
                 IsVSupplyInsufficient = false;
             }
             else if (GasControlBoard.Instance.GasFeature.HardwareInfo.HasElecPressureRugulator &&
-                     execParams.CtrlStatus == ControllerRunningStatus.Controlling &&
+                     execParams.CtrlStatus == ControllerRunningStatus.Control &&
                      execParams.Target_kPa_G < 0 && (execParams.VSupply_kPa_G - execParams.Target_kPa_G > 2.5d) &&
                      (!_EnterVSupplyInsufficient))
             {
@@ -287,7 +287,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
                 }
             }
 
-            if (execParams.CtrlStatus == ControllerRunningStatus.Controlling)
+            if (execParams.CtrlStatus == ControllerRunningStatus.Control)
             {
                 // Elapsed time since the last control start; stays 0 when not controlling.
                 tickOfControlWithSameStatus = Environment.TickCount64 - _StartControlTick;
@@ -300,7 +300,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
 
             // Target checks run only while controlling, not yet stable, and not on the call where
             // control restarted, so a new target is never judged against old pressure history.
-            if (execParams.CtrlStatus == ControllerRunningStatus.Controlling &&
+            if (execParams.CtrlStatus == ControllerRunningStatus.Control &&
                 !execParams.ControlStable && !isControlChanged)
             {
                 // Dead band adjust is tried only when the error is within 5% of full scale; for
@@ -350,7 +350,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
                         double rate = Math.Min(pressureChangedRate, pressureChangedValue);
 
                         // 检查往回最近的压力值与当前压力值的最大差异,如果压力值无变化，则表示压力可能无法调到目标值
-                        double pressureDelta = execParams.Calculator.CalculatePeaktoPeakPressurekPa((int)Option.PressureChangedTimeSeconds,  ControllerRunningStatus.Controlling);
+                        double pressureDelta = execParams.Calculator.CalculatePeaktoPeakPressurekPa((int)Option.PressureChangedTimeSeconds,  ControllerRunningStatus.Control);
 
                         // Less peak-to-peak movement than expected over the window means the
                         // pressure has stalled short of the target.
@@ -464,7 +464,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
             /**********判断放气不可达**********/
             bool bIsVentByVentPathUnreachable = false;
             bool bIsVentByVacuumSourceUnreachable = false;
-            if (execParams.CtrlStatus == ControllerRunningStatus.Venting && !execParams.VentStable)
+            if (execParams.CtrlStatus == ControllerRunningStatus.Vent && !execParams.VentStable)
             {
                 // Target is 0
                 double toleranceOfTarget = this.Option.ZeroTargetToleranceOfFS_Vent * execParams.RangeSpan_kPa + 0.5;
@@ -484,7 +484,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
                     {
                         double pressureChangedRate = execParams.VentRatekPaPerSeconds * Option.PressureChangedTimeSeconds * Option.ControlSlewRateRatio;
                         double rate = Math.Min(pressureChangedRate, pressureChangedValue);
-                        double pressureChangedVal = execParams.Calculator.CalculatePeaktoPeakPressurekPa((int)Option.PressureChangedTimeSeconds, ControllerRunningStatus.Venting);
+                        double pressureChangedVal = execParams.Calculator.CalculatePeaktoPeakPressurekPa((int)Option.PressureChangedTimeSeconds, ControllerRunningStatus.Vent);
                         if (pressureChangedVal < rate)
                         {
                             bIsVentByVentPathUnreachable = true;
@@ -494,7 +494,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
                     {
                         double pressureChangedRate = execParams.VentRatekPaPerSeconds * Option.PressureChangedTimeSeconds * Option.ControlSlewRateRatio;
                         double rate = Math.Min(pressureChangedRate, pressureChangedValue);
-                        double pressureChangedVal = execParams.Calculator.CalculatePeaktoPeakPressurekPa((int)Option.PressureChangedTimeSeconds, ControllerRunningStatus.Venting);
+                        double pressureChangedVal = execParams.Calculator.CalculatePeaktoPeakPressurekPa((int)Option.PressureChangedTimeSeconds, ControllerRunningStatus.Vent);
                         if (pressureChangedVal < rate)
                         {
                             bIsVentByVacuumSourceUnreachable = true;
@@ -542,7 +542,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
 
             bool bIsTargetOverPressure = false;
 
-            if (execParams.CtrlStatus == ControllerRunningStatus.Controlling && !isControlChanged)
+            if (execParams.CtrlStatus == ControllerRunningStatus.Control && !isControlChanged)
             {
                 //判断出气阀关闭后压力是否有上升的趋势
                 double pressureChangedValue = this.Option.TargetOverPressure_PressureRisedValue_OfFS * execParams.RangeSpan_kPa;

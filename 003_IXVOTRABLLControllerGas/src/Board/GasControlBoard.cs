@@ -180,12 +180,12 @@ namespace IXVOTRA.BLL.Controller.Gas.Board {
         /// </summary>
         private void InitializePMFilterDic() {
             PMFilterDic = new Dictionary<BoardFilterPMType, Filter>();
-            PMFilterDic.Add(BoardFilterPMType.ControllingPressure, new Filter((TVar?)null, Unit.Empty));
-            PMFilterDic.Add(BoardFilterPMType.HighControllingPressure, new Filter((TVar?)null, Unit.Empty));
-            PMFilterDic.Add(BoardFilterPMType.LowControllingPressure, new Filter((TVar?)null, Unit.Empty));
-            PMFilterDic.Add(BoardFilterPMType.SupplyPositive, new Filter((TVar?)null, Unit.Empty));
-            PMFilterDic.Add(BoardFilterPMType.SupplyVaccum, new Filter((TVar?)null, Unit.Empty));
-            PMFilterDic.Add(BoardFilterPMType.ExternalPM, new Filter((TVar?)null, Unit.Empty));
+            PMFilterDic.Add(BoardFilterPMType.Controlling, new Filter((TVar?)null, Unit.Empty));
+            PMFilterDic.Add(BoardFilterPMType.HPM, new Filter((TVar?)null, Unit.Empty));
+            PMFilterDic.Add(BoardFilterPMType.LPM, new Filter((TVar?)null, Unit.Empty));
+            PMFilterDic.Add(BoardFilterPMType.PSPM, new Filter((TVar?)null, Unit.Empty));
+            PMFilterDic.Add(BoardFilterPMType.VSPM, new Filter((TVar?)null, Unit.Empty));
+            PMFilterDic.Add(BoardFilterPMType.EPM, new Filter((TVar?)null, Unit.Empty));
             PMFilterDic.Add(BoardFilterPMType.ATM, new Filter((TVar?)null, Unit.Empty));
         }
 
@@ -260,7 +260,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board {
                 GetSerialNumber(out var sn);// 获取序列号
                 // One MainStatus read must succeed before modules are initialised, because their
                 // online flags come from it.
-                if (Commands.GetLiveData(GasBoardLiveDataType.MainStatus, IsControllingStabled || IsVentingStabled, out gasBoardLiveData)) {
+                if (Commands.GetLiveData(GasBoardLiveDataType.Normal, IsControllingStabled || IsVentingStabled, out gasBoardLiveData)) {
                     Livedata = gasBoardLiveData;
 
                     var hasInitializedInternalModule = InitializeInternalModules();
@@ -277,7 +277,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board {
                 }
             }
             // A failed connect or read leaves ConnectionStatus unchanged.
-            if (ret) ConnectionStatus = BoardConnectionStatus.Connected;
+            if (ret) ConnectionStatus = BoardConnectionStatus.Initialized;
             return ret;
         }
         /// <summary>
@@ -306,7 +306,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board {
         /// <param name="firmwareVersion"></param>
         /// <param name="hardwareVersion"></param>
         public override void SetFeature(XVersion firmwareVersion, XHardwareVersion hardwareVersion) {
-            ConnectionStatus = BoardConnectionStatus.Disconnected;
+            ConnectionStatus = BoardConnectionStatus.RunningWithoutDiscovered;
             // A new feature set marks the board disconnected until it is initialised again.
             GasFeature = new GasControlBoardFeature(firmwareVersion, hardwareVersion);
         }
@@ -505,7 +505,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board {
             bool ret = false;
 
             ControlTaskData? logWrap = StartNewControlTask((ctrlTaskData) => {
-                SetControlRunningStatus(ControllerRunningStatus.AutoTuning, (int)GasAutoOptionProcess.Start);
+                SetControlRunningStatus(ControllerRunningStatus.CtrlValveCalibration, (int)GasAutoOptionProcess.Start);
                 var isCancelWait = false;
                 bool isSkipProcessError = false;
                 // The pre-tune steps run only on hardware with an electronic pressure regulator.
@@ -592,7 +592,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board {
                 var ret = XResult.Abort;
                 if (!isCancelWait) {
                     if (!isSkipProcessError) {
-                        SetControlRunningStatus(ControllerRunningStatus.AutoTuning, (int)GasAutoOptionProcess.PreTuneFailed);
+                        SetControlRunningStatus(ControllerRunningStatus.CtrlValveCalibration, (int)GasAutoOptionProcess.PreTuneFailed);
                         ret = XResult.Failed_By_Execute;
                     } else {
                         // The board runs the tune itself. This loop only mirrors its status every
@@ -610,13 +610,13 @@ namespace IXVOTRA.BLL.Controller.Gas.Board {
                                 // Completion needs the board to still report AutoTuning with
                                 // progress of at least 100. A board that leaves AutoTuning earlier
                                 // keeps the loop waiting until it is cancelled.
-                                if (Livedata.CtrlStatus == ControllerRunningStatus.AutoTuning && !(Livedata.CtrlExecutingProgress < 100)) {
+                                if (Livedata.CtrlStatus == ControllerRunningStatus.CtrlValveCalibration && !(Livedata.CtrlExecutingProgress < 100)) {
                                     ret = XResult.Success;
                                     break;
                                 }
                             }
                         } else {
-                            SetControlRunningStatus(ControllerRunningStatus.AutoTuning, (int)GasAutoOptionProcess.TuneExecuteFailed);
+                            SetControlRunningStatus(ControllerRunningStatus.CtrlValveCalibration, (int)GasAutoOptionProcess.TuneExecuteFailed);
                             ret = XResult.Failed_By_Execute;
                         }
                     }
@@ -785,7 +785,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board {
             // Control tasks start after both threads, so a task never runs without live data being
             // polled.
             StartControlTaskDaemon();
-            ConnectionStatus = BoardConnectionStatus.Started;
+            ConnectionStatus = BoardConnectionStatus.RunningWithStarted;
             return true;
         }
         /// <summary>
@@ -811,7 +811,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board {
             _RunningThread = null;
             _CommunicatingThread?.Join(100);
             _CommunicatingThread = null;
-            ConnectionStatus = BoardConnectionStatus.Stopped;
+            ConnectionStatus = BoardConnectionStatus.RunningWithStopped;
             return true;
         }
         /// <summary>
@@ -819,7 +819,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board {
         /// </summary>
         /// <returns></returns>
         public override bool SuspendDaemon() {
-            ConnectionStatus = BoardConnectionStatus.Suspended;
+            ConnectionStatus = BoardConnectionStatus.RunningWithSuspend;
             // Polling stops at the end of the current cycle. The running thread then blocks
             // because no new data arrives.
             _SuspendEvent.Reset();
@@ -831,13 +831,13 @@ namespace IXVOTRA.BLL.Controller.Gas.Board {
         /// <returns></returns>
         public override bool ResumeDaemon() {
             _SuspendEvent.Set();
-            ConnectionStatus = BoardConnectionStatus.Started;
+            ConnectionStatus = BoardConnectionStatus.RunningWithStarted;
             return true;
         }
 
         private void OnCommunicating() {
             int index = 0;
-            GasBoardLiveDataType gasBoardLiveDataType = GasBoardLiveDataType.MainStatus;
+            GasBoardLiveDataType gasBoardLiveDataType = GasBoardLiveDataType.Normal;
             int _ReadFailedCount = 0;
             // Lite mode polls only MainStatus. Full mode cycles through six data types, 1 to 5 and
             // then 0, one per cycle.
@@ -849,7 +849,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board {
                 }
                 switch (index) {
                     case 0:
-                        gasBoardLiveDataType = GasBoardLiveDataType.MainStatus;
+                        gasBoardLiveDataType = GasBoardLiveDataType.Normal;
                         break;
                     case 1:
                         gasBoardLiveDataType = GasBoardLiveDataType.Calibration;
@@ -861,10 +861,10 @@ namespace IXVOTRA.BLL.Controller.Gas.Board {
                         gasBoardLiveDataType = GasBoardLiveDataType.Temperature;
                         break;
                     case 4:
-                        gasBoardLiveDataType = GasBoardLiveDataType.ControlType4;
+                        gasBoardLiveDataType = GasBoardLiveDataType.Current;
                         break;
                     case 5:
-                        gasBoardLiveDataType = GasBoardLiveDataType.ControlType5;
+                        gasBoardLiveDataType = GasBoardLiveDataType.ControlInformation;
                         break;
                 }
                 // Stability flags are passed with every request, whichever data type is polled.
@@ -1242,7 +1242,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board {
                 }
                 // Losing the module that is controlling stops control by switching to measure mode
                 // before the module is taken down.
-                if (ControllingModule == pm && Status == ControllerRunningStatus.Controlling) SetMeasure();
+                if (ControllingModule == pm && Status == ControllerRunningStatus.Control) SetMeasure();
                 pm.SetModuleStatus(ModuleStatus.Uninitialized);
                 RemoveControlableModule(pm);
                 SoundManager.OfflinePrompt();
@@ -1273,7 +1273,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board {
             } else {
                 // Gauge control depends on the barometric reading, so losing a barometer stops
                 // control while in gauge mode.
-                if (PressureType == PressureType.Gauge && Status == ControllerRunningStatus.Controlling) SetMeasure();
+                if (PressureType == PressureType.Gauge && Status == ControllerRunningStatus.Control) SetMeasure();
                 pm.SetModuleStatus(ModuleStatus.Uninitialized);
                 SoundManager.OfflinePrompt();
                 pm.UnInitialize();
@@ -1333,63 +1333,63 @@ namespace IXVOTRA.BLL.Controller.Gas.Board {
                     double maxDelta = 0.0;
                     // Filters apply only to online modules. Offline readings pass through
                     // unchanged and do not advance filter state.
-                    if (PMFilterDic[BoardFilterPMType.ControllingPressure]?.Enable ?? false) {
+                    if (PMFilterDic[BoardFilterPMType.Controlling]?.Enable ?? false) {
                         if (ControllingModule.IsOnline) {
                             maxDelta = (Units.Convert(ControllingModule.Channel.Range.Span, ControllingModule.Channel.Range.Unit, PressureUnit.kPa) * (double)pmFilterPerFS);
-                            if (maxDelta != (double)PMFilterDic[BoardFilterPMType.ControllingPressure].GetMaxDelta()) {
-                                PMFilterDic[BoardFilterPMType.ControllingPressure].SetConfig(FilterType.Digital, maxDelta, 1, PMFilterSeconds);
+                            if (maxDelta != (double)PMFilterDic[BoardFilterPMType.Controlling].GetMaxDelta()) {
+                                PMFilterDic[BoardFilterPMType.Controlling].SetConfig(FilterType.Digital, maxDelta, 1, PMFilterSeconds);
                             }
-                            livedata.Pressure = (float)PMFilterDic[BoardFilterPMType.ControllingPressure].Execute(livedata.Pressure);
+                            livedata.Pressure = (float)PMFilterDic[BoardFilterPMType.Controlling].Execute(livedata.Pressure);
                         }
                     }
 
-                    if (PMFilterDic[BoardFilterPMType.HighControllingPressure]?.Enable ?? false) {
+                    if (PMFilterDic[BoardFilterPMType.HPM]?.Enable ?? false) {
                         if (IPMH.IsOnline) {
                             maxDelta = (Units.Convert(IPMH.Channel.Range.Span, IPMH.Channel.Range.Unit, PressureUnit.kPa) * (double)pmFilterPerFS);
-                            if (maxDelta != (double)PMFilterDic[BoardFilterPMType.HighControllingPressure].GetMaxDelta()) {
-                                PMFilterDic[BoardFilterPMType.HighControllingPressure].SetConfig(FilterType.Digital, maxDelta, 1, PMFilterSeconds);
+                            if (maxDelta != (double)PMFilterDic[BoardFilterPMType.HPM].GetMaxDelta()) {
+                                PMFilterDic[BoardFilterPMType.HPM].SetConfig(FilterType.Digital, maxDelta, 1, PMFilterSeconds);
                             }
-                            livedata.HighPMPressure_kPa = (float)PMFilterDic[BoardFilterPMType.HighControllingPressure].Execute(livedata.HighPMPressure_kPa);
+                            livedata.HighPMPressure_kPa = (float)PMFilterDic[BoardFilterPMType.HPM].Execute(livedata.HighPMPressure_kPa);
                         }
                     }
 
-                    if (PMFilterDic[BoardFilterPMType.LowControllingPressure]?.Enable ?? false) {
+                    if (PMFilterDic[BoardFilterPMType.LPM]?.Enable ?? false) {
                         if (IPML.IsOnline) {
                             maxDelta = (Units.Convert(IPML.Channel.Range.Span, IPML.Channel.Range.Unit, PressureUnit.kPa) * (double)pmFilterPerFS);
-                            if (maxDelta != (double)PMFilterDic[BoardFilterPMType.LowControllingPressure].GetMaxDelta()) {
-                                PMFilterDic[BoardFilterPMType.LowControllingPressure].SetConfig(FilterType.Digital, maxDelta, 1, PMFilterSeconds);
+                            if (maxDelta != (double)PMFilterDic[BoardFilterPMType.LPM].GetMaxDelta()) {
+                                PMFilterDic[BoardFilterPMType.LPM].SetConfig(FilterType.Digital, maxDelta, 1, PMFilterSeconds);
                             }
-                            livedata.LowPMPressure_kPa = (float)PMFilterDic[BoardFilterPMType.LowControllingPressure].Execute(livedata.LowPMPressure_kPa);
+                            livedata.LowPMPressure_kPa = (float)PMFilterDic[BoardFilterPMType.LPM].Execute(livedata.LowPMPressure_kPa);
                         }
                     }
 
-                    if (PMFilterDic[BoardFilterPMType.SupplyPositive]?.Enable ?? false) {
+                    if (PMFilterDic[BoardFilterPMType.PSPM]?.Enable ?? false) {
                         if (PositiveSupplyPM.IsOnline) {
                             maxDelta = (Units.Convert(PositiveSupplyPM.Channel.Range.Span, PositiveSupplyPM.Channel.Range.Unit, PressureUnit.kPa) * (double)pmFilterPerFS);
-                            if (maxDelta != (double)PMFilterDic[BoardFilterPMType.SupplyPositive].GetMaxDelta()) {
-                                PMFilterDic[BoardFilterPMType.SupplyPositive].SetConfig(FilterType.Digital, maxDelta, 1, PMFilterSeconds);
+                            if (maxDelta != (double)PMFilterDic[BoardFilterPMType.PSPM].GetMaxDelta()) {
+                                PMFilterDic[BoardFilterPMType.PSPM].SetConfig(FilterType.Digital, maxDelta, 1, PMFilterSeconds);
                             }
-                            livedata.PSupply_kPa = (float)PMFilterDic[BoardFilterPMType.SupplyPositive].Execute(livedata.PSupply_kPa);
+                            livedata.PSupply_kPa = (float)PMFilterDic[BoardFilterPMType.PSPM].Execute(livedata.PSupply_kPa);
                         }
                     }
 
-                    if (PMFilterDic[BoardFilterPMType.SupplyVaccum]?.Enable ?? false) {
+                    if (PMFilterDic[BoardFilterPMType.VSPM]?.Enable ?? false) {
                         if (VaccumSupplyPM.IsOnline) {
                             maxDelta = (Units.Convert(VaccumSupplyPM.Channel.Range.Span, VaccumSupplyPM.Channel.Range.Unit, PressureUnit.kPa) * (double)pmFilterPerFS);
-                            if (maxDelta != (double)PMFilterDic[BoardFilterPMType.SupplyVaccum].GetMaxDelta()) {
-                                PMFilterDic[BoardFilterPMType.SupplyVaccum].SetConfig(FilterType.Digital, maxDelta, 1, PMFilterSeconds);
+                            if (maxDelta != (double)PMFilterDic[BoardFilterPMType.VSPM].GetMaxDelta()) {
+                                PMFilterDic[BoardFilterPMType.VSPM].SetConfig(FilterType.Digital, maxDelta, 1, PMFilterSeconds);
                             }
-                            livedata.VSupply_kPa = (float)PMFilterDic[BoardFilterPMType.SupplyVaccum].Execute(livedata.VSupply_kPa);
+                            livedata.VSupply_kPa = (float)PMFilterDic[BoardFilterPMType.VSPM].Execute(livedata.VSupply_kPa);
                         }
                     }
 
-                    if (PMFilterDic[BoardFilterPMType.ExternalPM]?.Enable ?? false) {
+                    if (PMFilterDic[BoardFilterPMType.EPM]?.Enable ?? false) {
                         if (IsExternalModuleOnline) {
                             maxDelta = (Units.Convert(ExternalModules[0].Channel.Range.Span, ExternalModules[0].Channel.Range.Unit, PressureUnit.kPa) * (double)pmFilterPerFS);
-                            if (maxDelta != (double)PMFilterDic[BoardFilterPMType.ExternalPM].GetMaxDelta()) {
-                                PMFilterDic[BoardFilterPMType.ExternalPM].SetConfig(FilterType.Digital, maxDelta, 1, PMFilterSeconds);
+                            if (maxDelta != (double)PMFilterDic[BoardFilterPMType.EPM].GetMaxDelta()) {
+                                PMFilterDic[BoardFilterPMType.EPM].SetConfig(FilterType.Digital, maxDelta, 1, PMFilterSeconds);
                             }
-                            livedata.ExtPMPressure_kPa = (float)PMFilterDic[BoardFilterPMType.ExternalPM].Execute(livedata.ExtPMPressure_kPa);
+                            livedata.ExtPMPressure_kPa = (float)PMFilterDic[BoardFilterPMType.EPM].Execute(livedata.ExtPMPressure_kPa);
                         }
                     }
 
@@ -1679,7 +1679,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board {
                         break;
                 }
                 OperationData operationData = new OperationData();
-                operationData.Type = OperationDataType.LiveData;
+                operationData.Type = OperationDataType.Gas;
                 // Timestamp in local time with millisecond precision.
                 operationData.DateTime = DateTime.Now.ToString("yyyyMMdd HH:mm:ss.fff");
                 operationData.Data = operationLivedata.ProtobufSerialize();
@@ -1767,7 +1767,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board {
                 operationCommand.Result = result;
 
                 OperationData operationData = new OperationData();
-                operationData.Type = OperationDataType.Command;
+                operationData.Type = OperationDataType.Commad;
                 operationData.DateTime = DateTime.Now.ToString("yyyyMMdd HH:mm:ss.fff");
                 operationData.Data = operationCommand.ProtobufSerialize();
                 Entity.AddOperationData(operationData);

@@ -59,7 +59,7 @@ namespace Base
 
     public enum MQResultCode
     {
-        [pbr::OriginalName("Success")] Success = 0,
+        Success = 0,
     }
 
     public sealed partial class MQRequest : pb::IMessage<MQRequest>

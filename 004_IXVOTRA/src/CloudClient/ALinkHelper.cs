@@ -40,17 +40,17 @@ namespace IXVOTRA.CloudClient
                 IsTareEnable = linkData.TareEnable,
                 IsHeightCorrection = linkData.HeightCorrectionEnable,
                 TareValue = linkData.TareValue,
-                RawValueText = linkData.ControllerPMType == BoardPMType.IPM_High ? linkData.RealTimeInfo.IPMH_FilterPValueText : linkData.RealTimeInfo.IPML_FilterPValueText,
+                RawValueText = linkData.ControllerPMType == BoardPMType.PMH ? linkData.RealTimeInfo.IPMH_FilterPValueText : linkData.RealTimeInfo.IPML_FilterPValueText,
                 SlewRateLimitEnable = linkData.SlewRateLimitEnable,
                 VentSlewRateLimitEnable = linkData.VentSlewRateLimitEnable,
                 SetPointLimitsEnable = data.SetPointLimitsEnable
             };
             switch (linkData.ControllerPMType)
             {
-                case BoardPMType.IPM_High:
+                case BoardPMType.PMH:
                     aLinkLiveData.CurrentModuleInfo.RawValueText = linkData.RealTimeInfo.IPMH_FilterPValueText;
                     break;
-                case BoardPMType.IPM_Low:
+                case BoardPMType.PML:
                     aLinkLiveData.CurrentModuleInfo.RawValueText = linkData.RealTimeInfo.IPML_FilterPValueText;
                     break;
                 case BoardPMType.VirtualPM:

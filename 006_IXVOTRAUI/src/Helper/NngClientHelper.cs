@@ -45,29 +45,29 @@ namespace IXVOTRA.UI.Helper
                 // also gets an empty full name.
                 switch (tempExtendInfoList[i].Type)
                 {
-                    case ExtendInfoType.InstrumentMax:
+                    case ExtendInfoType.MaxValue:
                         name = "Max";
                         fullName = name + " (" + languResource["LAN_RunningInfo_Max"] + ")";
                         // SortIndex sets display order, lowest first. For example, Ac (6) comes
                         // before Rate (21), which comes before Max (23).
                         index = 23;
                         break;
-                    case ExtendInfoType.InstrumentMin:
+                    case ExtendInfoType.MinValue:
                         name = "Min";
                         fullName = name + " (" + languResource["LAN_RunningInfo_Min"] + ")";
                         index = 22;
                         break;
-                    case ExtendInfoType.InstrumentAvg:
+                    case ExtendInfoType.Average:
                         name = "Avg";
                         fullName = name + " (" + languResource["LAN_RunningInfo_Avg"] + ")";
                         index = 25;
                         break;
-                    case ExtendInfoType.InstrumentRate:
+                    case ExtendInfoType.ChangeRate:
                         name = "Rate";
                         fullName = name + " (" + languResource["LAN_RunningInfo_Rate"] + ")";
                         index = 21;
                         break;
-                    case ExtendInfoType.InstrumentPPV:
+                    case ExtendInfoType.PeakToPeak:
                         name = "P-P";
                         fullName = name + " (" + languResource["LAN_RunningInfo_PP"] + ")";
                         index = 24;
@@ -113,7 +113,7 @@ namespace IXVOTRA.UI.Helper
                         fullName = name + " (" + languResource["LAN_RunningInfo_IPML"] + ")";
                         index = 13;
                         break;
-                    case ExtendInfoType.Piston:
+                    case ExtendInfoType.PistonPosition:
                         name = "Piston";
                         fullName = name + " (" + languResource["LAN_RunningInfo_Piston"] + ")";
                         index = 15;
@@ -134,7 +134,7 @@ namespace IXVOTRA.UI.Helper
                         index = 16;
                         showType = ExtendInfoShowType.Switch;
                         break;
-                    case ExtendInfoType.ElectricalMeasure://电测
+                    case ExtendInfoType.ElectricalA://电测
                         name = GetExectricalMeasureItemName(tempExtendInfoList[i].CurrentCategory);
                         index = 1;
                         break;
@@ -233,19 +233,19 @@ namespace IXVOTRA.UI.Helper
             string name = string.Empty;
             switch (category)
             {
-                case ElectricalCategory.ma22:
+                case ElectricalCategory._22mA:
                     name = "22 mA";
                     break;
-                case ElectricalCategory.ma22WithPower:
+                case ElectricalCategory._22mA_24V:
                     name = "22 mA & 24 V";
                     break;
-                case ElectricalCategory.VoltageDC10:
+                case ElectricalCategory._10V:
                     name = "10 V";
                     break;
-                case ElectricalCategory.VoltageDC1:
+                case ElectricalCategory._1V:
                     name = "1 V";
                     break;
-                case ElectricalCategory.VoltageDC100mV:
+                case ElectricalCategory._100mV:
                     name = "100 mV";
                     break;
                 // An unrecognised category shows dashes instead of an empty label.
@@ -287,7 +287,7 @@ namespace IXVOTRA.UI.Helper
             string color = "#333333";
             // Under the night theme, normal values use light grey so they read on a dark
             // background. Alarm values are red in both themes.
-            if (UserConfig.Instance.Theme == ThemeType.Night)
+            if (UserConfig.Instance.Theme == ThemeType.Dark)
             {
                 color = isAlarm ? "#FF0000" : "#CCCCCC";
             }

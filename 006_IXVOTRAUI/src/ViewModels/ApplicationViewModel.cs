@@ -157,19 +157,19 @@ namespace IXVOTRA.UI.ViewModels
                         setting.SettingPageCommand = SettingPageCommand.OpenPressureUnitConversion;
                         setting.CommandParameter = 1;
                         break;
-                    case AppName.PressureSwitchTest:
+                    case AppName.PressureSwitch:
                         setting.Name = language["LAN_PressureSwitchTest"];
                         setting.Icon = "Application_PressureSwitchTest_DrawingImage";
                         setting.SettingPageCommand = SettingPageCommand.OpenPressureSwitchTest;
                         setting.CommandParameter = 3;
                         break;
-                    case AppName.PressureLeakTest:
+                    case AppName.PressureLeak:
                         setting.Name = language["LAN_PressureLeakTest"];
                         setting.Icon = "Application_PressureLeakTest_DrawingImage";
                         setting.SettingPageCommand = SettingPageCommand.OpenPressureLeakTest;
                         setting.CommandParameter = 2;
                         break;
-                    case AppName.AutoStepTest:
+                    case AppName.AutoStep:
                         setting.Name = language["LAN_AutoStepTest"];
                         setting.Icon = "autoStepTest_Application_DrawingImage";
                         setting.SettingPageCommand = SettingPageCommand.OpenAutoStepTest;

@@ -434,15 +434,15 @@ namespace IXVOTRA.UI.ViewModels
         /// </summary>
         private string GetModuleLiveData(IXVOTRA.NngClient.Model.LiveData liveData, BoardPMType moduleType)
         {
-            if (moduleType == BoardPMType.IPMH)
+            if (moduleType == BoardPMType.PMH)
             {
                 return liveData.IPMH_PValueText;
             }
-            else if (moduleType == BoardPMType.IPML)
+            else if (moduleType == BoardPMType.PML)
             {
                 return liveData.IPML_PValueText;
             }
-            else if (moduleType == BoardPMType.EXT01 || moduleType == BoardPMType.EXT02)
+            else if (moduleType == BoardPMType.ExtA || moduleType == BoardPMType.ExtB)
             {
                 return liveData.ExtPM_PValueText;
             }
@@ -490,7 +490,7 @@ namespace IXVOTRA.UI.ViewModels
             {
                 // The reference module is always the first EXT01 found; without one, the previous
                 // StandardCalibrationModule stays.
-                var refModule = calibrationPMs.Modules.FirstOrDefault(o => o.PMType == BoardPMType.EXT01);
+                var refModule = calibrationPMs.Modules.FirstOrDefault(o => o.PMType == BoardPMType.ExtA);
                 if(refModule != null)
                 {
                     // For PressureType.Vacuum the bounds are shifted down by 100, e.g. Lrv 0 becomes

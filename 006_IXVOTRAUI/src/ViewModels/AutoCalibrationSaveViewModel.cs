@@ -105,7 +105,7 @@ namespace IXVOTRA.UI.ViewModels
                 });
             }
 
-            module_record.RecordType.Value = CalibrationRecordType.Calibrate;
+            module_record.RecordType.Value = CalibrationRecordType.Module;
             // Every role other than MAINTAINER is stored as a manufacturer record.
             module_record.RecordType.IsMfr = Role == CalibrationRole.User ? false : true;
             module_record.CalibrationDate = date;

@@ -347,10 +347,10 @@ namespace IXVOTRA.UI.ViewModels
                     // computed again at the end of this method.
                     this.CurrentStepMode = this.StepModeList[0];
                     break;
-                case Common.Enum.StepMode.Percentage:
+                case Common.Enum.StepMode.Percent:
                     this.CurrentStepMode = this.StepModeList[1];
                     break;
-                case Common.Enum.StepMode.PUnit:
+                case Common.Enum.StepMode.Value:
                     this.CurrentStepMode = this.StepModeList[2];
                     break;
                 case Common.Enum.StepMode.Custom:
@@ -486,10 +486,10 @@ namespace IXVOTRA.UI.ViewModels
                     newAutoStepOption.StepMode = Common.Enum.StepMode.Point;
                     break;
                 case StepMode.IdPercentage:
-                    newAutoStepOption.StepMode = Common.Enum.StepMode.Percentage;
+                    newAutoStepOption.StepMode = Common.Enum.StepMode.Percent;
                     break;
                 case StepMode.IdPUnit:
-                    newAutoStepOption.StepMode = Common.Enum.StepMode.PUnit;
+                    newAutoStepOption.StepMode = Common.Enum.StepMode.Value;
                     break;
                 case StepMode.IdCustom:
                     newAutoStepOption.StepMode = Common.Enum.StepMode.Custom;
@@ -537,11 +537,11 @@ namespace IXVOTRA.UI.ViewModels
                     stepValue = this.AutoStep.PointCount;
                     break;
                 case StepMode.IdPercentage:
-                    stepMode = IXVOTRA.Common.Enum.StepMode.Percentage;
+                    stepMode = IXVOTRA.Common.Enum.StepMode.Percent;
                     stepValue = this.AutoStep.PercentageValue;
                     break;
                 case StepMode.IdPUnit:
-                    stepMode = IXVOTRA.Common.Enum.StepMode.PUnit;
+                    stepMode = IXVOTRA.Common.Enum.StepMode.Value;
                     stepValue = this.AutoStep.StepValue;
                     break;
                 case StepMode.IdCustom:

@@ -677,7 +677,7 @@ namespace IXVOTRA.UI.ViewModels
             NngComm.BusinessModel.APP.NngAutoStepPointCollections pointsInfo = autoStepSettting.AutoStepPoints;
             switch (autoStepInfo.StepMode)
             {
-                case Common.Enum.StepMode.StepPoint:
+                case Common.Enum.StepMode.Point:
                     {
                         AutoStep.StepModeInfo.StepMode = StepMode.StepPoint;
                     }
@@ -687,12 +687,12 @@ namespace IXVOTRA.UI.ViewModels
                         AutoStep.StepModeInfo.StepMode = StepMode.Percentage;
                     }
                     break;
-                case Common.Enum.StepMode.EngineeringValue:
+                case Common.Enum.StepMode.Value:
                     {
                         AutoStep.StepModeInfo.StepMode = StepMode.EngineeringUnit;
                     }
                     break;
-                case Common.Enum.StepMode.CustomValue:
+                case Common.Enum.StepMode.Custom:
                     {
                         AutoStep.StepModeInfo.StepMode = StepMode.Custom;
                     }
@@ -700,12 +700,12 @@ namespace IXVOTRA.UI.ViewModels
             }
             switch (autoStepInfo.TravelMode)
             {
-                case Common.Enum.TravelMode.Round:
+                case Common.Enum.TravelMode.RoundTrip:
                     {
                         AutoStep.CurrentTripMode = StepTripMode.Round;
                     }
                     break;
-                case Common.Enum.TravelMode.Single:
+                case Common.Enum.TravelMode.OneWay:
                     {
                         AutoStep.CurrentTripMode = StepTripMode.Single;
                     }
@@ -855,7 +855,7 @@ namespace IXVOTRA.UI.ViewModels
             this.LiveData.IsStabled = liveData.IsStabled;
             this.LiveData.ZeroEnable = liveData.ZeroEnable;
             // A range selection mode other than manual or automatic keeps the last icon.
-            if (liveData.RangeSelectionMode == Common.Enum.RangeSelectionMode.Manul)
+            if (liveData.RangeSelectionMode == Common.Enum.RangeSelectionMode.Manual)
             {
                 this.LiveData.RangeModeIconSource = "manualRange_AutoStep_DrawingImage";
             }
@@ -872,34 +872,34 @@ namespace IXVOTRA.UI.ViewModels
                     {
                         // OEM and unknown modules share the internal-module icon. A PMH module on
                         // an outboard controller board uses that icon as well.
-                        this.LiveData.RangeSelectIconSource = UserConfig.Instance.Theme == Common.Enum.ThemeType.White ? "intModule_White_Range_DrawingImage" : "intModule_Black_Range_DrawingImage";
+                        this.LiveData.RangeSelectIconSource = UserConfig.Instance.Theme == Common.Enum.ThemeType.Light ? "intModule_White_Range_DrawingImage" : "intModule_Black_Range_DrawingImage";
                     }
                     break;
                 case Common.Enum.PMType.PMH:
                     {
                         if (liveData.BoardType == Common.Enum.ControllerBoardType.ControllerBoardInside)
                         {
-                            this.LiveData.RangeSelectIconSource = UserConfig.Instance.Theme == Common.Enum.ThemeType.White ? "pmhModule_White_Range_DrawingImage" : "pmhModule_Black_Range_DrawingImage";
+                            this.LiveData.RangeSelectIconSource = UserConfig.Instance.Theme == Common.Enum.ThemeType.Light ? "pmhModule_White_Range_DrawingImage" : "pmhModule_Black_Range_DrawingImage";
                         }
                         else if (liveData.BoardType == Common.Enum.ControllerBoardType.ControllerBoardOutBoard)
-                            this.LiveData.RangeSelectIconSource = UserConfig.Instance.Theme == Common.Enum.ThemeType.White ? "intModule_White_Range_DrawingImage" : "intModule_Black_Range_DrawingImage";
+                            this.LiveData.RangeSelectIconSource = UserConfig.Instance.Theme == Common.Enum.ThemeType.Light ? "intModule_White_Range_DrawingImage" : "intModule_Black_Range_DrawingImage";
                     }
                     break;
                 case Common.Enum.PMType.PML:
                     {
-                        this.LiveData.RangeSelectIconSource = UserConfig.Instance.Theme == Common.Enum.ThemeType.White ? "pmlModule_White_Range_DrawingImage" : "pmlModule_Black_Range_DrawingImage";
+                        this.LiveData.RangeSelectIconSource = UserConfig.Instance.Theme == Common.Enum.ThemeType.Light ? "pmlModule_White_Range_DrawingImage" : "pmlModule_Black_Range_DrawingImage";
                     }
                     break;
                 case Common.Enum.PMType.EXTGEN:
                 case Common.Enum.PMType.EXTAdapter:
                     {
-                        this.LiveData.RangeSelectIconSource = UserConfig.Instance.Theme == Common.Enum.ThemeType.White ? "extModule_White_Range_DrawingImage" : "extModule_Black_Range_DrawingImage";
+                        this.LiveData.RangeSelectIconSource = UserConfig.Instance.Theme == Common.Enum.ThemeType.Light ? "extModule_White_Range_DrawingImage" : "extModule_Black_Range_DrawingImage";
                     }
                     break;
                 case Common.Enum.PMType.ATM:
                 case Common.Enum.PMType.AUX:
                     {
-                        this.LiveData.RangeSelectIconSource = UserConfig.Instance.Theme == Common.Enum.ThemeType.White ? "atmModule_White_Range_DrawingImage" : "atmModule_Black_Range_DrawingImage";
+                        this.LiveData.RangeSelectIconSource = UserConfig.Instance.Theme == Common.Enum.ThemeType.Light ? "atmModule_White_Range_DrawingImage" : "atmModule_Black_Range_DrawingImage";
                     }
                     break;
             }
@@ -912,13 +912,13 @@ namespace IXVOTRA.UI.ViewModels
             {
                 if (liveData.IsStabled)
                 {
-                    this.LiveData.ValueTextColor = UserConfig.Instance.Theme == Common.Enum.ThemeType.White ? "#009143" : "#02803C";
+                    this.LiveData.ValueTextColor = UserConfig.Instance.Theme == Common.Enum.ThemeType.Light ? "#009143" : "#02803C";
                 }
                 else
                 {
                     // An unstable reading is white on the white theme and near-black on the other
                     // theme.
-                    this.LiveData.ValueTextColor = UserConfig.Instance.Theme == Common.Enum.ThemeType.White ? "#FFFFFF" : "#111111";
+                    this.LiveData.ValueTextColor = UserConfig.Instance.Theme == Common.Enum.ThemeType.Light ? "#FFFFFF" : "#111111";
                 }
             }
             // A sample without AutoStepInfo leaves every sequence property as it was.
@@ -926,7 +926,7 @@ namespace IXVOTRA.UI.ViewModels
             {
                 switch (liveData.AutoStepInfo.RunningState)
                 {
-                    case Common.Enum.AutoStepRunningState.Stop:
+                    case Common.Enum.AutoStepRunningState.Stopped:
                         {
                             // Pause changes only IsInPause and leaves IsInStop as it was. Start
                             // clears both flags.
@@ -939,13 +939,13 @@ namespace IXVOTRA.UI.ViewModels
                             CurrentPointNum = 1;
                         }
                         break;
-                    case Common.Enum.AutoStepRunningState.Start:
+                    case Common.Enum.AutoStepRunningState.Running:
                         {
                             IsInStop = false;
                             IsInPause = false;
                         }
                         break;
-                    case Common.Enum.AutoStepRunningState.Pause:
+                    case Common.Enum.AutoStepRunningState.Pausing:
                         {
                             IsInPause = true;
                         }

@@ -20,7 +20,7 @@ namespace IXVOTRA.UI.ViewModels
         /// <summary>
         /// Passed on to Restore and to the browse window, which may limit what the user can do.
         /// </summary>
-        private IXVOTRA.Common.Enum.PasswordRole _Role = IXVOTRA.Common.Enum.PasswordRole.Operator;
+        private IXVOTRA.Common.Enum.PasswordRole _Role = IXVOTRA.Common.Enum.PasswordRole.User;
         private string _Title;
         private ObservableCollection<BackupConfigInfo> _ConfigList;
         private ObservableCollection<BackupConfigInfo> _BackupConfigList;

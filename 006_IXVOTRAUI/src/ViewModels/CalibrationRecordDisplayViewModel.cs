@@ -30,10 +30,10 @@ namespace IXVOTRA.UI.ViewModels
 
             _Role = Role;
             _RecodType = recodType;
-            IsShowRightArrow = _RecodType == CalibrationRecordType.PressureModuleCalibration;
+            IsShowRightArrow = _RecodType == CalibrationRecordType.Module;
             // Any role other than MPU reads and deletes the manufacturer record set, so the same
             // type can hold two separate lists.
-            isMfr = _Role != NngCalibrationRole.MPU;
+            isMfr = _Role != NngCalibrationRole.User;
 
             CheckRecordInfoCommand = new RelayCommand<CalibrationRecordInfo>(CheckRecordInfo);
             DeleteCommand = new RelayCommand(DeleteRecords);
@@ -79,7 +79,7 @@ namespace IXVOTRA.UI.ViewModels
         {
             // Gives the same value as isMfr. It is worked out again here because it is read inside
             // this method.
-            bool temp = _Role != NngCalibrationRole.MPU;
+            bool temp = _Role != NngCalibrationRole.User;
             NngCalibrationRecordType typenameType = new NngCalibrationRecordType() { IsMfr = temp, Value = recodType };
             var cdInfos = ModuleAPI.ReadCalibrationRecords(typenameType);
 
@@ -145,7 +145,7 @@ namespace IXVOTRA.UI.ViewModels
         {
             // Only pressure module records have a points window. For other record types a tap does
             // nothing.
-            if (_RecodType == CalibrationRecordType.PressureModuleCalibration)
+            if (_RecodType == CalibrationRecordType.Module)
             {
                 CalibrationRecordDatasWindow win = new CalibrationRecordDatasWindow(obj);
                 win.ShowDialog();

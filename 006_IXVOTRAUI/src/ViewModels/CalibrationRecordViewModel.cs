@@ -31,11 +31,11 @@ namespace IXVOTRA.UI.ViewModels
 
             _Role = Role;
             // Any role other than MPU works on the manufacturer record set.
-            isMfr = _Role != NngCalibrationRole.MPU;
+            isMfr = _Role != NngCalibrationRole.User;
             IsEditMode = false;
             var lanres = LanguageHelper.LanguageResource;
 
-            NngCalibrationRecordType typenameType = new NngCalibrationRecordType { IsMfr = isMfr, Value = CalibrationRecordType.PressureModuleCalibration };
+            NngCalibrationRecordType typenameType = new NngCalibrationRecordType { IsMfr = isMfr, Value = CalibrationRecordType.Module };
             var cdInfos = ModuleAPI.ReadCalibrationRecords(typenameType);
 
             CalibrationRecordModules = new ObservableCollection<ShowSetting>();
@@ -45,7 +45,7 @@ namespace IXVOTRA.UI.ViewModels
 
             // The same request object is reused, and only the record type changes between the
             // three reads.
-            typenameType.Value = CalibrationRecordType.LiquidSourceModuleCalibration;
+            typenameType.Value = CalibrationRecordType.PressureSource;
             cdInfos = ModuleAPI.ReadCalibrationRecords(typenameType);
             if (cdInfos.CalRecords.Count > 0)
                 CalibrationRecordModules.Add(new ShowSetting() { Name = lanres[LanKeyStrings.LAN_LiquidSourceModule], SettingPageCommand = SettingPageCommand.OpenSystemCalibration_CalibrationRecord_LiquidSource });
@@ -104,9 +104,9 @@ namespace IXVOTRA.UI.ViewModels
                             isDelete = true;
                             // The record type comes from the item's page command. Anything that
                             // matches neither later branch is treated as a pressure module.
-                            CalibrationRecordType type = CalibrationRecordType.PressureModuleCalibration;
+                            CalibrationRecordType type = CalibrationRecordType.Module;
                             if(item.SettingPageCommand == SettingPageCommand.OpenSystemCalibration_CalibrationRecord_LiquidSource)
-                                type = CalibrationRecordType.LiquidSourceModuleCalibration;
+                                type = CalibrationRecordType.PressureSource;
                             else if (item.SettingPageCommand == SettingPageCommand.OpenSystemCalibration_CalibrationRecord_SelfCalibration)
                                 type = CalibrationRecordType.SelfCalibration; 
 
@@ -159,13 +159,13 @@ namespace IXVOTRA.UI.ViewModels
 
         private void OpenCalibrationRecord_LiquidSource()
         {
-            CalibrationRecordDisplayWindow win = new CalibrationRecordDisplayWindow(CalibrationRecordType.LiquidSourceModuleCalibration, _Role);
+            CalibrationRecordDisplayWindow win = new CalibrationRecordDisplayWindow(CalibrationRecordType.PressureSource, _Role);
             win.ShowDialog();
         }
 
         private void OpenCalibrationRecord_PressureModule()
         {
-            CalibrationRecordDisplayWindow win = new CalibrationRecordDisplayWindow(CalibrationRecordType.PressureModuleCalibration, _Role);
+            CalibrationRecordDisplayWindow win = new CalibrationRecordDisplayWindow(CalibrationRecordType.Module, _Role);
             win.ShowDialog();
         }
     }

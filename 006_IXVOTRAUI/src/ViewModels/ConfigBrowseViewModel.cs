@@ -92,7 +92,7 @@ namespace IXVOTRA.UI.ViewModels
                 DirectoryInfo root = new DirectoryInfo(path);
                 foreach (DirectoryInfo item in root.GetDirectories())
                 {
-                    if (Paths.Count == 0 && item.Name == ConfigDefine.Config_Directory_Mfr && _Role != PasswordRole.Manufacture)
+                    if (Paths.Count == 0 && item.Name == ConfigDefine.Config_Directory_Mfr && _Role != PasswordRole.Manufacturer)
                         continue;
                     dataList.Add(new ConfigFileInfo(item.Name, ConfigFileType.Folder));
                 }

@@ -169,9 +169,9 @@ namespace IXVOTRA.UI.ViewModels
             EditWarningSettingsCommand = new RelayCommand(EditWarningSettings);
             // These are new wrapper objects, so any match against CurrentMedium has to compare the
             // Medium value, not the reference.
-            MediumList.Add(new PressureMedium() { Medium = IXVOTRA.Common.Enum.PressureMedium.WATER });
-            MediumList.Add(new PressureMedium() { Medium = IXVOTRA.Common.Enum.PressureMedium.GAS });
-            MediumList.Add(new PressureMedium() { Medium = IXVOTRA.Common.Enum.PressureMedium.OIL });
+            MediumList.Add(new PressureMedium() { Medium = IXVOTRA.Common.Enum.PressureMedium.Water });
+            MediumList.Add(new PressureMedium() { Medium = IXVOTRA.Common.Enum.PressureMedium.Gas });
+            MediumList.Add(new PressureMedium() { Medium = IXVOTRA.Common.Enum.PressureMedium.Oil });
             GetControlParameterInfo();
         }
         /// <summary>
@@ -520,13 +520,13 @@ namespace IXVOTRA.UI.ViewModels
             LanguageResource resource2 = LanguageHelper.LanguageResource;
             switch (Medium)
             {
-                case IXVOTRA.Common.Enum.PressureMedium.GAS:
+                case IXVOTRA.Common.Enum.PressureMedium.Gas:
                     medium = resource2["LAN_Gas"];
                     break;
-                case IXVOTRA.Common.Enum.PressureMedium.WATER:
+                case IXVOTRA.Common.Enum.PressureMedium.Water:
                     medium = resource2["LAN_Water"];
                     break;
-                case IXVOTRA.Common.Enum.PressureMedium.OIL:
+                case IXVOTRA.Common.Enum.PressureMedium.Oil:
                     medium = resource2["LAN_Oil"];
                     break;
             }
@@ -750,7 +750,7 @@ namespace IXVOTRA.UI.ViewModels
         /// <summary>
         /// Defaults to manual close with a delay of 0 s until values are loaded.
         /// </summary>
-        private WarningWindowStrategy _WarningWindowStrategy = WarningWindowStrategy.Manual;
+        private WarningWindowStrategy _WarningWindowStrategy = WarningWindowStrategy.ManualClose;
 
         /// <summary>
         /// 自动关闭告警窗口延时
@@ -771,13 +771,13 @@ namespace IXVOTRA.UI.ViewModels
             string text = string.Empty;
             switch (this.WarningWindowStrategy)
             {
-                case WarningWindowStrategy.Manual:
+                case WarningWindowStrategy.ManualClose:
                     text = resource["LAN_ManualShutdown"];
                     break;
-                case WarningWindowStrategy.Automatic:
+                case WarningWindowStrategy.DelayClose:
                     text = DelayCloseWarningSecond.ToString() + " s";
                     break;
-                case WarningWindowStrategy.NoPopUps:
+                case WarningWindowStrategy.NotPrompt:
                     text = resource["LAN_NoPopUps"];
                     break;
             }

@@ -125,7 +125,7 @@ public class ControlSettingViewModel : WindowViewModelBase
         StabilityJudgment = ControlSetupInfo.Stability.StabilityText + ", " + ControlSetupInfo.Stability.StabilityTimeText;
         switch (ControlSetupInfo.ControllerMode)
         {
-            case ControlWorkingPattern.HighSpeedControl:
+            case ControlWorkingPattern.Fast:
                 ControlModeIconSource = "highSpeedControlMode_ControlSetting_DrawingImage";
                 // Only custom control lets the operator choose a rate limit. The other two modes
                 // hide the switch and clear the local Enabled flag, so the rate shows as the
@@ -135,13 +135,13 @@ public class ControlSettingViewModel : WindowViewModelBase
                 ControlSetupInfo.SlewRate.Enabled = false;
                 break;
 
-            case ControlWorkingPattern.StandardControl:
+            case ControlWorkingPattern.Standard:
                 ControlModeIconSource = "standardControlMode_ControlSetting_DrawingImage";
                 IsShowRateLimitSwitch = false;
                 ControlSetupInfo.SlewRate.Enabled = false;
                 break;
 
-            case ControlWorkingPattern.CustomControl:
+            case ControlWorkingPattern.Custom:
                 ControlModeIconSource = "customControlMode_ControlSetting_DrawingImage";
                 IsShowRateLimitSwitch = true;
                 break;
@@ -222,19 +222,19 @@ public class ControlSettingViewModel : WindowViewModelBase
             // would show through. This block must stay identical to the one in the constructor.
             switch (ControlSetupInfo.ControllerMode)
             {
-                case ControlWorkingPattern.HighSpeedControl:
+                case ControlWorkingPattern.Fast:
                     ControlModeIconSource = "highSpeedControlMode_ControlSetting_DrawingImage";
                     IsShowRateLimitSwitch = false;
                     ControlSetupInfo.SlewRate.Enabled = false;
                     break;
 
-                case ControlWorkingPattern.StandardControl:
+                case ControlWorkingPattern.Standard:
                     ControlModeIconSource = "standardControlMode_ControlSetting_DrawingImage";
                     IsShowRateLimitSwitch = false;
                     ControlSetupInfo.SlewRate.Enabled = false;
                     break;
 
-                case ControlWorkingPattern.CustomControl:
+                case ControlWorkingPattern.Custom:
                     ControlModeIconSource = "customControlMode_ControlSetting_DrawingImage";
                     IsShowRateLimitSwitch = true;
                     break;

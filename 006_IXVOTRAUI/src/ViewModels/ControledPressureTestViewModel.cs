@@ -175,7 +175,7 @@ namespace IXVOTRA.UI.ViewModels
         private bool InitController()
         {
             var levels = ControllerAPI.GetRangeInfo();
-            var IPM = levels.Modules?.FirstOrDefault(o => o.BoardPMType == BoardPMType.IPMH);
+            var IPM = levels.Modules?.FirstOrDefault(o => o.BoardPMType == BoardPMType.PMH);
             if (IPM != null)
             {
                 ControllerAPI.SetRangeSelectionMode(RangeSelectionMode.A);

@@ -91,7 +91,7 @@ namespace IXVOTRA.UI.ViewModels
                     dicInfo1.Content = result.List[i].Factor.ToString();
                     // The factor and both reference entries are shown in #FFFFFF on the White
                     // theme and in #1A1A1A otherwise. The name entry is always #02803C.
-                    dicInfo1.Color = UserConfig.Instance.Theme == ThemeType.White ? "#FFFFFF" : "#1A1A1A";
+                    dicInfo1.Color = UserConfig.Instance.Theme == ThemeType.Light ? "#FFFFFF" : "#1A1A1A";
                     dicNumber.InfoList.Add(dicInfo1);
                     CustomUnitInfo dicInfo2 = new CustomUnitInfo();
                     dicInfo2.GroupId = i + 1;
@@ -105,14 +105,14 @@ namespace IXVOTRA.UI.ViewModels
                     dicInfo3.TypeId = 3;
                     dicInfo3.UnitId = result.List[i].RefId;
                     dicInfo3.Content = result.List[i].RefFactor.ToString();
-                    dicInfo3.Color = UserConfig.Instance.Theme == ThemeType.White ? "#FFFFFF" : "#1A1A1A";
+                    dicInfo3.Color = UserConfig.Instance.Theme == ThemeType.Light ? "#FFFFFF" : "#1A1A1A";
                     dicNumber.InfoList.Add(dicInfo3);
                     CustomUnitInfo dicInfo4 = new CustomUnitInfo();
                     dicInfo4.GroupId = i + 1;
                     dicInfo4.TypeId = 4;
                     dicInfo4.UnitId = result.List[i].RefId;
                     dicInfo4.Content = result.List[i].RefName;
-                    dicInfo4.Color = UserConfig.Instance.Theme == ThemeType.White ? "#FFFFFF" : "#1A1A1A";
+                    dicInfo4.Color = UserConfig.Instance.Theme == ThemeType.Light ? "#FFFFFF" : "#1A1A1A";
                     dicNumber.InfoList.Add(dicInfo4);
                     ItemList.Add(dicNumber);
                 }

@@ -15,7 +15,7 @@ namespace IXVOTRA.UI.ViewModels
     public class DiagnoseStartViewModel : WindowViewModelBase
     {
         string _DiagnoseTypeText = string.Empty;
-        ControllerProcessTestType _DiagnoseType = ControllerProcessTestType.Unknown;
+        ControllerProcessTestType _DiagnoseType = ControllerProcessTestType.Unknow;
         LiveData _LiveData = new LiveData();
         LiquidCircuitInfo _LiquidCircuitInfo = new LiquidCircuitInfo();
         string _Title;
@@ -74,7 +74,7 @@ namespace IXVOTRA.UI.ViewModels
             {
                 case "SensorZeroDetection":
                     Title = language["LAN_SensorZeroDetection"];
-                    _DiagnoseType = ControllerProcessTestType.SensorZero;
+                    _DiagnoseType = ControllerProcessTestType.SensorZeroPointDetection_150;
                     break;
                 case "SpeedRegulationTestOfLiquidPumpMotor":
                     Title = language["LAN_SpeedRegulationTestOfLiquidPumpMotor"];
@@ -102,7 +102,7 @@ namespace IXVOTRA.UI.ViewModels
                     break;
                 case "PumpTest":
                     Title = language["LAN_PumpTest"];
-                    _DiagnoseType = ControllerProcessTestType.PumpTest;
+                    _DiagnoseType = ControllerProcessTestType.PumpTest_200;
                     break;
                 case "LowPressureModulePressureLeakAndDrainTest":
                     Title = language["LAN_LowPressureModulePressureLeakAndDrainTest"];
@@ -122,11 +122,11 @@ namespace IXVOTRA.UI.ViewModels
                     break;
                 case "PressureControl":
                     Title = language["LAN_PressureControl"];
-                    _DiagnoseType = ControllerProcessTestType.PressureControl;
+                    _DiagnoseType = ControllerProcessTestType.PressureControl_130;
                     break;
                 default:
                     Title = language[diagnoseType];
-                    _DiagnoseType = ControllerProcessTestType.Unknown;
+                    _DiagnoseType = ControllerProcessTestType.Unknow;
                     break;
             }
         }
@@ -139,7 +139,7 @@ namespace IXVOTRA.UI.ViewModels
             // Progress is copied only while a diagnostic is running, so values from other
             // controller states never count as completion. The constructor resets progress to 0 so
             // an old value cannot trigger the result.
-            if (LiveData.ControlStatus == ControllerRunningStatus.ControlStatus_ProcessDiagnosticRun)
+            if (LiveData.ControlStatus == ControllerRunningStatus.ProcessTest)
                 LiveData.ControlExecutinngProgress = liveData.ControlExecutinngProgress;
 
             if (IsValidateProgress)
@@ -147,7 +147,7 @@ namespace IXVOTRA.UI.ViewModels
                 // A progress value of 100 or more while the controller reports diagnostic run
                 // marks completion. Exactly 100 means success, and any value above 100 means
                 // failure, with the text fetched from the controller.
-                if (LiveData.ControlStatus == ControllerRunningStatus.ControlStatus_ProcessDiagnosticRun
+                if (LiveData.ControlStatus == ControllerRunningStatus.ProcessTest
                 && LiveData.ControlExecutinngProgress >= 100)
                 {
                     // Live data may arrive off the UI thread, so the dialog and the IsInProgress

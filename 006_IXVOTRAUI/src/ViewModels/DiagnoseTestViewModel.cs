@@ -112,7 +112,7 @@ namespace IXVOTRA.UI.ViewModels
                 // running data tool. The advanced role gets the full set.
                 switch (_Role)
                 {
-                    case NngCalibrationRole.售后:
+                    case NngCalibrationRole.Engineer:
                         {
                             Datas.Add(new ShowSetting() { Name = r["LAN_FluidCircuitDebugging"], Icon = "fluidCircuitRouteMap_Diagnosis_DrawingImage", SettingPageCommand = SettingPageCommand.OpenMaintenance_DiagnoseTest, CommandParameter = "FluidCircuitDebugging" });
                             Datas.Add(new ShowSetting() { Name = r["LAN_OvervoltageRecord"], Icon = "overvoltageRecord_Diagnosis_DrawingImage", SettingPageCommand = SettingPageCommand.OpenMaintenance_DiagnoseTest, CommandParameter = "OvervoltageRecord" });
@@ -128,7 +128,7 @@ namespace IXVOTRA.UI.ViewModels
                             Datas.Add(new ShowSetting() { Name = r["LAN_RunningDataInfo"], Icon = "Calibration_Record_DrawingImage", SettingPageCommand = SettingPageCommand.OpenMaintenance_DiagnoseTest, CommandParameter = "RunningDataInfo" });
                             break;
                         }
-                    case NngCalibrationRole.研发:
+                    case NngCalibrationRole.Manufacturer:
                         {
                             Datas.Add(new ShowSetting() { Name = r["LAN_RunningDataInfo"], Icon = "Calibration_Record_DrawingImage", SettingPageCommand = SettingPageCommand.OpenMaintenance_DiagnoseTest, CommandParameter = "RunningDataInfo" });
                             break;
@@ -165,7 +165,7 @@ namespace IXVOTRA.UI.ViewModels
             {
                 switch (_Role)
                 {
-                    case NngCalibrationRole.售后:
+                    case NngCalibrationRole.Engineer:
                         {
                             Datas.Add(new ShowSetting() { Name = r["LAN_GasCircuitDebugging"], Icon = "fluidCircuitRouteMap_Diagnosis_DrawingImage", SettingPageCommand = SettingPageCommand.OpenMaintenance_DiagnoseTest, CommandParameter = "GasCircuitDebugging" });
                             Datas.Add(new ShowSetting() { Name = r["LAN_OvervoltageRecord"], Icon = "overvoltageRecord_Diagnosis_DrawingImage", SettingPageCommand = SettingPageCommand.OpenMaintenance_DiagnoseTest, CommandParameter = "OvervoltageRecord" });
@@ -179,7 +179,7 @@ namespace IXVOTRA.UI.ViewModels
                             Datas.Add(new ShowSetting() { Name = r["LAN_RunningDataInfo"], Icon = "Calibration_Record_DrawingImage", SettingPageCommand = SettingPageCommand.OpenMaintenance_DiagnoseTest, CommandParameter = "RunningDataInfo" });
                             break;
                         }
-                    case NngCalibrationRole.研发:
+                    case NngCalibrationRole.Manufacturer:
                         {
                             Datas.Add(new ShowSetting() { Name = r["LAN_RunningDataInfo"], Icon = "Calibration_Record_DrawingImage", SettingPageCommand = SettingPageCommand.OpenMaintenance_DiagnoseTest, CommandParameter = "RunningDataInfo" });
                             break;

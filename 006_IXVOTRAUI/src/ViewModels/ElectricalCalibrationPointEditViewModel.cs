@@ -82,9 +82,9 @@ namespace IXVOTRA.UI.ViewModels
             ElectricalAPI.SetElectricalCancelZero(info.ModuleId, info.Category);
             // Any role other than Production clears the Production calibration data on the channel
             // before editing.
-            if (role != NngCalibrationRole.Production)
+            if (role != NngCalibrationRole.Manufacturer)
             {
-                ElectricalAPI.ClearElectricalCalibrationData(info.ModuleId, NngCalibrationRole.Production, info.ChannelType);
+                ElectricalAPI.ClearElectricalCalibrationData(info.ModuleId, NngCalibrationRole.Manufacturer, info.ChannelType);
             }
 
             SavePointCommand = new RelayCommand(SavePoint);

@@ -89,8 +89,8 @@ namespace IXVOTRA.UI.ViewModels
         {
             // The two flags are mutually exclusive, and both are false unless the vent output is
             // in CPS control mode. This lets the view show on, off or neither.
-            CPSEnableAndTurnOn = liveData.ExtendInterfaceStatus.VentMode == ExtendInterfaceOutputMode.CPSControlOutput && liveData.ExtendInterfaceStatus.Vent;
-            CPSEnableAndTurnOff = liveData.ExtendInterfaceStatus.VentMode == ExtendInterfaceOutputMode.CPSControlOutput && !liveData.ExtendInterfaceStatus.Vent;
+            CPSEnableAndTurnOn = liveData.ExtendInterfaceStatus.VentMode == ExtendInterfaceOutputMode.CPSOutput && liveData.ExtendInterfaceStatus.Vent;
+            CPSEnableAndTurnOff = liveData.ExtendInterfaceStatus.VentMode == ExtendInterfaceOutputMode.CPSOutput && !liveData.ExtendInterfaceStatus.Vent;
 
             this.LiveData.ExpansionInterfaceStatus.Vent = liveData.ExtendInterfaceStatus.Vent;
             this.LiveData.ExpansionInterfaceStatus.DRV1 = liveData.ExtendInterfaceStatus.DRV1;
@@ -102,7 +102,7 @@ namespace IXVOTRA.UI.ViewModels
             this.LiveData.ExpansionInterfaceStatus.Switch = liveData.ExtendInterfaceStatus.Switch;
 
             RefreshSwitchType(liveData);         
-            this.CPSModeText = liveData.ExtendInterfaceStatus.VentMode == ExtendInterfaceOutputMode.CPSControlOutput ? LanguageHelper.LanguageResource["LAN_Connected"] : LanguageHelper.LanguageResource["LAN_NotConnected"];
+            this.CPSModeText = liveData.ExtendInterfaceStatus.VentMode == ExtendInterfaceOutputMode.CPSOutput ? LanguageHelper.LanguageResource["LAN_Connected"] : LanguageHelper.LanguageResource["LAN_NotConnected"];
 
             this.LiveData.ExpansionInterfaceStatus.DRV1Mode = GetInterfaceMode(liveData.ExtendInterfaceStatus.DRV1Mode);
             this.LiveData.ExpansionInterfaceStatus.DRV2Mode = GetInterfaceMode(liveData.ExtendInterfaceStatus.DRV2Mode);
@@ -113,7 +113,7 @@ namespace IXVOTRA.UI.ViewModels
 
             // The switch text colour follows the theme on each update, so a theme change shows up
             // at the next packet.
-            this.SwitchTextColor = UserConfig.Instance.Theme == ThemeType.DarkModel ? "#F7F7F7" : "#333333";
+            this.SwitchTextColor = UserConfig.Instance.Theme == ThemeType.Dark ? "#F7F7F7" : "#333333";
         }
 
         /// <summary>
@@ -132,19 +132,19 @@ namespace IXVOTRA.UI.ViewModels
                 case ExtendInterfaceOutputMode.None:
                     selectedMode = ExpansionInterfaceMode.ManualOutput;
                     break;
-                case ExtendInterfaceOutputMode.VacuumPumpControlOutput:
+                case ExtendInterfaceOutputMode.VacuumPump:
                     selectedMode = ExpansionInterfaceMode.VacuumPumpControlOutput;
                     break;
-                case ExtendInterfaceOutputMode.CPSControlOutput:
+                case ExtendInterfaceOutputMode.CPSOutput:
                     selectedMode = ExpansionInterfaceMode.CPSControlOutput;
                     break;
-                case ExtendInterfaceOutputMode.StatusOutput:
+                case ExtendInterfaceOutputMode.Status:
                     selectedMode = ExpansionInterfaceMode.StatusOutput;
                     break;
                 case ExtendInterfaceOutputMode.RemoteControl:
                     selectedMode = ExpansionInterfaceMode.RemoteControl;
                     break;
-                case ExtendInterfaceOutputMode.SupplySwitch:
+                case ExtendInterfaceOutputMode.PositiveSupply:
                     selectedMode = ExpansionInterfaceMode.SupplySwitch;
                     break;
                 case ExtendInterfaceOutputMode.ReciprocationControl:

@@ -109,7 +109,7 @@ namespace IXVOTRA.UI.ViewModels
             set => SetProperty(ref _VacuumTipText, value);
         }
 
-        ControlBoardCategory _ControlBoardCategory = ControlBoardCategory.None;
+        ControlBoardCategory _ControlBoardCategory = ControlBoardCategory.Unkown;
         public ControlBoardCategory ControlBoardCategory
         {
             get => _ControlBoardCategory;

@@ -91,7 +91,7 @@ namespace IXVOTRA.UI.ViewModels
             // mapping, so keep the two in step.
             switch(ControlSetupInfo.ControllerMode)
             {
-                case ControlWorkingPattern.HighSpeed:
+                case ControlWorkingPattern.Fast:
                     ControlModeIconSource = "highSpeedControlMode_ControlSetting_DrawingImage";
 
                     IsShowRateLimitSwitch = false;
@@ -217,7 +217,7 @@ namespace IXVOTRA.UI.ViewModels
 
                 switch (ControlSetupInfo.ControllerMode)
                 {
-                    case ControlWorkingPattern.HighSpeed:
+                    case ControlWorkingPattern.Fast:
                         ControlModeIconSource = "highSpeedControlMode_ControlSetting_DrawingImage";
 
                         IsShowRateLimitSwitch = false;

@@ -157,13 +157,13 @@ namespace IXVOTRA.UI.ViewModels
         /// </summary>
         private void ReceiveLiveData(IXVOTRA.NngClient.Model.LiveData liveData)
         {
-            var s1Info = liveData?.RealTimeInfo?.FirstOrDefault(o => o.Type == ExtendInfoType.GasSourcePressure1);
+            var s1Info = liveData?.RealTimeInfo?.FirstOrDefault(o => o.Type == ExtendInfoType.S1);
             if (s1Info != null)
             {
                 S1PressureUnit = s1Info.UnitText;
                 S1ValueText = s1Info.ValueText;
             }
-            var s2Info = liveData?.RealTimeInfo?.FirstOrDefault(o => o.Type == ExtendInfoType.GasSourcePressure2);
+            var s2Info = liveData?.RealTimeInfo?.FirstOrDefault(o => o.Type == ExtendInfoType.S2);
             if (s2Info != null)
             {
                 S2PressureUnit = s2Info.UnitText;

@@ -117,7 +117,7 @@ namespace IXVOTRA.UI.ViewModels
 
                 // The Refactory role reads the factory diagnosis store. Every other role reads the
                 // user store.
-                var diags = _Role == NngCalibrationRole.Refactory ? SystemAPI.GetFactorysDiagnosis() : SystemAPI.GetUsersDiagnosis();
+                var diags = _Role == NngCalibrationRole.Manufacturer ? SystemAPI.GetFactorysDiagnosis() : SystemAPI.GetUsersDiagnosis();
 
                 if (diags != null)
                 {
@@ -174,7 +174,7 @@ namespace IXVOTRA.UI.ViewModels
                 return;
 
             var rd = LanguageHelper.LanguageResource;
-            string copyPath = _Role == NngCalibrationRole.Refactory ?
+            string copyPath = _Role == NngCalibrationRole.Manufacturer ?
                             SystemAPI.GetFactoryDiagnosisPath() : SystemAPI.GetUsersDiagnosisPath();
             // The timestamp suffix gives each export its own folder, for example
             // HistoricalNotifications_20240101120000.
@@ -269,7 +269,7 @@ namespace IXVOTRA.UI.ViewModels
 
             await Task.Run(() =>
             {
-                string deletePath = _Role == NngCalibrationRole.Refactory ?
+                string deletePath = _Role == NngCalibrationRole.Manufacturer ?
                                    SystemAPI.GetFactoryDiagnosisPath() : SystemAPI.GetUsersDiagnosisPath();
 
                 // The deletion runs inside Dispatcher.Invoke, so the file work executes on the UI
@@ -314,7 +314,7 @@ namespace IXVOTRA.UI.ViewModels
             int i = itemInfo.Index + 1;
             // The list is fetched again here, so the detail shows the store as it is now, not as
             // it was when the list was loaded.
-            var diags = _Role == NngCalibrationRole.Refactory ? SystemAPI.GetFactorysDiagnosis() : SystemAPI.GetUsersDiagnosis();
+            var diags = _Role == NngCalibrationRole.Manufacturer ? SystemAPI.GetFactorysDiagnosis() : SystemAPI.GetUsersDiagnosis();
             var nngDiagnoses = diags.DiagnosisList;
             HistoricalWarningDetailWindow historicalWarningDetailWindow = new HistoricalWarningDetailWindow(i, nngDiagnoses);
             historicalWarningDetailWindow.ShowDialog();

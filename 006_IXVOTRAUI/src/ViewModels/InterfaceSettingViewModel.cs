@@ -289,7 +289,7 @@ namespace IXVOTRA.UI.ViewModels
                     ActiveStateList = ActiveState.GetChargeTypeList();
                     ExpansionInterfaceModeList = ExpansionInterfaceMode.GetCPSTypeList();
                     var cpsNngValue = SystemAPI.GetExtendInterfaceCPSOption();
-                    if (cpsNngValue.OutputMode == IXVOTRA.Common.Enum.ExtendInterfaceOutputMode.ManualOutput)
+                    if (cpsNngValue.OutputMode == IXVOTRA.Common.Enum.ExtendInterfaceOutputMode.Manual)
                     {
                         SelectExpansionInterfaceMode = ExpansionInterfaceMode.ManualOutput;
                         // The device's SwitchStatus maps inverted onto the UI ActiveState: Open on
@@ -299,7 +299,7 @@ namespace IXVOTRA.UI.ViewModels
                         SelectActiveState = cpsNngValue.ManualActiveState == Obdalio.Core.Switch.SwitchStatus.Opened ? ActiveState.Close : ActiveState.Open;
                         ActiveStateIsEnabled = false;
                     }
-                    else if (cpsNngValue.OutputMode == IXVOTRA.Common.Enum.ExtendInterfaceOutputMode.CPSControlOutput)
+                    else if (cpsNngValue.OutputMode == IXVOTRA.Common.Enum.ExtendInterfaceOutputMode.CPSOutput)
                     {
                         SelectExpansionInterfaceMode = ExpansionInterfaceMode.CPSControlOutput;
                         // In CPS control mode the level is always shown as Close and locked; the
@@ -321,13 +321,13 @@ namespace IXVOTRA.UI.ViewModels
                     // list, others the plain DRV list; the chosen mode is then matched against
                     // whichever list was loaded.
                     ExpansionInterfaceModeList = drvNngValue.ExistVacuumPumpAndPositiveSupply ? ExpansionInterfaceMode.GetGasDRVTypeList() : ExpansionInterfaceMode.GetDRVTypeList();
-                    if (drvNngValue.OutputMode == IXVOTRA.Common.Enum.ExtendInterfaceOutputMode.ManualOutput)
+                    if (drvNngValue.OutputMode == IXVOTRA.Common.Enum.ExtendInterfaceOutputMode.Manual)
                     {
                         ActiveStateIsEnabled = false;
                         SelectExpansionInterfaceMode = ExpansionInterfaceMode.ManualOutput;
                         SelectActiveState = drvNngValue.ManualActiveState == Obdalio.Core.Switch.SwitchStatus.Opened ? ActiveState.Close : ActiveState.Open;
                     }
-                    else if (drvNngValue.OutputMode == IXVOTRA.Common.Enum.ExtendInterfaceOutputMode.VacuumPumpControlOutput)
+                    else if (drvNngValue.OutputMode == IXVOTRA.Common.Enum.ExtendInterfaceOutputMode.VacuumPump)
                     {
                         ActiveStateIsEnabled = false;
                         SelectExpansionInterfaceMode = ExpansionInterfaceMode.VacuumPumpControlOutput;
@@ -339,7 +339,7 @@ namespace IXVOTRA.UI.ViewModels
                         SelectExpansionInterfaceMode = ExpansionInterfaceMode.RemoteControl;
                         SelectActiveState = drvNngValue.RemoteControlActiveState == Obdalio.Core.Switch.SwitchStatus.Opened ? ActiveState.Close : ActiveState.Open;
                     }
-                    else if (drvNngValue.OutputMode == IXVOTRA.Common.Enum.ExtendInterfaceOutputMode.SupplySwitch)
+                    else if (drvNngValue.OutputMode == IXVOTRA.Common.Enum.ExtendInterfaceOutputMode.PositiveSupply)
                     {
                         ActiveStateIsEnabled = false;
                         SelectExpansionInterfaceMode = ExpansionInterfaceMode.SupplySwitch;
@@ -356,13 +356,13 @@ namespace IXVOTRA.UI.ViewModels
                     // Gas board detection only affects the DO ports; CPS and CCG ports leave
                     // IsGasBoard false.
                     IsGasBoard = doNngValue.StatusModeExistVaccumAndSupply;
-                    if (doNngValue.OutputMode == IXVOTRA.Common.Enum.ExtendInterfaceOutputMode.ManualOutput)
+                    if (doNngValue.OutputMode == IXVOTRA.Common.Enum.ExtendInterfaceOutputMode.Manual)
                     {
                         SelectExpansionInterfaceMode = ExpansionInterfaceMode.ManualOutput;
                         SelectActiveState = doNngValue.ManualActiveState == Obdalio.Core.Switch.SwitchStatus.Opened ? ActiveState.Close : ActiveState.Open;
                         ActiveStateIsEnabled = false;
                     }
-                    else if (doNngValue.OutputMode == IXVOTRA.Common.Enum.ExtendInterfaceOutputMode.StatusOutput)
+                    else if (doNngValue.OutputMode == IXVOTRA.Common.Enum.ExtendInterfaceOutputMode.Status)
                     {
                         SelectExpansionInterfaceMode = ExpansionInterfaceMode.StatusOutput;
                         SelectActiveState = doNngValue.StatusModeActiveState == Obdalio.Core.Switch.SwitchStatus.Opened ? ActiveState.Close : ActiveState.Open;
@@ -480,13 +480,13 @@ namespace IXVOTRA.UI.ViewModels
                     cpsOption.Type = _ExtendInterfaceType;
                     if (SelectExpansionInterfaceMode == ExpansionInterfaceMode.ManualOutput)
                     {
-                        cpsOption.OutputMode = IXVOTRA.Common.Enum.ExtendInterfaceOutputMode.ManualOutput;
+                        cpsOption.OutputMode = IXVOTRA.Common.Enum.ExtendInterfaceOutputMode.Manual;
                         // Inverse of the load mapping: UI Close is sent as device Open, and UI
                         // Open as device Close.
                         cpsOption.ManualActiveState = SelectActiveState == ActiveState.Close ? Obdalio.Core.Switch.SwitchStatus.Opened : Obdalio.Core.Switch.SwitchStatus.Closed;
                     }
                     else if (SelectExpansionInterfaceMode == ExpansionInterfaceMode.CPSControlOutput)
-                        cpsOption.OutputMode = IXVOTRA.Common.Enum.ExtendInterfaceOutputMode.CPSControlOutput;
+                        cpsOption.OutputMode = IXVOTRA.Common.Enum.ExtendInterfaceOutputMode.CPSOutput;
                     flag = SystemAPI.SetExtendInterfaceCPSOption(cpsOption);
                     break;
                 case IXVOTRA.Common.Enum.ExtendInterfaceType.CCG1:
@@ -495,12 +495,12 @@ namespace IXVOTRA.UI.ViewModels
                     drvOption.Type = _ExtendInterfaceType;
                     if (SelectExpansionInterfaceMode == ExpansionInterfaceMode.ManualOutput)
                     {
-                        drvOption.OutputMode = IXVOTRA.Common.Enum.ExtendInterfaceOutputMode.ManualOutput;
+                        drvOption.OutputMode = IXVOTRA.Common.Enum.ExtendInterfaceOutputMode.Manual;
                         drvOption.ManualActiveState = SelectActiveState == ActiveState.Close ? Obdalio.Core.Switch.SwitchStatus.Opened : Obdalio.Core.Switch.SwitchStatus.Closed;
                     }
                     else if (SelectExpansionInterfaceMode == ExpansionInterfaceMode.VacuumPumpControlOutput)
                     {
-                        drvOption.OutputMode = IXVOTRA.Common.Enum.ExtendInterfaceOutputMode.VacuumPumpControlOutput;
+                        drvOption.OutputMode = IXVOTRA.Common.Enum.ExtendInterfaceOutputMode.VacuumPump;
                         drvOption.VacuumPumpActiveState = SelectActiveState == ActiveState.Close ? Obdalio.Core.Switch.SwitchStatus.Opened : Obdalio.Core.Switch.SwitchStatus.Closed;
                     }
                     else if (SelectExpansionInterfaceMode == ExpansionInterfaceMode.RemoteControl)
@@ -510,7 +510,7 @@ namespace IXVOTRA.UI.ViewModels
                     }
                     else if (SelectExpansionInterfaceMode == ExpansionInterfaceMode.SupplySwitch)
                     {
-                        drvOption.OutputMode = IXVOTRA.Common.Enum.ExtendInterfaceOutputMode.SupplySwitch;
+                        drvOption.OutputMode = IXVOTRA.Common.Enum.ExtendInterfaceOutputMode.PositiveSupply;
                         drvOption.PositiveSupplyActiveState = SelectActiveState == ActiveState.Close ? Obdalio.Core.Switch.SwitchStatus.Opened : Obdalio.Core.Switch.SwitchStatus.Closed;
                     }
                     flag = SystemAPI.SetExtendInterfaceDRVOption(drvOption);
@@ -522,12 +522,12 @@ namespace IXVOTRA.UI.ViewModels
                     doOption.Type = _ExtendInterfaceType;
                     if (SelectExpansionInterfaceMode == ExpansionInterfaceMode.ManualOutput)
                     {
-                        doOption.OutputMode = IXVOTRA.Common.Enum.ExtendInterfaceOutputMode.ManualOutput;
+                        doOption.OutputMode = IXVOTRA.Common.Enum.ExtendInterfaceOutputMode.Manual;
                         doOption.ManualActiveState = SelectActiveState == ActiveState.Close ? Obdalio.Core.Switch.SwitchStatus.Opened : Obdalio.Core.Switch.SwitchStatus.Closed;
                     }
                     else if (SelectExpansionInterfaceMode == ExpansionInterfaceMode.StatusOutput)
                     {
-                        doOption.OutputMode = IXVOTRA.Common.Enum.ExtendInterfaceOutputMode.StatusOutput;
+                        doOption.OutputMode = IXVOTRA.Common.Enum.ExtendInterfaceOutputMode.Status;
                     }
                     // The status level and the status list are sent in every DO mode, not only in
                     // status output, so the device always receives the current checkbox rows.

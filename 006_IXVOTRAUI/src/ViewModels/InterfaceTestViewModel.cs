@@ -232,12 +232,12 @@ namespace IXVOTRA.UI.ViewModels
 
             // A port is clickable only in ManualOutput mode; any other mode means something else
             // drives it.
-            VENTIsEnable = liveData.ExtendInterfaceStatus.VentMode == Common.Enum.ExtendInterfaceOutputMode.ManualOutput;
-            DRV1IsEnable = liveData.ExtendInterfaceStatus.DRV1Mode == Common.Enum.ExtendInterfaceOutputMode.ManualOutput;
-            DRV2IsEnable = liveData.ExtendInterfaceStatus.DRV2Mode == Common.Enum.ExtendInterfaceOutputMode.ManualOutput;
-            DO1IsEnable = liveData.ExtendInterfaceStatus.DO1Mode == Common.Enum.ExtendInterfaceOutputMode.ManualOutput;
-            DO2IsEnable = liveData.ExtendInterfaceStatus.DO2Mode == Common.Enum.ExtendInterfaceOutputMode.ManualOutput;
-            DO3IsEnable = liveData.ExtendInterfaceStatus.DO3Mode == Common.Enum.ExtendInterfaceOutputMode.ManualOutput;
+            VENTIsEnable = liveData.ExtendInterfaceStatus.VentMode == Common.Enum.ExtendInterfaceOutputMode.Manual;
+            DRV1IsEnable = liveData.ExtendInterfaceStatus.DRV1Mode == Common.Enum.ExtendInterfaceOutputMode.Manual;
+            DRV2IsEnable = liveData.ExtendInterfaceStatus.DRV2Mode == Common.Enum.ExtendInterfaceOutputMode.Manual;
+            DO1IsEnable = liveData.ExtendInterfaceStatus.DO1Mode == Common.Enum.ExtendInterfaceOutputMode.Manual;
+            DO2IsEnable = liveData.ExtendInterfaceStatus.DO2Mode == Common.Enum.ExtendInterfaceOutputMode.Manual;
+            DO3IsEnable = liveData.ExtendInterfaceStatus.DO3Mode == Common.Enum.ExtendInterfaceOutputMode.Manual;
         }
 
         /// <summary>
@@ -250,7 +250,7 @@ namespace IXVOTRA.UI.ViewModels
             // operator left.
             if (VENTIsEnable && LiveData.ExpansionInterfaceStatus.Vent)
             {
-                SystemAPI.SetExtendInterfaceDOIsOn(Common.Enum.ExtendInterfaceType.VENT, false);
+                SystemAPI.SetExtendInterfaceDOIsOn(Common.Enum.ExtendInterfaceType.CPS, false);
             }
             ControllerAPI.LiveDataReceived -= ReceiveLiveData;
             base.GoBack();
@@ -263,7 +263,7 @@ namespace IXVOTRA.UI.ViewModels
         {
             if (VENTIsEnable && LiveData.ExpansionInterfaceStatus.Vent)
             {
-                SystemAPI.SetExtendInterfaceDOIsOn(Common.Enum.ExtendInterfaceType.VENT, false);
+                SystemAPI.SetExtendInterfaceDOIsOn(Common.Enum.ExtendInterfaceType.CPS, false);
             }
             ControllerAPI.LiveDataReceived -= ReceiveLiveData;
             base.GoHomepage();
@@ -282,7 +282,7 @@ namespace IXVOTRA.UI.ViewModels
             // to switch that port on.
             switch (interfaceType)
             {
-                case IXVOTRA.Common.Enum.ExtendInterfaceType.VENT:
+                case IXVOTRA.Common.Enum.ExtendInterfaceType.CPS:
                     interfaceStatus = LiveData.ExpansionInterfaceStatus.Vent;
                     break;
                 case IXVOTRA.Common.Enum.ExtendInterfaceType.DRV1:

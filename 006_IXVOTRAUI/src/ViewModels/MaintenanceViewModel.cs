@@ -234,11 +234,11 @@ namespace IXVOTRA.UI.ViewModels
         /// <returns>0制造商，1用户（操作者），2工程师</returns>
         private NngCalibrationRole GetUserRole(string password)
         {
-            NngCalibrationRole role = NngCalibrationRole.Operator;
+            NngCalibrationRole role = NngCalibrationRole.User;
             if (password == SystemConfig.Instance.UserPassword)
-                role = NngCalibrationRole.Operator;
+                role = NngCalibrationRole.User;
             else if (password == SystemConfig.Instance.ManufacturerPassword)
-                role = NngCalibrationRole.Factory;
+                role = NngCalibrationRole.Manufacturer;
             else if (password == SystemConfig.Instance.EngineerPassword)
                 role = NngCalibrationRole.Engineer;
 

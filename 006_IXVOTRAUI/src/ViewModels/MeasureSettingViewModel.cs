@@ -555,7 +555,7 @@ namespace IXVOTRA.UI.ViewModels
                     info.IsChecked = false;
                     // Unselected text colour depends on the theme: "#F7F7F7" in Day theme,
                     // "#111111" otherwise; the selected colour "#0053DE" is the same in both.
-                    info.SwitchTextColor = Configuration.UserConfig.Instance.Theme == ThemeType.Day ? "#F7F7F7" : "#111111";
+                    info.SwitchTextColor = Configuration.UserConfig.Instance.Theme == ThemeType.Light ? "#F7F7F7" : "#111111";
                 }
             }
         }
@@ -571,7 +571,7 @@ namespace IXVOTRA.UI.ViewModels
             {
                 Tag = "1",
                 SwitchText = lan["LAN_MechanicalSwitch"],
-                SwitchTextColor = type == SwitchCategory.MechanicalSwitch ? "#0053DE" : Configuration.UserConfig.Instance.Theme == ThemeType.Day ? "#F7F7F7" : "#111111",
+                SwitchTextColor = type == SwitchCategory.MechanicalSwitch ? "#0053DE" : Configuration.UserConfig.Instance.Theme == ThemeType.Light ? "#F7F7F7" : "#111111",
                 IsChecked = type == SwitchCategory.MechanicalSwitch ? true : false,
                 SwitchImageSource = "mechanicalSwitch_MeasureSetting_DrawingImage",
                 StrCornerRadius = "8,8,0,0",
@@ -581,7 +581,7 @@ namespace IXVOTRA.UI.ViewModels
             {
                 Tag = "2",
                 SwitchText = lan["LAN_ElectronicSwitchPNP"],
-                SwitchTextColor = type == SwitchCategory.ElectronicPnp ? "#0053DE" : Configuration.UserConfig.Instance.Theme == ThemeType.Day ? "#F7F7F7" : "#111111",
+                SwitchTextColor = type == SwitchCategory.ElectronicPnp ? "#0053DE" : Configuration.UserConfig.Instance.Theme == ThemeType.Light ? "#F7F7F7" : "#111111",
                 IsChecked = type == SwitchCategory.ElectronicPnp ? true : false,
                 SwitchImageSource = "electronicSwitchPNP_MeasureSetting_DrawingImage",
                 StrCornerRadius = "0,0,0,0",
@@ -591,7 +591,7 @@ namespace IXVOTRA.UI.ViewModels
             {
                 Tag = "3",
                 SwitchText = lan["LAN_ElectronicSwitchNPN"],
-                SwitchTextColor = type == SwitchCategory.ElectronicNpn ? "#0053DE" : Configuration.UserConfig.Instance.Theme == ThemeType.Day ? "#F7F7F7" : "#111111",
+                SwitchTextColor = type == SwitchCategory.ElectronicNpn ? "#0053DE" : Configuration.UserConfig.Instance.Theme == ThemeType.Light ? "#F7F7F7" : "#111111",
                 IsChecked = type == SwitchCategory.ElectronicNpn ? true : false,
                 SwitchImageSource = "electronicSwitchNPN_MeasureSetting_DrawingImage",
                 StrCornerRadius = "0,0,8,8",
@@ -608,7 +608,7 @@ namespace IXVOTRA.UI.ViewModels
             foreach (var item in newCollection)
             {
                 if (item.IsChecked) item.SwitchTextColor = "#0053DE";
-                else item.SwitchTextColor = Configuration.UserConfig.Instance.Theme == ThemeType.Day ? "#F7F7F7" : "#111111";
+                else item.SwitchTextColor = Configuration.UserConfig.Instance.Theme == ThemeType.Light ? "#F7F7F7" : "#111111";
                 SwitchInfoList.Add(item);
             }
         }

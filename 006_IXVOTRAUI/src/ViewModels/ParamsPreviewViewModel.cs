@@ -192,15 +192,15 @@ namespace IXVOTRA.UI.ViewModels
 
             ControlModeList.Add(new ControlMode()
             {
-                ControlWorkingPattern = ControlWorkingPattern.HighSpeedControl
+                ControlWorkingPattern = ControlWorkingPattern.Fast
             });
             ControlModeList.Add(new ControlMode() 
             {
-                ControlWorkingPattern = ControlWorkingPattern.StandardControl 
+                ControlWorkingPattern = ControlWorkingPattern.Standard 
             });
             ControlModeList.Add(new ControlMode()
             { 
-                ControlWorkingPattern = ControlWorkingPattern.CustomControl 
+                ControlWorkingPattern = ControlWorkingPattern.Custom 
             });
 
             // Read once at construction and not updated later.
@@ -236,17 +236,17 @@ namespace IXVOTRA.UI.ViewModels
             // An unlisted mode leaves both the previous selection and the previous icon in place.
             switch (nngParametersPreview.ControllerMode)
             {
-                case ControlWorkingPattern.HighSpeedControl:
+                case ControlWorkingPattern.Fast:
                     // This assignment goes through the property setter, so it also sends the mode
                     // back to the controller.
                     CurrentControlMode = ControlModeList[0];
                     ControlModeIconSource = "highSpeedControlMode_ControlSetting_DrawingImage";
                     break;
-                case ControlWorkingPattern.StandardControl:
+                case ControlWorkingPattern.Standard:
                     CurrentControlMode = ControlModeList[1];
                     ControlModeIconSource = "standardControlMode_ControlSetting_DrawingImage";
                     break;
-                case ControlWorkingPattern.CustomControl:
+                case ControlWorkingPattern.Custom:
                     CurrentControlMode = ControlModeList[2];
                     ControlModeIconSource = "customControlMode_ControlSetting_DrawingImage";
                     break;
@@ -257,7 +257,7 @@ namespace IXVOTRA.UI.ViewModels
             ParamsInfoList.Add(new ParamInfo()
             {
                 Value = nngParametersPreview.ControlStability.IsStabilityValueInPercent ? "±" + nngParametersPreview.ControlStability.StabilityValueInPercent.ToString() + " %FS, " + nngParametersPreview.ControlStability.StabilityTime.ToString() + " s" : (nngParametersPreview.ControlStability.StabilityValue.ToString() + " " + nngParametersPreview.ControlStability.StabilityUnitText + ", " + nngParametersPreview.ControlStability.StabilityTime.ToString() + " s"),
-                IsEdit = nngParametersPreview.ControllerMode == ControlWorkingPattern.CustomControl
+                IsEdit = nngParametersPreview.ControllerMode == ControlWorkingPattern.Custom
             });
 
             // SlewRateType 1 means a set rate and shows the rate with its unit. Any other value
@@ -265,7 +265,7 @@ namespace IXVOTRA.UI.ViewModels
             ParamsInfoList.Add(new ParamInfo()
             {
                 Value = nngParametersPreview.SlewRate.SlewRateType == 1 ? nngParametersPreview.SlewRate.SlewRateValuePerTimeText + " " + nngParametersPreview.SlewRate.UnitText : LanguageHelper.LanguageResource["LAN_ControlRate_Max"],
-                IsShowSwitch = nngParametersPreview.ControllerMode == ControlWorkingPattern.CustomControl,
+                IsShowSwitch = nngParametersPreview.ControllerMode == ControlWorkingPattern.Custom,
                 IsChecked = nngParametersPreview.SlewRate.SlewRateType == 1
             });
 
@@ -411,10 +411,10 @@ namespace IXVOTRA.UI.ViewModels
                     var parametersPreview = ControllerAPI.GetParametersPreview();
 
                     ParamsInfoList[0].Value = parametersPreview.ControlStability.IsStabilityValueInPercent ? "±" + parametersPreview.ControlStability.StabilityValueInPercent.ToString() + " %FS, " + parametersPreview.ControlStability.StabilityTime.ToString() + " s" : (parametersPreview.ControlStability.StabilityValue.ToString() + " " + parametersPreview.ControlStability.StabilityUnitText + ", " + parametersPreview.ControlStability.StabilityTime.ToString() + " s");
-                    ParamsInfoList[0].IsEdit = parametersPreview.ControllerMode == ControlWorkingPattern.CustomControl;
+                    ParamsInfoList[0].IsEdit = parametersPreview.ControllerMode == ControlWorkingPattern.Custom;
 
                     ParamsInfoList[1].Value = parametersPreview.SlewRate.SlewRateType == 1 ? parametersPreview.SlewRate.SlewRateValuePerTimeText + " " + parametersPreview.SlewRate.UnitText : LanguageHelper.LanguageResource["LAN_ControlRate_Max"];
-                    ParamsInfoList[1].IsShowSwitch = parametersPreview.ControllerMode == ControlWorkingPattern.CustomControl;
+                    ParamsInfoList[1].IsShowSwitch = parametersPreview.ControllerMode == ControlWorkingPattern.Custom;
                     ParamsInfoList[1].IsChecked = parametersPreview.SlewRate.SlewRateType == 1;
                 }
             }
@@ -424,13 +424,13 @@ namespace IXVOTRA.UI.ViewModels
         {
             switch (mode)
             {
-                case ControlWorkingPattern.HighSpeedControl:
+                case ControlWorkingPattern.Fast:
                     ControlModeIconSource = "highSpeedControlMode_ControlSetting_DrawingImage";
                     break;
-                case ControlWorkingPattern.StandardControl:
+                case ControlWorkingPattern.Standard:
                     ControlModeIconSource = "standardControlMode_ControlSetting_DrawingImage";
                     break;
-                case ControlWorkingPattern.CustomControl:
+                case ControlWorkingPattern.Custom:
                     ControlModeIconSource = "customControlMode_ControlSetting_DrawingImage";
                     break;
             }
@@ -663,13 +663,13 @@ namespace IXVOTRA.UI.ViewModels
             var langRes = LanguageHelper.LanguageResource;
             switch (ControlWorkingPattern)
             {
-                case ControlWorkingPattern.HighSpeedControl:
+                case ControlWorkingPattern.Fast:
                     controlMode = langRes["LAN_RunningInfo_HighSpeed"];
                     break;
-                case ControlWorkingPattern.StandardControl:
+                case ControlWorkingPattern.Standard:
                     controlMode =  langRes["LAN_RunningInfo_Standard"];
                     break;
-                case ControlWorkingPattern.CustomControl:
+                case ControlWorkingPattern.Custom:
                     controlMode = langRes["LAN_RunningInfo_Custom"];
                     break;
             }

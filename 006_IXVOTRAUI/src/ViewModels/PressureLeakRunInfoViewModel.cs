@@ -327,7 +327,7 @@ namespace IXVOTRA.UI.ViewModels
             switch ((BoardPMType)liveData.ControllerPMType)
             {
                 case BoardPMType.INT:
-                case BoardPMType.Unknow:
+                case BoardPMType.Unknown:
                     this.RangeSelectIconSource = UserConfig.Instance.Theme != Common.Enum.ThemeType.Dark ? "intModule_Range_DrawingImage" : "intModule_White_Range_DrawingImage";
                     break;
                 case BoardPMType.PMH:
@@ -350,11 +350,11 @@ namespace IXVOTRA.UI.ViewModels
             // The range mode is read from live data. It is compared later when the selection
             // window reports its result.
             this._RangeSelectionMode = liveData.RangeSelectionMode;
-            if (this._RangeSelectionMode == RangeSelectionMode.Manualmode)
+            if (this._RangeSelectionMode == RangeSelectionMode.Manual)
             {
                 this.RangeModeIconSource = "manualRange_AutoStep_DrawingImage";
             }
-            else if (this._RangeSelectionMode == RangeSelectionMode.Automode)
+            else if (this._RangeSelectionMode == RangeSelectionMode.Auto)
             {
                 this.RangeModeIconSource = "autoRange_AutoStep_DrawingImage";
             }
@@ -398,7 +398,7 @@ namespace IXVOTRA.UI.ViewModels
                 autoRange.Unit = controlRangeInfo.Modules[0].AutoRangePUnitText;
                 autoRange.Range = strs["LAN_AutoRange"];
                 autoRange.RangeTag = "Auto";
-                autoRange.IsChecked = temp == RangeSelectionMode.Automode;
+                autoRange.IsChecked = temp == RangeSelectionMode.Auto;
                 // An auto item's parameter is the first range index with "Auto" appended, which
                 // keeps it apart from the plain manual index.
                 autoRange.CommandParameter = controlRangeInfo.Modules[0].Ranges[0].ControlRangeIndex.ToString() + "Auto";
@@ -432,7 +432,7 @@ namespace IXVOTRA.UI.ViewModels
                     tempRange.RangeTag = "Auto";
                     // A module's auto item is checked only if the mode is auto and the selected
                     // range belongs to that module.
-                    tempRange.IsChecked = temp == RangeSelectionMode.Automode && controlRangeInfo.Modules[i].Ranges.Where(x => x.ControlRangeIndex == this._SelectControllerRangeInfo.RangeIndex).Count() > 0;
+                    tempRange.IsChecked = temp == RangeSelectionMode.Auto && controlRangeInfo.Modules[i].Ranges.Where(x => x.ControlRangeIndex == this._SelectControllerRangeInfo.RangeIndex).Count() > 0;
                     tempRange.CommandParameter = controlRangeInfo.Modules[i].Ranges[0].ControlRangeIndex.ToString() + "Auto";
                     string autoIconSource = string.Empty;
                     string autoSelectedIconSource = string.Empty;
@@ -450,7 +450,7 @@ namespace IXVOTRA.UI.ViewModels
                     tempRange.Range = controlRangeInfo.Modules[i].Ranges[j].RangeTextWithoutUnit;
                     tempRange.RangeTag = controlRangeInfo.Modules[i].Ranges[j].RangeIndexName;
 
-                    tempRange.IsChecked = temp == RangeSelectionMode.Manualmode && this._SelectControllerRangeInfo.RangeIndex == controlRangeInfo.Modules[i].Ranges[j].ControlRangeIndex;
+                    tempRange.IsChecked = temp == RangeSelectionMode.Manual && this._SelectControllerRangeInfo.RangeIndex == controlRangeInfo.Modules[i].Ranges[j].ControlRangeIndex;
                     tempRange.CommandParameter = controlRangeInfo.Modules[i].Ranges[j].ControlRangeIndex.ToString();
                     tempRange.Tag = "Manual";
                     string iconSource = string.Empty;
@@ -473,11 +473,11 @@ namespace IXVOTRA.UI.ViewModels
                 this._RangeSelectionMode = window.CurrentRangeSelectionMode;
             }
 
-            if (this._RangeSelectionMode == RangeSelectionMode.Manualmode)
+            if (this._RangeSelectionMode == RangeSelectionMode.Manual)
             {
                 this.RangeModeIconSource = "manualRange_AutoStep_DrawingImage";
             }
-            else if (this._RangeSelectionMode == RangeSelectionMode.Automode)
+            else if (this._RangeSelectionMode == RangeSelectionMode.Auto)
             {
                 this.RangeModeIconSource = "autoRange_AutoStep_DrawingImage";
             }
@@ -487,7 +487,7 @@ namespace IXVOTRA.UI.ViewModels
             switch ((BoardPMType)this._SelectControllerRangeInfo.PMType)
             {
                 case BoardPMType.INT:
-                case BoardPMType.Unknow:
+                case BoardPMType.Unknown:
                     this.RangeSelectIconSource = UserConfig.Instance.Theme != Common.Enum.ThemeType.Dark ? "intModule_Range_DrawingImage" : "intModule_White_Range_DrawingImage";
                     break;
                 case BoardPMType.PMH:
@@ -558,7 +558,7 @@ namespace IXVOTRA.UI.ViewModels
         {
             switch (boardPMType)
             {
-                case BoardPMType.Unknow:
+                case BoardPMType.Unknown:
                 case BoardPMType.Non:
                     break;
                 case BoardPMType.INT:

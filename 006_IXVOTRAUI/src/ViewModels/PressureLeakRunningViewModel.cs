@@ -41,6 +41,26 @@ namespace IXVOTRA.UI.ViewModels
         private Framework.QuestionDialog _GoBackQuestionDialog;
         #endregion
 
+        #region 构造
+        public PressureLeakRunningViewModel(PressureLeakTestInfo testInfo)
+        {
+            TestInfo = testInfo;
+
+            ZeroCommand = new CommunityToolkit.Mvvm.Input.RelayCommand(Zero);
+            StartCommand = new CommunityToolkit.Mvvm.Input.RelayCommand(Start);
+            StopCommand = new CommunityToolkit.Mvvm.Input.RelayCommand(Stop);
+            ShowDataCommand = new CommunityToolkit.Mvvm.Input.RelayCommand(ShowData);
+            ShowChartCommand = new CommunityToolkit.Mvvm.Input.RelayCommand(ShowChart);
+
+            InitChart();
+            InitTable();
+            InitProgress();
+            InitTimer();
+
+            RefreshThemeAction = RefreshTheme;
+        }
+        #endregion
+
         #region 绑定
 
         public System.Windows.Input.ICommand ZeroCommand { get; private set; }

@@ -189,7 +189,7 @@ namespace IXVOTRA.UI.ViewModels
             var keyboard = new DigitalKeyboard(LanguageHelper.LanguageResource["LAN_SetPoint"]
                 , new ValueRangeType(RunInfo.GetLRV(), RunInfo.GetURV(), unit, true, true)
                 , RunInfo.SetpointStr, -1, OptTrimRight.False, false
-                , AltitudeTipInfoType.None);
+                , AltitudeTipInfoType.Unknow);
             bool? result = keyboard.ShowDialog();
             if (result.HasValue && result.Value)
             {

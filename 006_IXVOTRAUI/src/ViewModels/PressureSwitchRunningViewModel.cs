@@ -14,6 +14,7 @@ using IXVOTRA.NngClient.API;
 using IXVOTRA.NngClient.API.Module;
 using IXVOTRA.NngClient.Model;
 using IXVOTRA.UI.MasterStyle;
+using IXVOTRA.UI.Views;
 using SkiaSharp;
 using System;
 using System.Collections.Generic;
@@ -108,6 +109,33 @@ public class PressureSwitchRunningViewModel : WindowViewModelBase
 	private string _SwitchOpenValue;
 
 	private string _SwitchCloseValue;
+
+	public PressureSwitchRunningViewModel(PressureSwitchTestInfo testInfo)
+	{
+		TestInfo = testInfo;
+		LiveData = new LiveData();
+		_EachHighValues = new List<double>();
+		_EachLowValues = new List<double>();
+		// The same paints as the leak test chart, plus the live line.
+		_FrameStroke_Light = new SolidColorPaint { Color = SKColors.Green.WithAlpha(0), StrokeThickness = 2 };
+		_FrameStroke_Dark = new SolidColorPaint { Color = SKColors.Goldenrod.WithAlpha(0), StrokeThickness = 2 };
+		_SeparatorsPaint_Light = new SolidColorPaint { Color = SKColors.SlateGray, StrokeThickness = 2 };
+		_SeparatorsPaint_Dark = new SolidColorPaint { Color = SKColors.Gray, StrokeThickness = 2 };
+		_LabelPaint_Light = new SolidColorPaint { Color = SKColors.Black, StrokeThickness = 2 };
+		_LabelPaint_Dark = new SolidColorPaint { Color = SKColors.White, StrokeThickness = 2 };
+		_LineStroke = new SolidColorPaint { Color = SKColors.DodgerBlue, StrokeThickness = 2 };
+
+		ZeroCommand = new RelayCommand(Zero);
+		StartCommand = new RelayCommand(Start);
+		StopCommand = new RelayCommand(Stop);
+		ShowDataCommand = new RelayCommand(ShowData);
+		ShowChartCommand = new RelayCommand(ShowChart);
+
+		InitChart();
+		InitTable();
+
+		RefreshThemeAction = RefreshTheme;
+	}
 
 	public ICommand ZeroCommand { get; private set; }
 
@@ -508,7 +536,7 @@ public class PressureSwitchRunningViewModel : WindowViewModelBase
 			case RangeSelectionMode.Manual:
 				LiveData.RangeModeIconSource = "manualRange_AutoStep_DrawingImage";
 				break;
-			case RangeSelectionMode.Automatic:
+			case RangeSelectionMode.Auto:
 				LiveData.RangeModeIconSource = "autoRange_AutoStep_DrawingImage";
 				break;
 			}
@@ -540,7 +568,7 @@ public class PressureSwitchRunningViewModel : WindowViewModelBase
 				LiveData.RangeSelectIconSource = ((UserConfig.Instance.Theme != ThemeType.Dark) ? "atmModule_Black_Range_DrawingImage" : "atmModule_White_Range_DrawingImage");
 				break;
 			}
-			ExtendInfo extendInfo = liveData.RealTimeInfo?.FirstOrDefault((ExtendInfo t) => t.Type == ExtendInfoType.PressureSwitch);
+			ExtendInfo extendInfo = liveData.RealTimeInfo?.FirstOrDefault((ExtendInfo t) => t.Type == ExtendInfoType.Switch);
 			if (extendInfo != null)
 			{
 				SwitchOpenValue = extendInfo.SwitchOpenValueText;
@@ -597,7 +625,7 @@ public class PressureSwitchRunningViewModel : WindowViewModelBase
 					SetChartXAxes();
 				}
 				_LiveDataValues.Add(new TimeSpanPoint(elapsed, liveData.Value));
-				ExtendInfo extendInfo2 = liveData.RealTimeInfo.FirstOrDefault((ExtendInfo t) => t.Type == ExtendInfoType.PressureSwitch);
+				ExtendInfo extendInfo2 = liveData.RealTimeInfo.FirstOrDefault((ExtendInfo t) => t.Type == ExtendInfoType.Switch);
 				// A switching point is recorded only when the reported side changes. Repeated
 				// samples with the same side are ignored, so each transition is counted once.
 				if (extendInfo2 == null || _SwitchingValueType == extendInfo2.SwitchingValueType)

@@ -15,7 +15,7 @@ namespace IXVOTRA.UI.ViewModels
         {
             RemindType countingType;
             Enum.TryParse(value.ToString(), out countingType);
-            if (countingType == RemindType.定时)
+            if (countingType == RemindType.FixedDateTime)
                 return "定时提醒";
             else
                 return "周期提醒";

@@ -215,7 +215,7 @@ namespace IXVOTRA.UI.ViewModels
 
                     // Reuses one object instead of replacing it, so bindings to it and its item
                     // list stay attached.
-                    CurrElectricalModuleInfo.Type = ExtendInfoType.Electrical;
+                    CurrElectricalModuleInfo.Type = ExtendInfoType.ElectricalA;
                     CurrElectricalModuleInfo.Value = eleInfo.ValueText;
                     CurrElectricalModuleInfo.Unit = eleInfo.UnitText;
                     CurrElectricalModuleInfo.IsDefultChecked = eleInfo.IsDefultChecked;
@@ -259,23 +259,23 @@ namespace IXVOTRA.UI.ViewModels
             var lan = LanguageHelper.LanguageResource;
             switch (nngExtendInfo.Type)
             {
-                case ExtendInfoType.Max:
+                case ExtendInfoType.MaxValue:
                     name = "Max";
                     fullName = name + " (" + lan["LAN_RunningInfo_Max"] + ")";
                     break;
-                case ExtendInfoType.Min:
+                case ExtendInfoType.MinValue:
                     name = "Min";
                     fullName = name + " (" + lan["LAN_RunningInfo_Min"] + ")";
                     break;
-                case ExtendInfoType.Avg:
+                case ExtendInfoType.Average:
                     name = "Avg";
                     fullName = name + " (" + lan["LAN_RunningInfo_Avg"] + ")";
                     break;
-                case ExtendInfoType.Rate:
+                case ExtendInfoType.ChangeRate:
                     name = "Rate";
                     fullName = name + " (" + lan["LAN_RunningInfo_Rate"] + ")";
                     break;
-                case ExtendInfoType.PeakPeak:
+                case ExtendInfoType.PeakToPeak:
                     name = "P-P";
                     fullName = name + " (" + lan["LAN_RunningInfo_PP"] + ")";
                     break;
@@ -297,11 +297,11 @@ namespace IXVOTRA.UI.ViewModels
                     name = "Vacuum";
                     fullName = name + " (" + lan["LAN_RunningInfo_S2"] + ")";
                     break;
-                case ExtendInfoType.PINLET:
+                case ExtendInfoType.Pin:
                     name = "Pin";
                     fullName = name + " (" + lan["LAN_RunningInfo_Pin"] + ")";
                     break;
-                case ExtendInfoType.PCTRL:
+                case ExtendInfoType.Pctl:
                     name = "Pctl";
                     fullName = name + " (" + lan["LAN_RunningInfo_Pctl"] + ")";
                     break;
@@ -313,7 +313,7 @@ namespace IXVOTRA.UI.ViewModels
                     name = "L";
                     fullName = name + " (" + lan["LAN_RunningInfo_IPML"] + ")";
                     break;
-                case ExtendInfoType.Piston:
+                case ExtendInfoType.PistonPosition:
                     name = "Piston";
                     fullName = name + " (" + lan["LAN_RunningInfo_Piston"] + ")";
                     break;
@@ -444,7 +444,7 @@ namespace IXVOTRA.UI.ViewModels
             if (ExtModuleInfo.IsChecked)
                 selectList.Add(ExtendInfoType.E.ToString());
             if(CurrElectricalModuleInfo.IsChecked)
-                selectList.Add(ExtendInfoType.Electrical.ToString());
+                selectList.Add(ExtendInfoType.ElectricalA.ToString());
 
             // Called before unsubscribing; a frame arriving between these steps still updates this
             // screen.

@@ -388,7 +388,7 @@ namespace IXVOTRA.UI.ViewModels
         /// </summary>
         private void ReceiveLiveData(IXVOTRA.NngClient.Model.LiveData liveData)
         {
-            if (liveData.ControlStatus == ControllerRunningStatus.ControlModuleChange)
+            if (liveData.ControlStatus == ControllerRunningStatus.CtrlModuleChanging)
             {
                 _IsEnteredCtrlModuleChanging = true;
                 return;
@@ -434,7 +434,7 @@ namespace IXVOTRA.UI.ViewModels
         {
             switch (boardPMType)
             {
-                case BoardPMType.None:
+                case BoardPMType.Unknown:
                 case BoardPMType.LP2:
                     break;
                 case BoardPMType.IP_PMI:
@@ -442,7 +442,7 @@ namespace IXVOTRA.UI.ViewModels
                     SelectedIconSource = "intModule_White_Range_DrawingImage";
                     break;
 
-                case BoardPMType.IP_PMH:
+                case BoardPMType.PMH:
                     if (controllerBoardType == ControllerBoardType.PMSC)
                     {
                         IconSource = "pmhModule_Range_DrawingImage";
@@ -455,7 +455,7 @@ namespace IXVOTRA.UI.ViewModels
                     }
                     break;
 
-                case BoardPMType.IP_PML:
+                case BoardPMType.PML:
                     IconSource = "pmlModule_Range_DrawingImage";
                     SelectedIconSource = "pmlModule_White_Range_DrawingImage";
                     break;

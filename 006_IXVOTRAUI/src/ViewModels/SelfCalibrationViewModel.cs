@@ -126,7 +126,7 @@ public class SelfCalibrationViewModel : WindowViewModelBase
         LiveData.ControlExecutinngProgress = liveData.ControlExecutinngProgress;
         // The status to wait for depends on the mode: valve tuning expects SelfTuning,
         // liquid-source calibration expects SelfCalibration.
-        JudgeRunningStatus(_IsSelfCalibration ? ControllerRunningStatus.SelfTuning : ControllerRunningStatus.SelfCalibration);
+        JudgeRunningStatus(_IsSelfCalibration ? ControllerRunningStatus.CtrlValveCalibration : ControllerRunningStatus.SelfCalibration);
 
         if (liveData.LiquidCircuitInfo != null)
         {
@@ -211,7 +211,7 @@ public class SelfCalibrationViewModel : WindowViewModelBase
         NngProductInfo productInf = SystemAPI.GetProductInfo();
         string recoedName = productInf.Host.SN.Length == 0 ? "IXVOTRA" : productInf.Host.SN;
 
-        record.RecordType.Value = _IsSelfCalibration ? CalibrationRecordType.selfTuning : CalibrationRecordType.selfCalibration;
+        record.RecordType.Value = _IsSelfCalibration ? CalibrationRecordType.selfTuning : CalibrationRecordType.SelfCalibration;
         record.RecordType.IsMfr = _Role != NngCalibrationRole.User;
         record.CalibrationDate = date;
         record.ID = record.RecordType.Value.ToString();

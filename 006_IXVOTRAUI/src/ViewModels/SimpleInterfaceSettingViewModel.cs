@@ -112,10 +112,10 @@ namespace IXVOTRA.UI.ViewModels
             {
                 case ExtendInterfaceType.CPS:
                     NngExtendInterfaceCPSOption optionCPS = SystemAPI.GetExtendInterfaceCPSOption();
-                    InterfaceOptionList.Add(new ExtendInterfaceOption() { OutputMode = ExtendInterfaceOutputMode.ManualOutput, IsChecked = optionCPS.OutputMode == ExtendInterfaceOutputMode.ManualOutput });
-                    InterfaceOptionList.Add(new ExtendInterfaceOption() { OutputMode = ExtendInterfaceOutputMode.CPSControlOutput, IsChecked = optionCPS.OutputMode == ExtendInterfaceOutputMode.CPSControlOutput });
+                    InterfaceOptionList.Add(new ExtendInterfaceOption() { OutputMode = ExtendInterfaceOutputMode.Manual, IsChecked = optionCPS.OutputMode == ExtendInterfaceOutputMode.Manual });
+                    InterfaceOptionList.Add(new ExtendInterfaceOption() { OutputMode = ExtendInterfaceOutputMode.CPSOutput, IsChecked = optionCPS.OutputMode == ExtendInterfaceOutputMode.CPSOutput });
                     _CurrentInterfaceOutputMode = optionCPS.OutputMode;
-                    IsCPSEnabled = optionCPS.OutputMode == ExtendInterfaceOutputMode.CPSControlOutput;
+                    IsCPSEnabled = optionCPS.OutputMode == ExtendInterfaceOutputMode.CPSOutput;
                     CPSAutoCheckEnable = optionCPS.CPSAutoCheckEnable;
                     // With auto-check on, the displayed CPS state is read from the controller
                     // every 500 ms until the token is cancelled.
@@ -133,7 +133,7 @@ namespace IXVOTRA.UI.ViewModels
                                 NngExtendInterfaceCPSOption optionCPS = SystemAPI.GetExtendInterfaceCPSOption();
                                 // Set from a worker thread; the UI sees it through the property
                                 // change notification.
-                                IsCPSEnabled = optionCPS.OutputMode == ExtendInterfaceOutputMode.CPSControlOutput;
+                                IsCPSEnabled = optionCPS.OutputMode == ExtendInterfaceOutputMode.CPSOutput;
                             }
 
                         });
@@ -175,7 +175,7 @@ namespace IXVOTRA.UI.ViewModels
                 return;
             }
             // Turning CPS control on needs operator confirmation; turning it off does not.
-            if(_CurrentInterfaceOutputMode== ExtendInterfaceOutputMode.ManualOutput)
+            if(_CurrentInterfaceOutputMode== ExtendInterfaceOutputMode.Manual)
             {
                 var currentLanResource = LanguageHelper.LanguageResource;
                 string text = currentLanResource["LAN_CPSOutputEnableTip"];
@@ -183,13 +183,13 @@ namespace IXVOTRA.UI.ViewModels
                 var dialog = new QuestionDialog(currentLanResource["LAN_Tip"], text, currentLanResource["LAN_Yes"], currentLanResource["LAN_No"]);
                 if (dialog.ShowDialog().Value)
                 {
-                    _CurrentInterfaceOutputMode = ExtendInterfaceOutputMode.CPSControlOutput;
+                    _CurrentInterfaceOutputMode = ExtendInterfaceOutputMode.CPSOutput;
                     IsCPSEnabled = true;
                 }
             }
-            else if (_CurrentInterfaceOutputMode == ExtendInterfaceOutputMode.CPSControlOutput)
+            else if (_CurrentInterfaceOutputMode == ExtendInterfaceOutputMode.CPSOutput)
             {  
-                _CurrentInterfaceOutputMode = ExtendInterfaceOutputMode.ManualOutput;
+                _CurrentInterfaceOutputMode = ExtendInterfaceOutputMode.Manual;
                 IsCPSEnabled = false;
             }
         }
@@ -290,25 +290,25 @@ namespace IXVOTRA.UI.ViewModels
             string outputName = string.Empty;
             switch (outputMode)
             {
-                case ExtendInterfaceOutputMode.ManualOutput:
+                case ExtendInterfaceOutputMode.Manual:
                     outputName = currentLanResource["LAN_ManualOutput"];
                     break;
-                case ExtendInterfaceOutputMode.CPSControlOutput:
+                case ExtendInterfaceOutputMode.CPSOutput:
                     outputName = currentLanResource["LAN_CPSControlOutput"];
                     break;
-                case ExtendInterfaceOutputMode.VacuumPumpControlOutput:
+                case ExtendInterfaceOutputMode.VacuumPump:
                     outputName = currentLanResource["LAN_VacuumPumpControlOutput"];
                     break;
-                case ExtendInterfaceOutputMode.SupplySwitch:
+                case ExtendInterfaceOutputMode.PositiveSupply:
                     outputName = currentLanResource["LAN_SupplySwitch"];
                     break;
                 case ExtendInterfaceOutputMode.RemoteControl:
                     outputName = currentLanResource["LAN_RemoteControl"];
                     break;
-                case ExtendInterfaceOutputMode.StatusOutput:
+                case ExtendInterfaceOutputMode.Status:
                     outputName = currentLanResource["LAN_StatusOutput"];
                     break;
-                case ExtendInterfaceOutputMode.ReciprocatingPressureControlOutput:
+                case ExtendInterfaceOutputMode.ReciprocationControl:
                     outputName = currentLanResource["LAN_ReciprocatingPressureControl"];
                     break;
             }

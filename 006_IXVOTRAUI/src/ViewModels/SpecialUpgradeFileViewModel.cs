@@ -284,7 +284,7 @@ namespace IXVOTRA.UI.ViewModels
 
             //风机在运行，而且没有让风机复位过，提示操作员恢复阀的状态
             if (((nngLiveData?.PMStatus & 0x01) == 0x01)
-                && nngLiveData?.ControlStatus != ControllerRunningStatus.Unknown
+                && nngLiveData?.ControlStatus != ControllerRunningStatus.Unkown
                 && (nngLiveData?.ControlStatus != ControllerRunningStatus.Ready
                 || !(nngLiveData?.ControlExecutinngProgress >= 100)))
             {

@@ -134,7 +134,7 @@ namespace IXVOTRA.UI.ViewModels
             // Range selection mode is read from the controller each time the command runs, so a
             // change made after this window opened is still caught.
             NngComm.BusinessModel.Controller.NngControlSetupInfo controlSetup = ControllerAPI.GetControlSetupInfo();
-            if (controlSetup.RangeSelectionMode == Common.Enum.RangeSelectionMode.AUTO)
+            if (controlSetup.RangeSelectionMode == Common.Enum.RangeSelectionMode.Auto)
             {
                 QuestionDialog questionDialog = new QuestionDialog(language["LAN_Tip"], language["LAN_AutoRangeSwitchTip"]);
                 // Only an explicit false cancels. A null dialog result falls through and still

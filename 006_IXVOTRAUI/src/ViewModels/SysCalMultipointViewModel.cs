@@ -403,15 +403,15 @@ namespace IXVOTRA.UI.ViewModels
         /// </summary>
         private string GetModuleLiveData(IXVOTRA.NngClient.Model.LiveData liveData, BoardPMType moduleType)
         {
-            if (moduleType == BoardPMType.InternalHighPM)
+            if (moduleType == BoardPMType.PMH)
             {
                 return liveData.IPMH_PValueText;
             }
-            else if (moduleType == BoardPMType.InternalLowPM)
+            else if (moduleType == BoardPMType.PML)
             {
                 return liveData.IPML_PValueText;
             }
-            else if (moduleType == BoardPMType.ExtensionModule || moduleType == BoardPMType.ExternalPM)
+            else if (moduleType == BoardPMType.ExtA || moduleType == BoardPMType.ExtA)
             {
                 return liveData.ExtPM_PValueText;
             }
@@ -498,7 +498,7 @@ namespace IXVOTRA.UI.ViewModels
                     StandardValues = calInfo.StandardCalValue
                 });
             }
-            record.RecordType.Value = CalibrationRecordType.UserCal;
+            record.RecordType.Value = CalibrationRecordType.Module;
             record.RecordType.IsMfr = Role == CalibrationRole.User ? false : true;
             record.CalibrationDate = date;
             record.ID = CalibrationModule.ID;
@@ -676,13 +676,13 @@ namespace IXVOTRA.UI.ViewModels
                 ControllerAPI.SetMeasure();
             }
             var inPm = ModuleAPI.GetCurrentPM();
-            NngCalibrationPM extPM = GetCalibrationPM(BoardPMType.ExtensionModule);
+            NngCalibrationPM extPM = GetCalibrationPM(BoardPMType.ExtA);
             Unit = inPm.UnitText;
-            if (CalibrationModule.CalModuleType == BoardPMType.InternalHighPM) type = BoardPMType.InternalLowPM;
-            else if (CalibrationModule.CalModuleType == BoardPMType.InternalLowPM) type = BoardPMType.InternalHighPM;
+            if (CalibrationModule.CalModuleType == BoardPMType.PMH) type = BoardPMType.PML;
+            else if (CalibrationModule.CalModuleType == BoardPMType.PML) type = BoardPMType.PMH;
             // For a gas controller with an internal source calibrating the extension module, only
             // the controller's current module is shown, with a fetch button.
-            if ((!ControllerAPI.IsLiquidControl && (IsInternalPressureSouce && CalibrationModule.CalModuleType == BoardPMType.ExtensionModule)))
+            if ((!ControllerAPI.IsLiquidControl && (IsInternalPressureSouce && CalibrationModule.CalModuleType == BoardPMType.ExtA)))
             {
                 IsShowControlControlModule = true;
                 ReferenceModuleInfoA = GetSysCalibrationModuleInfoFromNngPM(inPm);
@@ -719,7 +719,7 @@ namespace IXVOTRA.UI.ViewModels
             else
             {
                 NngCalibrationPM secondPM = new NngCalibrationPM();
-                if (CalibrationModule.CalModuleType == BoardPMType.ExtensionModule) ReferenceModuleInfoB = GetSysCalibrationModuleInfoFromNngPM(GetCalibrationPM(BoardPMType.InternalHighPM));
+                if (CalibrationModule.CalModuleType == BoardPMType.ExtA) ReferenceModuleInfoB = GetSysCalibrationModuleInfoFromNngPM(GetCalibrationPM(BoardPMType.PMH));
                 else
                 {
                     ReferenceModuleInfoB = GetSysCalibrationModuleInfoFromNngPM(extPM);
@@ -753,7 +753,7 @@ namespace IXVOTRA.UI.ViewModels
         private NngCalibrationPM GetCalibrationPM(BoardPMType pMType)
         {
             NngCalibrationPM pm = new NngCalibrationPM();
-            if (pMType == BoardPMType.AmbientPressureModule)
+            if (pMType == BoardPMType.ATM)
             {
                 NngModuleInfo atmInfo = ModuleAPI.GetModuleInfoByIndex(1);
             }

@@ -105,7 +105,7 @@ namespace IXVOTRA.UI.ViewModels
             }
         }
 
-        private BoardPMType _PMType = BoardPMType.None;
+        private BoardPMType _PMType = BoardPMType.Unknown;
         /// <summary>
         /// 压力模块的类型(内置计算：升压、降压 外置持有 ：连续计算：量程切换  单个压力计算：通道切换)
         /// </summary>
@@ -119,7 +119,7 @@ namespace IXVOTRA.UI.ViewModels
             }
         }
 
-        private BoardPMType _CalModuleType = BoardPMType.None;
+        private BoardPMType _CalModuleType = BoardPMType.Unknown;
         /// <summary>
         /// 待校准模组类型
         /// </summary>
@@ -135,7 +135,7 @@ namespace IXVOTRA.UI.ViewModels
 
 
         /// <summary>
-        /// ModuleIndex defaults to 0, and PMType and CalModuleType default to BoardPMType.None
+        /// ModuleIndex defaults to 0, and PMType and CalModuleType default to BoardPMType.Unknown
         /// until they are set.
         /// </summary>
         private int _ModuleIndex = 0;

@@ -44,7 +44,7 @@ namespace IXVOTRA.UI.ViewModels
             if (SystemShowSettings.Count > 0) SystemShowSettings.Clear();
             // Producers get the operation log plus the two overpressure entries; every other role
             // gets only the operation log.
-            if (_Role == NngCalibrationRole.Producer)
+            if (_Role == NngCalibrationRole.Manufacturer)
             {
                 SystemShowSettings.Add(new ShowSetting { Name = Lres["LAN_SystemOperationLog"], CommandParameter = "SystemOperationLog" });
                 SystemShowSettings.Add(new ShowSetting { Name = "Overpressure_PML", CommandParameter = "Overpressure_PML" });
@@ -73,7 +73,7 @@ namespace IXVOTRA.UI.ViewModels
         {
             // The producer path also passes the role and loads the list before showing; the other
             // path does neither.
-            if (_Role == NngCalibrationRole.Producer)
+            if (_Role == NngCalibrationRole.Manufacturer)
             {
                 var diagnosisWindow = new HistoricalNotificationsWindow();
                 (diagnosisWindow._ViewModel as HistoricalNotificationsViewModel).Title = Configuration.LanguageHelper.LanguageResource["LAN_SystemOperationLog"];

@@ -232,9 +232,9 @@ namespace IXVOTRA.UI.ViewModels
         {
             // Comparison is exact and in this order; any password matching none of the three gives
             // CommonUser, and if two settings share a value the first match wins.
-            PasswordRole passwordRole = PasswordRole.CommonUser;
+            PasswordRole passwordRole = PasswordRole.User;
             if (password == SystemConfig.Instance.UserPassword)
-                passwordRole = PasswordRole.CommonUser;
+                passwordRole = PasswordRole.User;
             else if (password == SystemConfig.Instance.ManufacturerPassword)
                 passwordRole = PasswordRole.Manufacturer;
             else if (password == SystemConfig.Instance.EngineerPassword)
@@ -251,11 +251,11 @@ namespace IXVOTRA.UI.ViewModels
         {
             // Same order and fallback as GetPasswordRole, mapped to calibration roles; an
             // unmatched password gives Basic.
-            NngCalibrationRole passwordRole = NngCalibrationRole.Basic;
+            NngCalibrationRole passwordRole = NngCalibrationRole.User;
             if (password == SystemConfig.Instance.UserPassword)
-                passwordRole = NngCalibrationRole.Basic;
+                passwordRole = NngCalibrationRole.User;
             else if (password == SystemConfig.Instance.ManufacturerPassword)
-                passwordRole = NngCalibrationRole.Factory;
+                passwordRole = NngCalibrationRole.Manufacturer;
             else if (password == SystemConfig.Instance.EngineerPassword)
                 passwordRole = NngCalibrationRole.Engineer;
             return passwordRole;

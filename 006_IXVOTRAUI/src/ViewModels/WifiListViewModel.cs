@@ -135,11 +135,11 @@ namespace IXVOTRA.UI.ViewModels
                 // Any result other than true, such as closing the dialog, does nothing.
                 if (connectDialog.ShowDialog() == true)
                 {
-                    if (connectDialog.Result == ActionResult.DISCONNECT)
+                    if (connectDialog.Result == ActionResult.DisConnect)
                     {
                         DisConnectPoint(point.WifiName);
                     }
-                    else if (connectDialog.Result == ActionResult.CANCEL)
+                    else if (connectDialog.Result == ActionResult.Cancel)
                     {
                         //确认忘记，返回list界面
                         DeleteProfilePoint(point.WifiName);
@@ -157,7 +157,7 @@ namespace IXVOTRA.UI.ViewModels
                     {
                         //连接
                         if (connectDialog.Result == ActionResult.SAVE) ConnectPoint(point.WifiName, point.Password);
-                        else if (connectDialog.Result == ActionResult.CANCEL)
+                        else if (connectDialog.Result == ActionResult.Cancel)
                         {
                             //确认忘记，返回list界面
                             DeleteProfilePoint(point.WifiName);

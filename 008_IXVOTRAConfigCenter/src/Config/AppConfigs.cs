@@ -118,7 +118,7 @@ namespace IXVOTRA.ConfigCenter.Config
         /// <summary>
         /// 警告窗策略
         /// </summary>
-        public WarningWindowStrategy WarningWindowStrategy { get; set; } = WarningWindowStrategy.Manual;
+        public WarningWindowStrategy WarningWindowStrategy { get; set; } = WarningWindowStrategy.ManualClose;
         /// <summary>
         /// 延时关闭警告窗延时时间,单位秒
         /// </summary>
@@ -524,7 +524,7 @@ namespace IXVOTRA.ConfigCenter.Config
     public class RemindTime
     {
         public bool Enable { get; set; } = false;
-        public RemindType Type { get; set; } = RemindType.Date;
+        public RemindType Type { get; set; } = RemindType.FixedDateTime;
         /// <summary>
         /// Captured when the object is created, so a default-built reminder starts due at its
         /// construction time.
@@ -539,7 +539,7 @@ namespace IXVOTRA.ConfigCenter.Config
             // get a moving value.
             get
             {
-                if (Type == RemindType.Date)
+                if (Type == RemindType.FixedDateTime)
                 {
                     //使用按日期提醒时,才返回值
                     return remindDate;
@@ -564,7 +564,7 @@ namespace IXVOTRA.ConfigCenter.Config
             // only shows once Type is Days.
             get
             {
-                if (Type == RemindType.Date)
+                if (Type == RemindType.FixedDateTime)
                 {
                     return 180;
                 }
@@ -593,7 +593,7 @@ namespace IXVOTRA.ConfigCenter.Config
         {
             // Type must be set before the value, since the getters read it; the setters themselves
             // store regardless of Type.
-            Type = RemindType.Date;
+            Type = RemindType.FixedDateTime;
             RemindDate = remindDate;
         }
 
@@ -603,7 +603,7 @@ namespace IXVOTRA.ConfigCenter.Config
         /// <param name="remindDays">提醒天数</param>
         public RemindTime(ushort remindDays)
         {
-            Type = RemindType.Days;
+            Type = RemindType.Period;
             RemindDays = remindDays;
         }
     }

@@ -13,12 +13,12 @@ namespace IXVOTRA.ConfigCenter.Config
         /// <summary>
         /// 每一步生成方法
         /// </summary>
-        public StepMode StepMode { get; set; } = StepMode.NormalMode;
+        public StepMode StepMode { get; set; } = StepMode.Point;
 
         /// <summary>
         /// 趋近方式
         /// </summary>
-        public TravelMode TravelMode { get; set; } = TravelMode.AllDirection;
+        public TravelMode TravelMode { get; set; } = TravelMode.RoundTrip;
 
         /// <summary>
         /// 循环次数

@@ -74,7 +74,7 @@ namespace IXVOTRA.ConfigCenter.Config
         /// <summary>
         /// 设置点更换的策略
         /// </summary>
-        public SetPointStrategy SetPointStrategy { get; set; } = SetPointStrategy.Normal;
+        public SetPointStrategy SetPointStrategy { get; set; } = SetPointStrategy.SetControl;
 
 
     }

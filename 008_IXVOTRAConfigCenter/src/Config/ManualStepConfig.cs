@@ -15,7 +15,7 @@ namespace IXVOTRA.ConfigCenter.Config
         /// <summary>
         /// 压力调节的步长设置的项目
         /// </summary>
-        public StepMode ManualStepMode { get; set; } = StepMode.ValueMode;
+        public StepMode ManualStepMode { get; set; } = StepMode.Value;
 
         /// <summary>
         /// 手动调节压力调节时候，使用的步长，单位是KPa

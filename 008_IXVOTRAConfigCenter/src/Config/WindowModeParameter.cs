@@ -18,7 +18,7 @@ namespace IXVOTRA.ConfigCenter.Config
         /// <summary>
         /// 参考量配置
         /// </summary>
-        public ExtendInterfaceRefProcessVariable RefProcessVariable { get; set; } = ExtendInterfaceRefProcessVariable.PM;
+        public ExtendInterfaceRefProcessVariable RefProcessVariable { get; set; } = ExtendInterfaceRefProcessVariable.Pressure;
 
 
         /// <summary>

@@ -591,7 +591,7 @@ namespace IXVOTRA.BLL.Controller.Board
             PressureModule pm = ControllingModule;
             var pType = pm.Channel.PType;
             var pUnit = pm.Channel.PUnit;
-            var isControlingPType = Status == ControllerRunningStatus.ControlAndHold;
+            var isControlingPType = Status == ControllerRunningStatus.Control;
             var isVentingPType = Status == ControllerRunningStatus.Vent;
 
             bool oldConventStable = IsControllingStabled;
@@ -898,7 +898,7 @@ namespace IXVOTRA.BLL.Controller.Board
             var isOk = true;
             // Rounding to 14 places treats float noise as zero. A zero positive-pressure target
             // with VentWhenZero sends a vent instead of control at 0.
-            if (Math.Round(targetSetting.InternalTargetPressure_kPa, 14).IsEqual(0) && PressureType == PressureType.Gauge && zcCtrlStrategy == ZeroPointControlStrategy.VentWhenZero)
+            if (Math.Round(targetSetting.InternalTargetPressure_kPa, 14).IsEqual(0) && PressureType == PressureType.Gauge && zcCtrlStrategy == ZeroPointControlStrategy.VentToZero)
             {
                 // When IsStartControl is false, no command is sent, yet isOk stays true and the
                 // target parameters below are still updated.

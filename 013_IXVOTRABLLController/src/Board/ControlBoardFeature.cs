@@ -215,7 +215,7 @@ namespace IXVOTRA.BLL.Controller.Board
         /// </summary>
         public static ControlBoardCategory ParseCategory(XVersion firmwareVersion)
         {
-            ControlBoardCategory boardCategory = ControlBoardCategory.Unknown;
+            ControlBoardCategory boardCategory = ControlBoardCategory.Unkown;
 
             try
             {

@@ -13,7 +13,7 @@ namespace IXVOTRA.BLL.Controller.Calculator
             double volume = 0.0f;
             switch (volumeType)
             {
-                case VesselVolumeType.Fixed: volume = volume_mL_fixed; break;
+                case VesselVolumeType.Manual: volume = volume_mL_fixed; break;
                 case VesselVolumeType.External: volume = -0.0; break;
                 default: volume = -2; break;
             }

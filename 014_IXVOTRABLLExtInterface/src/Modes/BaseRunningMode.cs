@@ -59,7 +59,7 @@ namespace IXVOTRA.BLL.ExtInterface.Modes
                     }
                     break;
 
-                case ExtendInterfaceRefProcessVariable.Set:
+                case ExtendInterfaceRefProcessVariable.Target:
                     value = controller.Board.TargetParams.InternalTargetPressure_KPa;
                     if (option.PressureType == PressureType.Gauge)
                     {

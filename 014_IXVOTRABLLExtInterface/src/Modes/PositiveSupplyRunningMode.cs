@@ -16,7 +16,7 @@ namespace IXVOTRA.BLL.ExtInterface.Modes
         /// Active only on a high-control module; elsewhere the output is driven off.
         /// </summary>
         public PositiveSupplyRunningMode()
-            : base(SwitchStatus.Closed, ExtendInterfaceRunningMode.BPositiveSupply)
+            : base(SwitchStatus.Closed, ExtendInterfaceRunningMode.PositiveSupply)
         {
         }
 

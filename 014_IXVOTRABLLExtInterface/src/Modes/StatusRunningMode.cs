@@ -132,7 +132,7 @@ namespace IXVOTRA.BLL.ExtInterface.Modes
                     isActive = true;
 
             if (isActive == false && IsVentingStatusSelected)
-                if (controller.Status == ControllerRunningStatus.Venting)
+                if (controller.Status == ControllerRunningStatus.Vent)
                     isActive = true;
 
             // Stable and unstable are opposites, so selecting both makes the mode active whenever

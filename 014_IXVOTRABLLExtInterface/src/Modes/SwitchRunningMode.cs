@@ -114,7 +114,7 @@ namespace IXVOTRA.BLL.ExtInterface.Modes
                         isSelectedStatusActive = true;
 
                 if (isSelectedStatusActive == false && IsVentingStatusSelected)
-                    if (controller.Status == Common.Enum.ControllerRunningStatus.Venting)
+                    if (controller.Status == Common.Enum.ControllerRunningStatus.Vent)
                         isSelectedStatusActive = true;
 
                 isActive = isActive && isSelectedStatusActive;

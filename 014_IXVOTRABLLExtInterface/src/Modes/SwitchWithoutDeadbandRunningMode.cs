@@ -17,7 +17,7 @@ namespace IXVOTRA.BLL.ExtInterface.Modes
 
         public SwitchWithoutDeadbandRunningMode(SwitchStatus activeState, ExtendInterfaceRefProcessVariable refVar, double setpoint_kPa,
             bool isControllingSelect, bool isMeasuringSelect, bool isVentingSelect)
-            : base(activeState, ExtendInterfaceRunningMode.SwitchWithoutDeadband, isControllingSelect, isMeasuringSelect, isVentingSelect)
+            : base(activeState, ExtendInterfaceRunningMode.SwitchWithouDeadband, isControllingSelect, isMeasuringSelect, isVentingSelect)
         {
             this.RefProcessVar = refVar;
             this.Setpoint_kPa = setpoint_kPa;
@@ -50,7 +50,7 @@ namespace IXVOTRA.BLL.ExtInterface.Modes
                         isSelectedStatusActive = true;
 
                 if (isSelectedStatusActive == false && IsVentingStatusSelected)
-                    if (controller.Status == Common.Enum.ControllerRunningStatus.Venting)
+                    if (controller.Status == Common.Enum.ControllerRunningStatus.Vent)
                         isSelectedStatusActive = true;
 
                 isActive = isActive && isSelectedStatusActive;

@@ -27,7 +27,7 @@ namespace IXVOTRA.BLL.ExtInterface.Modes
                 return isActive;
 
             //只有排空时才有效
-            if(controller.Status == ControllerRunningStatus.Venting)
+            if(controller.Status == ControllerRunningStatus.Vent)
             {
                 // A medium other than gas or liquid never activates the mode.
                 if(Option.Medium == PressureMedium.Gas)

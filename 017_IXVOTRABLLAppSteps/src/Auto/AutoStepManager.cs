@@ -111,7 +111,7 @@ namespace IXVOTRA.BLL.App.Steps.Auto
 
         private AutoStepManager()
         {
-            this.SetOption(new AutoStepOption(StepMode.Point, TravelMode.Repeat, 5, 1, 0, 0, 100, PressureUnit.kPa, PressureType.Gauge, 2));
+            this.SetOption(new AutoStepOption(StepMode.Point, TravelMode.RoundTrip, 5, 1, 0, 0, 100, PressureUnit.kPa, PressureType.Gauge, 2));
             RunningState = AutoStepRunningState.Stopped;
         }
 

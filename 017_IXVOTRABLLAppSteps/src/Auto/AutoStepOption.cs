@@ -10,7 +10,7 @@ namespace IXVOTRA.BLL.App.Steps.Auto
     public class AutoStepOption
     {
         internal static readonly AutoStepOption Empty = new AutoStepOption(StepMode.Point
-           , TravelMode.Repeat, 10, 1, 0, 0, 1000, PressureUnit.kPa, PressureType.Gauge, 2);
+           , TravelMode.RoundTrip, 10, 1, 0, 0, 1000, PressureUnit.kPa, PressureType.Gauge, 2);
 
         public StepMode StepMode { get; private set; }
         public int Cycles { get; private set; }
@@ -81,7 +81,7 @@ namespace IXVOTRA.BLL.App.Steps.Auto
             }
 
             //是否是重复型行程
-            if (TravelMode == TravelMode.Repeat)
+            if (TravelMode == TravelMode.RoundTrip)
             {
                 int downStartIndex = IsUpperPointRepeat ? stepPointCount - 1 : stepPointCount - 2;//顶点是否重复
                 for (int i = downStartIndex; i >= 0; i--)//降程: 90%,70%,50%,30%,10%,0%

@@ -32,7 +32,7 @@ namespace IXVOTRA.BLL.Test
             // Ten points in absolute points-step mode, in kPa, dynamic pressure.
             int travel = 0;
             int points = 10;
-            AutoStepOption option = new AutoStepOption(StepMode.PointsStep, TravelMode.Absolute, points, travel, 0, 0, 8000, PressureUnit.kPa, PressureType.Dynamic, 5);
+            AutoStepOption option = new AutoStepOption(StepMode.Point, TravelMode.Absolute, points, travel, 0, 0, 8000, PressureUnit.kPa, PressureType.Dynamic, 5);
             // SetOption returns the manager, so the output is set on the same shared instance.
             AutoStepManager.Instance.SetOption(option).SetOutput(controller);
 
@@ -80,7 +80,7 @@ namespace IXVOTRA.BLL.Test
                     btnStart.Text = "Start";
                     btnPause.Visible = false;
                     break;
-                case AutoStepRunningState.Paused:
+                case AutoStepRunningState.Pausing:
                     btnPause.Text = "Continue";
                     break;
             }
@@ -123,7 +123,7 @@ namespace IXVOTRA.BLL.Test
         private void btnPause_Click(object sender, EventArgs e)
         {
             // Paused continues; any other state pauses.
-            if (AutoStepManager.Instance.RunningState == AutoStepRunningState.Paused)
+            if (AutoStepManager.Instance.RunningState == AutoStepRunningState.Pausing)
                 AutoStepManager.Instance.Continue();
             else
                 AutoStepManager.Instance.Pause();

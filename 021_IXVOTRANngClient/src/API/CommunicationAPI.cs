@@ -341,7 +341,7 @@ namespace IXVOTRA.NngClient.API
                     || NngSystemData.GPIBInfo.Address != para.Address)
                 {
                     NngSystemData.GPIBInfo= para;
-                    GPIBChanged?.Invoke(GPIBChangedType.UsbDevice, para);
+                    GPIBChanged?.Invoke(GPIBChangedType.NewGPIB, para);
                 }
             }
             

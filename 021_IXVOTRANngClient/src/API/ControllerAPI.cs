@@ -343,7 +343,7 @@ namespace IXVOTRA.NngClient.API
             data.SupplySourceTestUpperLimit = nngLiveData.SupplySourceTestUpperLimit;
             // Nitrogen charging of the accumulator is offered only on hydraulic media, whatever
             // the board type reports.
-            data.AccumulatoInflationEnable = nngLiveData.Medium == PressureMedium.Hydraulic;  //蓄能器充氮功能
+            data.AccumulatoInflationEnable = nngLiveData.Medium == PressureMedium.Oil;  //蓄能器充氮功能
 
             data.RangeId = nngLiveData.RangeId;
             data.RangeLogicalId = nngLiveData.RangeLogicalId;
@@ -423,7 +423,7 @@ namespace IXVOTRA.NngClient.API
             // Only one board branch is filled. A liquid board takes the liquid converter, and
             // every other board type takes the gas converter. Either may return null when its
             // block is absent.
-            data.BoardLiveData = nngLiveData.BoardType == ControllerBoardType.LiquidPressureController ? ConvertLiquidBoardLiveData(nngLiveData) : ConvertGasBoardLiveData(nngLiveData);
+            data.BoardLiveData = nngLiveData.BoardType == ControllerBoardType.Liquid ? ConvertLiquidBoardLiveData(nngLiveData) : ConvertGasBoardLiveData(nngLiveData);
 
             data.StatisticsInfo = StatisticsInfoConvert(nngLiveData);
             data.RealTimeInfo = RealTimeInfoConvert(nngLiveData);
@@ -742,33 +742,33 @@ namespace IXVOTRA.NngClient.API
             list.Add(
                 new ExtendInfo
                 {
-                    Type = ExtendInfoType.RateOfChange,
+                    Type = ExtendInfoType.ChangeRate,
                     Value = nginfo.ChangeRate,
                     ValueText = XConvert.ToString(nginfo.ChangeRate, digits),
                     UnitText = $"{nngLiveData.UnitText}{nngLiveData.RateUnitText.Replace("1", "")}",
-                    IsChecked = nngLiveData.AuxiliaryInfo.Exists(o => o == ExtendInfoType.RateOfChange.ToString())
+                    IsChecked = nngLiveData.AuxiliaryInfo.Exists(o => o == ExtendInfoType.ChangeRate.ToString())
                 }
             );
 
             list.Add(
                 new ExtendInfo
                 {
-                    Type = ExtendInfoType.MinimumRecord,
+                    Type = ExtendInfoType.MinValue,
                     Value = nginfo.MinValue,
                     ValueText = XConvert.ToString(nginfo.MinValue, digits),
                     UnitText = nngLiveData.UnitText,
-                    IsChecked = nngLiveData.AuxiliaryInfo.Exists(o => o == ExtendInfoType.MinimumRecord.ToString())
+                    IsChecked = nngLiveData.AuxiliaryInfo.Exists(o => o == ExtendInfoType.MinValue.ToString())
                 }
             );
 
             list.Add(
                 new ExtendInfo
                 {
-                    Type = ExtendInfoType.MaximumRecord,
+                    Type = ExtendInfoType.MaxValue,
                     Value = nginfo.MaxValue,
                     ValueText = XConvert.ToString(nginfo.MaxValue, digits),
                     UnitText = nngLiveData.UnitText,
-                    IsChecked = nngLiveData.AuxiliaryInfo.Exists(o => o == ExtendInfoType.MaximumRecord.ToString())
+                    IsChecked = nngLiveData.AuxiliaryInfo.Exists(o => o == ExtendInfoType.MaxValue.ToString())
                 }
             );
 
@@ -786,11 +786,11 @@ namespace IXVOTRA.NngClient.API
             list.Add(
                 new ExtendInfo
                 {
-                    Type = ExtendInfoType.AverageValue,
+                    Type = ExtendInfoType.Average,
                     Value = nginfo.AverageValue,
                     ValueText = XConvert.ToString(nginfo.AverageValue, digits),
                     UnitText = nngLiveData.UnitText,
-                    IsChecked = nngLiveData.AuxiliaryInfo.Exists(o => o == ExtendInfoType.AverageValue.ToString())
+                    IsChecked = nngLiveData.AuxiliaryInfo.Exists(o => o == ExtendInfoType.Average.ToString())
                 }
             );
 
@@ -812,14 +812,14 @@ namespace IXVOTRA.NngClient.API
                 if (nngElectricalRange != null)
                 {
                     ExtendInfo info = new ExtendInfo();
-                    info.Type = ExtendInfoType.ElectricalMeasurement;
+                    info.Type = ExtendInfoType.ElectricalA;
                     info.Value = electrical.Value;
                     info.ValueText = nngElectricalRange.GetValueText(electrical.Value);
                     info.ExectricalDecimals = nngElectricalRange.Decimals;
                     // The unit id is expected to resolve to an ElectricUnit. Any other result
                     // makes the cast yield null and the Name access throw.
                     info.UnitText = (Units.GetUnitById(nngElectricalRange.ElectricUnitId) as ElectricUnit).Name;
-                    info.IsChecked = nngLiveData.AuxiliaryInfo.Exists(o => o == ExtendInfoType.ElectricalMeasurement.ToString());
+                    info.IsChecked = nngLiveData.AuxiliaryInfo.Exists(o => o == ExtendInfoType.ElectricalA.ToString());
                     info.IsDefultChecked = true;
                     foreach (var item in electrical.MeasureItems)
                     {
@@ -847,11 +847,11 @@ namespace IXVOTRA.NngClient.API
             string res = string.Empty;
             switch (category)
             {
-                case ElectricalCategory.mA22: res = "22mA"; break;
-                case ElectricalCategory.mA22_24V: res = "22mA & 24V"; break;
-                case ElectricalCategory.V10: res = "10V"; break;
-                case ElectricalCategory.V1: res = "1V"; break;
-                case ElectricalCategory.mV100: res = "100mV"; break;
+                case ElectricalCategory._22mA: res = "22mA"; break;
+                case ElectricalCategory._22mA_24V: res = "22mA & 24V"; break;
+                case ElectricalCategory._10V: res = "10V"; break;
+                case ElectricalCategory._1V: res = "1V"; break;
+                case ElectricalCategory._100mV: res = "100mV"; break;
                 default: res = "----"; break;
             }
             return res;
@@ -871,7 +871,7 @@ namespace IXVOTRA.NngClient.API
 
             int digits = nngLiveData.Decimals;
 
-            if (nngLiveData.BoardType == ControllerBoardType.LiquidPressureController)
+            if (nngLiveData.BoardType == ControllerBoardType.Liquid)
             {
                 list.Add(
                        new ExtendInfo
@@ -887,12 +887,12 @@ namespace IXVOTRA.NngClient.API
                 list.Add(
                             new ExtendInfo
                             {
-                                Type = ExtendInfoType.LiquidIPMH,
+                                Type = ExtendInfoType.IPMH,
                                 Value = nginfo.IPMH_PValue,
                                 ValueText = nginfo.IPMH_FilterPValueText,
                                 UnitText = nginfo.IPMH_UnitText,
                                 IsAlarm = nginfo.IPMH_IsOverRange,
-                                IsChecked = nngLiveData.AuxiliaryInfo.Exists(o => o == ExtendInfoType.LiquidIPMH.ToString())
+                                IsChecked = nngLiveData.AuxiliaryInfo.Exists(o => o == ExtendInfoType.IPMH.ToString())
                             }
                         );
 
@@ -932,7 +932,7 @@ namespace IXVOTRA.NngClient.API
                 list.Add(
                         new ExtendInfo
                         {
-                            Type = ExtendInfoType.SwitchInputUiOutput,
+                            Type = ExtendInfoType.Switch,
                             Value = nginfo.SwitchOpenValue,
                             SwitchOpenValueText = XConvert.ToString(nginfo.SwitchOpenValue, nginfo.SwitchOpenValueDecimals),
                             SwitchOpenValueDecimals = nginfo.SwitchOpenValueDecimals,
@@ -944,7 +944,7 @@ namespace IXVOTRA.NngClient.API
                             UnitText = nngLiveData.UnitText,
                             VisibleIcon = true,
                             IsOn = (nngLiveData.ExtendInterfaceStatus & 0x01) == 0x01,
-                            IsChecked = nngLiveData.AuxiliaryInfo.Exists(o => o == ExtendInfoType.SwitchInputUiOutput.ToString())
+                            IsChecked = nngLiveData.AuxiliaryInfo.Exists(o => o == ExtendInfoType.Switch.ToString())
                         }
                     );
 
@@ -953,12 +953,12 @@ namespace IXVOTRA.NngClient.API
                     list.Add(
                          new ExtendInfo
                          {
-                             Type = ExtendInfoType.ATMPM,
+                             Type = ExtendInfoType.Baro,
                              Value = nginfo.Baro_PValue,
                              ValueText = nginfo.Baro_FilterPValueText,
                              UnitText = nginfo.Baro_UnitText,
                              IsAlarm = nginfo.Baro_IsOverRange,
-                             IsChecked = nngLiveData.AuxiliaryInfo.Exists(o => o == ExtendInfoType.ATMPM.ToString())
+                             IsChecked = nngLiveData.AuxiliaryInfo.Exists(o => o == ExtendInfoType.Baro.ToString())
                          }
                        );
                 }
@@ -968,12 +968,12 @@ namespace IXVOTRA.NngClient.API
                     list.Add(
                             new ExtendInfo
                             {
-                                Type = ExtendInfoType.ExtPM,
+                                Type = ExtendInfoType.Ext,
                                 Value = nginfo.ExtPM_PValue,
                                 ValueText = nginfo.ExtPM_FilterPValueText,
                                 UnitText = nginfo.ExtPM_UnitText,
                                 IsAlarm = nginfo.ExtPM_IsOverRange,
-                                IsChecked = nngLiveData.AuxiliaryInfo.Exists(o => o == ExtendInfoType.ExtPM.ToString())
+                                IsChecked = nngLiveData.AuxiliaryInfo.Exists(o => o == ExtendInfoType.Ext.ToString())
                             });
                 }
             }
@@ -1028,7 +1028,7 @@ namespace IXVOTRA.NngClient.API
                 list.Add(
                         new ExtendInfo
                         {
-                            Type = ExtendInfoType.SwitchInputUiOutput,
+                            Type = ExtendInfoType.Switch,
                             Value = nginfo.SwitchOpenValue,
                             SwitchOpenValueText = XConvert.ToString(nginfo.SwitchOpenValue, nginfo.SwitchOpenValueDecimals),
                             SwitchOpenValueDecimals = nginfo.SwitchOpenValueDecimals,
@@ -1039,7 +1039,7 @@ namespace IXVOTRA.NngClient.API
                             UnitText = nngLiveData.UnitText,
                             VisibleIcon = true,
                             IsOn = (nngLiveData.ExtendInterfaceStatus & 0x01) == 0x01,
-                            IsChecked = nngLiveData.AuxiliaryInfo.Exists(o => o == ExtendInfoType.SwitchInputUiOutput.ToString())
+                            IsChecked = nngLiveData.AuxiliaryInfo.Exists(o => o == ExtendInfoType.Switch.ToString())
                         }
                     );
 
@@ -1048,12 +1048,12 @@ namespace IXVOTRA.NngClient.API
                     list.Add(
                              new ExtendInfo
                              {
-                                 Type = ExtendInfoType.ATMPM,
+                                 Type = ExtendInfoType.Baro,
                                  Value = nginfo.Baro_PValue,
                                  ValueText = nginfo.Baro_FilterPValueText,
                                  UnitText = nginfo.Baro_UnitText,
                                  IsAlarm = nginfo.Baro_IsOverRange,
-                                 IsChecked = nngLiveData.AuxiliaryInfo.Exists(o => o == ExtendInfoType.ATMPM.ToString())
+                                 IsChecked = nngLiveData.AuxiliaryInfo.Exists(o => o == ExtendInfoType.Baro.ToString())
                              });
                 }
 
@@ -1062,12 +1062,12 @@ namespace IXVOTRA.NngClient.API
                     list.Add(
                              new ExtendInfo
                              {
-                                 Type = ExtendInfoType.ExtPM,
+                                 Type = ExtendInfoType.Ext,
                                  Value = nginfo.ExtPM_PValue,
                                  ValueText = nginfo.ExtPM_FilterPValueText,
                                  UnitText = nginfo.ExtPM_UnitText,
                                  IsAlarm = nginfo.ExtPM_IsOverRange,
-                                 IsChecked = nngLiveData.AuxiliaryInfo.Exists(o => o == ExtendInfoType.ExtPM.ToString())
+                                 IsChecked = nngLiveData.AuxiliaryInfo.Exists(o => o == ExtendInfoType.Ext.ToString())
                              });
                 }
             }
@@ -1769,7 +1769,7 @@ namespace IXVOTRA.NngClient.API
         /// </summary>
         public static bool StopValvesSelfCalibration(NngCalibrationRole role)
         {
-            if ((NngData.NngControllerData.NngLiveData.ControlStatus == ControllerRunningStatus.AllValveKeepCalibrationing)
+            if ((NngData.NngControllerData.NngLiveData.ControlStatus == ControllerRunningStatus.CtrlValveCalibration)
                 && NngData.NngControllerData.NngLiveData.ControlExecutinngProgress >= 100)
             {
                 return SetMeasure();
@@ -1786,7 +1786,7 @@ namespace IXVOTRA.NngClient.API
         /// </summary>
         public static bool StopLiquidSourceModuleCalibration(NngCalibrationRole role)
         {
-            if ((NngData.NngControllerData.NngLiveData.ControlStatus == ControllerRunningStatus.LiquidSourceModuleCalibration)
+            if ((NngData.NngControllerData.NngLiveData.ControlStatus == ControllerRunningStatus.SupplyPressureModuleCalibration)
                  && NngData.NngControllerData.NngLiveData.ControlExecutinngProgress >= 100)
             {
                 return SetMeasure();
@@ -1864,7 +1864,7 @@ namespace IXVOTRA.NngClient.API
         /// <summary>
         /// 是否液压控制器
         /// </summary>
-        public static bool IsLiquidControl => NngData.NngControllerData.NngLiveData.BoardType == ControllerBoardType.LiquidPressureController;
+        public static bool IsLiquidControl => NngData.NngControllerData.NngLiveData.BoardType == ControllerBoardType.Liquid;
         #endregion
 
         #region 生命数据

@@ -587,9 +587,9 @@ namespace IXVOTRA.NngClient.API
             // sending a request. The role is ignored for exhaust, whose stop takes no role.
             switch (item)
             {
-                case ProcessItem.SCPIAuto:return SCPICALibrationAutoStop(role);
+                case ProcessItem.CalibrationAuto:return SCPICALibrationAutoStop(role);
                 case ProcessItem.SCPISensor:return SCPICalibrationSensorStop(role);
-                case ProcessItem.SCPIExhaust:return SCPIExhaustStop();
+                case ProcessItem.Exhaust:return SCPIExhaustStop();
                 default: return false;
             }
         }

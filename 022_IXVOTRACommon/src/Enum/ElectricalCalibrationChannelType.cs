@@ -9,10 +9,7 @@ namespace IXVOTRA.Common.Enum
         _1V,
         _10V,
         _22mA,
-        // names the other parts use: aliases of the members above, and further states
-        Channel1V = _1V,
-        Channel10V = _10V,
-        Channel22mA = _22mA,
+        // further states the other parts use
         Current_0_300mA = 3,
         Voltage_0_30V = 4,
         Voltage_300_600V = 5

@@ -27,23 +27,7 @@ namespace IXVOTRA.Common.Enum
         /// 100mV
         /// </summary>
         _100mV = 5,
-        // names the other parts use: aliases of the members above, and further states
-        mA22 = _22mA,
-        ma22 = _22mA,
-        Current_22mA = _22mA,
-        mA = _22mA,
-        mA22_24V = _22mA_24V,
-        ma22WithPower = _22mA_24V,
-        V10 = _10V,
-        VoltageDC10 = _10V,
-        Voltage_10V = _10V,
-        V1 = _1V,
-        VoltageDC1 = _1V,
-        Voltage_1V = _1V,
-        mV100 = _100mV,
-        VoltageDC100mV = _100mV,
-        Invalid = Unknown,
-        Nonel = Unknown,
+        // further states the other parts use
         Current = 6,
         Current_020mA = 7,
         Current_420mA = 8,

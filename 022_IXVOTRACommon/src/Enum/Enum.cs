@@ -18,14 +18,7 @@ namespace IXVOTRA.Common.Enum
         SetPoint_OverRange = 2011,
         CustomPUnit_NotFound = 3001,
         CustomPUnit_SameNameExist = 3002,
-        AutoStep_NoAvailablePoint = 4001,
-        // names the other parts use: aliases of the members above, and further states
-        PressureOutOfRange = SetPoint_OverRange,
-        CustomUnitIsExists = CustomPUnit_SameNameExist,
-        CustomUnitIsNotExists = CustomPUnit_NotFound,
-        ErrorData_IPMH_offline = HPM_IsOffLine,
-        ErrorData_IPML_offline = LPM_IsOffLine,
-        ExecuteFailed = Execution_Error
+        AutoStep_NoAvailablePoint = 4001
     }
 
     //海拔提示信息类型
@@ -35,13 +28,7 @@ namespace IXVOTRA.Common.Enum
         AltitudeDiff = 1,
         InnerPressureSource = 2,
         ExternPressureSource = 3,
-        // names the other parts use: aliases of the members above, and further states
-        None = Unknow,
-        Null = Unknow,
-        Default = Unknow,
-        CurrentAltitudeHint = AltitudeDiff,
-        InnerAltitudeDiffHint = InnerPressureSource,
-        ExtAltitudeDiffHint = ExternPressureSource,
+        // further states the other parts use
         m2_5 = 4
     }
 
@@ -55,17 +42,8 @@ namespace IXVOTRA.Common.Enum
         RunningWithSuspend = 11,
         RunningWithStopped = 12,
         RunningWithoutDiscovered = 13,
-        // names the other parts use: aliases of the members above, and further states
-        Connected = Initialized,
-        Started = RunningWithStarted,
-        Working = RunningWithStarted,
-        Suspended = RunningWithSuspend,
-        Stopped = RunningWithStopped,
-        Disconnected = RunningWithoutDiscovered,
-        Invalid = Unkown,
-        ConnectedAndLoopExcpectionStop = 14,
-        Disaster = 15,
-        Error = 16
+        // further states the other parts use
+        Disaster = 15
     }
 
     //控制工作模式
@@ -74,15 +52,7 @@ namespace IXVOTRA.Common.Enum
         Fast = 0,
         Standard = 1,
         Custom = 2,
-        // names the other parts use: aliases of the members above, and further states
-        FastMode = Fast,
-        HighSpeed = Fast,
-        HighSpeedControl = Fast,
-        StandardMode = Standard,
-        StandardControl = Standard,
-        Normal = Standard,
-        CustomControl = Custom,
-        AdvancedModel = Custom,
+        // further states the other parts use
         AUTO = 3,
         Accurate = 4,
         Active = 5,
@@ -109,17 +79,7 @@ namespace IXVOTRA.Common.Enum
         Stopped = 0,            //停止
         Running = 1,            //运行中
         Pausing = 2, //暂停
-        // names the other parts use: aliases of the members above, and further states
-        Invalid = Unkown,
-        Unknown = Unkown,
-        None = Unkown,
-        Disabled = Unkown,
-        Stoped = Stopped,
-        Stop = Stopped,
-        Idle = Stopped,
-        Start = Running,
-        Pause = Pausing,
-        Paused = Pausing,
+        // further states the other parts use
         PV = 3,
         PV_SV = 4,
         Stabling = 5
@@ -136,41 +96,7 @@ namespace IXVOTRA.Common.Enum
         ExtB=5,         //外接压力模块ExtB
         ATM=6,          // 主控板内大气压压力模块
         BPM=7, // 外接大气压压力模块
-        // names the other parts use: aliases of the members above, and further states
-        None = Unknown,
-        NONE = Unknown,
-        Unknow = Unknown,
-        IPMH = PMH,
-        InternalHighPM = PMH,
-        Internal_H = PMH,
-        INNER_HIGH = PMH,
-        IPM_High = PMH,
-        ControllerH = PMH,
-        High = PMH,
-        IP_PMH = PMH,
-        IPML = PML,
-        InternalLowPM = PML,
-        Internal_L = PML,
-        INNER_LOW = PML,
-        IPM_Low = PML,
-        ControllerL = PML,
-        Low = PML,
-        IP_PML = PML,
-        External = ExtA,
-        ExtensionModule = ExtA,
-        ExternalPM = ExtA,
-        ExtModule = ExtA,
-        ExtPM = ExtA,
-        EXT01 = ExtA,
-        EXT02 = ExtB,
-        OUTER_HIGH = ExtA,
-        InnerBarometer = ATM,
-        ATMInner = ATM,
-        OuterBarometer = BPM,
-        ATMRef = BPM,
-        BAROMETER = ATM,
-        AmbientPressureModule = ATM,
-        AtmosphericPM = ATM,
+        // further states the other parts use
         ATM1 = 8,
         ATM2 = 9,
         ATM500PSI = 10,
@@ -198,8 +124,6 @@ namespace IXVOTRA.Common.Enum
         Ext2 = 32,
         ExtH = 33,
         ExtL = 34,
-        ExternalHart = 35,
-        ExternalLPRef = 36,
         HPM = 37,
         INT = 38,
         IPMA_T = 39,
@@ -207,9 +131,6 @@ namespace IXVOTRA.Common.Enum
         Inner = 41,
         Int = 42,
         Internal = 43,
-        InternalHart = 44,
-        InternalLowRangeCaliPM = 45,
-        InternalLowRangeRef = 46,
         LP2 = 47,
         LPMH = 48,
         PA = 49,
@@ -263,19 +184,8 @@ namespace IXVOTRA.Common.Enum
         VSPM=6,
         Pin=7,
         Pctl=8,
-        // names the other parts use: aliases of the members above, and further states
-        ControllingPressure = Controlling,
-        Controller = Controlling,
-        HighControllingPressure = HPM,
-        Internal_H = HPM,
-        LowControllingPressure = LPM,
-        Internal_L = LPM,
-        ExternalPM = EPM,
-        External_0 = EPM,
-        External_1 = 9,
-        Atmosphere = ATM,
-        SupplyPositive = PSPM,
-        SupplyVaccum = VSPM
+        // further states the other parts use
+        External_1 = 9
     }    
 
     //控制器板类型
@@ -283,9 +193,7 @@ namespace IXVOTRA.Common.Enum
     {
         Liquid = 0,
         Gas = 1,
-        // names the other parts use: aliases of the members above, and further states
-        LiquidPressureController = Liquid,
-        GasBoard = Gas,
+        // further states the other parts use
         AC1 = 2,
         BaroAndBump = 3,
         Barometer = 4,
@@ -329,16 +237,7 @@ namespace IXVOTRA.Common.Enum
         IXVOTRA_BP = 6,        //IXVOTRA-BP
         IXVOTRA_HHP = 7,       //IXVOTRA-HHP
         IXVOTRA_IDP = 8,       //IXVOTRA-IDP
-        // names the other parts use: aliases of the members above, and further states
-        HHP = IXVOTRA_HHP,
-        HP = IXVOTRA_HP,
-        MP = IXVOTRA_MP,
-        IDP = IXVOTRA_IDP,
-        DP = IXVOTRA_DP,
-        LP = IXVOTRA_LP,
-        HPL = IXVOTRA_HPL,
-        Unknown = Unkown,
-        None = Unkown,
+        // further states the other parts use
         BuildinModuleNoSupportVariableVolume = 9,
         CAN_ATM = 10,
         CAN_IXVOTRA = 11,
@@ -360,11 +259,7 @@ namespace IXVOTRA.Common.Enum
         AutoStep = 4,
         CompositeErrorCalculation = 5,
         //2023-03-02 新增2048编程
-        Programming = 6,
-        // names the other parts use: aliases of the members above, and further states
-        PressureSwitchTest = PressureSwitch,
-        PressureLeakTest = PressureLeak,
-        AutoStepTest = AutoStep
+        Programming = 6
     }
 
     public enum ConfigFileName 
@@ -486,14 +381,7 @@ namespace IXVOTRA.Common.Enum
         PressureSource = 1,
         //自身校准
         SelfCalibration = 2,
-        // names the other parts use: aliases of the members above, and further states
-        PressureModuleCalibration = Module,
-        CalibrationModule = Module,
-        Calibrate = Module,
-        UserCal = Module,
-        LiquidSourceModuleCalibration = PressureSource,
-        CalibrationPressureSource = PressureSource,
-        selfCalibration = SelfCalibration,
+        // further states the other parts use
         selfTuning = 3
     }
     public enum ActionResult
@@ -504,10 +392,7 @@ namespace IXVOTRA.Common.Enum
         Delete,
         Connect,
         DisConnect,
-        // names the other parts use: aliases of the members above, and further states
-        CANCEL = Cancel,
-        DISCONNECT = DisConnect,
-        Disconnect = DisConnect,
+        // further states the other parts use
         SAVE = 6
     }
 
@@ -535,15 +420,7 @@ namespace IXVOTRA.Common.Enum
 
         PumpTest_200 = 200,
         Unknow = 201,
-        // names the other parts use: aliases of the members above, and further states
-        Unknown = Unknow,
-        PressureControl = PressureControl_130,
-        PressureControlTest = PressureControl_130,
-        SensorZero = SensorZeroPointDetection_150,
-        SensorZeroTest = SensorZeroPointDetection_150,
-        PumpTest = PumpTest_200,
-        BoosterCylinderPistonRunningIn = BoosterCylinderPistonRunningIn_114,
-        BoosterCylinderMotorSpeedTest = BoosterCylinderMotorSpeed_115,
+        // further states the other parts use
         AccumulatorCheck = 202,
         BoosterCharge = 203,
         BoosterCylinderTest = 204,

@@ -19,26 +19,7 @@ namespace IXVOTRA.Common.Enum
         Switch = 6,
         Window = 7,
         ReciprocationControl = 8,
-        // names the other parts use: aliases of the members above, and further states
-        ManualMode = Manual,
-        ManualOutput = Manual,
-        CPSMode = CPSOutput,
-        CPSControlOutput = CPSOutput,
-        Cps = CPSOutput,
-        VacuumPumpMode = VacuumPump,
-        VacuumPumpControlOutput = VacuumPump,
-        PositiveSupplyMode = PositiveSupply,
-        SupplySwitch = PositiveSupply,
-        RemoteControlMode = RemoteControl,
-        Remote = RemoteControl,
-        StatusMode = Status,
-        StatusOutput = Status,
-        State = Status,
-        SwitchHelper = Switch,
-        WindowHelper = Window,
-        ReciprocationControlMode = ReciprocationControl,
-        ReciprocatingPressureControlOutput = ReciprocationControl,
-        LoopVolumeExpander = ReciprocationControl,
+        // further states the other parts use
         Alarm = 9,
         AutoZero = 10,
         CPSMotor_Start_Stop = 11,
@@ -112,13 +93,7 @@ namespace IXVOTRA.Common.Enum
         /// </summary>
         [Description("Switch")]
         Switch = 7,
-        // names the other parts use: aliases of the members above, and further states
-        DOC1 = DO1,
-        DOC2 = DO2,
-        DOC3 = DO3,
-        VENT = CPS,
-        First = DRV1,
-        Second = DRV2,
+        // further states the other parts use
         AIO = 8,
         CCG1 = 9,
         CCG2 = 10,
@@ -168,19 +143,7 @@ namespace IXVOTRA.Common.Enum
         /// LoadVolumeExpander is the last value, 9.
         /// </summary>
         LoadVolumeExpander = 9,
-        // names the other parts use: aliases of the members above, and further states
-        ManualMode = Manual,
-        SwitchMode = Switch,
-        Swicth = Switch,
-        WindowMode = Window,
-        StatusMode = Status,
-        ZeroMode = ZeroReturner,
-        ZeroReturnerAutomatic = ZeroReturner,
-        LVanded = LoadVolumeExpander,
-        BPositiveSupply = PositiveSupply,
-        SwitchWithoutDeadband = SwitchWithouDeadband,
-        RemoteControllingMode = RemoteControl,
-        AutoZero = 10,
+        // further states the other parts use
         CPSLink = 11,
         DOUT = 12,
         External = 13,
@@ -218,13 +181,7 @@ namespace IXVOTRA.Common.Enum
         /// 设定目标值：用于DO2输出
         /// </summary>
         Target,
-        // names the other parts use: aliases of the members above, and further states
-        Main = Pressure,
-        PM = Pressure,
-        PCabin = Pressure,
-        Set = Target,
-        PVacuum = VSupply,
-        PPositive = Supply,
+        // further states the other parts use
         Display = 4,
         Hydrant1Pressure = 5,
         Position1 = 6,
@@ -244,15 +201,7 @@ namespace IXVOTRA.Common.Enum
         OverRange=5,
         PositiveSupplyPressureOverrange=6,
         VaccumSupplyPressureOverrange=7,
-        // names the other parts use: aliases of the members above, and further states
-        Controlling = Control,
-        Measuring = Measure,
-        Venting = Vent,
-        Overrange = OverRange,
-        PositiveSourceOverrange = PositiveSupplyPressureOverrange,
-        POSITIVE_SUPPLY = PositiveSupplyPressureOverrange,
-        NegativeSourceOverrange = VaccumSupplyPressureOverrange,
-        VACUUM = VaccumSupplyPressureOverrange,
+        // further states the other parts use
         Argon = 8,
         CrossOver = 9,
         Depressurization = 10,

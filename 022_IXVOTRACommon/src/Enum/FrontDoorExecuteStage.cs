@@ -13,17 +13,7 @@ namespace IXVOTRA.Common.Enum
         OpenFinished = 4,
         CloseAccumulatorChecking = 5,
         CloseFinished = 6,
-        // names the other parts use: aliases of the members above, and further states
-        NoWorking = None,
-        Vent = OpenVenting,
-        Executing = OpenVenting,
-        OpenFrontDoorDetection = OpenAccumulatorChecking,
-        OpenFrontDoorSuccess = OpenFinished,
-        ExecutedWaitingClose = OpenFinished,
-        WaitingCloseFrontDoor = OpenFinished,
-        CloseFrontDoorDetection = CloseAccumulatorChecking,
-        Completed = CloseFinished,
-        Finished = CloseFinished,
+        // further states the other parts use
         CloseFrontDoor = 7,
         Vented = 8
     }

@@ -12,10 +12,6 @@ namespace IXVOTRA.Common.Enum
         /// <summary>
         /// GPIB地址改变
         /// </summary>
-        Address,
-        // names the other parts use: aliases of the members above, and further states
-        Inserted = NewGPIB,
-        UsbDevice = NewGPIB,
-        AddressChanged = Address
+        Address
     }
 }

@@ -11,10 +11,6 @@ namespace IXVOTRA.Common.Enum
         Voltage = 2,
         Temperature = 3,
         Current = 4,
-        ControlInformation = 5,
-        // names the other parts use: aliases of the members above, and further states
-        MainStatus = Normal,
-        ControlType4 = Current,
-        ControlType5 = ControlInformation
+        ControlInformation = 5
     }
 }

@@ -11,12 +11,5 @@ namespace IXVOTRA.Common.Enum
         Temperature = 3,
         Current = 4,
         ControlInformation = 5,
-        // names the other parts use: aliases of the members above, and further states
-        LiveData = Normal,
-        CalibrationData = Calibration,
-        VoltageData = Voltage,
-        TemperatureData = Temperature,
-        CurrentData = Current,
-        CtrlInformation = ControlInformation
     }
 }

@@ -18,20 +18,7 @@ namespace IXVOTRA.Common.Enum
         /// 工程师
         /// </summary>
         Engineer, // 工程师
-        // names the other parts use: aliases of the members above, and further states
-        Factory = Manufacturer,
-        Producer = Manufacturer,
-        Production = Manufacturer,
-        OEM = Manufacturer,
-        Refactory = Manufacturer,
-        研发 = Manufacturer,
-        Customer = User,
-        Field = User,
-        Basic = User,
-        Operator = User,
-        MPU = User,
-        Maintainer = Engineer,
-        售后 = Engineer,
+        // further states the other parts use
         AccuracyCalibration = 3,
         MPM = 4,
         高级 = 5

@@ -13,12 +13,7 @@ namespace IXVOTRA.Common.Enum
         /// 平均值滤波
         /// </summary>
         Average,
-        // names the other parts use: aliases of the members above, and further states
-        FIRST_ORDER_FILTER = FirstOrder,
-        Manual = FirstOrder,
-        Normal = FirstOrder,
-        ADEPTIVE_FILTER = Average,
-        Auto = Average,
+        // further states the other parts use
         FilterFactor = 2
     }
 }

@@ -8,10 +8,6 @@ namespace IXVOTRA.Common.Enum
         Liquid = 0,
         Gas = 1,
         Commad = 2,
-        Diagnosis = 3,
-        // names the other parts use: aliases of the members above, and further states
-        Command = Commad,
-        LiveData = Gas,
-        Livedata = Liquid
+        Diagnosis = 3
     }
 }

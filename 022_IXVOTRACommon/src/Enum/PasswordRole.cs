@@ -17,10 +17,7 @@ namespace IXVOTRA.Common.Enum
         /// 应用工程师
         /// </summary>
         Engineer = 2,
-        // names the other parts use: aliases of the members above, and further states
-        Manufacture = Manufacturer,
-        CommonUser = User,
-        Operator = User,
+        // further states the other parts use
         Administrator = 3,
         Developer = 4,
         None = 5,

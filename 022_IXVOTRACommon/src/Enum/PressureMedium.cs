@@ -8,13 +8,7 @@ namespace IXVOTRA.Common.Enum
         Gas,
         Water,
         Oil,
-        // names the other parts use: aliases of the members above, and further states
-        GAS = Gas,
-        Air = Gas,
-        N2 = Gas,
-        WATER = Water,
-        OIL = Oil,
-        Hydraulic = Oil,
+        // further states the other parts use
         Liquid = 3,
         None = 4
     }

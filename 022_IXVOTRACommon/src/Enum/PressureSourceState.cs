@@ -7,12 +7,6 @@ namespace IXVOTRA.Common.Enum
     {
         Enough,
         Insufficient,
-        Overpressure,
-        // names the other parts use: aliases of the members above, and further states
-        Good = Enough,
-        OK = Enough,
-        Normal = Enough,
-        NotEnough = Insufficient,
-        OverPressure = Overpressure
+        Overpressure
     }
 }

@@ -9,12 +9,7 @@ namespace IXVOTRA.Common.Enum
         CalibrationAuto,
         CalibrationSourceModule,
         Exhaust,
-        // names the other parts use: aliases of the members above, and further states
-        Calibration = CalibrationAuto,
-        SCPIAuto = CalibrationAuto,
-        LiquidSourceModuleCalibration = CalibrationSourceModule,
-        PneumaticEmptying = Exhaust,
-        SCPIExhaust = Exhaust,
+        // further states the other parts use
         CalibrateSensor = 3,
         SCPISensor = 4,
         StartGas = 5,

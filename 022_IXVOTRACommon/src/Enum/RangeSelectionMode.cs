@@ -7,20 +7,7 @@ namespace IXVOTRA.Common.Enum
     {
         Manual,
         Auto,
-        // names the other parts use: aliases of the members above, and further states
-        MANU = Manual,
-        Manualmode = Manual,
-        Manul = Manual,
-        MS_Manual = Manual,
-        ManualSpecifiesRange = Manual,
-        SingleRange = Manual,
-        OneLevel = Manual,
-        AUTO = Auto,
-        Automatic = Auto,
-        Automode = Auto,
-        AutoRange = Auto,
-        MS_Auto = Auto,
-        Multi = Auto,
+        // further states the other parts use
         A = 2,
         DistributingRange = 3,
         ManualHoldCurrentRange = 4,

@@ -13,11 +13,7 @@ namespace IXVOTRA.Common.Enum
         /// 执行中
         /// </summary>
         Executing = 1,
-        // names the other parts use: aliases of the members above, and further states
-        NonRunning = Stop,
-        Ready = Stop,
-        Running = Executing,
-        Reciprocating = Executing,
+        // further states the other parts use
         System = 2
     }
 }

@@ -7,12 +7,5 @@ namespace IXVOTRA.Common.Enum
     {
         FixedDateTime,
         Period,
-        // names the other parts use: aliases of the members above, and further states
-        Date = FixedDateTime,
-        ByDate = FixedDateTime,
-        DateTime = FixedDateTime,
-        定时 = FixedDateTime,
-        Days = Period,
-        ByDay = Period
     }
 }

@@ -13,8 +13,7 @@ namespace IXVOTRA.Common.Enum
         /// 保持当前
         /// </summary>
         StayCurrent,
-        // names the other parts use: aliases of the members above, and further states
-        Normal = SetControl,
+        // further states the other parts use
         SourceMeasure = 2,
         UserActionToContinue = 3
     }

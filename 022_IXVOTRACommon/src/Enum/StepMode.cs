@@ -22,29 +22,6 @@ namespace IXVOTRA.Common.Enum
         /// <summary>
         /// 自定义
         /// </summary>
-        Custom,
-        // names the other parts use: aliases of the members above, and further states
-        IdPoint = Point,
-        StepPoint = Point,
-        StepByPointCount = Point,
-        StepCount = Point,
-        PointsStep = Point,
-        NormalMode = Point,
-        IdPercentage = Percent,
-        Percentage = Percent,
-        StepByPercentValue = Percent,
-        StepPercent = Percent,
-        IdPUnit = Value,
-        PUnit = Value,
-        StepByValue = Value,
-        ValueMode = Value,
-        EngineeringValue = Value,
-        StepSetpoint = Value,
-        IdCustom = Custom,
-        CustomPoints = Custom,
-        CustomStep = Custom,
-        StepByCustom = Custom,
-        CustomValue = Custom,
-        Step2 = Value
+        Custom
     }
 }

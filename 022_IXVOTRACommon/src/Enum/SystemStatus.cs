@@ -44,12 +44,6 @@ namespace IXVOTRA.Common.Enum
         /// <summary>
         /// 程序测试
         /// </summary>
-        ProgramTest,
-        // names the other parts use: aliases of the members above, and further states
-        AutoStepRunning = AutoStep,
-        Idle = Normal,
-        Ready = Normal,
-        FrontDoorOpened = FrontDoorOpen,
-        PoweringOn = Initializing
+        ProgramTest
     }
 }

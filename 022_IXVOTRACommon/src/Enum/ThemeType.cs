@@ -8,13 +8,7 @@ namespace IXVOTRA.Common.Enum
         None = 0,
         Dark = 1,
         Light = 2,
-        // names the other parts use: aliases of the members above, and further states
-        DarkTheme = Dark,
-        DarkModel = Dark,
-        Night = Dark,
-        LightTheme = Light,
-        White = Light,
-        Day = Light,
+        // further states the other parts use
         Blue = 3,
         Common = 4
     }

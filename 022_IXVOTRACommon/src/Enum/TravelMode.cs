@@ -14,12 +14,7 @@ namespace IXVOTRA.Common.Enum
         /// 单程
         /// </summary>
         OneWay = 1,
-        // names the other parts use: aliases of the members above, and further states
-        Repeat = RoundTrip,
-        Double = RoundTrip,
-        Round = RoundTrip,
-        AllDirection = RoundTrip,
-        Single = OneWay,
+        // further states the other parts use
         Absolute = 2,
         EqualDivision = 3
     }

@@ -13,11 +13,7 @@ namespace IXVOTRA.Common.Enum
         /// 数值消失触发
         /// </summary>
         Disappeared = 1,
-        // names the other parts use: aliases of the members above, and further states
-        Occur = Increased,
-        TRIGGER = Increased,
-        RESTORE = Disappeared,
-        Remove = Disappeared,
+        // further states the other parts use
         Live = 2,
         NORMAL = 3,
         None = 4

@@ -17,9 +17,7 @@ namespace IXVOTRA.Common.Enum
         /// 通用容器
         /// </summary>
         Normal = 2,
-        // names the other parts use: aliases of the members above, and further states
-        Fixed = Manual,
-        Variable = Adaption,
+        // further states the other parts use
         External = 3,
         NoVolume = 4,
         Small = 5,

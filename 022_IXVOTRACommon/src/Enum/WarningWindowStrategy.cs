@@ -23,14 +23,6 @@ namespace IXVOTRA.Common.Enum
         /// 不提示
         /// </summary>
         [Description("不提示")]
-        NotPrompt = 2,
-        // names the other parts use: aliases of the members above, and further states
-        Manual = ManualClose,
-        PopupAlways = ManualClose,
-        SingleWindow = ManualClose,
-        SingleWindowWithTiming = DelayClose,
-        Automatic = DelayClose,
-        NoPopUps = NotPrompt,
-        NoLongPromptForever = NotPrompt
+        NotPrompt = 2
     }
 }

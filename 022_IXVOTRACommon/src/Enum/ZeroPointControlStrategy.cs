@@ -14,8 +14,7 @@ namespace IXVOTRA.Common.Enum
         /// 控制
         /// </summary>
         ControlToZero = 1,
-        // names the other parts use: aliases of the members above, and further states
-        VentWhenZero = VentToZero,
+        // further states the other parts use
         Manual = 2,
         None = 3,
         NotUseZeroCtrl = 4

@@ -66,7 +66,7 @@ namespace IXVOTRA.BLL.NngService.ConfigHelper
             // caller.
             switch (config.StepMode)
             {
-                case StepMode.CustomStep:
+                case StepMode.Custom:
                     var customValueList = config.CustomPoints_kPa.Select(o =>
                     {
                         if (pType == PressureType.Gauge)
@@ -83,21 +83,21 @@ namespace IXVOTRA.BLL.NngService.ConfigHelper
                                                     pType,
                                                       customValueList.Where(o => o >= Lrv && o <= Urv).ToList());
                     break;
-                case StepMode.StepCount:
+                case StepMode.Point:
                     option = new AutoStepOption(config.StepMode, config.TravelMode, config.DwellTimeSeconds, config.Cycles, config.CyclesIntervalTimeSeconds,
                                                     Lrv, Urv,
                                                     (Unit)unit,
                                                     pType,
                                                     config.PointCount);
                     break;
-                case StepMode.StepPercent:
+                case StepMode.Percent:
                     option = new AutoStepOption(config.StepMode, config.TravelMode, config.DwellTimeSeconds, config.Cycles, config.CyclesIntervalTimeSeconds,
                                                     Lrv, Urv,
                                                     (Unit)unit,
                                                     pType,
                                                     config.PercentValue);
                     break;
-                case StepMode.StepSetpoint:
+                case StepMode.Value:
                     option = new AutoStepOption(config.StepMode, config.TravelMode, config.DwellTimeSeconds, config.Cycles, config.CyclesIntervalTimeSeconds,
                                                     Lrv, Urv,
                                                     (Unit)unit,

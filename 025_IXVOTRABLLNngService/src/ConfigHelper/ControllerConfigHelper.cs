@@ -31,9 +31,9 @@ namespace IXVOTRA.BLL.NngService.ConfigHelper
                 // value; any value other than 1 maps to N2. The config's Medium is used only in
                 // the else branch.
                 if (chmode == 1)
-                    Controller.Feature.Medium = Common.Enum.PressureMedium.Air;
+                    Controller.Feature.Medium = Common.Enum.PressureMedium.Gas;
                 else
-                    Controller.Feature.Medium = Common.Enum.PressureMedium.N2;
+                    Controller.Feature.Medium = Common.Enum.PressureMedium.Gas;
             }
             else
             {
@@ -242,25 +242,25 @@ namespace IXVOTRA.BLL.NngService.ConfigHelper
             ConfigCenter.Config.SpecialBoardFeatureConfig config = null;
             switch (Controller.Board.Feature.BoardCategory)
             {
-                case Common.Enum.ControlBoardCategory.HHP:
+                case Common.Enum.ControlBoardCategory.IXVOTRA_HHP:
                     config = ConfigCenter.MfrConfigManager.GetHHP_BoardFeatureConfig();
                     break;
-                case Common.Enum.ControlBoardCategory.HP:
+                case Common.Enum.ControlBoardCategory.IXVOTRA_HP:
                     config = ConfigCenter.MfrConfigManager.GetHP_BoardFeatureConfig();
                     break;
-                case Common.Enum.ControlBoardCategory.MP:
+                case Common.Enum.ControlBoardCategory.IXVOTRA_MP:
                     config = ConfigCenter.MfrConfigManager.GetMP_BoardFeatureConfig();
                     break;
-                case Common.Enum.ControlBoardCategory.IDP:
+                case Common.Enum.ControlBoardCategory.IXVOTRA_IDP:
                     config = ConfigCenter.MfrConfigManager.GetIDP_BoardFeatureConfig();
                     break;
-                case Common.Enum.ControlBoardCategory.DP:
+                case Common.Enum.ControlBoardCategory.IXVOTRA_DP:
                     config = ConfigCenter.MfrConfigManager.GetDP_BoardFeatureConfig();
                     break;
-                case Common.Enum.ControlBoardCategory.LP:
+                case Common.Enum.ControlBoardCategory.IXVOTRA_LP:
                     config = ConfigCenter.MfrConfigManager.GetLP_BoardFeatureConfig();
                     break;
-                case Common.Enum.ControlBoardCategory.HPL:
+                case Common.Enum.ControlBoardCategory.IXVOTRA_HPL:
                     config = ConfigCenter.MfrConfigManager.GetHPL_BoardFeatureConfig();
                     break;
                 default:
@@ -278,25 +278,25 @@ namespace IXVOTRA.BLL.NngService.ConfigHelper
         {
             switch (Controller.Board.Feature.BoardCategory)
             {
-                case Common.Enum.ControlBoardCategory.HHP:
+                case Common.Enum.ControlBoardCategory.IXVOTRA_HHP:
                     ConfigCenter.MfrConfigManager.SetSpecialBoardFealtConfig(Common.Enum.ConfigFileName.Feature_Special_HHP, config);
                     break;
-                case Common.Enum.ControlBoardCategory.HP:
+                case Common.Enum.ControlBoardCategory.IXVOTRA_HP:
                     ConfigCenter.MfrConfigManager.SetSpecialBoardFealtConfig(Common.Enum.ConfigFileName.Feature_Special_HP, config);
                     break;
-                case Common.Enum.ControlBoardCategory.MP:
+                case Common.Enum.ControlBoardCategory.IXVOTRA_MP:
                     ConfigCenter.MfrConfigManager.SetSpecialBoardFealtConfig(Common.Enum.ConfigFileName.Feature_Special_MP, config);
                     break;
-                case Common.Enum.ControlBoardCategory.IDP:
+                case Common.Enum.ControlBoardCategory.IXVOTRA_IDP:
                     ConfigCenter.MfrConfigManager.SetSpecialBoardFealtConfig(Common.Enum.ConfigFileName.Feature_Special_IDP, config);
                     break;
-                case Common.Enum.ControlBoardCategory.DP:
+                case Common.Enum.ControlBoardCategory.IXVOTRA_DP:
                     ConfigCenter.MfrConfigManager.SetSpecialBoardFealtConfig(Common.Enum.ConfigFileName.Feature_Special_DP, config);
                     break;
-                case Common.Enum.ControlBoardCategory.LP:
+                case Common.Enum.ControlBoardCategory.IXVOTRA_LP:
                     ConfigCenter.MfrConfigManager.SetSpecialBoardFealtConfig(Common.Enum.ConfigFileName.Feature_Special_LP, config);
                     break;
-                case Common.Enum.ControlBoardCategory.HPL:
+                case Common.Enum.ControlBoardCategory.IXVOTRA_HPL:
                     ConfigCenter.MfrConfigManager.SetSpecialBoardFealtConfig(Common.Enum.ConfigFileName.Feature_Special_HPL, config);
                     break;
                 default:

@@ -41,7 +41,7 @@ namespace IXVOTRA.BLL.NngService.ConfigHelper
                     item = MeasurementItem.DCV;
                     configInfo = 0x00;
                     break;
-                case Common.Enum.ElectricalCategory.V10:
+                case Common.Enum.ElectricalCategory._10V:
                     item = MeasurementItem.DCV;
                     configInfo = 0x01;
                     break;

@@ -127,7 +127,7 @@ namespace IXVOTRA.BLL.NngService.ConfigHelper
             {
                 mode = new RemoteControlRunningMode(config.RemoteParameter.SwitchStatus);
             }
-            else if (config.OutputMode == IXVOTRA.Common.Enum.ExtendInterfaceOutputMode.LoopVolumeExpander)
+            else if (config.OutputMode == IXVOTRA.Common.Enum.ExtendInterfaceOutputMode.ReciprocationControl)
             {
                 mode = new LoadVolumeExpanderMode(config.ReciprocationControlModeParameter.SwitchStatus);
             }
@@ -149,14 +149,14 @@ namespace IXVOTRA.BLL.NngService.ConfigHelper
             {
                 mode = new StatusRunningMode(config.StatusModeParameter.SwitchStatus)
                 {
-                    IsControllingStatusSelected = config.StatusModeParameter.SystemStatusOption.Contains(Common.Enum.ExtendInterfaceSystemStatus.Controlling),
-                    IsMeasuringStatusSelected = config.StatusModeParameter.SystemStatusOption.Contains(Common.Enum.ExtendInterfaceSystemStatus.Measuring),
-                    IsVentingStatusSelected = config.StatusModeParameter.SystemStatusOption.Contains(Common.Enum.ExtendInterfaceSystemStatus.Venting),
+                    IsControllingStatusSelected = config.StatusModeParameter.SystemStatusOption.Contains(Common.Enum.ExtendInterfaceSystemStatus.Control),
+                    IsMeasuringStatusSelected = config.StatusModeParameter.SystemStatusOption.Contains(Common.Enum.ExtendInterfaceSystemStatus.Measure),
+                    IsVentingStatusSelected = config.StatusModeParameter.SystemStatusOption.Contains(Common.Enum.ExtendInterfaceSystemStatus.Vent),
                     IsStabledStatusSelected = config.StatusModeParameter.SystemStatusOption.Contains(Common.Enum.ExtendInterfaceSystemStatus.Stabled),
                     IsUnStabledStatusSelected = config.StatusModeParameter.SystemStatusOption.Contains(Common.Enum.ExtendInterfaceSystemStatus.UnStabled),
-                    IsOverrangedStatusSelected = config.StatusModeParameter.SystemStatusOption.Contains(Common.Enum.ExtendInterfaceSystemStatus.Overrange),
-                    IsVaccumSupplyPressureOverrangeSelected = config.StatusModeParameter.SystemStatusOption.Contains(Common.Enum.ExtendInterfaceSystemStatus.NegativeSourceOverrange),
-                    IsPositiveSupplyPressureOverrangeSelected = config.StatusModeParameter.SystemStatusOption.Contains(Common.Enum.ExtendInterfaceSystemStatus.PositiveSourceOverrange),
+                    IsOverrangedStatusSelected = config.StatusModeParameter.SystemStatusOption.Contains(Common.Enum.ExtendInterfaceSystemStatus.OverRange),
+                    IsVaccumSupplyPressureOverrangeSelected = config.StatusModeParameter.SystemStatusOption.Contains(Common.Enum.ExtendInterfaceSystemStatus.VaccumSupplyPressureOverrange),
+                    IsPositiveSupplyPressureOverrangeSelected = config.StatusModeParameter.SystemStatusOption.Contains(Common.Enum.ExtendInterfaceSystemStatus.PositiveSupplyPressureOverrange),
                 };
             }
             else

@@ -815,7 +815,7 @@ namespace IXVOTRA.Remote.Instruction.TelroRel.Commands
                 {
                     // Max maps to the Normal working pattern and Custom maps to FineTune. The
                     // match ignores case.
-                    result = ControllerAPI.SetControllerMode(IXVOTRA.Common.Enum.ControlWorkingPattern.Normal);
+                    result = ControllerAPI.SetControllerMode(IXVOTRA.Common.Enum.ControlWorkingPattern.Standard);
                 }
                 else
                 {

@@ -79,7 +79,7 @@ namespace IXVOTRA.NngComm.BusinessModel.APP
         /// <summary>
         /// 当前的阶梯模式
         /// </summary>
-        public StepMode StepMode { get; set; } = StepMode.ValueMode;
+        public StepMode StepMode { get; set; } = StepMode.Value;
 
         /// <summary>
         /// 当前的阶梯移动模式

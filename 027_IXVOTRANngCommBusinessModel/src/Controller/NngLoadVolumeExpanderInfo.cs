@@ -8,7 +8,7 @@ namespace IXVOTRA.NngComm.BusinessModel.Controller
         /// Starts at NonRunning, so a new instance reports no expander activity until a stage
         /// arrives.
         /// </summary>
-        public ReciprocationExecuteStage ExecuteStage { get; set; } = ReciprocationExecuteStage.NonRunning;
+        public ReciprocationExecuteStage ExecuteStage { get; set; } = ReciprocationExecuteStage.Stop;
 
         public string ExternalPVText { get; set; }
         public string InternalPVText { get; set; }

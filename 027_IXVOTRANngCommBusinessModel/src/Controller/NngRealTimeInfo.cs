@@ -166,9 +166,9 @@ namespace IXVOTRA.NngComm.BusinessModel.Controller
         /// Nullable but starts OK, so null appears only when a sender clears it. Readers must treat
         /// null apart from OK.
         /// </summary>
-        public PressureSourceState? SupplySourceState { get; set; } = PressureSourceState.OK;
+        public PressureSourceState? SupplySourceState { get; set; } = PressureSourceState.Enough;
 
-        public PressureSourceState? VacuumSourceState { get; set; } = PressureSourceState.OK;
+        public PressureSourceState? VacuumSourceState { get; set; } = PressureSourceState.Enough;
 
     }
 }

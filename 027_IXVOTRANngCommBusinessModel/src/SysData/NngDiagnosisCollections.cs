@@ -8,7 +8,7 @@ namespace IXVOTRA.NngComm.BusinessModel.SysData;
 /// </summary>
 public class NngDiagnosisCollections
 {
-    public WarningWindowStrategy WarningWindowStrategy { get; set; } = WarningWindowStrategy.PopupAlways;
+    public WarningWindowStrategy WarningWindowStrategy { get; set; } = WarningWindowStrategy.ManualClose;
     public int DelayCloseWarningSecond { get; set; } = 5;
     public List<NngDiagnosis> DiagnosisList = new();
 }

@@ -356,7 +356,7 @@ namespace IXVOTRA.Remote.Commands
         private static CommandResponse GetGasBoardValve(CommandRequest request)
         {
             var liveDataObj = ControllerAPI.GetNngLiveData();
-            if (liveDataObj.BoardType == ControllerBoardType.GasBoard && liveDataObj.NngGasCtrlInfo is not null)
+            if (liveDataObj.BoardType == ControllerBoardType.Gas && liveDataObj.NngGasCtrlInfo is not null)
             {
                 List<string> datas = new List<string>();
                 datas.Add(liveDataObj.NngGasCtrlInfo.VIn.ToString());

@@ -35,7 +35,7 @@ namespace IXVOTRA.Remote.Commands
                 SetPoint = nngLivedata.TargetValue,
                 IsExtModuleOnline = livedata.IsExternalModuleOnline,
                 ControlMode = nngLivedata.ControllerMode,
-                IsAutoRange = nngLivedata.RangeSelectionMode == IXVOTRA.Common.Enum.RangeSelectionMode.AutoRange,
+                IsAutoRange = nngLivedata.RangeSelectionMode == IXVOTRA.Common.Enum.RangeSelectionMode.Auto,
                 IsRunCPS = livedata.ExtendInterfaceStatus.VentMode == IXVOTRA.Common.Enum.ExtendInterfaceOutputMode.VacuumAndVent,
                 SystemStatus = nngLivedata.SystemStatus,
                 CurrentModuleInfo = new ProtoData.ControlModuleInfo
@@ -72,7 +72,7 @@ namespace IXVOTRA.Remote.Commands
                 case IXVOTRA.Common.Enum.BoardPMType.PML:
                     uploadData.CurrentModuleInfo.RawValueText = nngLivedata.RealTimeInfo.IPML_FilterPValueText;
                     break;
-                case IXVOTRA.Common.Enum.BoardPMType.ExtPM:
+                case IXVOTRA.Common.Enum.BoardPMType.ExtA:
                     uploadData.CurrentModuleInfo.RawValueText = nngLivedata.RealTimeInfo.ExtPM_FilterPValueText;
                     break;
             }
@@ -103,7 +103,7 @@ namespace IXVOTRA.Remote.Commands
                 }
                 foreach (var item in livedata.RealTimeInfo)
                 {
-                    if (item.Type != IXVOTRA.Common.Enum.ExtendInfoType.PressureSwitch)
+                    if (item.Type != IXVOTRA.Common.Enum.ExtendInfoType.Switch)
                     {
                         uploadData.ExtendInfos.Add(new ProtoData.ExtendStatistics()
                         {
@@ -320,11 +320,11 @@ namespace IXVOTRA.Remote.Commands
             IXVOTRA.Common.Enum.NngCalibrationRole opt;
             if (role.Trim() == "123456")
             {
-                opt = IXVOTRA.Common.Enum.NngCalibrationRole.OEM;
+                opt = IXVOTRA.Common.Enum.NngCalibrationRole.Manufacturer;
             }
             else if (role.Trim() == "3721")
             {
-                opt = IXVOTRA.Common.Enum.NngCalibrationRole.Factory;
+                opt = IXVOTRA.Common.Enum.NngCalibrationRole.Manufacturer;
             }
             else
             {
@@ -350,11 +350,11 @@ namespace IXVOTRA.Remote.Commands
             IXVOTRA.Common.Enum.NngCalibrationRole opt;
             if (role.Trim() == "123456")
             {
-                opt = IXVOTRA.Common.Enum.NngCalibrationRole.OEM;
+                opt = IXVOTRA.Common.Enum.NngCalibrationRole.Manufacturer;
             }
             else if (role.Trim() == "3721")
             {
-                opt = IXVOTRA.Common.Enum.NngCalibrationRole.Factory;
+                opt = IXVOTRA.Common.Enum.NngCalibrationRole.Manufacturer;
             }
             else
             {
@@ -411,11 +411,11 @@ namespace IXVOTRA.Remote.Commands
             IXVOTRA.Common.Enum.NngCalibrationRole opt;
             if (role.Trim() == "123456")
             {
-                opt = IXVOTRA.Common.Enum.NngCalibrationRole.OEM;
+                opt = IXVOTRA.Common.Enum.NngCalibrationRole.Manufacturer;
             }
             else if (role.Trim() == "3721")
             {
-                opt = IXVOTRA.Common.Enum.NngCalibrationRole.Factory;
+                opt = IXVOTRA.Common.Enum.NngCalibrationRole.Manufacturer;
             }
             else
             {
@@ -447,11 +447,11 @@ namespace IXVOTRA.Remote.Commands
             IXVOTRA.Common.Enum.NngCalibrationRole opt;
             if (role.Trim() == "123456")
             {
-                opt = IXVOTRA.Common.Enum.NngCalibrationRole.OEM;
+                opt = IXVOTRA.Common.Enum.NngCalibrationRole.Manufacturer;
             }
             else if (role.Trim() == "3721")
             {
-                opt = IXVOTRA.Common.Enum.NngCalibrationRole.Factory;
+                opt = IXVOTRA.Common.Enum.NngCalibrationRole.Manufacturer;
             }
             else
             {

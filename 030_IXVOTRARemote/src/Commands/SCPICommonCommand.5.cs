@@ -73,7 +73,7 @@ namespace IXVOTRA.Remote.Commands
             {
                 return new CommandResponse(ExecutionError.OperationFailed);
             }
-            if (livedata.ControlStatus == IXVOTRA.Common.Enum.ControllerRunningStatus.Exhausting)
+            if (livedata.ControlStatus == IXVOTRA.Common.Enum.ControllerRunningStatus.Exhaust)
             {
                 resp = $"{Obdalio.Core.PressureUnit.ConverttoKPa(livedata.Value, unit)}kPa,{livedata.ControlExecutinngProgress}";
             }

@@ -237,8 +237,8 @@ namespace IXVOTRA.Remote.Commands
                         int filterTime = module.MeasureSetupInfo.Filter.FilterTime;
                         bool enable = (parameters[1].Equals("0") ? 0 : 1) == 0 ? false : true;
                         NngFilterType filterType = parameters[2].Equals("0") ?
-                            NngFilterType.FIRST_ORDER_FILTER : NngFilterType.ADEPTIVE_FILTER;
-                        if (filterType == NngFilterType.FIRST_ORDER_FILTER)
+                            NngFilterType.FirstOrder : NngFilterType.Average;
+                        if (filterType == NngFilterType.FirstOrder)
                         {
                             // With type "0" the fourth parameter is parsed as a double factor; a
                             // non-numeric value throws here, because nothing in this method
@@ -283,7 +283,7 @@ namespace IXVOTRA.Remote.Commands
                     string enable = filter.Enabled ? "1" : "0";
                     string type = string.Empty;
                     string param = string.Empty;
-                    if (filter.FilterType == NngFilterType.FIRST_ORDER_FILTER)
+                    if (filter.FilterType == NngFilterType.FirstOrder)
                     {
                         type = "0";
                         param = filter.FirstOrderFilterFactor.ToString();
@@ -315,7 +315,7 @@ namespace IXVOTRA.Remote.Commands
             {
                 // Reply mapping: 0 means MANU and any other mode means 1. SetPressureRangeMode
                 // uses the same mapping.
-                return new($"{(controlInfo.RangeSelectionMode == RangeSelectionMode.MANU ? 0 : 1)}");
+                return new($"{(controlInfo.RangeSelectionMode == RangeSelectionMode.Manual ? 0 : 1)}");
             }
             else
                 return new(ExecutionError.HardwarError);
@@ -333,7 +333,7 @@ namespace IXVOTRA.Remote.Commands
                 int index = int.Parse(request.ParameterInfo.Params[0]);
                 if (index is >= 0 and <= 1)
                 {
-                    RangeSelectionMode mode = index == 0 ? RangeSelectionMode.MANU : RangeSelectionMode.AUTO;
+                    RangeSelectionMode mode = index == 0 ? RangeSelectionMode.Manual : RangeSelectionMode.Auto;
                     return ControllerAPI.SetRangeSelectionMode(mode) ? CommandResponse.Success : new CommandResponse(ExecutionError.HardwarError);
                 }
             }

@@ -213,10 +213,10 @@ namespace IXVOTRA.Remote.Commands
             // DRV1 is checked against index 1 of ExtendInterfaceDOMode and DRV2 against index 2.
             // The output can only be switched on or off while that slot is in Remote mode; a null
             // array is rejected the same way.
-            if (type == ExtendInterfaceType.DRV1 && ((live.ExtendInterfaceDOMode == null) || (live.ExtendInterfaceDOMode[1] != ExtendInterfaceOutputMode.Remote)))
+            if (type == ExtendInterfaceType.DRV1 && ((live.ExtendInterfaceDOMode == null) || (live.ExtendInterfaceDOMode[1] != ExtendInterfaceOutputMode.RemoteControl)))
                 return new CommandResponse(ExecutionError.ExecutionError300);
 
-            if (type == ExtendInterfaceType.DRV2 && ((live.ExtendInterfaceDOMode == null) || (live.ExtendInterfaceDOMode[2] != ExtendInterfaceOutputMode.Remote)))
+            if (type == ExtendInterfaceType.DRV2 && ((live.ExtendInterfaceDOMode == null) || (live.ExtendInterfaceDOMode[2] != ExtendInterfaceOutputMode.RemoteControl)))
                 return new CommandResponse(ExecutionError.ExecutionError300);
 
             // The on/off value is validated only after the interface mode check. A non-Remote

@@ -303,15 +303,15 @@ namespace IXVOTRA.Remote.Commands
                 // Accepted forms are the upper-case status name or its numeric code: 0 = VENT, 1 =
                 // MEASURE, 2 = CONTROL. Names are compared case-sensitively against upper case, so
                 // "measure" fails, and unknown options report MeterNotActive.
-                if (controlOption == ControllerRunningStatus.MEASURE.ToString().ToUpper() || controlOption.Equals("1"))
+                if (controlOption == ControllerRunningStatus.Measure.ToString().ToUpper() || controlOption.Equals("1"))
                 {
                     isDone = ControllerAPI.SetMeasure();
                 }
-                else if (controlOption == ControllerRunningStatus.CONTROL.ToString().ToUpper() || controlOption.Equals("2"))
+                else if (controlOption == ControllerRunningStatus.Control.ToString().ToUpper() || controlOption.Equals("2"))
                 {
                     isDone = ControllerAPI.SetControl().IsSuccess;
                 }
-                else if (controlOption == ControllerRunningStatus.VENT.ToString().ToUpper() || controlOption.Equals("0"))
+                else if (controlOption == ControllerRunningStatus.Vent.ToString().ToUpper() || controlOption.Equals("0"))
                 {
                     isDone = ControllerAPI.SetVent();
                 }

@@ -37,7 +37,7 @@ namespace IXVOTRA.Remote.Commands
             NngCalibrationRole role;
             if (s.Trim() == "123456")
             {
-                role = NngCalibrationRole.Maintainer;
+                role = NngCalibrationRole.Engineer;
             }
             else if (s.Trim() == "3721")
             {
@@ -53,7 +53,7 @@ namespace IXVOTRA.Remote.Commands
             NngCalibrationRole role;
             if (s.Trim() == "123456")
             {
-                role = NngCalibrationRole.Maintainer;
+                role = NngCalibrationRole.Engineer;
             }
             else if (s.Trim() == "3721")
             {
@@ -70,7 +70,7 @@ namespace IXVOTRA.Remote.Commands
             NngCalibrationRole role;
             if (s.Trim() == "123456")
             {
-                role = NngCalibrationRole.Maintainer;
+                role = NngCalibrationRole.Engineer;
             }
             else if (s.Trim() == "3721")
             {
@@ -121,7 +121,7 @@ namespace IXVOTRA.Remote.Commands
             NngCalibrationRole role;
             if (s.Trim() == "123456")
             {
-                role = NngCalibrationRole.Maintainer;
+                role = NngCalibrationRole.Engineer;
             }
             else if (s.Trim() == "3721")
             {
@@ -137,7 +137,7 @@ namespace IXVOTRA.Remote.Commands
             NngCalibrationRole role;
             if (s.Trim() == "123456")
             {
-                role = NngCalibrationRole.Maintainer;
+                role = NngCalibrationRole.Engineer;
             }
             else if (s.Trim() == "3721")
             {
@@ -160,7 +160,7 @@ namespace IXVOTRA.Remote.Commands
 
                 return new CommandResponse(ExecutionError.InvalidParameters);
             }
-            if (liveData.ControlStatus == Common.Enum.ControllerRunningStatus.AutoTuningExecuting)
+            if (liveData.ControlStatus == Common.Enum.ControllerRunningStatus.CtrlValveCalibration)
             {
                 ret = $"{PressureUnit.ConverttoKPa(liveData.Value, targetUnit)}kPa,{liveData.ControlExecutinngProgress}";
 
@@ -180,7 +180,7 @@ namespace IXVOTRA.Remote.Commands
             NngCalibrationRole role;
             if (s.Trim() == "123456")
             {
-                role = NngCalibrationRole.Maintainer;
+                role = NngCalibrationRole.Engineer;
             }
             else if (s.Trim() == "3721")
             {

@@ -124,7 +124,7 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
             {   
                 LiquidBoardLiveData liveData;
                 base.GetSerialNumber(out string reading);
-                if (Commands.GetLiveData(LiquidBoardLiveDataType.LiveData, 0, out liveData))
+                if (Commands.GetLiveData(LiquidBoardLiveDataType.Normal, 0, out liveData))
                 {
                     Livedata = liveData;
 
@@ -143,7 +143,7 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
                 }
             }
 
-            if (b)  ConnectionStatus = BoardConnectionStatus.Connected;
+            if (b)  ConnectionStatus = BoardConnectionStatus.Initialized;
             return b;
         }
 
@@ -175,7 +175,7 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
 
         public override void SetFeature(XVersion firmwareVersion, XHardwareVersion hardwareVersion)
         {
-            this.ConnectionStatus = BoardConnectionStatus.Invalid;
+            this.ConnectionStatus = BoardConnectionStatus.Unkown;
 
             this.LiquidFeature = new LiquidControlBoardFeature(firmwareVersion, hardwareVersion);
         }
@@ -263,12 +263,12 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
             base.PMFilterDic = new Dictionary<BoardFilterPMType, Filter>();
 
             //目前只显示压力模块的内部，内部两个模块的过滤器，E型那种双量程的，至少应该有3个过滤器
-            base.PMFilterDic.Add(BoardFilterPMType.Controller, new Filter(null, Unit.Empty));
-            base.PMFilterDic.Add(BoardFilterPMType.Internal_H, new Filter(null, Unit.Empty));
-            base.PMFilterDic.Add(BoardFilterPMType.Internal_L, new Filter(null, Unit.Empty));
+            base.PMFilterDic.Add(BoardFilterPMType.Controlling, new Filter(null, Unit.Empty));
+            base.PMFilterDic.Add(BoardFilterPMType.HPM, new Filter(null, Unit.Empty));
+            base.PMFilterDic.Add(BoardFilterPMType.LPM, new Filter(null, Unit.Empty));
             base.PMFilterDic.Add(BoardFilterPMType.External_1, new Filter(null, Unit.Empty));
-            base.PMFilterDic.Add(BoardFilterPMType.External_0, new Filter(null, Unit.Empty));
-            base.PMFilterDic.Add(BoardFilterPMType.Atmosphere, new Filter(null, Unit.Empty));
+            base.PMFilterDic.Add(BoardFilterPMType.EPM, new Filter(null, Unit.Empty));
+            base.PMFilterDic.Add(BoardFilterPMType.ATM, new Filter(null, Unit.Empty));
         }
 
         // 加入外部和硬件部的定义 20230113
@@ -521,7 +521,7 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
 
             base.StartControlTaskDaemon();
 
-            this.ConnectionStatus = BoardConnectionStatus.Working;
+            this.ConnectionStatus = BoardConnectionStatus.RunningWithStarted;
             return true;
         }
 
@@ -556,7 +556,7 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
         public override bool SuspendDaemon()
         {
             //事件控制线程（同步锁） reset  进入等待状态 set核心
-            this.ConnectionStatus = BoardConnectionStatus.Disconnected;
+            this.ConnectionStatus = BoardConnectionStatus.RunningWithoutDiscovered;
             // Resetting the event stops the polling thread at the end of its current cycle.
             _SuspendEvent.Reset();
             return true;
@@ -565,14 +565,14 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
         public override bool ResumeDaemon()
         {
             _SuspendEvent.Set();
-            this.ConnectionStatus = BoardConnectionStatus.Working;
+            this.ConnectionStatus = BoardConnectionStatus.RunningWithStarted;
             return true;
         }
 
         private void OnCommunicating()
         {
             int index = 0;
-            LiquidBoardLiveDataType liveDataType = LiquidBoardLiveDataType.LiveData;
+            LiquidBoardLiveDataType liveDataType = LiquidBoardLiveDataType.Normal;
             int failCount = 0;
             while (!_IsExitCommunicatingThreadFlag)
             {
@@ -593,7 +593,7 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
                 switch (index)
                 {
                     case 0:
-                        liveDataType = LiquidBoardLiveDataType.LiveData;
+                        liveDataType = LiquidBoardLiveDataType.Normal;
                         break;
                     case 1:
                         liveDataType = LiquidBoardLiveDataType.Calibration;
@@ -608,10 +608,10 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
                         liveDataType = LiquidBoardLiveDataType.Current;
                         break;
                     case 5:
-                        liveDataType = LiquidBoardLiveDataType.CtrlInformation;
+                        liveDataType = LiquidBoardLiveDataType.ControlInformation;
                         break;
                     default:
-                        liveDataType = LiquidBoardLiveDataType.LiveData;
+                        liveDataType = LiquidBoardLiveDataType.Normal;
                         break;
                 }
 
@@ -1172,7 +1172,7 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
                 {
                     double delta = Double.NaN;
 
-                    if (base.PMFilterDic[BoardFilterPMType.Controller]?.Enable == true 
+                    if (base.PMFilterDic[BoardFilterPMType.Controlling]?.Enable == true 
                         && base.ControllingModule.IsOnline)
                     {
                         // The allowed step per filter pass is 0.05 % of the module span in kPa. A
@@ -1184,51 +1184,51 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
                         // The filter is reconfigured only when the span-derived step changes, such
                         // as after a range switch. This keeps its state from being reset on every
                         // cycle.
-                        if (delta != base.PMFilterDic[BoardFilterPMType.Controller].GetMaxDelta())
+                        if (delta != base.PMFilterDic[BoardFilterPMType.Controlling].GetMaxDelta())
                         {
-                            base.PMFilterDic[BoardFilterPMType.Controller].SetConfig(FilterType.Single, delta, 1, base.PMFilterSeconds);
+                            base.PMFilterDic[BoardFilterPMType.Controlling].SetConfig(FilterType.Single, delta, 1, base.PMFilterSeconds);
                         }
-                        livedata.Pressure = (float)base.PMFilterDic[BoardFilterPMType.Controller].Execute(livedata.Pressure, null);
+                        livedata.Pressure = (float)base.PMFilterDic[BoardFilterPMType.Controlling].Execute(livedata.Pressure, null);
                     }
 
-                    if (base.PMFilterDic[BoardFilterPMType.Internal_H]?.Enable == true
+                    if (base.PMFilterDic[BoardFilterPMType.HPM]?.Enable == true
                         && IPMH.IsOnline)
                     {
                         delta = Units.Convert(IPMH.Channel.Range.Span,
                             IPMH.Channel.Range.Unit, PressureUnit.kPa) *
                             pmFilterPerFS; 
 
-                        if (delta != base.PMFilterDic[BoardFilterPMType.Internal_H].GetMaxDelta())
+                        if (delta != base.PMFilterDic[BoardFilterPMType.HPM].GetMaxDelta())
                         {
-                            base.PMFilterDic[BoardFilterPMType.Internal_H].SetConfig(FilterType.Single, delta, 1, base.PMFilterSeconds);
+                            base.PMFilterDic[BoardFilterPMType.HPM].SetConfig(FilterType.Single, delta, 1, base.PMFilterSeconds);
                         }
-                        livedata.IPMH_kPa_InnerPType = (float)base.PMFilterDic[BoardFilterPMType.Internal_H].Execute(livedata.IPMH_kPa_InnerPType, null);
+                        livedata.IPMH_kPa_InnerPType = (float)base.PMFilterDic[BoardFilterPMType.HPM].Execute(livedata.IPMH_kPa_InnerPType, null);
                     }
 
-                    if (base.PMFilterDic[BoardFilterPMType.External_0]?.Enable == true && base.IsExternalModuleOnline)
+                    if (base.PMFilterDic[BoardFilterPMType.EPM]?.Enable == true && base.IsExternalModuleOnline)
                     {
                         delta = Units.Convert(ExternalModules[0].Channel.Range.Span,
                             ExternalModules[0].Channel.Range.Unit, PressureUnit.kPa) *
                             pmFilterPerFS; 
 
-                        if (delta != base.PMFilterDic[BoardFilterPMType.External_0].GetMaxDelta())
+                        if (delta != base.PMFilterDic[BoardFilterPMType.EPM].GetMaxDelta())
                         {
-                            base.PMFilterDic[BoardFilterPMType.External_0].SetConfig(FilterType.Single, delta, 1, base.PMFilterSeconds);
+                            base.PMFilterDic[BoardFilterPMType.EPM].SetConfig(FilterType.Single, delta, 1, base.PMFilterSeconds);
                         }
-                        livedata.ExtAPressure = (float)base.PMFilterDic[BoardFilterPMType.External_0].Execute(livedata.ExtAPressure, null);
+                        livedata.ExtAPressure = (float)base.PMFilterDic[BoardFilterPMType.EPM].Execute(livedata.ExtAPressure, null);
                     }
 
-                    if (base.PMFilterDic[BoardFilterPMType.Atmosphere]?.Enable == true && ATMRefModule.IsOnline)
+                    if (base.PMFilterDic[BoardFilterPMType.ATM]?.Enable == true && ATMRefModule.IsOnline)
                     {
                         delta = Units.Convert(ATMRefModule.Channel.Range.Span,
                             ATMRefModule.Channel.Range.Unit, PressureUnit.kPa) *
                             pmFilterPerFS; 
 
-                        if (delta != base.PMFilterDic[BoardFilterPMType.Atmosphere].GetMaxDelta())
+                        if (delta != base.PMFilterDic[BoardFilterPMType.ATM].GetMaxDelta())
                         {
-                            base.PMFilterDic[BoardFilterPMType.Atmosphere].SetConfig(FilterType.Single, delta, 1, base.PMFilterSeconds);
+                            base.PMFilterDic[BoardFilterPMType.ATM].SetConfig(FilterType.Single, delta, 1, base.PMFilterSeconds);
                         }
-                        livedata.Atmosphere = (float)base.PMFilterDic[BoardFilterPMType.Atmosphere].Execute(livedata.Atmosphere, null);
+                        livedata.Atmosphere = (float)base.PMFilterDic[BoardFilterPMType.ATM].Execute(livedata.Atmosphere, null);
                     }
                 }
             }
@@ -1338,7 +1338,7 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
                         operationLivedata.Current = GetCurrentLiveData(boardLiveData);
                         break;
 
-                    case LiquidBoardLiveDataType.CtrlInformation:
+                    case LiquidBoardLiveDataType.ControlInformation:
                         operationLivedata.CtrlInformation = GetCtrlInformationLiveData(boardLiveData);
                         break;
                     default:
@@ -1347,7 +1347,7 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
 
                 OperationData data = new OperationData()
                 {
-                    Type = OperationDataType.Livedata,
+                    Type = OperationDataType.Liquid,
                     DateTime = DateTime.Now.ToString("yyyyMMdd HH:mm:ss.fff"),
                     Data = CommonMethod.ProtobufSerialize<OperationLivedata_Liquid>(operationLivedata),
                 };
@@ -1483,7 +1483,7 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
 
                 OperationData data = new OperationData()
                 {
-                    Type = OperationDataType.Command,
+                    Type = OperationDataType.Commad,
                     DateTime = DateTime.Now.ToString("yyyyMMdd HH:mm:ss.fff"),
                     Data = CommonMethod.ProtobufSerialize<OperationCommand>(cmd),
                 };
@@ -1831,11 +1831,11 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
                     {
                         return false;
                     }
-                } while (Livedata.CtrlStatus != ControllerRunningStatus.Exhausted && index++ < (20));
+                } while (Livedata.CtrlStatus != ControllerRunningStatus.Exhaust && index++ < (20));
 
                 //等待Vent完成
                 int curV = Livedata.CtrlExecutingProgress;
-                while (Livedata.CtrlStatus == ControllerRunningStatus.Exhausted && curV < 100)
+                while (Livedata.CtrlStatus == ControllerRunningStatus.Exhaust && curV < 100)
                 {
                     waitRst = WaitHandle.WaitAny(waitEvents, 500);
                     if (waitRst != 0x00000102)
@@ -2177,7 +2177,7 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
             }
 
             // The board is set to idle whatever the outcome, including after a cancel.
-            Commands.SetControlStatus(ControllerRunningStatus.Idle);
+            Commands.SetControlStatus(ControllerRunningStatus.Measure);
 
 
             if (isCompleted)
@@ -2192,7 +2192,7 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
             int j = 0;
             // This waits up to 20 polls of 500 ms for the Exhausted state. It succeeds only if
             // progress then reaches exactly 100.
-            while (Livedata.CtrlStatus != ControllerRunningStatus.Exhausted && j++ < 20)
+            while (Livedata.CtrlStatus != ControllerRunningStatus.Exhaust && j++ < 20)
             {
                 int hwaitResult = WaitHandle.WaitAny(waitEvents, 500);
                 if (hwaitResult != 0x00000102)
@@ -2203,7 +2203,7 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
 
             //等待Vent完成
             var curV = Livedata.CtrlExecutingProgress;
-            while (Livedata.CtrlStatus == ControllerRunningStatus.Exhausted && curV < 100)
+            while (Livedata.CtrlStatus == ControllerRunningStatus.Exhaust && curV < 100)
             {
                 int hwaitResult = WaitHandle.WaitAny(waitEvents, 500);
                 if (hwaitResult != 0x00000102)

@@ -34,7 +34,7 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
         /// stays Undefined until the first successful mode change. The board is not queried to
         /// update it.
         /// </summary>
-        private ControllerRunningStatus _PreLoadExpenderProcessControlStatus = ControllerRunningStatus.Undefined;
+        private ControllerRunningStatus _PreLoadExpenderProcessControlStatus = ControllerRunningStatus.Unkown;
 
         #endregion
 
@@ -89,7 +89,7 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
 
         bool IControlCommands.SetToExhaust()
         {
-            return SetControlStatus(ControllerRunningStatus.Exhalt);
+            return SetControlStatus(ControllerRunningStatus.Exhaust);
         }
 
         bool IControlCommands.SetZeroEnableForAbs(bool enableDelta)
@@ -167,7 +167,7 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
             if (value == ControllerRunningStatus.Measure ||
                     value == ControllerRunningStatus.Control ||
                     value == ControllerRunningStatus.Vent ||
-                    value == ControllerRunningStatus.Exhalt)
+                    value == ControllerRunningStatus.Exhaust)
             {
                 var rsp = Dispatcher.Execute(new iCppiTelegram(Address, CID.CHECMDC_OPER_MODE_SET,
                                                                 new byte[] { (byte)value })) as iCppiTelegram;

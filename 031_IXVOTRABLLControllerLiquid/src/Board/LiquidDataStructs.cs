@@ -726,7 +726,7 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
         {
             get
             {
-                return ((this.ZeroState == ZeroPointState.Stabled) && (this.CtrlStatus == ControllerRunningStatus.Running));
+                return ((this.ZeroState == ZeroPointState.Stabled) && (this.CtrlStatus == ControllerRunningStatus.Control));
             }
         }
 
@@ -737,7 +737,7 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
         {
             get
             {
-                int isAutoZero = (this.CtrlStatus == ControllerRunningStatus.Running) && (this.CtrlExecutingProgress == 100) ? 1 : 0;
+                int isAutoZero = (this.CtrlStatus == ControllerRunningStatus.Control) && (this.CtrlExecutingProgress == 100) ? 1 : 0;
                 return (ZeroPointState)isAutoZero;
             }
         }
@@ -863,25 +863,25 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
                 index += 6;
                 switch (live.LiveDataType)
                 {
-                    case LiquidBoardLiveDataType.CalibrationData:
+                    case LiquidBoardLiveDataType.Calibration:
                         CalibrationLiveData.Parse(CalibrationLiveData, block, index);
                         // Parse reads 20 bytes, but the index moves only 16. This index value is
                         // not used after the switch.
                         index += 16;
                         break;
-                    case LiquidBoardLiveDataType.VoltageData:
+                    case LiquidBoardLiveDataType.Voltage:
                         VoltageLiveData.Parse(VoltageLiveData, block, index);
                         index += 32; //4x8
                         break;
-                    case LiquidBoardLiveDataType.TemperatureData:
+                    case LiquidBoardLiveDataType.Temperature:
                         TemperatureLiveData.Parse(TemperatureLiveData, block, index);
                         index += 20; //4x5
                         break;
-                    case LiquidBoardLiveDataType.CurrentData:
+                    case LiquidBoardLiveDataType.Current:
                         CurrentLiveData.Parse(CurrentLiveData, block, index);
                         index += 32; //4x8
                         break;
-                    case LiquidBoardLiveDataType.CtrlInformation:
+                    case LiquidBoardLiveDataType.ControlInformation:
                         CtrlInformationLiveData.Parse(CtrlInformation, block, index);
                         index += 41; //4x10+1
                         break;
@@ -919,28 +919,28 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
                 string dataString = null;
                 switch (live.LiveDataType)
                 {
-                    case LiquidBoardLiveDataType.CalibrationData:
+                    case LiquidBoardLiveDataType.Calibration:
                         dataString = string.Format(",{0},{1},{2},{3}",
                             CalibrationLiveData.IPMHRaw_kPa, CalibrationLiveData.IPMLRaw_kPa,
                             CalibrationLiveData.PumpSourcePinRaw, CalibrationLiveData.SuperchargeFrontPctlRaw);
                         break;
-                    case LiquidBoardLiveDataType.VoltageData:
+                    case LiquidBoardLiveDataType.Voltage:
                         dataString = string.Format(",{0},{1},{2},{3},{4},{5},{6},{7}",
                             VoltageLiveData.PowerVoltage, VoltageLiveData.P24V, VoltageLiveData.P12V, VoltageLiveData.P7V, VoltageLiveData.P5VForCtrlingModule,
                             VoltageLiveData.P7VForExtModule, VoltageLiveData.P5V, VoltageLiveData.Grating5V);
                         break;
-                    case LiquidBoardLiveDataType.TemperatureData:
+                    case LiquidBoardLiveDataType.Temperature:
                         dataString = string.Format(",{0},{1},{2},{3},{4}",
                             TemperatureLiveData.CtrlBoardTemperature, TemperatureLiveData.SensorValveTerminalTemperature, TemperatureLiveData.PumpTemperature,
                             TemperatureLiveData.McuTem, TemperatureLiveData.AdTem);
                         break;
-                    case LiquidBoardLiveDataType.CurrentData:
+                    case LiquidBoardLiveDataType.Current:
                         dataString = string.Format(",{0},{1},{2},{3},{4},{5},{6},{7}",
                             CurrentLiveData.PumpCurrent, CurrentLiveData.IsolationValveCurrent,
                             CurrentLiveData.LinValveCurrent, CurrentLiveData.LoutValveCurrent, CurrentLiveData.HinValveCurrent, CurrentLiveData.HoutValveCurrent,
                             CurrentLiveData.PinExcitationCurrent, CurrentLiveData.PctlExcitationCurrent);
                         break;
-                    case LiquidBoardLiveDataType.CtrlInformation:
+                    case LiquidBoardLiveDataType.ControlInformation:
                         dataString = string.Format(",{0},{1},{2},{3},{4},{5},{6},{7},{8},{9},{10}",
                             CtrlInformation.ControlPMLPressure, CtrlInformation.ControlPMHPressure,
                             CtrlInformation.OpenCloseValves, CtrlInformation.ControlValveVinL, CtrlInformation.ControlValveVoutL, CtrlInformation.ControlValveVinH,

@@ -53,7 +53,7 @@ namespace IXVOTRA.UI.ViewModels.Backup
         /// The setter raises no change notification, so bindings see theme changes only through
         /// LightThemeSource and DarkThemeSource.
         /// </summary>
-        private IXVOTRA.Common.Enum.ThemeType _CurrentTheme = IXVOTRA.Common.Enum.ThemeType.LightTheme;
+        private IXVOTRA.Common.Enum.ThemeType _CurrentTheme = IXVOTRA.Common.Enum.ThemeType.Light;
 
         public IXVOTRA.Common.Enum.ThemeType CurrentTheme
         {
@@ -543,12 +543,12 @@ namespace IXVOTRA.UI.ViewModels.Backup
 
         private void RefreshThemeSource()
         {
-            if (CurrentTheme == ThemeType.LightTheme)
+            if (CurrentTheme == ThemeType.Light)
             {
                 LightThemeSource = "lightTheme_Open_DrawingImage";
                 DarkThemeSource = "darkTheme_Close_DrawingImage";
             }
-            else if (CurrentTheme == ThemeType.DarkTheme)
+            else if (CurrentTheme == ThemeType.Dark)
             {
                 LightThemeSource = "lightTheme_Close_DrawingImage";
                 DarkThemeSource = "darkTheme_Open_DrawingImage";
@@ -564,11 +564,11 @@ namespace IXVOTRA.UI.ViewModels.Backup
             {
                 if (isDark)
                 {
-                    UserConfig.Instance.Theme = ThemeType.DarkTheme;
+                    UserConfig.Instance.Theme = ThemeType.Dark;
                 }
                 else
                 {
-                    UserConfig.Instance.Theme = ThemeType.LightTheme;
+                    UserConfig.Instance.Theme = ThemeType.Light;
                 }
                 UserConfig.Instance.Save();
             });

@@ -91,13 +91,13 @@ namespace IXVOTRA.UI.ViewModels.Backup
             var temp = ExpansionInterfaceMode.Unknown;
             switch (mode)
             {
-                case ExtendInterfaceOutputMode.SwitchHelper:
+                case ExtendInterfaceOutputMode.Switch:
                     temp = ExpansionInterfaceMode.SwitchMode;
                     break;
-                case ExtendInterfaceOutputMode.WindowHelper:
+                case ExtendInterfaceOutputMode.Window:
                     temp = ExpansionInterfaceMode.WindowMode;
                     break;
-                case ExtendInterfaceOutputMode.State:
+                case ExtendInterfaceOutputMode.Status:
                     temp = ExpansionInterfaceMode.StatusMode;
                     break;
                 case ExtendInterfaceOutputMode.Manual:

@@ -255,19 +255,19 @@ namespace IXVOTRA.UI.ViewModels.Backup
             // of the mode blocks below run.
             switch (_NngExtendInterfaceOption.RunningMode)
             {
-                case ExtendInterfaceRunningMode.SwitchMode:
+                case ExtendInterfaceRunningMode.Switch:
                     SelectExpansionInterfaceMode = ExpansionInterfaceMode.SwitchMode;
                     break;
-                case ExtendInterfaceRunningMode.WindowMode:
+                case ExtendInterfaceRunningMode.Window:
                     SelectExpansionInterfaceMode = ExpansionInterfaceMode.WindowMode;
                     break;
-                case ExtendInterfaceRunningMode.StatusMode:
+                case ExtendInterfaceRunningMode.Status:
                     SelectExpansionInterfaceMode = ExpansionInterfaceMode.StatusMode;
                     break;
-                case ExtendInterfaceRunningMode.ManualMode:
+                case ExtendInterfaceRunningMode.Manual:
                     SelectExpansionInterfaceMode = ExpansionInterfaceMode.ManualMode;
                     break;
-                case ExtendInterfaceRunningMode.ZeroMode:
+                case ExtendInterfaceRunningMode.ZeroReturner:
                     SelectExpansionInterfaceMode = ExpansionInterfaceMode.ZeroMode;
                     break;
             }
@@ -290,13 +290,13 @@ namespace IXVOTRA.UI.ViewModels.Backup
             {
                 switch (_NngExtendInterfaceOption.SwitchMode_RefProcessVariable)
                 {
-                    case ExtendInterfaceRefProcessVariable.PCabin:
+                    case ExtendInterfaceRefProcessVariable.Pressure:
                         SelectReferenceValue = ReferenceValue.RealTimePressure;
                         break;
-                    case ExtendInterfaceRefProcessVariable.PVacuum:
+                    case ExtendInterfaceRefProcessVariable.VSupply:
                         SelectReferenceValue = ReferenceValue.VacuumSource;
                         break;
-                    case ExtendInterfaceRefProcessVariable.PPositive:
+                    case ExtendInterfaceRefProcessVariable.Supply:
                         SelectReferenceValue = ReferenceValue.PositivePressureSource;
                         break;
                 }
@@ -335,13 +335,13 @@ namespace IXVOTRA.UI.ViewModels.Backup
             {
                 switch (_NngExtendInterfaceOption.WindowMode_RefProcessVariable)
                 {
-                    case ExtendInterfaceRefProcessVariable.PCabin:
+                    case ExtendInterfaceRefProcessVariable.Pressure:
                         SelectReferenceValue = ReferenceValue.RealTimePressure;
                         break;
-                    case ExtendInterfaceRefProcessVariable.PVacuum:
+                    case ExtendInterfaceRefProcessVariable.VSupply:
                         SelectReferenceValue = ReferenceValue.VacuumSource;
                         break;
-                    case ExtendInterfaceRefProcessVariable.PPositive:
+                    case ExtendInterfaceRefProcessVariable.Supply:
                         SelectReferenceValue = ReferenceValue.PositivePressureSource;
                         break;
                 }
@@ -553,14 +553,14 @@ namespace IXVOTRA.UI.ViewModels.Backup
 
             if (SelectExpansionInterfaceMode == ExpansionInterfaceMode.SwitchMode)
             {
-                options.RunningMode = ExtendInterfaceRunningMode.SwitchMode;
+                options.RunningMode = ExtendInterfaceRunningMode.Switch;
 
                 if (SelectReferenceValue == ReferenceValue.RealTimePressure)
-                    options.SwitchMode_RefProcessVariable = ExtendInterfaceRefProcessVariable.PCabin;
+                    options.SwitchMode_RefProcessVariable = ExtendInterfaceRefProcessVariable.Pressure;
                 else if (SelectReferenceValue == ReferenceValue.VacuumSource)
-                    options.SwitchMode_RefProcessVariable = ExtendInterfaceRefProcessVariable.PVacuum;
+                    options.SwitchMode_RefProcessVariable = ExtendInterfaceRefProcessVariable.VSupply;
                 else if (SelectReferenceValue == ReferenceValue.PositivePressureSource)
-                    options.SwitchMode_RefProcessVariable = ExtendInterfaceRefProcessVariable.PPositive;
+                    options.SwitchMode_RefProcessVariable = ExtendInterfaceRefProcessVariable.Supply;
 
                 options.SwitchMode_SystemStatusOption.Clear();
                 // Only the first three entries are saved here, namely depressurization, leakage
@@ -582,14 +582,14 @@ namespace IXVOTRA.UI.ViewModels.Backup
             }
             else if (SelectExpansionInterfaceMode == ExpansionInterfaceMode.WindowMode)
             {
-                options.RunningMode = ExtendInterfaceRunningMode.WindowMode;
+                options.RunningMode = ExtendInterfaceRunningMode.Window;
 
                 if (SelectReferenceValue == ReferenceValue.RealTimePressure)
-                    options.WindowMode_RefProcessVariable = ExtendInterfaceRefProcessVariable.PCabin;
+                    options.WindowMode_RefProcessVariable = ExtendInterfaceRefProcessVariable.Pressure;
                 else if (SelectReferenceValue == ReferenceValue.VacuumSource)
-                    options.WindowMode_RefProcessVariable = ExtendInterfaceRefProcessVariable.PVacuum;
+                    options.WindowMode_RefProcessVariable = ExtendInterfaceRefProcessVariable.VSupply;
                 else if (SelectReferenceValue == ReferenceValue.PositivePressureSource)
-                    options.WindowMode_RefProcessVariable = ExtendInterfaceRefProcessVariable.PPositive;
+                    options.WindowMode_RefProcessVariable = ExtendInterfaceRefProcessVariable.Supply;
 
                 options.WindowMode_SystemStatusOption.Clear();
                 for (int i = 0; i < 3; i++)
@@ -608,7 +608,7 @@ namespace IXVOTRA.UI.ViewModels.Backup
             }
             else if (SelectExpansionInterfaceMode == ExpansionInterfaceMode.StatusMode)
             {
-                options.RunningMode = ExtendInterfaceRunningMode.StatusMode;
+                options.RunningMode = ExtendInterfaceRunningMode.Status;
 
                 options.StatusMode_SystemStatusOption.Clear();
                 // Status mode saves all six entries, unlike the three saved in switch and window
@@ -625,11 +625,11 @@ namespace IXVOTRA.UI.ViewModels.Backup
             }
             else if (SelectExpansionInterfaceMode == ExpansionInterfaceMode.ManualMode)
             {
-                options.RunningMode = ExtendInterfaceRunningMode.ManualMode;
+                options.RunningMode = ExtendInterfaceRunningMode.Manual;
             }
             else if (SelectExpansionInterfaceMode == ExpansionInterfaceMode.ZeroMode)
             {
-                options.RunningMode = ExtendInterfaceRunningMode.ZeroMode;
+                options.RunningMode = ExtendInterfaceRunningMode.ZeroReturner;
             }
 
             // This is never set true here, so the failure dialog always shows and

@@ -91,7 +91,7 @@ namespace IXVOTRA.UI.ViewModels.Backup
             LanguageResource resource = LanguageHelper.LanguageResource;
             switch (mode)
             {
-                case ControlWorkingPattern.HighSpeed:
+                case ControlWorkingPattern.Fast:
                     modeStr = resource["LAN_RunningInfo_HighSpeed"];
                     ControlModeIconSource = "highSpeedControlMode_ControlSetting_DrawingImage";
                     break;

@@ -188,15 +188,15 @@ namespace IXVOTRA.UI.ViewModels.Backup
 
             switch (nngExtendInfo.Type)
             {
-                case ExtendInfoType.Max:
+                case ExtendInfoType.MaxValue:
                     name = "Max";
                     fullName = name + " (" + lang["LAN_RunningInfo_Max"] + ")";
                     break;
-                case ExtendInfoType.Min:
+                case ExtendInfoType.MinValue:
                     name = "Min";
                     fullName = name + " (" + lang["LAN_RunningInfo_Min"] + ")";
                     break;
-                case ExtendInfoType.Avg:
+                case ExtendInfoType.Average:
                     name = "Avg";
                     fullName = name + " (" + lang["LAN_RunningInfo_Avg"] + ")";
                     break;
@@ -204,7 +204,7 @@ namespace IXVOTRA.UI.ViewModels.Backup
                     name = "Rate";
                     fullName = name + " (" + lang["LAN_RunningInfo_Rate"] + ")";
                     break;
-                case ExtendInfoType.PeakToPeakValue:
+                case ExtendInfoType.PeakToPeak:
                     name = "P-P";
                     fullName = name + " (" + lang["LAN_RunningInfo_PP"] + ")";
                     break;
@@ -241,7 +241,7 @@ namespace IXVOTRA.UI.ViewModels.Backup
                     name = "L";
                     fullName = name + " (" + lang["LAN_RunningInfo_IPML"] + ")";
                     break;
-                case ExtendInfoType.Piston:
+                case ExtendInfoType.PistonPosition:
                     name = "Piston";
                     fullName = name + " (" + lang["LAN_RunningInfo_Piston"] + ")";
                     break;

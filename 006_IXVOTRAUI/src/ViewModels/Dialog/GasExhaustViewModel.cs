@@ -71,7 +71,7 @@ namespace IXVOTRA.UI.ViewModels.Dialog
 
             // Any status other than waiting for manual control closes the dialog as failed on the
             // first frame received.
-            if (liveData.ControlStatus == ControllerRunningStatus.WaitingForManualControl)
+            if (liveData.ControlStatus == ControllerRunningStatus.ManualControl)
             {
                 // 完成调压
                 if (liveData.ControlExecutinngProgress == 100)

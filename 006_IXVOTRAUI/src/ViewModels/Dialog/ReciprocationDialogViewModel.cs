@@ -125,7 +125,7 @@ namespace IXVOTRA.UI.ViewModels.Dialog
             _ControlStatus = controlStatus;
 
             // 控制排气按钮显示
-            if (_ControlStatus == ControllerRunningStatus.ExecutingVent)
+            if (_ControlStatus == ControllerRunningStatus.Vent)
             {
                 // The vent button is hidden when the dialog opens while venting is already in
                 // progress.
@@ -145,14 +145,14 @@ namespace IXVOTRA.UI.ViewModels.Dialog
         private void ControllerAPI_LiveDataReceived(IXVOTRA.NngClient.Model.LiveData liveData)
         {
             // 仅处理往返运动阶段的数据
-            if (liveData?.LoadVolumeExpanderInfo?.ExecuteStage == ReciprocationExecuteStage.Reciprocating)
+            if (liveData?.LoadVolumeExpanderInfo?.ExecuteStage == ReciprocationExecuteStage.Executing)
             {
                 // 更新压力显示
                 ExternalPV = liveData.LoadVolumeExpanderInfo.ExternalPVText;
                 InternalPV = liveData.LoadVolumeExpanderInfo.InternalPVText;
                 // The position text is taken from the first matching extended item; if none exists
                 // the text is just " %".
-                PistonPosition = liveData.RealTimeInfo.FirstOrDefault(o => o.Type == ExtendInfoType.LoadVolumeExpanderPosition)?.ValueText + " %";
+                PistonPosition = liveData.RealTimeInfo.FirstOrDefault(o => o.Type == ExtendInfoType.PistonPosition)?.ValueText + " %";
 
                 // 更新进度和执行阶段
                 ControlExecutinngProgress = liveData.ControlExecutinngProgress;

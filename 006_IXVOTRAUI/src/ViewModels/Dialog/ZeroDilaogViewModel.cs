@@ -78,7 +78,7 @@ namespace IXVOTRA.UI.ViewModels.Dialog
                         NngLiveData current = ControllerAPI.GetNngLiveData();
                         //第一次进入此分支
                         // 执行排气时, 进入此分支
-                        if (current.ControlStatus == ControllerRunningStatus.ExecutingVent
+                        if (current.ControlStatus == ControllerRunningStatus.Vent
                             && ControllerAPI.GetIsManaualZeroConditionMatched())
                         {
                             IsSendVent = true;

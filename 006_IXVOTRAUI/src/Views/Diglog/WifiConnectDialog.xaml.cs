@@ -62,7 +62,7 @@ public partial class WifiConnectDialog : WindowBase
 
   private void btnDisconnect_Click(object sender, RoutedEventArgs e)
   {
-    this.Result = ActionResult.Disconnect;
+    this.Result = ActionResult.DisConnect;
     this.CloseWindow(true);
   }
 

@@ -52,7 +52,7 @@ namespace IXVOTRA.BLL.Diagnosis.Logs
             text.AppendLine("********************************");
             text.AppendLine($"DateTime: {item.DateTime:yyyy-MM-dd HH:mm:ss.fff}");
             text.AppendLine($"ErrorCode: {item.ErrorCode}");
-            text.AppendLine($"TriggerType: {(item.TriggerType == TriggerType.TRIGGER ? "+" : item.TriggerType == TriggerType.RESTORE ? "-" : item.TriggerType.ToString())}");
+            text.AppendLine($"TriggerType: {(item.TriggerType == TriggerType.Increased ? "+" : item.TriggerType == TriggerType.Disappeared ? "-" : item.TriggerType.ToString())}");
             text.AppendLine($"Params: {string.Join("^", item.Parameters)}");
             text.AppendLine($"SpecialFlag: {item.SpecialFlag}");
             text.AppendLine($"Message: {item.Message}");

@@ -1,7 +1,5 @@
 namespace Obdalio.IO.Profile
 {
-    public delegate void UpdateIntervalChangedHandler(int interval);
-
     /// <summary>
     /// An INI-style settings file: "[section]" lines, then "key=value" lines. Every SetValue
     /// writes the file back.

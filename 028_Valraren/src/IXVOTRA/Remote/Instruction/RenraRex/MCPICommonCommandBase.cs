@@ -723,7 +723,7 @@ namespace IXVOTRA.Remote.Instruction.RenraRex
                 {
                     var factor = filterFactor;
                     var filterTime = module.MeasureSetupInfo.Filter.FilterTime;
-                    var filterType = NngFilterType.Normal;
+                    var filterType = NngFilterType.FirstOrder;
                     return ModuleAPI.SetRangeFilter(module.MeasureSetupInfo.Filter.RangeId, enabled, filterType, factor, filterTime)
                     ? CommandResponse.Success
                     : new CommandResponse(ExecutionError.Execution_error);
@@ -1090,7 +1090,7 @@ namespace IXVOTRA.Remote.Instruction.RenraRex
                     // Prefers the atmospheric module in the current measure setup and falls back
                     // to the decavitation module. With neither present, the command fails.
                     var module = measureSetupInfo.Modules.
-                        Where(o => o.PMType == BoardPMType.AtmosphericPM).FirstOrDefault();
+                        Where(o => o.PMType == BoardPMType.ATM).FirstOrDefault();
                     if (module == null)
                     {
                         module = measureSetupInfo.Modules.Where(o => o.PMType == BoardPMType.DecavitationPM).FirstOrDefault();
@@ -1144,7 +1144,7 @@ namespace IXVOTRA.Remote.Instruction.RenraRex
         {
             var ld = ControllerAPI.GetLiveData();
             // Takes the pressure-rate entry from the live statistics.
-            var rt = ld.StatisticsInfo.FirstOrDefault(o => o.Type == ExtendInfoType.PressureRate);
+            var rt = ld.StatisticsInfo.FirstOrDefault(o => o.Type == ExtendInfoType.ChangeRate);
 
             return new CommandResponse(rt.ValueText);
         }
@@ -1406,7 +1406,7 @@ namespace IXVOTRA.Remote.Instruction.RenraRex
                 if (request.ParameterInfo.Params[0].Equals(ON, StringComparison.CurrentCultureIgnoreCase))
                     ControllerAPI.SetRangeSelectionMode(RangeSelectionMode.ManualHoldCurrentRange);
                 else if (request.ParameterInfo.Params[0].Equals(OFF, StringComparison.CurrentCultureIgnoreCase))
-                    ControllerAPI.SetRangeSelectionMode(RangeSelectionMode.ManualSpecifiesRange);
+                    ControllerAPI.SetRangeSelectionMode(RangeSelectionMode.Manual);
 
                 return CommandResponse.Success;
             }
@@ -1495,7 +1495,7 @@ namespace IXVOTRA.Remote.Instruction.RenraRex
             var ld = ControllerAPI.GetLiveData();
 
             // YES only while the controller is controlling.
-            if (ld.ControlStatus == ControllerRunningStatus.Controlling)
+            if (ld.ControlStatus == ControllerRunningStatus.Control)
             {
                 return new CommandResponse(YES);
             }
@@ -1577,7 +1577,7 @@ namespace IXVOTRA.Remote.Instruction.RenraRex
             var ld = ControllerAPI.GetLiveData();
 
             // YES only while the controller is measuring.
-            if (ld.ControlStatus == ControllerRunningStatus.Measuring)
+            if (ld.ControlStatus == ControllerRunningStatus.Measure)
             {
                 return new CommandResponse(YES);
             }
@@ -1713,7 +1713,7 @@ namespace IXVOTRA.Remote.Instruction.RenraRex
                     {
                         // Switches to manual range selection before picking a range, so the pick
                         // is not overridden by automatic selection.
-                        ControllerAPI.SetRangeSelectionMode(RangeSelectionMode.ManualSpecifiesRange);
+                        ControllerAPI.SetRangeSelectionMode(RangeSelectionMode.Manual);
                         // The range index is the module index times 10 plus 1. The primary module
                         // at index 2 gives 21, and the secondary module at index 3 gives 31.
                         result = ControllerAPI.SetRangeSelectedIndex(2 * 10 + 1);
@@ -1725,7 +1725,7 @@ namespace IXVOTRA.Remote.Instruction.RenraRex
                     var module = ModuleAPI.GetModuleInfoByIndex(3);
                     if (module != null && module.IsOnline)
                     {
-                        ControllerAPI.SetRangeSelectionMode(RangeSelectionMode.ManualSpecifiesRange);
+                        ControllerAPI.SetRangeSelectionMode(RangeSelectionMode.Manual);
                         result = ControllerAPI.SetRangeSelectedIndex(3 * 10 + 1);
                     }
                 }
@@ -1946,7 +1946,7 @@ namespace IXVOTRA.Remote.Instruction.RenraRex
         {
             var ld = ControllerAPI.GetLiveData();
             // YES only while the controller is venting.
-            string response = ld.ControlStatus == ControllerRunningStatus.Venting ? YES : NO;
+            string response = ld.ControlStatus == ControllerRunningStatus.Vent ? YES : NO;
             return new CommandResponse(response);
         }
 

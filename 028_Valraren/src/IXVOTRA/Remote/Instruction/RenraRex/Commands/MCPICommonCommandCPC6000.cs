@@ -68,11 +68,11 @@ namespace IXVOTRA.Remote.Instruction.RenraRex.Commands
 
                 //NONE /PRECISION /HIGHSPEED /CUSTOM
                 string value = request.ParameterInfo.Params[0];
-                var pattern = ControlWorkingPattern.Normal;
+                var pattern = ControlWorkingPattern.Standard;
                 // PRECISION and NONE both map to Normal, so QueryControlDdefault can never report
                 // NONE for a mode set here.
                 if (value.Equals("PRECISION", StringComparison.CurrentCultureIgnoreCase) || value.Equals("NONE", StringComparison.CurrentCultureIgnoreCase))
-                    pattern = ControlWorkingPattern.Normal;
+                    pattern = ControlWorkingPattern.Standard;
                 else if (value.Equals("HIGHSPEED", StringComparison.CurrentCultureIgnoreCase))
                     pattern = ControlWorkingPattern.FAT;
                 else if (value.Equals("CUSTOM", StringComparison.CurrentCultureIgnoreCase))
@@ -91,7 +91,7 @@ namespace IXVOTRA.Remote.Instruction.RenraRex.Commands
             var data = ControllerAPI.GetLiveData();
             if (data.ControllerMode == ControlWorkingPattern.FAT)
                 return new CommandResponse("HIGHSPEED");
-            else if (data.ControllerMode == ControlWorkingPattern.Normal)
+            else if (data.ControllerMode == ControlWorkingPattern.Standard)
                 return new CommandResponse("PRECISION");
             else if (data.ControllerMode == ControlWorkingPattern.Custom)
                 return new CommandResponse("CUSTOM");
@@ -117,7 +117,7 @@ namespace IXVOTRA.Remote.Instruction.RenraRex.Commands
                 if (request.ParameterInfo.Params[0].Equals("ON", StringComparison.CurrentCultureIgnoreCase))
                     ControllerAPI.SetControllerMode(ControlWorkingPattern.FAT);
                 else if (request.ParameterInfo.Params[0].Equals("OFF", StringComparison.CurrentCultureIgnoreCase))
-                    ControllerAPI.SetControllerMode(ControlWorkingPattern.Normal);
+                    ControllerAPI.SetControllerMode(ControlWorkingPattern.Standard);
             }
             // The mode is changed for ON or OFF, yet the reply is always Execution_error, even
             // when the change was made.
@@ -189,7 +189,7 @@ namespace IXVOTRA.Remote.Instruction.RenraRex.Commands
 
             // FirstOrDefault returns null if there is no Change entry, and reading ValueText on
             // null would throw.
-            var ary = data.StatisticsInfo.FirstOrDefault(o => o.Type == ExtendInfoType.Change);
+            var ary = data.StatisticsInfo.FirstOrDefault(o => o.Type == ExtendInfoType.ChangeRate);
             return new CommandResponse(ary.ValueText);
         }
 

@@ -1,0 +1,17 @@
+using Framework;
+using IXVOTRA.UI.ViewModels;
+
+namespace IXVOTRA.UI.Views
+{
+    /// <summary>
+    /// 压力开关测试记录详情（分页：方案、结果、保存信息、图表），可据此重新测试
+    /// </summary>
+    public partial class PressureSwitchTestInfoWindow : SettingWindow
+    {
+        public PressureSwitchTestInfoWindow(PressureSwitchTestInfoViewModel viewModel) : base(false)
+        {
+            InitializeComponent();
+            _ViewModel = viewModel;
+        }
+    }
+}
