@@ -82,8 +82,8 @@ namespace IXVOTRA.UI
         private bool _MuteControlEnable = false;
         public bool MuteControlEnable { get => _MuteControlEnable; set => SetProperty(ref _MuteControlEnable, value); }
 
-        private StepMode _ManualStepMode;
-        public StepMode ManualStepMode { get => _ManualStepMode; set => SetProperty(ref _ManualStepMode, value); }
+        private IXVOTRA.Common.Enum.StepMode _ManualStepMode;
+        public IXVOTRA.Common.Enum.StepMode ManualStepMode { get => _ManualStepMode; set => SetProperty(ref _ManualStepMode, value); }
 
         private SetPointStrategy _SetPointStrategy;
         public SetPointStrategy SetPointStrategy { get => _SetPointStrategy; set => SetProperty(ref _SetPointStrategy, value); }

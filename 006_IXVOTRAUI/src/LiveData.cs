@@ -88,7 +88,7 @@ namespace IXVOTRA.UI
         /// <summary>
         /// 活塞缸切换变量。
         /// </summary>
-        private StepMode _ManualStepMode;
+        private IXVOTRA.Common.Enum.StepMode _ManualStepMode;
 
         /// <summary>
         /// 活塞缸切换变量文本。
@@ -332,7 +332,7 @@ namespace IXVOTRA.UI
         /// <summary>
         /// 表示活塞缸切换变量。
         /// </summary>
-        public StepMode ManualStepMode
+        public IXVOTRA.Common.Enum.StepMode ManualStepMode
         {
             get { return _ManualStepMode; }
             set { SetProperty(ref _ManualStepMode, value); }

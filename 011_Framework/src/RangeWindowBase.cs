@@ -5,6 +5,10 @@ namespace Framework
     /// </summary>
     public class RangeWindowBase : WindowBase
     {
+        public RangeWindowBase() : this(false)
+        {
+        }
+
         public RangeWindowBase(bool isSourceInitialize = false) : base(isSourceInitialize)
         {
         }

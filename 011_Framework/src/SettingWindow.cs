@@ -10,6 +10,13 @@ namespace Framework
         /// </summary>
         private readonly bool _IsNeedBackGround;
 
+        public SettingWindow() : this(false)
+
+        {
+
+        }
+
+
         public SettingWindow(bool isNeedBackGround = false) : base()
         {
             _IsNeedBackGround = isNeedBackGround;

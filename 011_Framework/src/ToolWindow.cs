@@ -5,6 +5,10 @@ namespace Framework
     /// </summary>
     public class ToolWindow : WindowBase
     {
+        public ToolWindow() : this(false)
+        {
+        }
+
         public ToolWindow(bool isSourceInitialize = false) : base(isSourceInitialize)
         {
         }

@@ -184,19 +184,19 @@ namespace IXVOTRA.UI.ViewModels
                 stepModeInfo.StepMode = listStepMode[i];
                 switch (listStepMode[i].Id)
                 {
-                    case StepMode.IdPoint:
+                    case StepMode.STEPPOINT:
                         stepModeInfo.IconSource = "stepPoint_AutoStep_DrawingImage";
                         stepModeInfo.SelectedIconSource = "stepPointWhite_AutoStep_DrawingImage";
                         break;
-                    case StepMode.IdPercentage:
+                    case StepMode.PERCENTAGE:
                         stepModeInfo.IconSource = "percentage_AutoStep_DrawingImage";
                         stepModeInfo.SelectedIconSource = "percentageWhite_AutoStep_DrawingImage";
                         break;
-                    case StepMode.IdPUnit:
+                    case StepMode.ENGINEERINGUNIT:
                         stepModeInfo.IconSource = "engineeringUnit_AutoStep_DrawingImage";
                         stepModeInfo.SelectedIconSource = "engineeringUnitWhite_AutoStep_DrawingImage";
                         break;
-                    case StepMode.IdCustom:
+                    case StepMode.CUSTOM:
                         stepModeInfo.IconSource = "custom_AutoStep_DrawingImage";
                         stepModeInfo.SelectedIconSource = "customWhite_AutoStep_DrawingImage";
                         break;
@@ -437,19 +437,19 @@ namespace IXVOTRA.UI.ViewModels
             this._Step = this._PointCountMax - 1;
             switch (this.CurrentStepMode.StepMode.Id)
             {
-                case StepMode.IdPoint:
+                case StepMode.STEPPOINT:
                     // Point mode needs at least two points (both ends of the range) and allows up
                     // to the maximum the device reports.
                     this._StepUpper = this._PointCountMax;
                     this._StepLower = 2;
                     break;
-                case StepMode.IdPercentage:
+                case StepMode.PERCENTAGE:
                     this._StepUpper = 100;
                     // Smallest percentage step that still fits in the point budget: 100 / (21 - 1)
                     // = 5 %. The upper bound is the full 100 %.
                     this._StepLower = this._StepUpper/this._Step;
                     break;
-                case StepMode.IdPUnit:
+                case StepMode.ENGINEERINGUNIT:
                     // The unit step is bounded by the width of the test range. For a range of 0 to
                     // 200 with 21 points, the bounds are 200 and 200 / 20 = 10.
                     this._StepUpper = this.AutoStep.Range.Upper - this.AutoStep.Range.Lower;
@@ -482,16 +482,16 @@ namespace IXVOTRA.UI.ViewModels
             //获取当前选择的阶梯模式
             switch (this.CurrentStepMode.StepMode.Id)
             {
-                case StepMode.IdPoint:
+                case StepMode.STEPPOINT:
                     newAutoStepOption.StepMode = Common.Enum.StepMode.Point;
                     break;
-                case StepMode.IdPercentage:
+                case StepMode.PERCENTAGE:
                     newAutoStepOption.StepMode = Common.Enum.StepMode.Percent;
                     break;
-                case StepMode.IdPUnit:
+                case StepMode.ENGINEERINGUNIT:
                     newAutoStepOption.StepMode = Common.Enum.StepMode.Value;
                     break;
-                case StepMode.IdCustom:
+                case StepMode.CUSTOM:
                     newAutoStepOption.StepMode = Common.Enum.StepMode.Custom;
                     break;
             }
@@ -532,19 +532,19 @@ namespace IXVOTRA.UI.ViewModels
             double stepValue = 1; ;
             switch (this.CurrentStepMode.StepMode.Id)
             {
-                case StepMode.IdPoint:
+                case StepMode.STEPPOINT:
                     stepMode = IXVOTRA.Common.Enum.StepMode.Point;
                     stepValue = this.AutoStep.PointCount;
                     break;
-                case StepMode.IdPercentage:
+                case StepMode.PERCENTAGE:
                     stepMode = IXVOTRA.Common.Enum.StepMode.Percent;
                     stepValue = this.AutoStep.PercentageValue;
                     break;
-                case StepMode.IdPUnit:
+                case StepMode.ENGINEERINGUNIT:
                     stepMode = IXVOTRA.Common.Enum.StepMode.Value;
                     stepValue = this.AutoStep.StepValue;
                     break;
-                case StepMode.IdCustom:
+                case StepMode.CUSTOM:
                     stepMode = IXVOTRA.Common.Enum.StepMode.Custom;
                     break;
             }
@@ -1036,7 +1036,7 @@ namespace IXVOTRA.UI.ViewModels
            
             // Custom mode with no enabled point cannot be saved. The dialog then stays open with
             // an error message.
-            if (this.CurrentStepMode.StepMode.Id==StepMode.IdCustom&&this.CustomPointCount==0)
+            if (this.CurrentStepMode.StepMode.Id==StepMode.CUSTOM&&this.CustomPointCount==0)
             {
                 InformationDialog inforWindow = new InformationDialog(lr["LAN_AutoStep"], lr["ErrorMessage_4001"], false);
                 inforWindow.ShowDialog();

@@ -506,7 +506,7 @@ public class ControlSettingViewModel : WindowViewModelBase
     private void EditManualStepMode(string strStepMode)
     {
         // The parameter must be the exact name of a StepMode member.
-        var mode = (StepMode)Enum.Parse(typeof(StepMode), strStepMode);
+        var mode = (IXVOTRA.Common.Enum.StepMode)Enum.Parse(typeof(IXVOTRA.Common.Enum.StepMode), strStepMode);
         var result = ControllerAPI.SetManualStepMode(mode);
         if (result == false)
         {

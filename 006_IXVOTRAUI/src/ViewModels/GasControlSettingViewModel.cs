@@ -658,7 +658,7 @@ namespace IXVOTRA.UI.ViewModels
         private void EditManualStepMode(string strStepMode)
         {
             // The parameter must be a StepMode member name, or Enum.Parse throws.
-            var stepMode = (StepMode)Enum.Parse(typeof(StepMode), strStepMode);
+            var stepMode = (IXVOTRA.Common.Enum.StepMode)Enum.Parse(typeof(IXVOTRA.Common.Enum.StepMode), strStepMode);
 
             var bResult = ControllerAPI.SetManualStepMode(stepMode);
             if (!bResult)
