@@ -157,7 +157,7 @@ namespace IXVOTRA.UI
             bool result = (bool)dialog.ShowDialog();
             // A date is only taken when the dialog is confirmed; a cancelled dialog keeps the
             // previous RemindDate.
-            if (result && dialog.SelectDate is not null)
+            if (result && dialog.SelectDate != null)
             {
                 RemindDate = dialog.SelectDate;
             }

@@ -535,11 +535,11 @@ namespace IXVOTRA.UI
             #region 模块类型
             switch (liveData.ControllerPMType)
             {
-                case ControllerPMType.NULL:
-                case ControllerPMType.Int:
+                case BoardPMType.Unknown:
+                case BoardPMType.Controlling:
                     this.LiveData.RangeSelectIconSource = UserConfig.Instance.Theme != ThemeType.Blue ? "intModule_Black_Range_DrawingImage" : "intModule_White_Range_DrawingImage";
                     break;
-                case ControllerPMType.PMH:
+                case BoardPMType.PMH:
                     // A PMH module uses the PMH icon on gas boards and the INT icon on liquid
                     // boards. Any other board type leaves the previous icon in place.
                     if (liveData.BoardType == ControllerBoardType.Gas) //气体控制板
@@ -551,15 +551,15 @@ namespace IXVOTRA.UI
                         this.LiveData.RangeSelectIconSource = UserConfig.Instance.Theme != ThemeType.Blue ? "intModule_Black_Range_DrawingImage" : "intModule_White_Range_DrawingImage";
                     }
                     break;
-                case ControllerPMType.PML:
+                case BoardPMType.PML:
                     this.LiveData.RangeSelectIconSource = UserConfig.Instance.Theme != ThemeType.Blue ? "pmlModule_Black_Range_DrawingImage" : "pmlModule_White_Range_DrawingImage";
                     break;
-                case ControllerPMType.Ext:
-                case ControllerPMType.Compare:
+                case BoardPMType.ExtA:
+                case BoardPMType.ExtB:
                     this.LiveData.RangeSelectIconSource = UserConfig.Instance.Theme != ThemeType.Blue ? "extModule_Black_Range_DrawingImage" : "extModule_White_Range_DrawingImage";
                     break;
-                case ControllerPMType.Vacuum:
-                case ControllerPMType.VacuumGauge:
+                case BoardPMType.ATM:
+                case BoardPMType.BPM:
                     this.LiveData.RangeSelectIconSource = UserConfig.Instance.Theme != ThemeType.Blue ? "atmModule_Black_Range_DrawingImage" : "atmModule_White_Range_DrawingImage";
                     break;
                 default:

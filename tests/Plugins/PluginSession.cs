@@ -41,7 +41,7 @@ namespace IXVOTRA.Tests.Plugins
             ClientManager.InitializeSync();
             var frame = new NngLiveData
             {
-                BoardType = ControllerBoardType.Gas, Value = 12.345, ValueText = "12.345", UnitID = PressureUnit.kPa.Id, UnitText = "kPa",
+                BoardType = ControllerBoardType.Gas, Value = 12.345, ValueText = "12.345", UnitID = PressureUnit.kPa.Id, UnitText = "kPa", RateUnitText = "/s",
                 AuxiliaryInfo = new List<string>(),
             };
             for (int i = 0; i < 100 && ControllerAPI.GetLiveData() == null; i++)

@@ -20,6 +20,7 @@ namespace IXVOTRA.Tests.Transmission
     {
         private readonly string _Directory = Path.Combine(Path.GetTempPath(), "forwardtool-" + Guid.NewGuid().ToString("N"));
         private readonly Process _Socat, _Tool;
+        private readonly Rep _Rep = new Rep();
 
         public BlockingCollection<byte[]> LiveData { get; } = new BlockingCollection<byte[]>();
         public SerialPort Board { get; }
@@ -27,11 +28,10 @@ namespace IXVOTRA.Tests.Transmission
 
         public ForwardToolFixture()
         {
-            var rep = new Rep();
             // Registered as 025 RepMgr does: RegisterMessageHandler(MethodName.SetBoardLivedata, SetBoardLivedata).
-            rep.RegisterMessageHandler(MethodName.SetBoardLivedata.ToString(), SetBoardLivedata);
-            NngFunction.Check(rep.RepListen("tcp://127.0.0.1:6061"));
-            rep.StartReceive();
+            _Rep.RegisterMessageHandler(MethodName.SetBoardLivedata.ToString(), SetBoardLivedata);
+            NngFunction.Check(_Rep.RepListen("tcp://127.0.0.1:6061"));
+            _Rep.StartReceive();
 
             Directory.CreateDirectory(_Directory);
             string board = Path.Combine(_Directory, "board.tty"), script = Path.Combine(TestPaths.RepoRoot, "stubs", "serial", "ptypair.sh");
@@ -76,6 +76,7 @@ namespace IXVOTRA.Tests.Transmission
             Board.Close();
             _Socat.Kill();
             _Socat.WaitForExit();
+            _Rep.Close();
             Directory.Delete(_Directory, true);
         }
     }

@@ -28,7 +28,7 @@ namespace IXVOTRA.UI.Helper
                 tempExtendInfoList.Add(liveData.ElectricalInfo[0]);
             }
 
-            List<IXVOTRA.UI.Helper.ExtendInfo> listExtendInfos = new List<IXVOTRA.UI.Helper.ExtendInfo>();
+            List<IXVOTRA.UI.ExtendInfo> listExtendInfos = new List<IXVOTRA.UI.ExtendInfo>();
 
             LanguageResource languResource = LanguageHelper.LanguageResource;
             for (int i = 0; i < tempExtendInfoList.Count; i++)
@@ -72,7 +72,7 @@ namespace IXVOTRA.UI.Helper
                         fullName = name + " (" + languResource["LAN_RunningInfo_PP"] + ")";
                         index = 24;
                         break;
-                    case ExtendInfoType.Ac:
+                    case ExtendInfoType.Accumulator:
                         name = "Ac";
                         fullName = name + " (" + languResource["LAN_RunningInfo_Ac"] + ")";
                         index = 6;

@@ -65,7 +65,7 @@ public class ACHeadHeightSettingViewModel : WindowViewModelBase
         _HeightCorrection = heightCorrection;
         // Opening this dialog always turns the correction on, whatever state the caller passed in.
         _HeightCorrection.Enabled = true;// 在此开启补偿
-        CurrentSystemOfUnit = HeightCorrection.IsMetric ? Common.Enum.SystemOfUnit.MetricSystem : Common.Enum.SystemOfUnit.ImperialSystem;
+        CurrentSystemOfUnit = HeightCorrection.IsMetric ? Obdalio.Business.Config.SystemOfUnit.MetricSystem : Obdalio.Business.Config.SystemOfUnit.ImperialSystem;
         _HeadHeight = HeightCorrection.Height;
         // Density is stored rounded to three places. When the stored value is one of the rounded
         // imperial presets, the working copy gets back its full-precision value, so a later

@@ -9,6 +9,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Threading;
+using IXVOTRA.NngComm.BusinessModel.Controller;
 
 namespace IXVOTRA.UI.ViewModels
 {

@@ -250,13 +250,13 @@ namespace IXVOTRA.UI.ViewModels
             // on a pressure controller and a vacuum controller.
             switch (liveData.ControllerPMType)
             {
-                case Common.Enum.StandardSensorType.Auto:
-                case Common.Enum.StandardSensorType.INT:
+                case Common.Enum.BoardPMType.Unknown:
+                case Common.Enum.BoardPMType.Controlling:
                     {
                         this.RangeSelectIconSource = Configuration.UserConfig.Instance.Theme == Common.Enum.ThemeType.Dark ? "intModule_White_Range_DrawingImage" : "intModule_Range_DrawingImage";
                         break;
                     }
-                case Common.Enum.StandardSensorType.PMc:
+                case Common.Enum.BoardPMType.PMH:
                     {
                         if (liveData.BoardType == Common.Enum.ControllerBoardType.DigitalPressureController)
                         {
@@ -268,19 +268,19 @@ namespace IXVOTRA.UI.ViewModels
                         }
                         break;
                     }
-                case Common.Enum.StandardSensorType.PMh:
+                case Common.Enum.BoardPMType.PML:
                     {
                         this.RangeSelectIconSource = Configuration.UserConfig.Instance.Theme == Common.Enum.ThemeType.Dark ? "pmlModule_White_Range_DrawingImage" : "pmlModule_Range_DrawingImage";
                         break;
                     }
-                case Common.Enum.StandardSensorType.EXT500PSI:
-                case Common.Enum.StandardSensorType.EXT17MA:
+                case Common.Enum.BoardPMType.ExtA:
+                case Common.Enum.BoardPMType.ExtB:
                     {
                         this.RangeSelectIconSource = Configuration.UserConfig.Instance.Theme == Common.Enum.ThemeType.Dark ? "extModule_White_Range_DrawingImage" : "extModule_Range_DrawingImage";
                         break;
                     }
-                case Common.Enum.StandardSensorType.ATM1:
-                case Common.Enum.StandardSensorType.ATM2:
+                case Common.Enum.BoardPMType.ATM:
+                case Common.Enum.BoardPMType.BPM:
                     {
                         this.RangeSelectIconSource = Configuration.UserConfig.Instance.Theme == Common.Enum.ThemeType.Dark ? "atmModule_White_Range_DrawingImage" : "atmModule_Range_DrawingImage";
                         break;
@@ -618,7 +618,7 @@ namespace IXVOTRA.UI.ViewModels
             // Range 0 to 1000 with no decimals. Entering 0 selects an endless run.
             ValueRangeType valueRangeType = new ValueRangeType(0, 1000, string.Empty);
             DigitalKeyboard digitalKeyboardWindow = new DigitalKeyboard(LanguageHelper.LanguageResource["LAN_CycleCount"], valueRangeType,
-                                         this.AutoStep.CycleCount == int.MaxValue ? "0" : this.AutoStep.CycleCount.ToString(), 0, isDecimalPlaces: false);
+                                         this.AutoStep.CycleCount == int.MaxValue ? "0" : this.AutoStep.CycleCount.ToString(), 0);
             bool? result = digitalKeyboardWindow.ShowDialog();
             // ShowDialog returns a bool?, and only an accepted dialog changes the value.
             if (result.Value)
@@ -934,13 +934,13 @@ namespace IXVOTRA.UI.ViewModels
             // and not the live controller type.
             switch (this.SelectRange.PMType)
             {
-                case Common.Enum.StandardSensorType.Auto:
-                case Common.Enum.StandardSensorType.INT:
+                case Common.Enum.BoardPMType.Unknown:
+                case Common.Enum.BoardPMType.Controlling:
                     {
                         this.RangeSelectIconSource = Configuration.UserConfig.Instance.Theme == Common.Enum.ThemeType.Dark ? "intModule_White_Range_DrawingImage" : "intModule_Range_DrawingImage";
                         break;
                     }
-                case Common.Enum.StandardSensorType.PMc:
+                case Common.Enum.BoardPMType.PMH:
                     {
                         if (controllerBoardType == Common.Enum.ControllerBoardType.DigitalPressureController)
                         {
@@ -952,19 +952,19 @@ namespace IXVOTRA.UI.ViewModels
                         }
                         break;
                     }
-                case Common.Enum.StandardSensorType.PMh:
+                case Common.Enum.BoardPMType.PML:
                     {
                         this.RangeSelectIconSource = Configuration.UserConfig.Instance.Theme == Common.Enum.ThemeType.Dark ? "pmlModule_White_Range_DrawingImage" : "pmlModule_Range_DrawingImage";
                         break;
                     }
-                case Common.Enum.StandardSensorType.EXT500PSI:
-                case Common.Enum.StandardSensorType.EXT17MA:
+                case Common.Enum.BoardPMType.ExtA:
+                case Common.Enum.BoardPMType.ExtB:
                     {
                         this.RangeSelectIconSource = Configuration.UserConfig.Instance.Theme == Common.Enum.ThemeType.Dark ? "extModule_White_Range_DrawingImage" : "extModule_Range_DrawingImage";
                         break;
                     }
-                case Common.Enum.StandardSensorType.ATM1:
-                case Common.Enum.StandardSensorType.ATM2:
+                case Common.Enum.BoardPMType.ATM:
+                case Common.Enum.BoardPMType.BPM:
                     {
                         this.RangeSelectIconSource = Configuration.UserConfig.Instance.Theme == Common.Enum.ThemeType.Dark ? "atmModule_White_Range_DrawingImage" : "atmModule_Range_DrawingImage";
                         break;

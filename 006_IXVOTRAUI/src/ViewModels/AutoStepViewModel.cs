@@ -867,15 +867,15 @@ namespace IXVOTRA.UI.ViewModels
 
             switch (liveData.ControllerPMType)
             {
-                case Common.Enum.PMType.OEM:
-                case Common.Enum.PMType.Unknown:
+                case Common.Enum.BoardPMType.Controlling:
+                case Common.Enum.BoardPMType.Unknown:
                     {
                         // OEM and unknown modules share the internal-module icon. A PMH module on
                         // an outboard controller board uses that icon as well.
                         this.LiveData.RangeSelectIconSource = UserConfig.Instance.Theme == Common.Enum.ThemeType.Light ? "intModule_White_Range_DrawingImage" : "intModule_Black_Range_DrawingImage";
                     }
                     break;
-                case Common.Enum.PMType.PMH:
+                case Common.Enum.BoardPMType.PMH:
                     {
                         if (liveData.BoardType == Common.Enum.ControllerBoardType.ControllerBoardInside)
                         {
@@ -885,19 +885,19 @@ namespace IXVOTRA.UI.ViewModels
                             this.LiveData.RangeSelectIconSource = UserConfig.Instance.Theme == Common.Enum.ThemeType.Light ? "intModule_White_Range_DrawingImage" : "intModule_Black_Range_DrawingImage";
                     }
                     break;
-                case Common.Enum.PMType.PML:
+                case Common.Enum.BoardPMType.PML:
                     {
                         this.LiveData.RangeSelectIconSource = UserConfig.Instance.Theme == Common.Enum.ThemeType.Light ? "pmlModule_White_Range_DrawingImage" : "pmlModule_Black_Range_DrawingImage";
                     }
                     break;
-                case Common.Enum.PMType.EXTGEN:
-                case Common.Enum.PMType.EXTAdapter:
+                case Common.Enum.BoardPMType.ExtA:
+                case Common.Enum.BoardPMType.ExtB:
                     {
                         this.LiveData.RangeSelectIconSource = UserConfig.Instance.Theme == Common.Enum.ThemeType.Light ? "extModule_White_Range_DrawingImage" : "extModule_Black_Range_DrawingImage";
                     }
                     break;
-                case Common.Enum.PMType.ATM:
-                case Common.Enum.PMType.AUX:
+                case Common.Enum.BoardPMType.ATM:
+                case Common.Enum.BoardPMType.BPM:
                     {
                         this.LiveData.RangeSelectIconSource = UserConfig.Instance.Theme == Common.Enum.ThemeType.Light ? "atmModule_White_Range_DrawingImage" : "atmModule_Black_Range_DrawingImage";
                     }

@@ -156,7 +156,7 @@ namespace IXVOTRA.UI.ViewModels
         public override void OnClosed(EventArgs e)
         {
             //保存配置
-            CommunicationAPI.SetCloudService(new SysData.NngCloudService()
+            CommunicationAPI.SetCloudService(new IXVOTRA.NngComm.BusinessModel.SysData.NngCloudService()
             {
                 Enable = CloudServiceInfo.Enable,
                 GroupName = CloudServiceInfo.Group,

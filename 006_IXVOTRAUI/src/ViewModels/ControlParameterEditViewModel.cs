@@ -500,6 +500,60 @@ namespace IXVOTRA.UI.ViewModels
             // saves on its own.
             GetControlParameterInfo();
         }
+
+        /// <summary>
+        /// Loads the user and manufacturer parameters from the device. The terminal role sees the
+        /// user items only.
+        /// </summary>
+        private void GetControlParameterInfo()
+        {
+            IsShowUserItem = true;
+            IsShowManufactorItem = _Role != PasswordRole.Terminal;
+
+            var setting = ControllerAPI.GetParameterSetting();
+            if (setting == null)
+                return;
+
+            var user = setting.UserParameterSetting;
+            if (user != null)
+            {
+                ControlParameters.IsShowZeroReturnerLimit = user.EditZeroReturnerLimitEnable && user.ZeroReturnerLimitPressurekPa.HasValue;
+                ControlParameters.ZeroReturnerLimitPressurekPa = user.ZeroReturnerLimitPressurekPa ?? 0;
+                ControlParameters.WarningWindowSetting.WarningWindowStrategy = user.WarningWindowSetting.WarningWindowStrategy;
+                ControlParameters.WarningWindowSetting.DelayCloseWarningSecond = user.WarningWindowSetting.DelayCloseWarningSecond;
+                ControlParameters.WarningWindowSetting.GetWarningSettingText();
+            }
+
+            var mft = setting.MftParameterSetting;
+            if (mft != null)
+            {
+                ControlParameters.PressureMedium.Medium = mft.Medium;
+                _CurrentMedium = MediumList.Find(m => m.Medium == mft.Medium) ?? _CurrentMedium;
+                OnPropertyChanged(nameof(CurrentMedium));
+                ControlParameters.CheckFrontDoor = mft.CheckFrontDoor;
+                // The adaptive flag travels in VolumeTypeIsFixed, as EditAdaptiveCavity writes it.
+                ControlParameters.VolumeTypeIsAdaption = mft.VolumeTypeIsFixed;
+                ControlParameters.VolumeML = mft.VolumeML;
+                var range = mft.SystemControlPressureRange;
+                ControlParameters.ControlPressureRange.Lower = range.ControlPressureLower;
+                ControlParameters.ControlPressureRange.Upper = range.ControlPressureUpper;
+                ControlParameters.ControlPressureRange.Symbol = range.ControlPressureUnitText;
+                ControlParameters.ControlPressureRange.RefreshDesc();
+                ControlParameters.ControlPressureUnitId = range.ControlPressureUnitId;
+                ControlParameters.ControlPressurePType = range.ControlPressurePType;
+                ControlParameters.EditControlPressureRangeEnable = mft.EditControlPressureRangeEnable;
+                ControlParameters.CurrentLogoName = mft.CurrentLogoName;
+                ControlParameters.ReciprocationModeDrvLowPower = mft.DrvLowPower;
+                ControlParameters.CPSAutoCheckEnable = mft.CPSAutoCheckEnable;
+                ControlParameters.DeadBandSelfAdaptiveEnable = mft.DeadBandSelfAdaptiveEnable;
+                ControlParameters.BoardPMFilter.Enable = mft.BoarPMFilter.Enable;
+                ControlParameters.BoardPMFilter.Seconds = mft.BoarPMFilter.Seconds;
+                ControlParameters.BoardPMFilter.SecondsLower = mft.BoarPMFilter.SecondsLower;
+                ControlParameters.BoardPMFilter.SecondsUpper = mft.BoarPMFilter.SecondsUpper;
+                ControlParameters.IsSupportElectronicDecompressorShootThrough = mft.IsSupportElectronicDecompressorShootThrough;
+                ControlParameters.ElectronicDecompressorShootThrough = mft.ElectronicDecompressorShootThrough;
+            }
+        }
     }
     /// <summary>
     /// Wraps the medium enum so the list can show a localized name through ToString.

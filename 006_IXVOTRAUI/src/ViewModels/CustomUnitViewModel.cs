@@ -191,7 +191,7 @@ namespace IXVOTRA.UI.ViewModels
             {
                 //打开键盘
                 string beforValue = unitInfo.InfoList.FirstOrDefault(y => y.TypeId == 2).Content;
-                var input = new AlphabetKeyBoard(lge["LAN_Name"], beforValue, 12, isCanEmpty: false, isPwd: false, isShowChinese: true);
+                var input = new AlphabetKeyBoard(lge["LAN_Name"], beforValue, 12, isPassWord: false, isOnlyEnglish: false);
                 bool? inputResult = input.ShowDialog();
                 // Cancelling, or confirming with an empty result, leaves the name unchanged and
                 // makes no service call. The keyboard allows at most 12 characters.

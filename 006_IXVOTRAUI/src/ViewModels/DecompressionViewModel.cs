@@ -41,10 +41,10 @@ namespace IXVOTRA.UI.ViewModels
             {
                 string folder = SystemConfig.Instance.UserUpgradePackage;
                 // Leftovers of an earlier package would be unzipped over, so the folder starts empty.
-                FileSysHelper.DirectoryDelete(folder);
+                IXVOTRA.Common.FileSysHelper.DirectoryDelete(folder);
                 Directory.CreateDirectory(folder);
                 string zipPath = Path.Combine(folder, Path.GetFileNameWithoutExtension(SelectFile.PackagePath) + ".zip");
-                result = FileSysHelper.FileCopy(SelectFile.PackagePath, zipPath, GetPercent, _CancellationTokenSource)
+                result = IXVOTRA.Common.FileSysHelper.FileCopy(SelectFile.PackagePath, zipPath, GetPercent, _CancellationTokenSource)
                     && ZipHelper.UnZipWithPercent(zipPath, folder, ZipHelper.zipPassword, true, GetPercent, _CancellationTokenSource);
             }
             catch (Exception)

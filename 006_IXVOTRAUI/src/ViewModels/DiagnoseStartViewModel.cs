@@ -168,7 +168,7 @@ namespace IXVOTRA.UI.ViewModels
                                 // For the accumulator charging test, the success message also gets
                                 // the Ac1 reading if the frame contains one; without it, only the
                                 // plain success text is shown.
-                                var info = liveData.RealTimeInfo.FirstOrDefault(o => o.Type == ExtendInfoType.Ac1);
+                                var info = liveData.RealTimeInfo.FirstOrDefault(o => o.Type == ExtendInfoType.Accumulator);
                                 if (info != null)
                                 {
                                     message += "\r\n" + language["LAN_RunningInfo_Ac"] + language["LAN_Colon"] + " " + info.ValueText + info.UnitText;

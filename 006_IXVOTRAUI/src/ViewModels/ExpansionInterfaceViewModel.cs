@@ -8,6 +8,7 @@ using IXVOTRA.UI.Views;
 using System;
 using System.Collections.Generic;
 using System.Windows;
+using Framework;
 
 namespace IXVOTRA.UI.ViewModels
 {

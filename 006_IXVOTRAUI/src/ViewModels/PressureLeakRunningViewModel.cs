@@ -644,7 +644,7 @@ namespace IXVOTRA.UI.ViewModels
                     if (TestInfo.RunInfo.WaitTimeSpan.TotalSeconds > 0)
                     {
                         _WaitTimeSpan = _WaitTimeSpan.Subtract(_TimerInterval);
-                        waitTimeProgress = (TestInfo.RunInfo.WaitTimeSpan - _WaitTimeSpan) / TestInfo.RunInfo.WaitTimeSpan;
+                        waitTimeProgress = (TestInfo.RunInfo.WaitTimeSpan - _WaitTimeSpan).TotalMilliseconds / TestInfo.RunInfo.WaitTimeSpan.TotalMilliseconds;
                     }
                     else
                     {
@@ -669,7 +669,7 @@ namespace IXVOTRA.UI.ViewModels
                     _TestTimeSpan = _TestTimeSpan.Subtract(_TimerInterval);
                     // Unlike the wait phase there is no zero guard here. A TestTimeSpan of zero
                     // divides by zero, which for a TimeSpan throws inside the dispatcher call.
-                    var testTimeProgress = (TestInfo.RunInfo.TestTimeSpan - _TestTimeSpan) / TestInfo.RunInfo.TestTimeSpan;
+                    var testTimeProgress = (TestInfo.RunInfo.TestTimeSpan - _TestTimeSpan).TotalMilliseconds / TestInfo.RunInfo.TestTimeSpan.TotalMilliseconds;
                     TestTimeProgress = testTimeProgress;
                     TestTimeCountDownStr = _TestTimeSpan.ToString();
                     // The end time is advanced by one timer interval from the previous end
@@ -723,15 +723,15 @@ namespace IXVOTRA.UI.ViewModels
                 // DPI 量程模块
                 switch (liveData.ControllerPMType)
                 {
-                    case ControllerPMType.Unknown:
-                    case ControllerPMType.PressureIntCtrl:
+                    case BoardPMType.Unknown:
+                    case BoardPMType.Controlling:
                         {
                             LiveData.RangeSelectIconSource = Configuration.UserConfig.Instance.Theme != Common.Enum.ThemeType.Dark ?
                                 "intModule_Black_Range_DrawingImage" :
                                 "intModule_White_Range_DrawingImage";
                         }
                         break;
-                    case ControllerPMType.PressureMainUnit:
+                    case BoardPMType.PMH:
                         {
                             if (liveData.BoardType == ControllerBoardType.PressureMain)
                             {
@@ -747,19 +747,19 @@ namespace IXVOTRA.UI.ViewModels
                             }
                         }
                         break;
-                    case ControllerPMType.PressureMultiCtrl:
+                    case BoardPMType.PML:
                         LiveData.RangeSelectIconSource = Configuration.UserConfig.Instance.Theme != Common.Enum.ThemeType.Dark ?
                             "pmlModule_Black_Range_DrawingImage" :
                             "pmlModule_White_Range_DrawingImage";
                         break;
-                    case ControllerPMType.OPMExternalCtrlMainUnit:
-                    case ControllerPMType.OPMExternalCtrlModule:
+                    case BoardPMType.ExtA:
+                    case BoardPMType.ExtB:
                         LiveData.RangeSelectIconSource = Configuration.UserConfig.Instance.Theme != Common.Enum.ThemeType.Dark ?
                             "extModule_Black_Range_DrawingImage" :
                             "extModule_White_Range_DrawingImage";
                         break;
-                    case ControllerPMType.OPMBarometerMainUnit:
-                    case ControllerPMType.OPMBarometerModule:
+                    case BoardPMType.ATM:
+                    case BoardPMType.BPM:
                         LiveData.RangeSelectIconSource = Configuration.UserConfig.Instance.Theme != Common.Enum.ThemeType.Dark ?
                             "atmModule_Black_Range_DrawingImage" :
                             "atmModule_White_Range_DrawingImage";

@@ -149,7 +149,7 @@ namespace IXVOTRA.UI.ViewModels
         /// </summary>
         private void EditName()
         {
-            AlphabetKeyBoard alphabetKeyBoard = new AlphabetKeyBoard(IXVOTRA.UI.LanguageHelper.LanguageResource["LAN_ConfigName"], string.Empty, 32, false);
+            AlphabetKeyBoard alphabetKeyBoard = new AlphabetKeyBoard(Configuration.LanguageHelper.LanguageResource["LAN_ConfigName"], string.Empty, 32, false);
             bool? result = alphabetKeyBoard.ShowDialog();
             if(result.HasValue && result.Value)
             {
@@ -172,13 +172,13 @@ namespace IXVOTRA.UI.ViewModels
         /// </summary>
         private void EditOperator()
         {
-            AlphabetKeyBoard alphabetKeyBoard = new AlphabetKeyBoard(IXVOTRA.UI.LanguageHelper.LanguageResource["LAN_Operator"], string.Empty, 32, false);
+            AlphabetKeyBoard alphabetKeyBoard = new AlphabetKeyBoard(Configuration.LanguageHelper.LanguageResource["LAN_Operator"], string.Empty, 32, false);
             bool? result = alphabetKeyBoard.ShowDialog();
             if (result.HasValue && result.Value)
             {
                 if (!string.IsNullOrEmpty(alphabetKeyBoard.Result) && alphabetKeyBoard.Result.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0)
                 {
-                    LanguageResource language = IXVOTRA.UI.LanguageHelper.LanguageResource;
+                    LanguageResource language = Configuration.LanguageHelper.LanguageResource;
                     InformationDialog informationDialog = new InformationDialog(language["LAN_Tip"], language["LAN_OperatorContainsInvalidCharacters"], true);
                     informationDialog.ShowDialog();
                     return;
@@ -193,7 +193,7 @@ namespace IXVOTRA.UI.ViewModels
         /// </summary>
         private void EditModel()
         {
-            AlphabetKeyBoard alphabetKeyBoard = new AlphabetKeyBoard(IXVOTRA.UI.LanguageHelper.LanguageResource["LAN_ProductInfo_Model"], string.Empty, 32, false);
+            AlphabetKeyBoard alphabetKeyBoard = new AlphabetKeyBoard(Configuration.LanguageHelper.LanguageResource["LAN_ProductInfo_Model"], string.Empty, 32, false);
             bool? result = alphabetKeyBoard.ShowDialog();
             if (result.HasValue && result.Value)
             {
@@ -203,7 +203,7 @@ namespace IXVOTRA.UI.ViewModels
 
         private void EditSN()
         {
-            AlphabetKeyBoard alphabetKeyBoard = new AlphabetKeyBoard(IXVOTRA.UI.LanguageHelper.LanguageResource["LAN_ProductInfo_SN"], string.Empty, 32, false);
+            AlphabetKeyBoard alphabetKeyBoard = new AlphabetKeyBoard(Configuration.LanguageHelper.LanguageResource["LAN_ProductInfo_SN"], string.Empty, 32, false);
             bool? result = alphabetKeyBoard.ShowDialog();
             if (result.HasValue && result.Value)
             {
@@ -250,7 +250,7 @@ namespace IXVOTRA.UI.ViewModels
         private void EditRemark()
         {
             // A remark can be up to 255 characters.
-            AlphabetKeyBoard alphabetKeyBoard = new AlphabetKeyBoard(IXVOTRA.UI.LanguageHelper.LanguageResource["LAN_Remark"], string.Empty, 255, false);
+            AlphabetKeyBoard alphabetKeyBoard = new AlphabetKeyBoard(Configuration.LanguageHelper.LanguageResource["LAN_Remark"], string.Empty, 255, false);
             bool? result = alphabetKeyBoard.ShowDialog();
             if (result.HasValue && result.Value)
             {

@@ -10,6 +10,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using SkiaSharp;
+using IXVOTRA.UI.Util;
 
 namespace IXVOTRA.UI.ViewModels
 {

@@ -88,7 +88,7 @@ namespace IXVOTRA.UI.ViewModels
 
             var keyboard = new DigitalKeyboard(LanguageHelper.LanguageResource["LAN_Custom"]
                 , new ValueRangeType(Commons.DOUBLE_Zero, 100d, " %", false, false)
-                , accuracyStr, 3, OptTrimRight.False, false, AltitudeTipInfoType.Unknow);
+                , accuracyStr, 3, false, false, AltitudeTipInfoType.Unknow);
             bool? result = keyboard.ShowDialog();
             if (result.HasValue && result.Value)
             {

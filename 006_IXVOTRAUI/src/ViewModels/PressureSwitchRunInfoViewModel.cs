@@ -188,7 +188,7 @@ namespace IXVOTRA.UI.ViewModels
             var unit = Commons.STR_Space + RunInfo.GetUnitName();
             var keyboard = new DigitalKeyboard(LanguageHelper.LanguageResource["LAN_SetPoint"]
                 , new ValueRangeType(RunInfo.GetLRV(), RunInfo.GetURV(), unit, true, true)
-                , RunInfo.SetpointStr, -1, OptTrimRight.False, false
+                , RunInfo.SetpointStr, -1, false, false
                 , AltitudeTipInfoType.Unknow);
             bool? result = keyboard.ShowDialog();
             if (result.HasValue && result.Value)

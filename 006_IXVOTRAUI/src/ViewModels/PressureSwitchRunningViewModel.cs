@@ -29,6 +29,7 @@ using Obdalio.Business;
 using Obdalio.Core;
 using Obdalio.Core.Switch;
 using Obdalio.DotNetEx;
+using IXVOTRA.NngComm.BusinessModel.Controller;
 
 namespace IXVOTRA.UI.ViewModels;
 
@@ -261,7 +262,7 @@ public class PressureSwitchRunningViewModel : WindowViewModelBase
 		{
 			languageResource["LAN_ZeroClearing"],
 			languageResource["LAN_Successful"]
-		}), isSuccessful: true).ShowDialog();
+		}), isSuccess: true).ShowDialog();
 	}
 
 	private void Start()
@@ -516,7 +517,7 @@ public class PressureSwitchRunningViewModel : WindowViewModelBase
 	private void SetLower_Board()
 	{
 		_AroundLowerCount = 0;
-		ControllerAPI.SetTarget(_ControlLower, TestInfo.RunInfo.UnitId, save_value: false);
+		ControllerAPI.SetTarget(_ControlLower, TestInfo.RunInfo.UnitId, false);
 		_BoardState = SWTestBoardState.Vent;
 	}
 
@@ -568,7 +569,7 @@ public class PressureSwitchRunningViewModel : WindowViewModelBase
 				LiveData.RangeSelectIconSource = ((UserConfig.Instance.Theme != ThemeType.Dark) ? "atmModule_Black_Range_DrawingImage" : "atmModule_White_Range_DrawingImage");
 				break;
 			}
-			ExtendInfo extendInfo = liveData.RealTimeInfo?.FirstOrDefault((ExtendInfo t) => t.Type == ExtendInfoType.Switch);
+			IXVOTRA.NngClient.Model.ExtendInfo extendInfo = liveData.RealTimeInfo?.FirstOrDefault((IXVOTRA.NngClient.Model.ExtendInfo t) => t.Type == ExtendInfoType.Switch);
 			if (extendInfo != null)
 			{
 				SwitchOpenValue = extendInfo.SwitchOpenValueText;
@@ -595,7 +596,7 @@ public class PressureSwitchRunningViewModel : WindowViewModelBase
 						_OverRangeCount = 0;
 						StopTest();
 						LanguageResource languageResource = LanguageHelper.LanguageResource;
-						new InformationDialog(languageResource["LAN_Tip"].ToString(), languageResource["LAN_SetpointNotFound"].ToString(), isSuccessful: true).ShowDialog();
+						new InformationDialog(languageResource["LAN_Tip"].ToString(), languageResource["LAN_SetpointNotFound"].ToString(), isSuccess: true).ShowDialog();
 						SaveData();
 						return;
 					}
@@ -611,7 +612,7 @@ public class PressureSwitchRunningViewModel : WindowViewModelBase
 				{
 					StopTest();
 					LanguageResource languageResource2 = LanguageHelper.LanguageResource;
-					new InformationDialog(languageResource2["LAN_Tip"].ToString(), languageResource2["LAN_TestTimeout"].ToString(), isSuccessful: true).ShowDialog();
+					new InformationDialog(languageResource2["LAN_Tip"].ToString(), languageResource2["LAN_TestTimeout"].ToString(), isSuccess: true).ShowDialog();
 					SaveData();
 					return;
 				}
@@ -625,7 +626,7 @@ public class PressureSwitchRunningViewModel : WindowViewModelBase
 					SetChartXAxes();
 				}
 				_LiveDataValues.Add(new TimeSpanPoint(elapsed, liveData.Value));
-				ExtendInfo extendInfo2 = liveData.RealTimeInfo.FirstOrDefault((ExtendInfo t) => t.Type == ExtendInfoType.Switch);
+				IXVOTRA.NngClient.Model.ExtendInfo extendInfo2 = liveData.RealTimeInfo.FirstOrDefault((IXVOTRA.NngClient.Model.ExtendInfo t) => t.Type == ExtendInfoType.Switch);
 				// A switching point is recorded only when the reported side changes. Repeated
 				// samples with the same side are ignored, so each transition is counted once.
 				if (extendInfo2 == null || _SwitchingValueType == extendInfo2.SwitchingValueType)

@@ -10,6 +10,7 @@ using Obdalio.Core;
 using Obdalio.Core.Switch;
 using Obdalio.DotNetEx;
 using static IXVOTRA.UI.ViewModels.PressureSwitchRunInfo;
+using IXVOTRA.UI.Util;
 
 namespace IXVOTRA.UI.ViewModels
 {

@@ -1,5 +1,6 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using IXVOTRA.DataCenter.Data.DB;
+using IXVOTRA.UI.Util;
 
 namespace IXVOTRA.UI.ViewModels
 {

@@ -8,6 +8,7 @@ using System.Windows;
 using IXVOTRA.NngComm.BusinessModel.SysData;
 using IXVOTRA.DataCenter;
 using IXVOTRA.NngClient;
+using API = IXVOTRA.NngClient.API;
 
 namespace IXVOTRA.UI.ViewModels
 {

@@ -279,7 +279,7 @@ namespace IXVOTRA.UI.ViewModels
                     name = "P-P";
                     fullName = name + " (" + lan["LAN_RunningInfo_PP"] + ")";
                     break;
-                case ExtendInfoType.AC:
+                case ExtendInfoType.Accumulator:
                     name = "Ac";
                     fullName = name + " (" + lan["LAN_RunningInfo_Ac"] + ")";
                     break;

@@ -631,19 +631,19 @@ namespace IXVOTRA.UI.ViewModels
         /// <summary>
         /// Any medium other than gas, water or oil is shown as an empty string.
         /// </summary>
-        private string GetMediumText(PressureMedium pressureMedium)
+        private string GetMediumText(IXVOTRA.Common.Enum.PressureMedium pressureMedium)
         {
             string mediumText = string.Empty;
             LanguageResource languageResource = LanguageHelper.LanguageResource;
             switch (pressureMedium)
             {
-                case PressureMedium.Gas:
+                case IXVOTRA.Common.Enum.PressureMedium.Gas:
                     mediumText = languageResource[Language.LAN_Gas];
                     break;
-                case PressureMedium.Water:
+                case IXVOTRA.Common.Enum.PressureMedium.Water:
                     mediumText = languageResource[Language.LAN_Water];
                     break;
-                case PressureMedium.Oil:
+                case IXVOTRA.Common.Enum.PressureMedium.Oil:
                     mediumText = languageResource[Language.LAN_Oil];
                     break;
                 default:

@@ -8,6 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Windows;
+using API = IXVOTRA.NngClient.API;
 
 namespace IXVOTRA.UI.ViewModels
 {

@@ -939,7 +939,7 @@ namespace IXVOTRA.UI.Views
         /// </summary>
         private void UnitBorder_PreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            SelectUnitWindow unitWindow = new SelectUnitWindow(string.Empty, UnitId, isLimitValue: true);
+            SelectUnitWindow unitWindow = new SelectUnitWindow(string.Empty, UnitId);
 
             if (unitWindow.ShowDialog().Value)
             {

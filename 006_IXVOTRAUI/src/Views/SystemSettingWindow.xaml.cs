@@ -16,7 +16,7 @@ public partial class SystemSettingWindow : ToolWindow
   {
     this.InitializeComponent();
     // The view model gets this window so it can act on it directly.
-    this._ViewModel = new SystemSettingViewModel((Window) this);
+    this._ViewModel = new SystemSettingViewModel(this);
   }
 
   /// <summary>

@@ -47,9 +47,6 @@ namespace IXVOTRA.Common.Enum
         /// </summary>
         ProcessTest = 9,
         VirtualProcessTest = 256,
-        // names DIAGnostic:CONTrol:STATe reads from the remote side as text (SetControlState)
-        Measurement = Measure,
-        Testing = ProcessTest,
         // further states the other parts use
         AccumulatorCheck = 257,
         AdjustPress = 258,

@@ -79,8 +79,6 @@ namespace IXVOTRA.Common.Enum
         /// </summary>
         ElectricalA = 18,
         // further states the other parts use
-        AC = 19,
-        Ac = 20,
         BarometerIPM = 21,
         BarometerIntegrated = 22,
         E = 23,

@@ -399,7 +399,7 @@ namespace IXVOTRA.Remote.Commands
                 {
                     case ControllerRunningStatus.Wait:
                         break;
-                    case ControllerRunningStatus.Measurement:
+                    case ControllerRunningStatus.Measure:
                         b = ControllerAPI.SetMeasure();
                         break;
                     case ControllerRunningStatus.Control:
@@ -419,7 +419,7 @@ namespace IXVOTRA.Remote.Commands
                         break;
                     case ControllerRunningStatus.Ready:
                         break;
-                    case ControllerRunningStatus.Testing:
+                    case ControllerRunningStatus.ProcessTest:
                         break;
                     default:
                         break;

@@ -19,6 +19,7 @@ namespace Obdalio.Message.NNG
         [DllImport(Lib)] internal static extern int nng_pub0_open(out Socket s);
         [DllImport(Lib)] internal static extern int nng_sub0_open(out Socket s);
         [DllImport(Lib)] internal static extern int nng_listen(Socket s, string url, IntPtr listener, int flags);
+        [DllImport(Lib)] internal static extern int nng_close(Socket s);
         [DllImport(Lib)] internal static extern int nng_dial(Socket s, string url, IntPtr dialer, int flags);
         [DllImport(Lib)] internal static extern int nng_socket_set_ms(Socket s, string name, int ms);
         [DllImport(Lib)] internal static extern int nng_socket_set(Socket s, string name, byte[] value, UIntPtr size);

@@ -33,6 +33,9 @@ namespace Obdalio.Message.NNG.Protocols
             new Thread(ReceiveLoop) { IsBackground = true, Name = "NNG Rep" }.Start();
         }
 
+        /// <summary>Closes the socket: its address is free again and the receive loop ends.</summary>
+        public void Close() => Nng.nng_close(_socket);
+
         private void ReceiveLoop()
         {
             while (true)
