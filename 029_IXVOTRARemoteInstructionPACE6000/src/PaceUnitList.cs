@@ -32,15 +32,15 @@ namespace IXVOTRA.Remote.Instruction.PACE6000
             Tuple.Create( 1141, "PSI"   ),  //  Pounds per square inch
             Tuple.Create( 2002, "LB/FT2"   ), // Pounds per square foot
             Tuple.Create( 1147, "INH2O_4"    ), // Inches of water @ +4 deg C
-            Tuple.Create( 2020, "INH2O_20"   ), // Inches of water @ +20 deg C
-            Tuple.Create( 2021, "INH2O_60"   ), // Inches of water @ +60 deg F
+            Tuple.Create( 1148, "INH2O_20"   ), // Inches of water @ +20 deg C
+            Tuple.Create( 2005, "INH2O_60"   ), // Inches of water @ +60 deg F
             Tuple.Create( 1153, "FTH2O_4"   ), // Feet of water @ +4 deg C
             Tuple.Create( 1154, "FTH2O_20"   ), // Feet of water @ +20 deg C
             Tuple.Create( 2006, "FTH2O_60"   ), // Feet of water @ +60 deg F
-            Tuple.Create( 1, "USER1" ),
-            Tuple.Create( 2, "USER2" ),
-            Tuple.Create( 3, "USER3" ),
-            Tuple.Create( 4, "USER4" )
+            Tuple.Create( -1, "USER1" ),
+            Tuple.Create( -2, "USER2" ),
+            Tuple.Create( -3, "USER3" ),
+            Tuple.Create( -4, "USER4" )
         };
     }
 }

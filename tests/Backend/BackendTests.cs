@@ -26,17 +26,18 @@ namespace IXVOTRA.Tests.Backend
     /// so that it reads and writes its own config and Data. Every process runs in a process group of its own,
     /// which Dispose ends.
     /// </summary>
-    public sealed class BackendFixture : IDisposable
+    public class BackendFixture : IDisposable
     {
         private readonly string _Directory = Path.Combine(Path.GetTempPath(), "backend-" + Guid.NewGuid().ToString("N"));
         private readonly List<Process> _Groups = new List<Process>();
         private readonly BackendSession _Session;
+        private string _Display;
 
         public BackendFixture()
         {
             try
             {
-                string bin = Path.Combine(_Directory, "IXVOTRABLL", "bin", "Debug"), board = Path.Combine(_Directory, "board.tty");
+                string bin = Bin, board = Path.Combine(_Directory, "board.tty");
                 Directory.CreateDirectory(bin);
                 foreach (string file in Directory.GetFiles(TestPaths.BinDir).Where(f => new[] { ".dll", ".exe", ".config" }.Contains(Path.GetExtension(f))))
                     File.Copy(file, Path.Combine(bin, Path.GetFileName(file)));
@@ -45,10 +46,8 @@ namespace IXVOTRA.Tests.Backend
                 for (int i = 0; i < 100 && !File.Exists(board); i++) Thread.Sleep(50);
                 Start("mono", $"\"{Path.Combine(bin, "BoardStandIn.exe")}\" \"{board}\" gas");
                 var xvfb = Start("Xvfb", "-displayfd 1 -nolisten tcp", redirect: true);
-                var backend = new ProcessStartInfo("setsid", $"mono \"{Path.Combine(bin, "IXVOTRA.BLL.exe")}\"") { UseShellExecute = false, WorkingDirectory = _Directory };
-                backend.EnvironmentVariables["DISPLAY"] = ":" + xvfb.StandardOutput.ReadLine();
-                backend.EnvironmentVariables["MONO_IOMAP"] = "all";
-                _Groups.Add(Process.Start(backend));
+                _Display = ":" + xvfb.StandardOutput.ReadLine();
+                StartProgram(Path.Combine(bin, "IXVOTRA.BLL.exe"), _Directory);
                 Assert.True(WaitFor(Started, 60));
 
                 var domain = AppDomain.CreateDomain("Backend", null, AppDomain.CurrentDomain.SetupInformation);
@@ -61,6 +60,18 @@ namespace IXVOTRA.Tests.Backend
                 Dispose();
                 throw;
             }
+        }
+
+        /// <summary>The copied binaries: the programs' folder.</summary>
+        protected string Bin => Path.Combine(_Directory, "IXVOTRABLL", "bin", "Debug");
+
+        /// <summary>Starts a program of Bin under Mono on the fixture's X server, in a process group of its own.</summary>
+        protected void StartProgram(string exe, string workingDirectory)
+        {
+            var program = new ProcessStartInfo("setsid", $"mono \"{exe}\"") { UseShellExecute = false, WorkingDirectory = workingDirectory };
+            program.EnvironmentVariables["DISPLAY"] = _Display;
+            program.EnvironmentVariables["MONO_IOMAP"] = "all";
+            _Groups.Add(Process.Start(program));
         }
 
         private string LastConfig => Path.Combine(_Directory, "config", "Last");

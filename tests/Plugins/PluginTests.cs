@@ -30,9 +30,16 @@ namespace IXVOTRA.Tests.Plugins
         }
 
         [Fact]
-        public void PaceAnswersThePressureQueryWithItsHeader()
+        public void PaceAnswersThePressureQueryWithItsHeaderEndedByCrLf()
         {
-            Assert.Equal(":SENS:PRES 12.345", _Session.Ask("PACE5000/6000", "IXVOTRA.Remote.Instruction.PACE6000.dll", ":SENS:PRES?\r\n")?.TrimEnd('\r', '\n'));
+            Assert.Equal(":SENS:PRES 12.345\r\n", _Session.Ask("PACE5000/6000", "IXVOTRA.Remote.Instruction.PACE6000.dll", ":SENS:PRES?\r\n"));
+        }
+
+        [Fact]
+        public void PaceNamesTheLiveDataUnitByItsId()
+        {
+            // The live data carries PressureUnit.kPa.Id; PACE's unit table names that id KPA.
+            Assert.Equal(":UNIT:PRES KPA\r\n", _Session.Ask("PACE5000/6000", "IXVOTRA.Remote.Instruction.PACE6000.dll", ":UNIT?\r\n"));
         }
 
         [Fact]

@@ -4,7 +4,7 @@ namespace Obdalio.Comm.Server
 {
     /// <summary>
     /// Text lines: cuts the received bytes at CR, LF or CR LF; empty lines are dropped. Replies end
-    /// with endChar when one is given, else with the terminator the request came with.
+    /// with endChar when one is given (not null or empty), else with the terminator the request came with.
     /// </summary>
     public class AsciiProtocol : IProtocol
     {
@@ -36,7 +36,7 @@ namespace Obdalio.Comm.Server
                     i++;
                 }
                 if (frameLength > 0)
-                    requests.Add(new AsciiRequest(commClient, buffer.GetRange(frameStart, frameLength).ToArray(), EndChar ?? terminator));
+                    requests.Add(new AsciiRequest(commClient, buffer.GetRange(frameStart, frameLength).ToArray(), string.IsNullOrEmpty(EndChar) ? terminator : EndChar));
                 frameStart = i + 1;
             }
             if (frameStart > 0)

@@ -25,7 +25,7 @@ namespace IXVOTRA.ConfigCenter.Config.Communication.Remote
     {
         public string PrefixChar { get; set; }
 
-        public RemoteConfigCPC() : base(RemoteProtocolEnum.CPC)
+        public RemoteConfigCPC() : base(RemoteProtocolEnum.RemoteProtocol_CPC6000)
         {
             PrefixChar = "E";
         }
@@ -45,7 +45,7 @@ namespace IXVOTRA.ConfigCenter.Config.Communication.Remote
             PreChar = preChar;
         }
 
-        public RemoteConfigDPI() : base(RemoteProtocolEnum.DrueckerDPI)
+        public RemoteConfigDPI() : base(RemoteProtocolEnum.RemoteProtocol_DPI520)
         {
             PreChar = "dpi";
             EndChar = "\r";
@@ -67,20 +67,21 @@ namespace IXVOTRA.ConfigCenter.Config.Communication.Remote
                 default:
                     o = null;
                     break;
-                case RemoteProtocolEnum.PACE55XX:
+                case RemoteProtocolEnum.RemoteProtocol_PACE5000_6000:
                     o = new RemoteConfigPace();
                     break;
-                case RemoteProtocolEnum.DrueckerDPI:
+                case RemoteProtocolEnum.RemoteProtocol_DPI520:
                     o = new RemoteConfigDPI();
                     break;
-                case RemoteProtocolEnum.Fluke6270Emulator:
+                case RemoteProtocolEnum.RemoteProtocol_6270A:
                     o = new RemoteConfigFluke6270();
                     break;
-                // CPC and CPCEmulator share one settings type, and both come back with
-                // ProtocolType set to CPC.
-                case RemoteProtocolEnum.CPC:
-                case RemoteProtocolEnum.CPCEmulator:
-                    o = new RemoteConfigCPC();
+                // The three CPC models share one settings type; each keeps its own ProtocolType,
+                // and with it its own file.
+                case RemoteProtocolEnum.RemoteProtocol_CPC8000:
+                case RemoteProtocolEnum.RemoteProtocol_CPC6000:
+                case RemoteProtocolEnum.RemoteProtocol_CPC4000:
+                    o = new RemoteConfigCPC() { ProtocolType = protocolType.ToString() };
                     break;
             }
             return o;
@@ -100,17 +101,18 @@ namespace IXVOTRA.ConfigCenter.Config.Communication.Remote
                 default:
                     o = null;
                     break;
-                case RemoteProtocolEnum.PACE55XX:
+                case RemoteProtocolEnum.RemoteProtocol_PACE5000_6000:
                     o = msg.GetNngModel<RemoteConfigPace>();
                     break;
-                case RemoteProtocolEnum.DrueckerDPI:
+                case RemoteProtocolEnum.RemoteProtocol_DPI520:
                     o = msg.GetNngModel<RemoteConfigDPI>();
                     break;
-                case RemoteProtocolEnum.Fluke6270Emulator:
+                case RemoteProtocolEnum.RemoteProtocol_6270A:
                     o = msg.GetNngModel<RemoteConfigFluke6270>();
                     break;
-                case RemoteProtocolEnum.CPC:
-                case RemoteProtocolEnum.CPCEmulator:
+                case RemoteProtocolEnum.RemoteProtocol_CPC8000:
+                case RemoteProtocolEnum.RemoteProtocol_CPC6000:
+                case RemoteProtocolEnum.RemoteProtocol_CPC4000:
                     o = msg.GetNngModel<RemoteConfigCPC>();
                     break;
             }
@@ -121,7 +123,7 @@ namespace IXVOTRA.ConfigCenter.Config.Communication.Remote
     public class RemoteConfigFluke6270 : RemoteConfigBase
     {
         public string PrefixChar { get; set; }
-        public RemoteConfigFluke6270() : base(RemoteProtocolEnum.Fluke6270Emulator)
+        public RemoteConfigFluke6270() : base(RemoteProtocolEnum.RemoteProtocol_6270A)
         {
             PrefixChar = "prefix";
         }
@@ -133,14 +135,14 @@ namespace IXVOTRA.ConfigCenter.Config.Communication.Remote
 
         /// <summary>
         /// Lets a caller choose the terminator and protocol; the parameterless form uses CR LF and
-        /// PACE55XX.
+        /// RemoteProtocol_PACE5000_6000.
         /// </summary>
         public RemoteConfigPace(string endChar, RemoteProtocolEnum protocolType) : base(protocolType)
         {
             EndChar = endChar;
         }
 
-        public RemoteConfigPace() : base(RemoteProtocolEnum.PACE55XX)
+        public RemoteConfigPace() : base(RemoteProtocolEnum.RemoteProtocol_PACE5000_6000)
         {
             EndChar = "\r\n";
         }

@@ -1,0 +1,75 @@
+using System.Net.Sockets;
+using System.Text;
+using IXVOTRA.DataCenter.Data.DB;
+using IXVOTRA.Tests.Backend;
+using Xunit;
+
+namespace IXVOTRA.Tests.RemoteBackend
+{
+    /// <summary>
+    /// The backend fixture with IXVOTRA.Remote.exe started beside it as the README runs it: the log tables
+    /// that the UI's DataBase.Initialize creates (in a domain whose base is the programs' folder, so it
+    /// finds their Data), then Remote in the programs' folder.
+    /// </summary>
+    public sealed class RemoteFixture : BackendFixture
+    {
+        public RemoteFixture()
+        {
+            try
+            {
+                var domain = AppDomain.CreateDomain("DataBase", null, Bin, string.Empty, false);
+                domain.DoCallBack(DataBase.Initialize);
+                AppDomain.Unload(domain);
+                StartProgram(Path.Combine(Bin, "IXVOTRA.Remote.exe"), Bin);
+                Assert.True(WaitFor(() => Ask("*IDN?") != null, 60));
+            }
+            catch
+            {
+                Dispose();
+                throw;
+            }
+        }
+
+        /// <summary>One message to native SCPI on TCP 8008; its reply line, or null when none comes.</summary>
+        public string Ask(string message)
+        {
+            try
+            {
+                using (var client = new TcpClient("127.0.0.1", 8008) { ReceiveTimeout = 5000 })
+                using (var reader = new StreamReader(client.GetStream(), Encoding.UTF8))
+                {
+                    byte[] line = Encoding.UTF8.GetBytes(message + "\n");
+                    client.GetStream().Write(line, 0, line.Length);
+                    return reader.ReadLine();
+                }
+            }
+            catch (IOException)
+            {
+                return null;
+            }
+            catch (SocketException)
+            {
+                return null;
+            }
+        }
+    }
+
+    [Collection("Backend")]
+    public class RemoteOverBackendTests : IClassFixture<RemoteFixture>
+    {
+        private readonly RemoteFixture _F;
+
+        public RemoteOverBackendTests(RemoteFixture fixture) => _F = fixture;
+
+        [Fact]
+        public void ATargetSetOverTcpIsControlledToByTheBackend()
+        {
+            Assert.Equal("0,\"No error\"", _F.Ask("PRES:TARG 200;PRES:MODE CONTROL;SYST:ERR?"));
+            Assert.Equal("200,kPa", _F.Ask("PRES:TARG?"));
+            Assert.True(BackendFixture.WaitFor(() => _F.Ask("PRES?") == "200,kPa"));
+            Assert.True(Math.Abs(_F.Pressure_kPa - 200) < 1);
+
+            Assert.Equal("0,\"No error\"", _F.Ask("PRES:MODE VENT;SYST:ERR?"));
+        }
+    }
+}
