@@ -365,12 +365,7 @@ namespace IXVOTRA.Common.Enum
         FM00_AQ29_CalibrationRemind_Setting_MaintainceRemind_MaintainceRemindConfig = 70,
         FM00_AQ41_CPS = 71,
         FM01_AQ47_SwitchConfig = 72,
-        FM01_AQ48_ElectricalConfig = 73,
-        // remote protocols with settings (RemoteConfigBase.ProtocolType)
-        CPC = 74,
-        DrueckerDPI = 75,
-        Fluke6270Emulator = 76,
-        PACE55XX = 77
+        FM01_AQ48_ElectricalConfig = 73
     }
 
     public enum CalibrationRecordType
