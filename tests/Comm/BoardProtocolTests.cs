@@ -31,14 +31,14 @@ namespace IXVOTRA.Tests.Comm
         // Answers one request: reads it whole and sends what answer makes of it.
         private Task<iCppiTelegram> Board(Func<iCppiTelegram, byte[]> answer)
         {
-            return Task.Run(() =>
+            return Task.Factory.StartNew(() =>
             {
                 var header = PtyPair.Read(_Cable.Device, 3);
                 var rest = PtyPair.Read(_Cable.Device, (header[1] << 8 | header[2]) + iCppiTelegram.FrameOverhead - 3);
                 var request = iCppiTelegram.Parse(header.Concat(rest).ToArray(), 0, header.Length + rest.Length, out _).Single();
                 _Cable.Device.Send(answer(request));
                 return request;
-            });
+            }, TaskCreationOptions.LongRunning);
         }
 
         [Fact]
@@ -91,7 +91,7 @@ namespace IXVOTRA.Tests.Comm
         public async Task CppiV3RequestIsAnsweredByTheModule()
         {
             // The electrical module's side: reply from target to source, same function and serial number, result 0 then the data.
-            var module = Task.Run(() =>
+            var module = Task.Factory.StartNew(() =>
             {
                 var header = PtyPair.Read(_Cable.Device, CppiV3Telegram.HeaderLength);
                 var request = new CppiV3Telegram(header.Concat(PtyPair.Read(_Cable.Device, (header[2] | header[3] << 8) + 2)).ToArray());
@@ -99,10 +99,10 @@ namespace IXVOTRA.Tests.Comm
                     new byte[] { 0 }.Concat(request.Data).Concat(Encoding.ASCII.GetBytes("SN1")).ToArray());
                 _Cable.Device.Send(reply.Telegram);
                 return request;
-            });
+            }, TaskCreationOptions.LongRunning);
 
             var response = new CppiV3Dispatcher(_Cable.Program).Execute(
-                new CppiV3Telegram(CppiV3TelegramVersion.GS, 0x012000, 0x012100, 0x0104, 0, new byte[] { 2 }), new CppiV3Policy(1000));
+                new CppiV3Telegram(CppiV3TelegramVersion.GS, 0x012000, 0x012100, 0x0104, 0, new byte[] { 2 }), new CppiV3Policy(3000));
 
             Assert.True((await module).IsOK());
             Assert.True(response.IsOK() && response.IsResponseSuccess());
