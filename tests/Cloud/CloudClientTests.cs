@@ -1,27 +1,36 @@
 using Base;
 using IXVOTRA.CloudClient.LinkToServer;
 using IXVOTRA.MqttR.Client;
+using IXVOTRA.NngClient.API;
+using IXVOTRA.Tests.Backend;
+using IXVOTRA.Tests.RemoteBackend;
 using Xunit;
 
 namespace IXVOTRA.Tests.Cloud
 {
-    /// <summary>ClientWrapper.Enable against mosquitto and the cloud stand-in (stubs/cloud), once for the tests below.</summary>
+    /// <summary>
+    /// ClientWrapper.Enable against mosquitto and the cloud stand-in (stubs/cloud), beside the backend with the
+    /// board stand-in and Remote (tests/RemoteBackend), once for the tests below.
+    /// </summary>
     public sealed class CloudFixture : IDisposable
     {
         private readonly Mosquitto _Broker = new Mosquitto();
         private readonly AppDomain _Domain = AppDomain.CreateDomain("Cloud", null, AppDomain.CurrentDomain.SetupInformation);
 
+        public RemoteFixture Remote { get; }
         public CloudSession Session { get; }
 
         public CloudFixture()
         {
-            Session = (CloudSession)_Domain.CreateInstanceAndUnwrap(typeof(CloudSession).Assembly.FullName, typeof(CloudSession).FullName);
             try
             {
+                Remote = new RemoteFixture();
+                Session = (CloudSession)_Domain.CreateInstanceAndUnwrap(typeof(CloudSession).Assembly.FullName, typeof(CloudSession).FullName);
                 Session.GoOnline(_Broker.Port);
             }
             catch
             {
+                Remote?.Dispose();
                 _Broker.Dispose();
                 throw;
             }
@@ -30,27 +39,28 @@ namespace IXVOTRA.Tests.Cloud
         public void Dispose()
         {
             Session.GoOffline();
+            Remote.Dispose();
             _Broker.Dispose();
         }
     }
 
+    [Collection("Backend")]
     public class CloudClientTests : IClassFixture<CloudFixture>
     {
-        private readonly CloudSession _Session;
+        private readonly CloudFixture _F;
 
-        public CloudClientTests(CloudFixture fixture) => _Session = fixture.Session;
+        public CloudClientTests(CloudFixture fixture) => _F = fixture;
 
         [Fact]
         public void EnableRegistersWithTheCloudAndUploadsTheBackendsLiveData()
         {
-            byte[] upload = _Session.FirstLiveData();
-            Assert.NotNull(upload);
-            ALinkLiveData liveData = new ProtobufSerializer().Deserialize<ALinkLiveData>(upload);
-            Assert.Equal(CloudSession.Frame.UnitName, liveData.UnitName);
-            Assert.Equal(CloudSession.Frame.TargetValue, liveData.SetPoint);
+            Assert.Equal("0,\"No error\"", _F.Remote.Ask("PRES:TARG 150;SYST:ERR?"));
+            ALinkLiveData liveData = null;
+            Assert.True(BackendFixture.WaitFor(() => (liveData = new ProtobufSerializer().Deserialize<ALinkLiveData>(_F.Session.NextLiveData())).SetPoint == 150));
+            Assert.Equal(_F.Remote.Call(() => ControllerAPI.GetNngLiveData().UnitName), liveData.UnitName);
 
             // The stand-in bound the device to its organisation when it registered.
-            MQResult status = MQResult.Parser.ParseFrom(_Session.QueryOrg());
+            MQResult status = MQResult.Parser.ParseFrom(_F.Session.QueryOrg());
             Assert.Equal(MQResultCode.Success, status.Code);
             Assert.Equal("Org A", status.DeviceBindingInfo.OrgName);
         }
@@ -58,8 +68,7 @@ namespace IXVOTRA.Tests.Cloud
         [Fact]
         public void CloudScpiCommandIsAnsweredThroughRemotesPort8008()
         {
-            Assert.Equal(CloudSession.Identity + "\r\n", _Session.SendCommand("req-1", "*IDN?"));
-            Assert.Equal("*IDN?", _Session.RemoteReceived);
+            Assert.Equal(_F.Remote.Ask("*IDN?") + "\r\n", _F.Session.SendCommand("req-1", "*IDN?"));
         }
     }
 }
