@@ -746,11 +746,11 @@ namespace IXVOTRA.BLL.Electrical
         {
             get
             {
-                if (Item == MeasurementItem.DCV && ConfigInfo == 0) return ElectricalCategory.Voltage_LowRanges;
-                if (Item == MeasurementItem.DCV && ConfigInfo == 1) return ElectricalCategory.Voltage_HighRanges;
-                if (Item == MeasurementItem.DCV && ConfigInfo == 2) return ElectricalCategory.Voltage_Pressure;
-                if (Item == MeasurementItem.DCmA && ConfigInfo == 0) return ElectricalCategory.Current_OutputMode;
-                if (Item == MeasurementItem.DCmA && ConfigInfo == 1) return ElectricalCategory.Current_SinkMode;
+                if (Item == MeasurementItem.DCV && ConfigInfo == 0) return ElectricalCategory._100mV;
+                if (Item == MeasurementItem.DCV && ConfigInfo == 1) return ElectricalCategory._1V;
+                if (Item == MeasurementItem.DCV && ConfigInfo == 2) return ElectricalCategory._10V;
+                if (Item == MeasurementItem.DCmA && ConfigInfo == 0) return ElectricalCategory._22mA;
+                if (Item == MeasurementItem.DCmA && ConfigInfo == 1) return ElectricalCategory._22mA_24V;
                 return default;
             }
         }

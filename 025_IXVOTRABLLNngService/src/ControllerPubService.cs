@@ -1003,7 +1003,7 @@ namespace IXVOTRA.BLL.NngService
 
                 foreach (var electrical in electricals)
                 {
-                    // A module with an Invalid category is switched back to automatic measurement
+                    // A module with an Unknown category is switched back to automatic measurement
                     // and left out of this snapshot. It can appear once a later cycle sees a valid
                     // category.
                     if (electrical.Livedata.Category == ElectricalCategory.Unknown)
@@ -1016,7 +1016,7 @@ namespace IXVOTRA.BLL.NngService
 
                     info.UsbDeviceID = electrical.UsbDeviceID ?? string.Empty;
                     info.SN = electrical.SN ?? string.Empty;
-                    if (electrical.Livedata.Category == ElectricalCategory.Ratiometric || electrical.Livedata.Category == ElectricalCategory._4_20mA)
+                    if (electrical.Livedata.Category == ElectricalCategory._22mA || electrical.Livedata.Category == ElectricalCategory._22mA_24V)
                     {
                         // Current categories are scaled by 1000 for publishing, matching the mA
                         // unit of their range entries below. Example: a measuring value of 0.012
@@ -1032,8 +1032,8 @@ namespace IXVOTRA.BLL.NngService
                     // These are the fixed selectable ranges as category, full scale, zero, unit,
                     // display digits, and display lower and upper limits. Example: the 10 V range
                     // is shown from −0.5 to 10.5.
-                    info.MeasureItems = new List<NngElectricalRange>() {      new NngElectricalRange(ElectricalCategory.Ratiometric, 22, 0, ElectricUnit.mA, config.Digitals_22mA,-22.5,22.5),
-                                                                                             new NngElectricalRange(ElectricalCategory._4_20mA, 22, 0, ElectricUnit.mA, config.Digitals_22mA,-22.5,22.5),
+                    info.MeasureItems = new List<NngElectricalRange>() {      new NngElectricalRange(ElectricalCategory._22mA, 22, 0, ElectricUnit.mA, config.Digitals_22mA,-22.5,22.5),
+                                                                                             new NngElectricalRange(ElectricalCategory._22mA_24V, 22, 0, ElectricUnit.mA, config.Digitals_22mA,-22.5,22.5),
                                                                                              new NngElectricalRange(ElectricalCategory._10V, 10, 0, ElectricUnit.V, config.Digitals_10V,-0.5,10.5),
                                                                                              new NngElectricalRange(ElectricalCategory._1V, 1, 0, ElectricUnit.V, config.Digitals_1V,-0.05,1.05),
 

@@ -34,18 +34,18 @@ namespace IXVOTRA.BLL.NngService
         {
             var electricalDigitals = msg.GetNngModel<NngElectricalDigitals>();
             var electricalConfig = UserConfigManager.GetElectricalConfig();
-            // The 0–20 mA and 4–20 mA categories share one stored value, Digitals_22mA. An unknown
+            // The 22 mA and 22 mA & 24 V categories share one stored value, Digitals_22mA. An unknown
             // category returns false without saving anything.
-            if (electricalDigitals.ElectricalCategory == ElectricalCategory.Current_020mA
-                || electricalDigitals.ElectricalCategory == ElectricalCategory.Current_420mA)
+            if (electricalDigitals.ElectricalCategory == ElectricalCategory._22mA
+                || electricalDigitals.ElectricalCategory == ElectricalCategory._22mA_24V)
             {
                 electricalConfig.Digitals_22mA = electricalDigitals.Digitals;
             }
-            else if (electricalDigitals.ElectricalCategory == ElectricalCategory.Voltage_010V)
+            else if (electricalDigitals.ElectricalCategory == ElectricalCategory._10V)
             {
                 electricalConfig.Digitals_10V = electricalDigitals.Digitals;
             }
-            else if (electricalDigitals.ElectricalCategory == ElectricalCategory.Voltage_01V)
+            else if (electricalDigitals.ElectricalCategory == ElectricalCategory._1V)
             {
                 electricalConfig.Digitals_1V = electricalDigitals.Digitals;
             }

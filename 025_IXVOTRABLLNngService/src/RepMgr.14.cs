@@ -137,7 +137,7 @@ namespace IXVOTRA.BLL.NngService
                 });
                 nngElectricalMeasureSetupInfo.CategorySetupInfoList.Add(new NnsgElectricalMeasureCategorySetupInfo()
                 {
-                    Category = ElectricalCategory.Millivolt_1V,
+                    Category = ElectricalCategory._1V,
                     DigtalsList = new List<int>() { 5,6,7 },
                     CurrentDigitals = elecricalConfig.Digitals_1V
                 });

@@ -40,7 +40,7 @@ namespace IXVOTRA.Tests.ExtSteps
 
             Assert.True(electrical.Commands.SetMeasurementItem(MeasurementItem.DCmA, 1));
             Assert.True(SpinWait.SpinUntil(() => electrical.Livedata.MeasuringValue == 0.012, 2000));
-            Assert.Equal(ElectricalCategory.Current_SinkMode, electrical.Livedata.Category);
+            Assert.Equal(ElectricalCategory._22mA_24V, electrical.Livedata.Category);
 
             ElectricalManager.Instance.OnUsbDeviceRemoved("FT230X-A");
             Assert.True(SpinWait.SpinUntil(() => Plugged("FT230X-A") == null && !electrical.CommClient.IsOpen, 3000));

@@ -333,19 +333,19 @@ namespace IXVOTRA.UI.ViewModels
                 DigitalList_1V = new List<string>() { "5", "6", "7" };
                 // A category missing from the list leaves its CurDigital value unchanged rather
                 // than resetting it.
-                var eleInfo = data?.ElectricalMeasureSetupInfo?.CategorySetupInfoList?.FirstOrDefault(o => o.Category == ElectricalCategory.Current);
+                var eleInfo = data?.ElectricalMeasureSetupInfo?.CategorySetupInfoList?.FirstOrDefault(o => o.Category == ElectricalCategory._22mA);
                 if (eleInfo != null)
                 {
                     CurDigital_22mA = eleInfo.CurrentDigitals;
                 }
 
-                eleInfo = data?.ElectricalMeasureSetupInfo?.CategorySetupInfoList?.FirstOrDefault(o => o.Category == ElectricalCategory.Voltage);
+                eleInfo = data?.ElectricalMeasureSetupInfo?.CategorySetupInfoList?.FirstOrDefault(o => o.Category == ElectricalCategory._10V);
                 if (eleInfo != null)
                 {
                     CurDigital_10V = eleInfo.CurrentDigitals;
                 }
 
-                eleInfo = data?.ElectricalMeasureSetupInfo?.CategorySetupInfoList?.FirstOrDefault(o => o.Category == ElectricalCategory.VoltageLow);
+                eleInfo = data?.ElectricalMeasureSetupInfo?.CategorySetupInfoList?.FirstOrDefault(o => o.Category == ElectricalCategory._1V);
                 if (eleInfo != null)
                 {
                     CurDigital_1V = eleInfo.CurrentDigitals;
@@ -619,7 +619,7 @@ namespace IXVOTRA.UI.ViewModels
             // controller.
             if (Int32.TryParse(resolving, out int value))
             {
-                SetElectricalDigitals(ElectricalCategory.Current, value);
+                SetElectricalDigitals(ElectricalCategory._22mA, value);
             }
         }
 
@@ -627,7 +627,7 @@ namespace IXVOTRA.UI.ViewModels
         {
             if (Int32.TryParse(resolving, out int value))
             {
-                SetElectricalDigitals(ElectricalCategory.Voltage, value);
+                SetElectricalDigitals(ElectricalCategory._10V, value);
             }
         }
 
@@ -635,7 +635,7 @@ namespace IXVOTRA.UI.ViewModels
         {
             if (Int32.TryParse(resolving, out int value))
             {
-                SetElectricalDigitals(ElectricalCategory.VoltageLow, value);
+                SetElectricalDigitals(ElectricalCategory._1V, value);
             }
         }
 

@@ -26,28 +26,6 @@ namespace IXVOTRA.Common.Enum
         /// <summary>
         /// 100mV
         /// </summary>
-        _100mV = 5,
-        // further states the other parts use
-        Current = 6,
-        Current_020mA = 7,
-        Current_420mA = 8,
-        Current_OutputMode = 9,
-        Current_SinkMode = 10,
-        Millivolt_1V = 11,
-        Ratiometric = 12,
-        V20 = 13,
-        Voltage = 14,
-        VoltageLow = 15,
-        Voltage_010V = 16,
-        Voltage_01V = 17,
-        Voltage_HighRanges = 18,
-        Voltage_LowRanges = 19,
-        Voltage_Pressure = 20,
-        _4_20mA = 21,
-        mA20 = 22,
-        mA24 = 23,
-        电压 = 24,
-        电流 = 25,
-        电阻 = 26
+        _100mV = 5
     }
 }

@@ -35,23 +35,23 @@ namespace IXVOTRA.BLL.NngService.ConfigHelper
             configInfo = 0x02;
             switch (category)
             {
-                // The config byte is relative to the item: 0x01 means V10 under DCV but mA20 under
-                // DCmA.
-                case Common.Enum.ElectricalCategory.V20:
+                // The config byte is relative to the item: 0x01 means 1V under DCV but 22mA & 24V
+                // under DCmA, the same bytes Livedata.Category reads back.
+                case Common.Enum.ElectricalCategory._1V:
                     item = MeasurementItem.DCV;
-                    configInfo = 0x00;
+                    configInfo = 0x01;
                     break;
                 case Common.Enum.ElectricalCategory._10V:
                     item = MeasurementItem.DCV;
-                    configInfo = 0x01;
-                    break;
-                case Common.Enum.ElectricalCategory.mA24:
-                    item = MeasurementItem.DCmA;
                     configInfo = 0x02;
                     break;
-                case Common.Enum.ElectricalCategory.mA20:
+                case Common.Enum.ElectricalCategory._22mA_24V:
                     item = MeasurementItem.DCmA;
                     configInfo = 0x01;
+                    break;
+                case Common.Enum.ElectricalCategory._22mA:
+                    item = MeasurementItem.DCmA;
+                    configInfo = 0x00;
                     break;
                 default:
                     return false;

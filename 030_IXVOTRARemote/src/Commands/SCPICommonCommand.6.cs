@@ -497,7 +497,7 @@ namespace IXVOTRA.Remote.Commands
             if (setupInfo.ElectricalMeasureSetupInfo is not null &&
                 parms.Length > 0 &&
                 Enum.TryParse(parms[0], out ElectricalCategory category) &&
-                (category == ElectricalCategory.电流 || category == ElectricalCategory.电阻 || category == ElectricalCategory.电压))
+                (category == ElectricalCategory._22mA || category == ElectricalCategory._10V || category == ElectricalCategory._1V))
             {
                 int? digital = setupInfo.ElectricalMeasureSetupInfo.CategorySetupInfoList.FirstOrDefault(o => o.Category == category)?.CurrentDigitals;
                 return new CommandResponse(digital.HasValue ? digital.Value.ToString() : null);
@@ -522,7 +522,7 @@ namespace IXVOTRA.Remote.Commands
                 && Enum.TryParse(parms[0], out ElectricalCategory channelType)
                 && int.TryParse(parms[1], out int channelStatus) &&
                 (channelStatus >= 5 && channelStatus <= 7)
-                && (channelType == ElectricalCategory.电流 || channelType == ElectricalCategory.电阻 || channelType == ElectricalCategory.电压)
+                && (channelType == ElectricalCategory._22mA || channelType == ElectricalCategory._10V || channelType == ElectricalCategory._1V)
                 )
             {
                 result = ElectricalAPI.SetElectricalDigitals(channelType, channelStatus);

@@ -7,7 +7,7 @@ namespace IXVOTRA.ConfigCenter.Config.Electrical
         /// <summary>
         /// 类型
         /// </summary>
-        public ElectricalCategory Category { get; set; } = ElectricalCategory.Voltage;
+        public ElectricalCategory Category { get; set; } = ElectricalCategory._10V;
 
         /// <summary>
         /// 4-20mA电流通道数量
