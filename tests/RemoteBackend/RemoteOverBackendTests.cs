@@ -40,7 +40,9 @@ namespace IXVOTRA.Tests.RemoteBackend
                 {
                     byte[] line = Encoding.UTF8.GetBytes(message + "\n");
                     client.GetStream().Write(line, 0, line.Length);
-                    return reader.ReadLine();
+                    // Mono restarts a blocked read's ReceiveTimeout on every collection: wait on the task instead.
+                    var reply = reader.ReadLineAsync();
+                    return reply.Wait(5000) ? reply.Result : null;
                 }
             }
             catch (IOException)
