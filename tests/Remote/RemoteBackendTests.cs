@@ -27,25 +27,10 @@ namespace IXVOTRA.Tests.Remote
     /// </summary>
     public class RemoteBackendSession : MarshalByRefObject
     {
-        private class Connection : ICommClient
-        {
-            public readonly BlockingCollection<string> Sent = new BlockingCollection<string>();
-            public bool IsOpen => true;
-            public int Available => 0;
-            public bool Connect() => true;
-            public void Disconnect() { }
-            public void Send(byte[] buffer) => Send(buffer, 0, buffer.Length);
-            public void Send(byte[] buffer, int offset, int count) => Sent.Add(Encoding.UTF8.GetString(buffer, offset, count));
-            public void Send(string text) => Sent.Add(text);
-            public int Receive(byte[] buffer, int offset, int count) => 0;
-            public int ReceiveByte() => -1;
-            public void DiscardInputBuffer() { }
-        }
-
         private readonly Rep _Rep = new Rep();
         private readonly Pub _Pub = new Pub();
         private readonly LocalSCPIInstruction _Instruction = new LocalSCPIInstruction();
-        private readonly Connection _Connection = new Connection();
+        private readonly RecordingConnection _Connection = new RecordingConnection();
         private NngSlewRate _SlewRate = new NngSlewRate { SlewRateType = 1, SlewRateValuePerSecond = 2.5, ControlPressureRateUpperPerSecond = 9 };
 
         public void Start()

@@ -14,24 +14,9 @@ namespace IXVOTRA.Tests.Remote
     /// </summary>
     public class RemoteScpiTests : IDisposable
     {
-        private class Connection : ICommClient
-        {
-            public readonly BlockingCollection<string> Sent = new BlockingCollection<string>();
-            public bool IsOpen => true;
-            public int Available => 0;
-            public bool Connect() => true;
-            public void Disconnect() { }
-            public void Send(byte[] buffer) => Send(buffer, 0, buffer.Length);
-            public void Send(byte[] buffer, int offset, int count) => Sent.Add(Encoding.UTF8.GetString(buffer, offset, count));
-            public void Send(string text) => Sent.Add(text);
-            public int Receive(byte[] buffer, int offset, int count) => 0;
-            public int ReceiveByte() => -1;
-            public void DiscardInputBuffer() { }
-        }
-
         private readonly LocalSCPIInstruction _Instruction = new LocalSCPIInstruction();
         private readonly IProtocol _Protocol;
-        private readonly Connection _Connection = new Connection();
+        private readonly RecordingConnection _Connection = new RecordingConnection();
 
         public RemoteScpiTests()
         {
