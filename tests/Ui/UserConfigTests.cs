@@ -1,5 +1,8 @@
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
+using System.Resources;
 using Configuration;
 using IXVOTRA.Common.Enum;
 using IXVOTRA.NngComm.BusinessModel.Module;
@@ -32,6 +35,21 @@ namespace IXVOTRA.Tests.Ui
                 if (before == null) File.Delete(UserConfig.FilePath);
                 else File.WriteAllText(UserConfig.FilePath, before);
             }
+        }
+
+        // The start with no culture saved (006 AppInitializer.SettingsInitialize): the config beside the exe names
+        // the font and font-size dictionaries, and the Localizations assembly holds them with en-US
+        // (LanguageHelper.LoadDefaultResource, pack://application:,,,/Localizations;component/...).
+        [Fact]
+        public void Start_WithNoCultureSaved_FindsEnglishAndItsFontDictionaries()
+        {
+            ExCultureInfo culture = LanguageHelper.GetSystemCultureInfo(null);
+            var names = new List<string>();
+            using (var reader = new ResourceReader(Assembly.Load("Localizations").GetManifestResourceStream("Localizations.g.resources")))
+                foreach (DictionaryEntry entry in reader) names.Add((string)entry.Key);
+            Assert.Contains("language/en-us.baml", names);
+            Assert.Contains(("font/" + culture.FontCode + ".baml").ToLowerInvariant(), names);
+            Assert.Contains(("fontsize/" + culture.FontSize + ".baml").ToLowerInvariant(), names);
         }
     }
 }
