@@ -18,6 +18,7 @@ namespace IXVOTRA.Tests.Controller
         private readonly BoardOnCom3 _Link;
 
         public BaseController Controller { get; }
+        public BoardStandIn.ControlBoardStandIn Board => _Link.Board;
         public bool IsInitialized { get; }
 
         protected ControllerFixture(string kind)

@@ -1,4 +1,7 @@
+using BoardStandIn;
+using IXVOTRA.BLL.Controller;
 using IXVOTRA.BLL.Controller.Gas;
+using IXVOTRA.BLL.Controller.Gas.Board;
 using IXVOTRA.Common;
 using IXVOTRA.Common.Enum;
 using Obdalio.Business.PressureModule;
@@ -90,6 +93,52 @@ namespace IXVOTRA.Tests.Controller
             finally
             {
                 _Gas.SetPressureUnit(PressureUnit.kPa);
+            }
+        }
+
+        [Fact]
+        public void SwitchTestReportsTheSwitchsClosingAndOpeningPressures()
+        {
+            var board = Assert.IsType<GasBoardStandIn>(_Fixture.Board);
+            ControlTo(40);
+            Assert.True(_Gas.SetMeasure());
+            board.SwitchDeadBand_kPa = 4;
+            board.SwitchSetPoint_kPa = 50;
+            try
+            {
+                Assert.True(GasControlBoard.Commands.SetSwichTestParameters(1, 0, 40, 60, 5));
+
+                var action = _Gas.Board.SwitchAction;
+                Assert.True(ControllerFixture.WaitFor(() => !double.IsNaN(action.OpenValue.Value_kPa), 20), "the switch did not open");
+                Assert.Equal(50, action.ClosedValue.Value_kPa, 0.01);
+                Assert.Equal(46, action.OpenValue.Value_kPa, 0.01);
+            }
+            finally
+            {
+                GasControlBoard.Commands.SetSwichTestParameters(2, 0, 40, 60, 5);
+                board.SwitchSetPoint_kPa = double.NaN;
+            }
+        }
+
+        [Fact]
+        public void OpeningTheFrontDoorWhileControllingVents()
+        {
+            var board = Assert.IsType<GasBoardStandIn>(_Fixture.Board);
+            ControlTo(40);
+            _Gas.Feature.FrontDoor_CheckEnable = true;
+            _Gas.Feature.FrontDoor_OpenWaitingTimeSeconds = 1;
+            FrontDoorManager.Instance.Initialize(_Gas);
+            try
+            {
+                board.IsFrontDoorOpen = true;
+
+                Assert.True(ControllerFixture.WaitFor(() => _Gas.Board.BoardLiveData.ControlStatus == ControllerRunningStatus.Vent && Math.Abs(Pressure_kPa) < 0.01, 20), $"{Pressure_kPa} kPa with the door open");
+            }
+            finally
+            {
+                board.IsFrontDoorOpen = false;
+                FrontDoorManager.Instance.Uninitialize();
+                _Gas.Feature.FrontDoor_CheckEnable = false;
             }
         }
     }

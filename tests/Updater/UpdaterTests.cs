@@ -1,4 +1,5 @@
 using System.Diagnostics;
+using System.Reflection;
 using BoardStandIn;
 using ElectricalStandIn;
 using IXVOTRA.Common.Enum;
@@ -6,18 +7,21 @@ using IXVOTRA.Tests.Comm;
 using IXVOTRA.Tests.Controller;
 using IXVOTRA.Updater;
 using IXVOTRA.Updater.Config;
+using IXVOTRA.Updater.Helper;
+using Obdalio.Core;
 using Xunit;
 using UpdaterHost = IXVOTRA.Updater.Program;
 
 namespace IXVOTRA.Tests.Updater
 {
     /// <summary>
-    /// The updater's four jobs as its host starts them from the remote's launch string: the
-    /// program from the package's assets/host into the installation, and firmware into the board
-    /// stand-in (on "COM3" in the working directory, which the updater opens), a pressure module
-    /// behind it and the electrical module stand-in. The host's listing step names its items
-    /// through the WPF language resources, which do not load under Mono; the updaters are built
-    /// here as it builds them.
+    /// The updater's four jobs as its host starts them from the remote's launch string, with the
+    /// versions the backend reports of the stand-ins: the program from the package's assets/host
+    /// into the installation, and firmware into the board stand-in (on "COM3" in the working
+    /// directory, which the updater opens), a pressure module behind it and the electrical module
+    /// stand-in. The host's listing step names its items through the WPF language resources, which
+    /// do not load under Mono; the updaters and the packages they are offered are built here as it
+    /// builds them.
     /// </summary>
     [Collection("COM3")]
     public sealed class UpdaterTests : IDisposable
@@ -29,11 +33,16 @@ namespace IXVOTRA.Tests.Updater
 
         private string Assets => Path.Combine(_Directory, "UpgradePackage", "assets");
 
-        private void Launch(string isLiquidControl = "False")
+        /// <summary>the launch string as Remote's update command builds it: the board's high module as the backend reports it, and the electrical modules given</summary>
+        private Dictionary<string, string> Launch(string isLiquidControl = "False", string electricals = "EM_FirmwareVersion=;EM_HardwareVersion=;EM_SN=;EM_PortName=;")
         {
-            UpdaterHost.Load($"DeployRoot={DeployRoot};HostApp=V1.0.0.0;ControllerHardware=IXVOTRA-HP V5_0_0_3;Controller=IXVOTRA-HP V1.0.0.0;" +
-                $"Theme=Light;Language=en-US;IsLiquidControl={isLiquidControl};ModuleVersion=TPM V3.0.0;ModuleType=PMH;ModuleSN=G81;", Assets);
+            return UpdaterHost.Load($"DeployRoot={DeployRoot};HostApp=V1.0.0.0;ControllerHardware=IXVOTRA-HP V5_0_0_3;Controller=IXVOTRA-HP V1.0.0.0;" +
+                $"Theme=Light;Language=en-US;IsLiquidControl={isLiquidControl};ModuleVersion=TPM V2.1.0;ModuleType=PMH;ModuleSN=G81;" + electricals, Assets);
         }
+
+        /// <summary>the packages in folder the listing step offers a device under the default policy (the updater's GetPackage)</summary>
+        private static List<IVersionInfo> Offered<TUpdater>(params object[] folderAndVersions)
+            => (List<IVersionInfo>)typeof(TUpdater).GetMethod("GetPackage", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, folderAndVersions);
 
         private static void Write(string path, string text)
         {
@@ -42,13 +51,13 @@ namespace IXVOTRA.Tests.Updater
         }
 
         /// <summary>a firmware image of random bytes carrying its version texts</summary>
-        private string Image(int length, string versionText)
+        private string Image(int length, string versionText, string folder = null)
         {
             var data = new byte[length];
             new Random(length).NextBytes(data);
             var text = System.Text.Encoding.ASCII.GetBytes(versionText);
             Array.Copy(text, 0, data, 0x300, text.Length);
-            string path = Path.Combine(_Directory, "image.bin");
+            string path = Path.Combine(Directory.CreateDirectory(folder ?? _Directory).FullName, "image.bin");
             File.WriteAllBytes(path, data);
             return path;
         }
@@ -114,10 +123,13 @@ namespace IXVOTRA.Tests.Updater
         public void PressureModuleImageIsFlashedThroughTheBoardsForwardingModes(string kind, string isLiquidControl)
         {
             using var link = new BoardOnCom3(kind);
-            Launch(isLiquidControl);
-            string image = Image(0x800, "TPM V3.0.0");
+            var version = new XVersion(Launch(isLiquidControl)["ModuleVersion"]);
+            Assert.True(PressureModuleVersionHelper.GetLoaderModeByVersion(version, out var loaderMode));
+            string folder = Path.Combine(UpgradeFirmwareConfig.Instance.UpdateModulesPath, PressureModuleVersionHelper.GetFirmwareDirectoryNameByLoaderMode(loaderMode));
+            string image = Image(0x800, "TPM V2.1.1", folder);
+            var offered = Offered<PressureModuleUpdater>(folder, loaderMode, version, UpdateConfig.Instance.PressureModuleMatchHardware, UpdateConfig.Instance.PressureModuleMatchFirmware);
 
-            Assert.True(new PressureModuleUpdater(PressureModuleLoaderMode.CSTV2, BoardPMType.PMH, false) { UpgradeFilePath = image }.Execute(Info, Progress));
+            Assert.True(new PressureModuleUpdater(loaderMode, BoardPMType.PMH, false) { UpgradeFilePath = Assert.Single(offered).Path }.Execute(Info, Progress));
             Assert.Equal(File.ReadAllBytes(image), link.Board.ModuleFlash(0x81).Take(0x800));
         }
 
@@ -131,9 +143,13 @@ namespace IXVOTRA.Tests.Updater
             bool running = true;
             var serving = new Thread(() => module.Serve(() => running)) { IsBackground = true };
             serving.Start();
-            string image = Image(0x800, "IXVOTRA-EM V1.0.0.1 IXVOTRA-EM V1.0");
+            var arguments = Launch(electricals: $"EM_FirmwareVersion={module.FirmwareVersion};EM_HardwareVersion={module.HardwareVersion};EM_SN={module.SerialNumber};EM_PortName={port};");
+            string folder = UpgradeFirmwareConfig.Instance.UpdateElectricalPath;
+            string image = Image(0x800, "IXVOTRA-EM V1.0.0.1 IXVOTRA-EM V1.0", folder);
+            var offered = Offered<ElectricalModuleUpdater>(folder, new XVersion(arguments["EM_HardwareVersion"]), new XVersion(arguments["EM_FirmwareVersion"]),
+                UpdateConfig.Instance.ElectricalModuleMatchHardware, UpdateConfig.Instance.ElectricalModuleMatchFirmware);
 
-            bool updated = new ElectricalModuleUpdater(port, module.SerialNumber, false) { UpgradeFilePath = image }.Execute(Info, Progress);
+            bool updated = new ElectricalModuleUpdater(arguments["EM_PortName"], arguments["EM_SN"], false) { UpgradeFilePath = Assert.Single(offered).Path }.Execute(Info, Progress);
             running = false;
             serving.Join();
             Assert.True(updated);

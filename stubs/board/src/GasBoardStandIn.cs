@@ -1,6 +1,8 @@
 // Stand-in for the gas/liquid control board: the gas board's command set and live data.
+using System.Globalization;
 using Obdalio.Business;
 using Obdalio.Check.CRC;
+using Obdalio.Core.Switch;
 
 namespace BoardStandIn
 {
@@ -8,6 +10,12 @@ namespace BoardStandIn
     /// The gas control board (category IXVOTRA-HP): internal high and low modules (0x81, 0x82),
     /// the outer barometer (0x85), positive and vacuum supply modules (0x87, 0x88) behind proxy
     /// code 0x64, the CppiCommand set, and live data laid out as GasBoardLiveData.TryParse reads it.
+    /// Its inputs: the front-door contact (DI bit 0) and a pressure switch on the test port, which
+    /// closes at its set point (kPa gauge) as the pressure rises and opens again below the set point
+    /// less its dead band; the switch input reads 0 while the contacts are closed (switch byte: bit 0
+    /// that level, bits 1-2 the side the switch is on, HighSide closed, LowSide open). The board
+    /// samples the switch each time it is served and, on a change, latches its controlling reading
+    /// where the pressure crossed the switching point between that sample and the one before.
     /// </summary>
     public class GasBoardStandIn : ControlBoardStandIn
     {
@@ -16,6 +24,9 @@ namespace BoardStandIn
 
         readonly Dictionary<byte, byte[]> _AutoTuningTimes = new Dictionary<byte, byte[]>();
         byte[] _ProductConfig;
+        bool _IsSwitchClosed;
+        double _LastSample_kPa_G;
+        float _LastSampleReading, _SwitchActionValue;
 
         public GasBoardStandIn()
             : base("IXVOTRA-HP", "V5_0_0_3", 0x64, new ushort[] { 0x69, 0x65, 0x66, 0x67, 0x68 }, new PressureModel(50, 101.325 + 2200, 6))
@@ -31,6 +42,48 @@ namespace BoardStandIn
 
         protected override byte BarometerAddress => 0x85;
 
+        /// <summary>the pressure switch's set point (kPa gauge; NaN: no switch wired) and dead band (kPa)</summary>
+        public double SwitchSetPoint_kPa { get; set; } = double.NaN;
+        public double SwitchDeadBand_kPa { get; set; }
+        public bool IsFrontDoorOpen { get; set; }
+
+        /// <summary>a line of its standard input: "S 50 2" wires a switch closing at 50 kPa gauge with a 2 kPa dead band, "D 1"/"D 0" opens/closes the front door</summary>
+        public void Input(string line)
+        {
+            var parts = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            var values = new List<double>();
+            foreach (var part in parts.Skip(1))
+                if (double.TryParse(part, NumberStyles.Float, CultureInfo.InvariantCulture, out double value)) values.Add(value);
+                else return;
+            lock (Model)
+            {
+                if (parts.Length == 2 && parts[0] == "D") IsFrontDoorOpen = values[0] != 0;
+                else if ((parts.Length == 2 || parts.Length == 3) && parts[0] == "S")
+                {
+                    SwitchSetPoint_kPa = values[0];
+                    SwitchDeadBand_kPa = values.Count > 1 ? values[1] : 0;
+                }
+            }
+        }
+
+        /// <summary>the switch contacts at this sample; on a change, the reading latched where the pressure crossed the switching point</summary>
+        void SampleSwitch()
+        {
+            double pressure_kPa_G = Model.Pressure_kPa_Abs - Model.Atmosphere_kPa_Abs;
+            float reading = ControlPressure;
+            double point = _IsSwitchClosed ? SwitchSetPoint_kPa - SwitchDeadBand_kPa : SwitchSetPoint_kPa;
+            bool closed = _IsSwitchClosed ? pressure_kPa_G > point : pressure_kPa_G >= point;
+            if (closed != _IsSwitchClosed)
+            {
+                double share = (point - _LastSample_kPa_G) / (pressure_kPa_G - _LastSample_kPa_G);
+                share = double.IsNaN(share) ? 1 : Math.Min(1, Math.Max(0, share));
+                _SwitchActionValue = (float)(_LastSampleReading + (reading - _LastSampleReading) * share);
+                _IsSwitchClosed = closed;
+            }
+            _LastSample_kPa_G = pressure_kPa_G;
+            _LastSampleReading = reading;
+        }
+
         internal static ModuleStandIn.Range Range(double lrv, double urv, int digits)
             => new ModuleStandIn.Range { Lrv_kPa = lrv, Urv_kPa = urv, Digits = digits, AccuracyPercentFS = 0.02 };
 
@@ -43,6 +96,7 @@ namespace BoardStandIn
 
         protected override Reply Execute(ushort code, byte[] block)
         {
+            SampleSwitch();
             switch ((CppiCommand)code)
             {
                 case CppiCommand.ReadControlLiveData: return LiveData(block[0]);
@@ -143,8 +197,9 @@ namespace BoardStandIn
                 .F(Target_kPa, ControlPressure, Value(0x81), Value(0x82), Value(0x87), Value(0x88),
                    external == null ? 0 : InControlType(external) + (IsAbsoluteControl ? -ReferenceAtmosphere_kPa_Abs : 0),
                    ReferenceAtmosphere_kPa_Abs, Model.VIn, Model.VOut, Model.PumpPwm)
-                .B((byte)(Model.Valves | (Model.IsVentValveOpen ? 1 : 0)), 0, 0, 0)
-                .F(0, ExternalVentRatio)
+                .B((byte)(Model.Valves | (Model.IsVentValveOpen ? 1 : 0)), 0, (byte)(IsFrontDoorOpen ? 1 : 0),
+                   (byte)(_IsSwitchClosed ? (int)SwitchingValueType.HighSide << 1 : (int)SwitchingValueType.LowSide << 1 | 1))
+                .F(_SwitchActionValue, ExternalVentRatio)
                 .B(new byte[6]);
             switch (type)
             {

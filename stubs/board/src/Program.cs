@@ -7,6 +7,7 @@ namespace BoardStandIn
     /// <summary>
     /// BoardStandIn.exe &lt;serial device&gt; [gas|liquid]: answers the backend as the gas (default) or
     /// liquid control board on the device, e.g. the stand-in end of stubs/serial/ptypair.sh, until stopped.
+    /// Lines on the gas board's standard input set its inputs (GasBoardStandIn.Input): "S 50 2", "D 1".
     /// </summary>
     public static class Program
     {
@@ -25,6 +26,8 @@ namespace BoardStandIn
             }
             var board = ControlBoardStandIn.Create(args.Length == 2 ? args[1] : "gas");
             Console.WriteLine($"{board.FirmwareVersion} SN {board.SerialNumber} on {args[0]}");
+            if (board is GasBoardStandIn gas)
+                new Thread(() => { string line; while ((line = Console.ReadLine()) != null) gas.Input(line); }) { IsBackground = true }.Start();
             board.Serve(client, CancellationToken.None);
             return 0;
         }

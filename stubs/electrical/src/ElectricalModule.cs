@@ -16,7 +16,8 @@ namespace ElectricalStandIn
     /// item, value (f64), AD = the reading before the zero offset (f64), config, little-endian.
     /// A reply's first data byte is 0 on success, 1 on a refused request. Reset (0x0101) starts its
     /// boot loader (CST loader V2 over Flash, at 115200), which takes the line once handshaken
-    /// until it is told to exit.
+    /// until it is told to exit. Its versions read as its firmware images name them (category and
+    /// numbers, e.g. "IXVOTRA-EM V1.0.0.0", hardware "IXVOTRA-EM V1.0").
     /// </summary>
     public class ElectricalModule
     {
@@ -32,8 +33,8 @@ namespace ElectricalStandIn
         LoaderStandIn _Loader;
 
         public string SerialNumber { get; set; } = "EM-STANDIN-0001";
-        public string FirmwareVersion { get; set; } = "V1.0.0";
-        public string HardwareVersion { get; set; } = "V1.0";
+        public string FirmwareVersion { get; set; } = "IXVOTRA-EM V1.0.0.0";
+        public string HardwareVersion { get; set; } = "IXVOTRA-EM V1.0";
         public string BootLoaderVersion { get; set; } = "V1.0";
         public double InputVolts { get; set; }
         public double InputAmperes { get; set; }
