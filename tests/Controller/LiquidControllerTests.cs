@@ -1,4 +1,5 @@
 using IXVOTRA.BLL.Controller.Liquid;
+using IXVOTRA.BLL.Controller.Liquid.Board;
 using IXVOTRA.Common;
 using IXVOTRA.Common.Enum;
 using Obdalio.Core;
@@ -19,6 +20,17 @@ namespace IXVOTRA.Tests.Controller
         }
 
         private double Pressure_kPa => _Fixture.Pressure_kPa;
+
+        private LiquidControlBoard Board => _Liquid.LiquidBoard;
+
+        /// <summary>starts a board control task as the backend's handlers do and waits for its end</summary>
+        private void RunTask(Func<bool> start, double seconds)
+        {
+            Assert.True(start());
+            Assert.True(ControllerFixture.WaitFor(() => !Board.IsControlTaskRunning, seconds), $"still running at {Board.ControlExecutingProgress} %");
+            Assert.True(XResult.IsSuccess(Board.LastControlTaskResult.Result), $"{Board.LastControlTaskResult}, progress {Board.ControlExecutingProgress}");
+            Assert.Equal(100, Board.ControlExecutingProgress);
+        }
 
         [Fact]
         public void InitializeBringsTheBoardsModulesOnline()
@@ -50,6 +62,37 @@ namespace IXVOTRA.Tests.Controller
 
             Assert.True(ControllerFixture.WaitFor(() => Math.Abs(Pressure_kPa) < 0.1), $"{Pressure_kPa} kPa after vent");
             Assert.Equal(ControllerRunningStatus.Vent, _Liquid.Board.BoardLiveData.ControlStatus);
+        }
+
+        // Exhaust, valve pulses with the pump source checked, then the board's accumulator process test.
+        [Fact]
+        public void AccumulatorCheckFinishesWithThePressureAndItsDate()
+        {
+            try
+            {
+                RunTask(Board.StartCheckingAccumulatorTask, 30);
+
+                Assert.True(Board.AccumulatorPressureInWorkRange, $"{Board.AccumulatorPressure_kPa} kPa");
+                Assert.True(DateTime.Now - Board.AccumulatorPressure_UpdateDatetime < TimeSpan.FromSeconds(30));
+            }
+            finally
+            {
+                Board.StopCurrentControlTask();
+            }
+        }
+
+        // Pumps the pump source up and lets it down through the valves, then checks that it holds.
+        [Fact]
+        public void CleaningValveCompletes()
+        {
+            try
+            {
+                RunTask(Board.StartCleaningValveTask, 60);
+            }
+            finally
+            {
+                Board.StopCurrentControlTask();
+            }
         }
     }
 }

@@ -47,12 +47,15 @@ namespace IXVOTRA.Common.Enum
         /// </summary>
         ProcessTest = 9,
         VirtualProcessTest = 256,
-        // further states the other parts use
-        AccumulatorCheck = 257,
+        // further states the other parts use. The board reports its status in one byte: of these it
+        // reports the accumulator check (process test item 202) and the calibration, at values of
+        // their own past 10 (the cloud's VirtualProcessTest), and the liquid-source (supply) module
+        // calibration, which the UI waits for as SelfCalibration.
+        AccumulatorCheck = 11,
         AdjustPress = 258,
         AutoVenting = 259,
         CALIBRTE = 260,
-        Calibration = 261,
+        Calibration = 12,
         Completed = 262,
         ControlCollected = 263,
         EXCEPTIONAL = 264,
@@ -64,7 +67,7 @@ namespace IXVOTRA.Common.Enum
         RUN = 270,
         Ready = 271,
         STOPPED = 272,
-        SelfCalibration = 273,
+        SelfCalibration = SupplyPressureModuleCalibration,
         SensorCalibrationExecuting = 274,
         SettingMeasure = 275,
         SpecialOperation = 277,

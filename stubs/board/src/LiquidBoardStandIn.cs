@@ -1,4 +1,5 @@
 // Stand-in for the gas/liquid control board: the liquid board's command set and live data.
+using System.Diagnostics;
 using System.Globalization;
 using System.Text;
 using Obdalio.Business;
@@ -9,12 +10,20 @@ namespace BoardStandIn
     /// <summary>
     /// The liquid control board (category IXVOTRA-HPL): internal high and low modules (0x81,
     /// 0x82) and the barometer (0x85) behind proxy code 0x15, the CID command set, and live data
-    /// laid out as LiquidBoardLiveData.TryParse reads it.
+    /// laid out as LiquidBoardLiveData.TryParse reads it. Its pump source is the model's supply:
+    /// the pump output set with the valves raises it up to the relief pressure, and it drains to
+    /// the tank on exhaust and vent, or through inlet and outlet valves open together.
     /// </summary>
     public class LiquidBoardStandIn : ControlBoardStandIn
     {
         /// <summary>the accumulator's charge (gas precharge) pressure, kPa abs</summary>
-        const double AccumulatorCharge_kPa_Abs = 8000;
+        const double AccumulatorCharge_kPa_Abs = 101.325 + 3700;
+        const byte AccumulatorCheckItem = 202;
+        /// <summary>pump source: rise at full pump output (kPa/s), relief (kPa abs), drain through a full opening (1/s)</summary>
+        const double PumpRate_kPa_s = 15000, PumpRelief_kPa_Abs = 101.325 + 10000, DrainPerSecond = 10;
+
+        readonly Stopwatch _PumpClock = Stopwatch.StartNew();
+        double _PumpTime;
 
         readonly Dictionary<int, byte[]> _TuningDates = new Dictionary<int, byte[]>();
         byte[] _PressureRange;
@@ -22,7 +31,7 @@ namespace BoardStandIn
         byte _AtmReference, _ProcessTestItem;
 
         public LiquidBoardStandIn()
-            : base("IXVOTRA-HPL", "V3_0_0_1", 0x15, new ushort[] { 0x22A, 0x22B, 0x22C, 0x22D, 0x4B3 }, new PressureModel(5000, 101.325 + 100000, 101.325))
+            : base("IXVOTRA-HPL", "V3_0_0_1", 0x15, new ushort[] { 0x22A, 0x22B, 0x22C, 0x22D, 0x4B3 }, new PressureModel(5000, 101.325, 101.325))
         {
             Func<double> volume = () => Model.Pressure_kPa_Abs, atmosphere = () => Model.Atmosphere_kPa_Abs;
             Modules[0x81] = new ModuleStandIn(0x81, "TPM", "L81" + SerialNumber, false, volume, atmosphere, GasBoardStandIn.Range(0, 70000, 1));
@@ -35,6 +44,7 @@ namespace BoardStandIn
 
         protected override Reply Execute(ushort code, byte[] block)
         {
+            AdvancePumpSource();
             switch (code)
             {
                 case CID.CHECMDC_LIVE_DATA_GET: return LiveData(block[0]);
@@ -75,7 +85,8 @@ namespace BoardStandIn
                     return Reply.Ok();
                 case CID.CHECMDC_CTRL_MODULE_RNG_GET: return Reply.Ok(_PressureRange);
                 case CID.CHECMDC_AUTO_TUNE:
-                    Model.SetMode(block[1] == 0 ? PressureModel.AutoTune : PressureModel.Measure);
+                    // type 0 the valves, 1 the liquid-source (supply) module
+                    Model.SetMode(block[1] != 0 ? PressureModel.Measure : block[0] == 1 ? PressureModel.SupplyModuleCalibration : PressureModel.AutoTune);
                     return Reply.Ok();
                 case CID.CHECMDC_RESTORE_MAIN_TUNING:
                     foreach (var key in _TuningDates.Keys.Where(k => k >> 8 == block[0]).ToList()) _TuningDates.Remove(key);
@@ -107,14 +118,14 @@ namespace BoardStandIn
                     return Reply.Ok();
                 case CID.Process_Diagnostic_Item_Set:
                     _ProcessTestItem = block[0];
-                    Model.SetMode(PressureModel.ProcessTest);
+                    Model.SetMode(block[0] == AccumulatorCheckItem ? PressureModel.AccumulatorCheck : PressureModel.ProcessTest);
                     return Reply.Ok();
                 case CID.Process_Diagnostic_Step_State_Set: return block.Length >= 2 ? Reply.Ok() : null;
                 case CID.Process_Diagnostic_Error_Messages_Get:
                     {
-                        // the accumulator holds the larger of its charge and the volume's pressure
-                        bool done = Model.Mode == PressureModel.ProcessTest && Model.Progress >= 100 && block[0] == _ProcessTestItem;
-                        double test = Math.Max(AccumulatorCharge_kPa_Abs, Model.Pressure_kPa_Abs) - Model.Atmosphere_kPa_Abs;
+                        // the accumulator, on the pump source, holds the larger of its charge and the pump source's pressure
+                        bool done = (Model.Mode == PressureModel.ProcessTest || Model.Mode == PressureModel.AccumulatorCheck) && Model.Progress >= 100 && block[0] == _ProcessTestItem;
+                        double test = Math.Max(AccumulatorCharge_kPa_Abs, Model.Supply_kPa_Abs) - Model.Atmosphere_kPa_Abs;
                         string message = string.Format(CultureInfo.InvariantCulture, "ERRcode=100:test={0:0.00}MPa,charge={1:0.00}MPa",
                             test / 1000, (AccumulatorCharge_kPa_Abs - Model.Atmosphere_kPa_Abs) / 1000);
                         return Reply.Ok(done ? Encoding.ASCII.GetBytes(message) : Empty);
@@ -128,12 +139,23 @@ namespace BoardStandIn
             return base.Execute(code, block);
         }
 
+        /// <summary>brings the pump source up to now</summary>
+        void AdvancePumpSource()
+        {
+            double now = _PumpClock.Elapsed.TotalSeconds, dt = now - _PumpTime, p = Model.Supply_kPa_Abs;
+            _PumpTime = now;
+            p = Math.Min(PumpRelief_kPa_Abs, p + PumpRate_kPa_s * Model.PumpPwm * dt);
+            double opening = Model.Mode == PressureModel.Exhaust || Model.Mode == PressureModel.Vent ? 1
+                : Model.Mode == PressureModel.ManualControl ? Math.Min(Model.VIn, Model.VOut) : 0;
+            Model.Supply_kPa_Abs = p - (p - Model.Atmosphere_kPa_Abs) * (1 - Math.Exp(-DrainPerSecond * opening * dt));
+        }
+
         /// <summary>64 bytes (LiquidBoardLiveData.TryParse), then the tail of the type asked for</summary>
         Reply LiveData(byte type)
         {
             var high = Module(0x81);
             double piston = high == null ? 0 : Math.Max(0, Math.Min(100, 100 * high.Raw_kPa / high.Ranges[0].Urv_kPa));
-            float pumpSource = (float)(IsAbsoluteControl ? ReferenceAtmosphere_kPa_Abs : 0);
+            float pumpSource = (float)(Model.Supply_kPa_Abs - (IsAbsoluteControl ? 0 : ReferenceAtmosphere_kPa_Abs));
             var w = new BlockWriter()
                 .B(type, Model.Mode, Model.Progress, (byte)((IsControllingModuleAuto ? 0x80 : 0) | ControllingModuleIndex),
                    PresenceBits(0x81, 0x82, 0x83, 0x84, 0x85))

@@ -8,12 +8,14 @@ namespace BoardStandIn
     /// Control drives it to the goal and Vent/Exhaust to the atmosphere at the slew rate (0: the
     /// board's maximum rate; Vent opens its valve near the atmosphere), Measure holds it,
     /// ManualControl follows the valves, SwitchTest ramps between two limits, and the timed
-    /// procedures (auto-tune, process test) only run their progress to 100.
+    /// procedures (auto-tune, supply module calibration, process test, accumulator check) only run
+    /// their progress to 100.
     /// </summary>
     public class PressureModel
     {
         // running-status bytes on the wire (022 ControllerRunningStatus)
-        public const byte Measure = 0, Control = 1, Vent = 2, SwitchTest = 4, AutoTune = 6, Exhaust = 7, ManualControl = 8, ProcessTest = 9;
+        public const byte Measure = 0, Control = 1, Vent = 2, SwitchTest = 4, SupplyModuleCalibration = 5, AutoTune = 6, Exhaust = 7, ManualControl = 8,
+            ProcessTest = 9, AccumulatorCheck = 11;
         const double TimedProcedureSeconds = 3;
 
         readonly Stopwatch _Clock = Stopwatch.StartNew();
@@ -30,7 +32,8 @@ namespace BoardStandIn
 
         public double Atmosphere_kPa_Abs { get; } = 101.325;
         public double MaxRate_kPa_s { get; }
-        public double Supply_kPa_Abs { get; }
+        /// <summary>the source the inlet valves open to (a liquid board's pump source moves)</summary>
+        public double Supply_kPa_Abs { get; set; }
         public double Vacuum_kPa_Abs { get; }
         public double Pressure_kPa_Abs { get; private set; }
         public byte Mode { get; private set; }
@@ -110,7 +113,9 @@ namespace BoardStandIn
                     if (Pressure_kPa_Abs <= _SwitchLower) { Pressure_kPa_Abs = _SwitchLower; _Direction = 1; }
                     break;
                 case AutoTune:
+                case SupplyModuleCalibration:
                 case ProcessTest:
+                case AccumulatorCheck:
                     Progress = (byte)Math.Min(100, 100 * (now - _ModeStart) / TimedProcedureSeconds);
                     break;
             }
