@@ -37,7 +37,7 @@ namespace IXVOTRA.Tests.Updater
         private Dictionary<string, string> Launch(string isLiquidControl = "False", string electricals = "EM_FirmwareVersion=;EM_HardwareVersion=;EM_SN=;EM_PortName=;")
         {
             return UpdaterHost.Load($"DeployRoot={DeployRoot};HostApp=V1.0.0.0;ControllerHardware=IXVOTRA-HP V5_0_0_3;Controller=IXVOTRA-HP V1.0.0.0;" +
-                $"Theme=Light;Language=en-US;IsLiquidControl={isLiquidControl};ModuleVersion=TPM V2.1.0;ModuleType=PMH;ModuleSN=G81;" + electricals, Assets);
+                $"Theme=Light;Language=en-US;IsLiquidControl={isLiquidControl};ModuleVersion=TPM V3.1.0;ModuleType=PMH;ModuleSN=G81;" + electricals, Assets);
         }
 
         /// <summary>the packages in folder the listing step offers a device under the default policy (the updater's GetPackage)</summary>
@@ -126,7 +126,7 @@ namespace IXVOTRA.Tests.Updater
             var version = new XVersion(Launch(isLiquidControl)["ModuleVersion"]);
             Assert.True(PressureModuleVersionHelper.GetLoaderModeByVersion(version, out var loaderMode));
             string folder = Path.Combine(UpgradeFirmwareConfig.Instance.UpdateModulesPath, PressureModuleVersionHelper.GetFirmwareDirectoryNameByLoaderMode(loaderMode));
-            string image = Image(0x800, "TPM V2.1.1", folder);
+            string image = Image(0x800, "TPM V3.1.1", folder);
             var offered = Offered<PressureModuleUpdater>(folder, loaderMode, version, UpdateConfig.Instance.PressureModuleMatchHardware, UpdateConfig.Instance.PressureModuleMatchFirmware);
 
             Assert.True(new PressureModuleUpdater(loaderMode, BoardPMType.PMH, false) { UpgradeFilePath = Assert.Single(offered).Path }.Execute(Info, Progress));

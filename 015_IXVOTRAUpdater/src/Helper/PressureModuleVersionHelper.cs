@@ -15,9 +15,8 @@ namespace IXVOTRA.Updater.Helper
         private static readonly Regex _VersionPattern = new Regex(@"[A-Z][A-Z0-9-]* V\d+(\.\d+){2,3}");
 
         /// <summary>
-        /// major version 1: the CST loader, 2 and later ("TPM V2.1.0"): the CST loader V2 (the
-        /// low-power modules' Lierda loader only as UpdateConfig's forced loader); false for a
-        /// version without numbers
+        /// major version 1: the low-power modules' Lierda loader, 2: the CST loader, 3 and later:
+        /// the CST loader V2; false for a version without numbers
         /// </summary>
         public static bool GetLoaderModeByVersion(XVersion version, out PressureModuleLoaderMode loaderMode)
         {
@@ -25,6 +24,8 @@ namespace IXVOTRA.Updater.Helper
             if (!XVersion.IsValid(version))
                 return false;
             if (version.Major <= 1)
+                loaderMode = PressureModuleLoaderMode.LIERDA;
+            else if (version.Major == 2)
                 loaderMode = PressureModuleLoaderMode.CST;
             return true;
         }

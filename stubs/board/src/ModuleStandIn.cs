@@ -40,7 +40,7 @@ namespace BoardStandIn
             _Measured_kPa_Abs = measured_kPa_Abs;
             _Atmosphere_kPa_Abs = atmosphere_kPa_Abs;
             Address = address;
-            Version = category + " V2.1.0";
+            Version = category + " V3.1.0";
             SN = sn;
             IsAbsolute = isAbsolute;
             Ranges = ranges;
