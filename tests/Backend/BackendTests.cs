@@ -145,6 +145,7 @@ namespace IXVOTRA.Tests.Backend
         [Fact]
         public void AValueStepMovesTheTargetByTheStep()
         {
+            Assert.False(_F.Call(() => ControllerAPI.SetValueStepModeStep(50, 987654)));
             var targets = _F.Call(() =>
             {
                 ControllerAPI.SetManualStepMode(StepMode.Value);
@@ -157,6 +158,31 @@ namespace IXVOTRA.Tests.Backend
                 return new[] { next, ControllerAPI.GetTargetInfo().TargetValueText };
             });
             Assert.Equal(new[] { "150", "50" }, targets);
+            _F.Call(() => ControllerAPI.SetVent());
+        }
+
+        [Fact]
+        public void AGaugeAutoStepControlsToItsPointsInTurn()
+        {
+            var targets = _F.Call(() =>
+            {
+                var option = APPAPI.GetAutoStepOption().AutoStepOption;
+                option.StepMode = StepMode.Point;
+                option.PointCount = 4;
+                option.RangeLower = 30;
+                option.RangeUpper = 120;
+                option.PUnitId = PressureUnit.kPa.Id;
+                option.DwellTimeSeconds = 600;
+                string last = ControllerAPI.GetTargetInfo().TargetValueText;
+                var seen = new List<string>();
+                if (APPAPI.EnterAutoStep() && APPAPI.SetAutoStepOption(option) && APPAPI.AutoStepStart().IsSuccess)
+                    for (; seen.Count < 4 && BackendFixture.WaitFor(() => ControllerAPI.GetTargetInfo().TargetValueText != last); APPAPI.AutoStepNext())
+                        seen.Add(last = ControllerAPI.GetTargetInfo().TargetValueText);
+                APPAPI.AutoStepStop();
+                APPAPI.ExitAutoStep();
+                return seen.ToArray();
+            });
+            Assert.Equal(new[] { "30", "60", "90", "120" }, targets);
             _F.Call(() => ControllerAPI.SetVent());
         }
 

@@ -60,6 +60,28 @@ namespace IXVOTRA.Tests.Controller
         }
 
         [Fact]
+        public void SwitchingToAbsoluteMovesTheTargetByTheBarometersAtmosphere()
+        {
+            ControlTo(100);
+            var option = _Gas.ControlOption.Clone();
+            option.PressureType = PressureType.Absolute;
+            try
+            {
+                Assert.True(_Gas.SetControlOption(option));
+
+                Assert.True(Math.Abs(_Gas.TargetPressure - 201.325) < 0.01, $"target {_Gas.TargetPressure} kPa abs, not 100 kPa plus the stand-in's 101.325");
+                Assert.True(ControllerFixture.WaitFor(() => Math.Abs(Pressure_kPa - 201.325) < 0.01), $"{Pressure_kPa} kPa abs, not 201.325");
+            }
+            finally
+            {
+                option = _Gas.ControlOption.Clone();
+                option.PressureType = PressureType.Gauge;
+                _Gas.SetControlOption(option);
+                ControllerFixture.WaitFor(() => _Gas.PressureType == PressureType.Gauge);
+            }
+        }
+
+        [Fact]
         public void ZeroMakesTheControllingModuleReadZeroAtThePresentPressure()
         {
             ControlTo(20);

@@ -39,19 +39,20 @@ namespace IXVOTRA.BLL.NngService.ConfigHelper
             PressureUnit unit = ServiceManager.Controller.PressureUnit;
             int decimals = ServiceManager.Controller.Decimals;
             PressureType pType = ServiceManager.Controller.ControlOption.PressureType;
+            double rangeLower_kPa = config.RangeLower_kPa, rangeUpper_kPa = config.RangeUpper_kPa;
             if (pType == PressureType.Gauge)
             {
-                // Gauge readings are shifted by 100 kPa toward absolute before conversion. This
-                // mutates the passed config object, so calling this twice on the same instance
-                // adds the offset twice.
-                config.RangeLower_kPa += 100;
-                config.RangeUpper_kPa += 100;
+                // A gauge range is stored 100 kPa below the setting (SetAutoStepOption); the 100
+                // is added back to copies, so the config handed in, which the caller may save,
+                // keeps its stored values.
+                rangeLower_kPa += 100;
+                rangeUpper_kPa += 100;
             }
             // Values are rounded to the controller's display decimals after unit conversion, so
             // the clamp and point filter compare numbers at the same precision the controller
             // shows.
-            double Lrv = Math.Round(PressureUnit.ConvertFromKPa(config.RangeLower_kPa, unit), decimals);
-            double Urv = Math.Round(PressureUnit.ConvertFromKPa(config.RangeUpper_kPa, unit), decimals);
+            double Lrv = Math.Round(PressureUnit.ConvertFromKPa(rangeLower_kPa, unit), decimals);
+            double Urv = Math.Round(PressureUnit.ConvertFromKPa(rangeUpper_kPa, unit), decimals);
             //兼容处理，对换具最低值和最大值超过量程限时取量程限
             if (XMath.IsLessEqual(Lrv, setpointRangeInfo.Lrv))
             {

@@ -35,6 +35,16 @@ namespace Obdalio.Core
 
         public static bool IsNullOrEmpty(Unit unit) => unit is null || ReferenceEquals(unit, Empty);
 
+        /// <summary>Units compare as references, except that null (no unit found) compares equal to Empty.</summary>
+        public static bool operator ==(Unit a, Unit b) => ReferenceEquals(a, b) || IsNullOrEmpty(a) && IsNullOrEmpty(b);
+
+        public static bool operator !=(Unit a, Unit b) => !(a == b);
+
+        /// <summary>An object's equality stays that of its reference.</summary>
+        public override bool Equals(object obj) => ReferenceEquals(this, obj);
+
+        public override int GetHashCode() => base.GetHashCode();
+
         public static double Convert(double value, Unit from, Unit to) => Units.Convert(value, from, to);
 
         internal double FromBase(double value) => value * Factor + Offset;

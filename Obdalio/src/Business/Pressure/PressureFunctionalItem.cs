@@ -76,6 +76,9 @@ namespace Obdalio.Business.Pressure
 
         double Atmosphere_kPa => VarMgr?["Atm"] is TPressureVar atm ? atm.Value_kPa : double.NaN;
 
+        /// <summary>a barometer (BPM module) reads the atmosphere itself: its reading stands as it is, whatever type it comes as</summary>
+        bool IsBarometer => Channel?.Module.ModuleCategory.IndexOf("BPM", StringComparison.OrdinalIgnoreCase) >= 0;
+
         public void InitializeProcessVariableManager()
         {
             VarMgr = new ProcessVariableManager(new TPressureVar("PV"));
@@ -127,7 +130,7 @@ namespace Obdalio.Business.Pressure
         {
             if (VarMgr == null) return;
             double atm = Atmosphere_kPa;
-            double sensor_kPa = PressureHelper.ConvertPType(PressureUnit.ConverttoKPa(value, pUnit), PressureUnit.kPa, pType, InnerRange.PType, atm);
+            double sensor_kPa = PressureHelper.ConvertPType(PressureUnit.ConverttoKPa(value, pUnit), PressureUnit.kPa, IsBarometer ? InnerRange.PType : pType, InnerRange.PType, atm);
             if (InnerRange.IsAbsolute) sensor_kPa -= _AbsDelta_kPa;
             SetVar("SensorTrimmed_InnerTypeAndUnit", sensor_kPa, InnerRange.PType, InnerRange.PUnit);
             double lowerLimit = InnerRange.LRV_kPa - OverRangeMargin * Math.Abs(InnerRange.Span_kPa);
