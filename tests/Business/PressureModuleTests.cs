@@ -89,12 +89,12 @@ namespace IXVOTRA.Tests.Business
                 string name = command.Split(':')[1];
                 var reply = new iCppiTelegram(request.Address, request.Code,
                     Encoding.ASCII.GetBytes($"{request.Block[0]}:F:{name}" + (data.Length > 0 ? ":" + data : ""))).Telegram;
-                reply[6] = iCppiTelegram.STATUS_OK;
-                var covered = new byte[reply.Length - 3];
-                System.Array.Copy(reply, 1, covered, 0, covered.Length);
+                reply[9] = iCppiTelegram.STATUS_OK;
+                var covered = new byte[reply.Length - 10];
+                System.Array.Copy(reply, 4, covered, 0, covered.Length);
                 ushort crc = CRC16.CCITT_FALSE.CheckSum(covered);
-                reply[reply.Length - 2] = (byte)(crc >> 8);
-                reply[reply.Length - 1] = (byte)crc;
+                reply[reply.Length - 6] = (byte)(crc >> 8);
+                reply[reply.Length - 5] = (byte)crc;
                 foreach (var b in reply) _Output.Enqueue(b);
             }
         }

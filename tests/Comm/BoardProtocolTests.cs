@@ -20,11 +20,12 @@ namespace IXVOTRA.Tests.Comm
         // The board's side of iCppi, from the frame layout documented at iCppiTelegram.
         private static byte[] CppiReply(byte address, ushort code, byte status, short error, byte[] block)
         {
-            var frame = new List<byte> { 0x7E, (byte)(block.Length >> 8), (byte)block.Length, address, (byte)(code >> 8), (byte)code, status, (byte)(error >> 8), (byte)error };
+            var frame = new List<byte> { 0xAA, 0xBB, 0xCC, 0xDD, (byte)(block.Length >> 8), (byte)block.Length, (byte)(code >> 8), (byte)code, address, status, (byte)(error >> 8), (byte)error };
             frame.AddRange(block);
-            ushort crc = PtyPair.Crc(frame.Skip(1));
+            ushort crc = PtyPair.Crc(frame.Skip(4));
             frame.Add((byte)(crc >> 8));
             frame.Add((byte)crc);
+            frame.AddRange(new byte[] { 0xDD, 0xCC, 0xBB, 0xAA });
             return frame.ToArray();
         }
 
@@ -33,8 +34,8 @@ namespace IXVOTRA.Tests.Comm
         {
             return Task.Factory.StartNew(() =>
             {
-                var header = PtyPair.Read(_Cable.Device, 3);
-                var rest = PtyPair.Read(_Cable.Device, (header[1] << 8 | header[2]) + iCppiTelegram.FrameOverhead - 3);
+                var header = PtyPair.Read(_Cable.Device, 6);
+                var rest = PtyPair.Read(_Cable.Device, (header[4] << 8 | header[5]) + iCppiTelegram.FrameOverhead - 6);
                 var request = iCppiTelegram.Parse(header.Concat(rest).ToArray(), 0, header.Length + rest.Length, out _).Single();
                 _Cable.Device.Send(answer(request));
                 return request;

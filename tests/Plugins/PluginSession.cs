@@ -3,6 +3,7 @@ using System.Net.Sockets;
 using System.Text;
 using IXVOTRA.Common;
 using IXVOTRA.Common.Enum;
+using IXVOTRA.ConfigCenter;
 using IXVOTRA.NngClient;
 using IXVOTRA.NngClient.API;
 using IXVOTRA.NngComm.BusinessModel;
@@ -39,6 +40,7 @@ namespace IXVOTRA.Tests.Plugins
             _Rep.StartReceive();
             _Pub.PubListen(pubUrl);
             ClientManager.InitializeSync();
+            MfrConfigManager.LoadProduct();
             var frame = new NngLiveData
             {
                 BoardType = ControllerBoardType.Gas, Value = 12.345, ValueText = "12.345", UnitID = PressureUnit.kPa.Id, UnitText = "kPa", RateUnitText = "/s",
@@ -52,11 +54,12 @@ namespace IXVOTRA.Tests.Plugins
         }
 
         /// <summary>
-        /// Loads the plug-in by its instruction-list name and DLL as Remote does, serves it on a TCP port as
-        /// Remote serves 8000, sends text and returns what comes back (null: nothing within 5 s).
+        /// Loads the plug-in by its name and the DLL the shipped instruction list gives it, as Remote does,
+        /// serves it on a TCP port as Remote serves 8000, sends text and returns what comes back (null: nothing within 5 s).
         /// </summary>
-        public string Ask(string name, string dllPath, string text)
+        public string Ask(string name, string text)
         {
+            string dllPath = MfrConfigManager.GetInstructionConfig().Items.Single(o => o.Name == name).Dll;
             IInstruction instruction = InstructionInfo.LoadInstruction(name, dllPath);
             instruction.Initialize(name);
             int port = FreePort();

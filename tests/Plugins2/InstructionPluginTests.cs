@@ -1,5 +1,6 @@
 using System.Net;
 using System.Net.Sockets;
+using IXVOTRA.ConfigCenter;
 using IXVOTRA.Remote.Instruction;
 using Obdalio.Comm.Server;
 using Xunit;
@@ -8,15 +9,17 @@ namespace IXVOTRA.Tests.Plugins2
 {
     public class InstructionPluginTests
     {
-        // Each plug-in is loaded by its instruction-list name and DLL the way Remote does, served on a TCP
-        // port like 8000 and asked one command of its own.
+        // Each plug-in is loaded by its name and the DLL the shipped instruction list gives it, the way Remote
+        // does, served on a TCP port like 8000 and asked one command of its own.
         [Theory]
-        [InlineData("PPC3", "PPC.Protocol.dll", "ERR", "0,\"No error\"")] // COM1 query without '?' reaches ERR?
-        [InlineData("SELRENO_SCPI", "IXVOTRA.Remote.Instruction.SELRENO.dll", "*IDN?", "VALRAREN,CPC6050,41000HDI,2.29.0")] // the model registers the shared set
-        [InlineData("6270A", "IXVOTRA.Remote.Instruction.FLUKE627.dll", "*IDN?", "FLUKE,6270A,12345678,1.00")]
-        [InlineData("7250", "IXVOTRA.Remote.Instruction.Fluke725.dll", "*IDN?", "FLUKE,7250,12345678,1.00")]
-        public void PluginChosenByNameAnswersItsOwnCommandOverTcp(string name, string dllPath, string command, string reply)
+        [InlineData("PPC3", "ERR", "0,\"No error\"")] // COM1 query without '?' reaches ERR?
+        [InlineData("SELRENO_SCPI", "*IDN?", "VALRAREN,CPC6050,41000HDI,2.29.0")] // the model registers the shared set
+        [InlineData("6270A", "*IDN?", "FLUKE,6270A,12345678,1.00")]
+        [InlineData("7250", "*IDN?", "FLUKE,7250,12345678,1.00")]
+        public void PluginChosenByNameAnswersItsOwnCommandOverTcp(string name, string command, string reply)
         {
+            MfrConfigManager.LoadProduct();
+            string dllPath = MfrConfigManager.GetInstructionConfig().Items.Single(o => o.Name == name).Dll;
             IInstruction instruction = InstructionInfo.LoadInstruction(name, dllPath);
             Assert.NotNull(instruction);
             instruction.Initialize(name);

@@ -79,9 +79,11 @@ namespace IXVOTRA.Tests.Remote
         }
 
         [Fact]
-        public void BackTrackIsEchoedBeforeTheCommandTable()
+        public void BackTrackIsEchoedBeforeTheCommandTableEndedLikeItsLine()
         {
-            Assert.Equal("a:b", Ask("BackTrack:a:b"));
+            Send("BackTrack:a:b");
+            Assert.True(_Connection.Sent.TryTake(out var reply, 5000));
+            Assert.Equal("a:b\n", reply);
         }
     }
 }

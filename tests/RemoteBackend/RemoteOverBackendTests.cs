@@ -1,6 +1,7 @@
 using System.Net.Sockets;
 using System.Text;
 using IXVOTRA.DataCenter.Data.DB;
+using IXVOTRA.NngClient.API;
 using IXVOTRA.Tests.Backend;
 using Xunit;
 
@@ -30,12 +31,12 @@ namespace IXVOTRA.Tests.RemoteBackend
             }
         }
 
-        /// <summary>One message to native SCPI on TCP 8008; its reply line, or null when none comes.</summary>
-        public string Ask(string message)
+        /// <summary>One message to native SCPI on TCP 8008 (or to the chosen instruction set on 8000); its reply line, or null when none comes.</summary>
+        public string Ask(string message, int port = 8008)
         {
             try
             {
-                using (var client = new TcpClient("127.0.0.1", 8008) { ReceiveTimeout = 5000 })
+                using (var client = new TcpClient("127.0.0.1", port) { ReceiveTimeout = 5000 })
                 using (var reader = new StreamReader(client.GetStream(), Encoding.UTF8))
                 {
                     byte[] line = Encoding.UTF8.GetBytes(message + "\n");
@@ -72,6 +73,13 @@ namespace IXVOTRA.Tests.RemoteBackend
             Assert.True(Math.Abs(_F.Pressure_kPa - 200) < 1);
 
             Assert.Equal("0,\"No error\"", _F.Ask("PRES:MODE VENT;SYST:ERR?"));
+        }
+
+        [Fact]
+        public void AnInstructionSetOfTheShippedListChosenThroughTheBackendAnswersOn8000()
+        {
+            Assert.True(_F.Call(() => CommunicationAPI.SetCommunicationProtocol("6270A")));
+            Assert.True(BackendFixture.WaitFor(() => _F.Ask("*IDN?", 8000) == "FLUKE,6270A,12345678,1.00"));
         }
     }
 }

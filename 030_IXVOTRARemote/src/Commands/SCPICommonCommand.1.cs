@@ -20,7 +20,6 @@ namespace IXVOTRA.Remote.Commands
             scpi.Commands.AddCommands(new SCPICommand[]
             {
                 new SCPICommand("*IDN?", QueryIdentification),
-                new SCPICommand("*RST", Reset),
                 new SCPICommand("*CLS", request => ClearStatus(scpi)),
                 new SCPICommand("SYSTem:ERRor[:NEXT]?", request => QueryErrorMessage(scpi)),
             });
@@ -47,10 +46,6 @@ namespace IXVOTRA.Remote.Commands
             if (info == null)
                 return new CommandResponse(ExecutionError.OperationFailed);
             return new CommandResponse($"{info.Host.FactoryName},{info.Host.Model},{info.Host.SN},{info.Host.FirmwareVersion}");
-        }
-        static CommandResponse Reset(CommandRequest request)
-        {
-            return CommandResponse.Success;
         }
         static CommandResponse ClearStatus(SCPI scpi)
         {

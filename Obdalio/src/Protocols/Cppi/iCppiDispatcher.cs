@@ -47,7 +47,7 @@ namespace Obdalio.Protocols.Cppi
             int filled = 0;
             while (Environment.TickCount - deadline < 0)
             {
-                int needed = filled < 3 ? 1 : iCppiTelegram.FrameOverhead + (frame[1] << 8 | frame[2]) - filled;
+                int needed = filled < 6 ? 1 : iCppiTelegram.FrameOverhead + (frame[4] << 8 | frame[5]) - filled;
                 if (Client.Available <= 0)
                 {
                     Thread.Sleep(1);
@@ -55,7 +55,7 @@ namespace Obdalio.Protocols.Cppi
                 }
                 filled += Client.Receive(frame, filled, Math.Min(needed, Client.Available));
                 int length;
-                // Not a frame: drop the first byte and look for the next SOF.
+                // Not a frame: drop the first byte and look for the next HEAD.
                 while ((length = iCppiTelegram.FrameLength(frame, 0, filled)) < 0)
                     Array.Copy(frame, 1, frame, 0, --filled);
                 if (length == 0) continue;

@@ -5,25 +5,28 @@ namespace Obdalio.Protocols.Cppi
     /// <summary>
     /// An iCppi telegram: a request (board address, u16 command code, data block) or the board's
     /// reply (status, error code, the request's code and a data block). Frame, all fields
-    /// big-endian:
+    /// big-endian; the header, the code's place and the trailer are the ones the forward tool (024)
+    /// cuts board frames by:
     /// <code>
     /// offset  size  field
-    /// 0       1     SOF 0x7E
-    /// 1       2     LEN: number of BLOCK bytes
-    /// 3       1     ADDR: board bus address
-    /// 4       2     CODE: command code (a reply repeats the request's code)
-    /// 6       1     STATUS: 0x00 request, 0x01 OK, 0x02 C-class error (ERR holds a CPPIC_ERR), 0x03 other error
-    /// 7       2     ERR: error code (i16), 0 unless STATUS is an error
-    /// 9       LEN   BLOCK
-    /// 9+LEN   2     CRC-16/CCITT-FALSE over LEN .. BLOCK (bytes 1 .. 8+LEN)
+    /// 0       4     HEAD AA BB CC DD
+    /// 4       2     LEN: number of BLOCK bytes
+    /// 6       2     CODE: command code (a reply repeats the request's code; live data 0x0205)
+    /// 8       1     ADDR: board bus address
+    /// 9       1     STATUS: 0x00 request, 0x01 OK, 0x02 C-class error (ERR holds a CPPIC_ERR), 0x03 other error
+    /// 10      2     ERR: error code (i16), 0 unless STATUS is an error
+    /// 12      LEN   BLOCK
+    /// 12+LEN  2     CRC-16/CCITT-FALSE over LEN .. BLOCK (bytes 4 .. 11+LEN)
+    /// 14+LEN  4     TAIL DD CC BB AA
     /// </code>
     /// </summary>
     public class iCppiTelegram
     {
-        public const byte SOF = 0x7E;
-        public const int HeaderLength = 9;
-        public const int FrameOverhead = HeaderLength + 2;
-        /// <summary>A LEN above this is taken as a false SOF.</summary>
+        public static readonly byte[] Head = { 0xAA, 0xBB, 0xCC, 0xDD };
+        public static readonly byte[] Tail = { 0xDD, 0xCC, 0xBB, 0xAA };
+        public const int HeaderLength = 12;
+        public const int FrameOverhead = HeaderLength + 2 + 4;
+        /// <summary>A LEN above this is taken as a false HEAD.</summary>
         public const int MaxBlockLength = 4096;
 
         public const byte STATUS_REQUEST = 0x00;
@@ -63,10 +66,10 @@ namespace Obdalio.Protocols.Cppi
             Telegram = telegram?.ToArray() ?? Array.Empty<byte>();
             if (FrameLength(Telegram, 0, Telegram.Length) != Telegram.Length)
                 return;
-            Address = Telegram[3];
-            Code = (ushort)(Telegram[4] << 8 | Telegram[5]);
-            Status = Telegram[6];
-            ErrorCode = (short)(Telegram[7] << 8 | Telegram[8]);
+            Code = (ushort)(Telegram[6] << 8 | Telegram[7]);
+            Address = Telegram[8];
+            Status = Telegram[9];
+            ErrorCode = (short)(Telegram[10] << 8 | Telegram[11]);
             Block = new byte[Telegram.Length - FrameOverhead];
             Array.Copy(Telegram, HeaderLength, Block, 0, Block.Length);
             IsValid = code < 0 || Code == code;
@@ -75,26 +78,27 @@ namespace Obdalio.Protocols.Cppi
         private byte[] Build()
         {
             var frame = new byte[FrameOverhead + Block.Length];
-            frame[0] = SOF;
-            frame[1] = (byte)(Block.Length >> 8);
-            frame[2] = (byte)Block.Length;
-            frame[3] = Address;
-            frame[4] = (byte)(Code >> 8);
-            frame[5] = (byte)Code;
-            frame[6] = Status;
-            frame[7] = (byte)(ErrorCode >> 8);
-            frame[8] = (byte)ErrorCode;
+            Head.CopyTo(frame, 0);
+            frame[4] = (byte)(Block.Length >> 8);
+            frame[5] = (byte)Block.Length;
+            frame[6] = (byte)(Code >> 8);
+            frame[7] = (byte)Code;
+            frame[8] = Address;
+            frame[9] = Status;
+            frame[10] = (byte)(ErrorCode >> 8);
+            frame[11] = (byte)ErrorCode;
             Block.CopyTo(frame, HeaderLength);
-            ushort crc = Crc(frame, frame.Length - 2);
-            frame[frame.Length - 2] = (byte)(crc >> 8);
-            frame[frame.Length - 1] = (byte)crc;
+            ushort crc = Crc(frame, frame.Length - 6);
+            frame[frame.Length - 6] = (byte)(crc >> 8);
+            frame[frame.Length - 5] = (byte)crc;
+            Tail.CopyTo(frame, frame.Length - 4);
             return frame;
         }
 
         private static ushort Crc(byte[] frame, int end)
         {
-            var covered = new byte[end - 1];
-            Array.Copy(frame, 1, covered, 0, covered.Length);
+            var covered = new byte[end - 4];
+            Array.Copy(frame, 4, covered, 0, covered.Length);
             return CRC16.CCITT_FALSE.CheckSum(covered);
         }
 
@@ -105,16 +109,20 @@ namespace Obdalio.Protocols.Cppi
         internal static int FrameLength(byte[] buffer, int index, int end)
         {
             if (index >= end) return 0;
-            if (buffer[index] != SOF) return -1;
-            if (end - index < 3) return 0;
-            int blockLength = buffer[index + 1] << 8 | buffer[index + 2];
+            for (int i = 0; i < Head.Length && index + i < end; i++)
+                if (buffer[index + i] != Head[i]) return -1;
+            if (end - index < 6) return 0;
+            int blockLength = buffer[index + 4] << 8 | buffer[index + 5];
             if (blockLength > MaxBlockLength) return -1;
             int length = FrameOverhead + blockLength;
             if (end - index < length) return 0;
             var frame = new byte[length];
             Array.Copy(buffer, index, frame, 0, length);
-            ushort crc = (ushort)(frame[length - 2] << 8 | frame[length - 1]);
-            return Crc(frame, length - 2) == crc ? length : -1;
+            ushort crc = (ushort)(frame[length - 6] << 8 | frame[length - 5]);
+            if (Crc(frame, length - 6) != crc) return -1;
+            for (int i = 0; i < Tail.Length; i++)
+                if (frame[length - 4 + i] != Tail[i]) return -1;
+            return length;
         }
 
         public static bool IsStatusOk(iCppiTelegram telegram)
