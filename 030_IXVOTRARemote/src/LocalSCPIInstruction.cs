@@ -143,7 +143,7 @@ namespace IXVOTRA.Remote
                 else
                     resp = ForwardModuleCommand(address, cmd);
 
-                request?.Client?.Send(resp.OutputString);
+                request?.Send(resp.OutputString);
                 return true;
             }
             else
@@ -154,7 +154,7 @@ namespace IXVOTRA.Remote
                 int split = message.IndexOf(":");
                 string respMsg = message.Substring(split + 1);
 
-                request?.Client?.Send(respMsg);
+                request?.Send(respMsg);
                 return true;
             }
             return false;
