@@ -48,9 +48,9 @@ namespace IXVOTRA.Common.Enum
         ProcessTest = 9,
         VirtualProcessTest = 256,
         // further states the other parts use. The board reports its status in one byte: of these it
-        // reports the accumulator check (process test item 202) and the calibration, at values of
-        // their own past 10 (the cloud's VirtualProcessTest), and the liquid-source (supply) module
-        // calibration, which the UI waits for as SelfCalibration.
+        // reports the accumulator check (process test item 202), the calibration and the gas board's
+        // module switch (RUN), at values of their own past 10 (the cloud's VirtualProcessTest), and
+        // the liquid-source (supply) module calibration, which the UI waits for as SelfCalibration.
         AccumulatorCheck = 11,
         AdjustPress = 258,
         AutoVenting = 259,
@@ -64,7 +64,7 @@ namespace IXVOTRA.Common.Enum
         GasPumpExhausting = 267,
         LeakageTest = 268,
         Leaking = 269,
-        RUN = 270,
+        RUN = 13,
         Ready = 271,
         STOPPED = 272,
         SelfCalibration = SupplyPressureModuleCalibration,
