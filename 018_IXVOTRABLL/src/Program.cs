@@ -69,6 +69,7 @@ namespace IXVOTRA.BLL
                 MfrConfigManager.LoadProduct();
                 UserConfigManager.LoadConfig();
                 OperationDataManager.Entity.InitializeAsync();
+                Diagnosis.Logs.DiagnosisLogger.RecordUsersDiagnosis();
 
 #if NETCOREAPP
                 CustomPressureUnitConfig customPressureUnitConfig = UserConfigManager.GetCustomPressureUnitConfig();

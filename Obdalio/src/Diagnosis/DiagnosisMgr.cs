@@ -50,6 +50,9 @@ namespace Obdalio.Diagnosis
         /// <summary>A snapshot; a diagnosis keeps its first time while it stays raised.</summary>
         public IReadOnlyDictionary<int, XException> ExceptionDictionary => _Current;
 
+        /// <summary>A diagnosis has been raised (true) or cleared (false).</summary>
+        public event Action<XException, bool> Changed;
+
         internal void Update(IDiagnosisable source, List<XException> found)
         {
             lock (_BySource)
@@ -61,7 +64,11 @@ namespace Obdalio.Diagnosis
                     if (_Current.TryGetValue(e.ErrorCode, out var old)) e.ExceptionDateTime = old.ExceptionDateTime;
                     next[e.ErrorCode] = e;
                 }
+                var raised = next.Values.Where(e => !_Current.ContainsKey(e.ErrorCode)).ToList();
+                var cleared = _Current.Values.Where(e => !next.ContainsKey(e.ErrorCode)).ToList();
                 _Current = next;
+                raised.ForEach(e => Changed?.Invoke(e, true));
+                cleared.ForEach(e => Changed?.Invoke(e, false));
             }
         }
     }

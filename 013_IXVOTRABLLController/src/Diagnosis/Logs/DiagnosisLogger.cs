@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
+using IXVOTRA.Common;
 using IXVOTRA.Common.Enum;
+using Obdalio.Diagnosis;
 
 namespace IXVOTRA.BLL.Diagnosis.Logs
 {
@@ -44,6 +46,14 @@ namespace IXVOTRA.BLL.Diagnosis.Logs
         public DiagnosisLogger(string directory)
         {
             _Directory = directory;
+        }
+
+        /// <summary>From now on writes each diagnosis the checks raise or clear to ConfigDefine.UserDiagnosisPath.</summary>
+        public static void RecordUsersDiagnosis()
+        {
+            var logger = new DiagnosisLogger(ConfigDefine.UserDiagnosisPath);
+            LiveDiagnosis.ExceptionMgr.Changed += (e, raised) => logger.Log(new DiagnosisLogItem(raised ? e.ExceptionDateTime : DateTime.Now, e.ErrorCode,
+                raised ? TriggerType.Increased : TriggerType.Disappeared, e.Message, "", "", e.Params, e.SpecialFlag));
         }
 
         public void Log(DiagnosisLogItem item)

@@ -30,6 +30,8 @@ namespace Obdalio.Message.NNG.Protocols
 
         public void StartReceive()
         {
+            // Mono's Environment.Exit waits for every thread to leave native code: closing first ends the wait in nng_recv.
+            AppDomain.CurrentDomain.ProcessExit += (s, e) => Close();
             new Thread(ReceiveLoop) { IsBackground = true, Name = "NNG Rep" }.Start();
         }
 
