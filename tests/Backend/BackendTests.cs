@@ -28,7 +28,8 @@ namespace IXVOTRA.Tests.Backend
     /// </summary>
     public class BackendFixture : IDisposable
     {
-        private readonly string _Directory = Path.Combine(Path.GetTempPath(), "backend-" + Guid.NewGuid().ToString("N"));
+        // three levels down, so that what the backend writes to ..\..\..\Logs (ConfigDefine) stays in the fixture's folder
+        private readonly string _Directory = Path.Combine(Path.GetTempPath(), "backend-" + Guid.NewGuid().ToString("N"), "run", "a", "b");
         private readonly List<Process> _Groups = new List<Process>();
         private readonly BackendSession _Session;
         private string _Display;
@@ -113,7 +114,7 @@ namespace IXVOTRA.Tests.Backend
                 Process.Start("kill", $"-TERM -- -{group.Id}").WaitForExit();
                 group.WaitForExit(10000);
             }
-            Directory.Delete(_Directory, true);
+            Directory.Delete(Path.Combine(_Directory, "..", "..", ".."), true);
         }
     }
 
