@@ -9,8 +9,7 @@ namespace IXVOTRA.Tests.Common
     {
         // Callers read these enums back as text: Remote compares Measure.ToString() with "MEASURE" (030 SCPICommonCommand.9)
         // and parses ElectricalCategory's name into the cloud MeasureType (030 SCPICommonCommand.4); a second name on a value
-        // lets ToString return either one under Mono. The one exception: the board reports the liquid-source calibration in one
-        // status byte, which 021 reads as SupplyPressureModuleCalibration and the UI's SelfCalibrationViewModel as SelfCalibration.
+        // lets ToString return either one under Mono.
         [Fact]
         public void EveryCommonEnumValueHasOneName()
         {
@@ -22,7 +21,7 @@ namespace IXVOTRA.Tests.Common
                     .Select(g => t.Name + ": " + string.Join(" = ", g.Select(f => f.Name))))
                 .ToList();
 
-            Assert.Equal(new[] { "ControllerRunningStatus: SupplyPressureModuleCalibration = SelfCalibration" }, shared);
+            Assert.Empty(shared);
             Assert.Equal("MEASURE", ControllerRunningStatus.Measure.ToString().ToUpper());
         }
     }

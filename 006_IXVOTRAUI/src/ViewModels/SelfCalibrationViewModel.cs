@@ -126,7 +126,7 @@ public class SelfCalibrationViewModel : WindowViewModelBase
         LiveData.ControlExecutinngProgress = liveData.ControlExecutinngProgress;
         // The status to wait for depends on the mode: valve tuning expects SelfTuning,
         // liquid-source calibration expects SelfCalibration.
-        JudgeRunningStatus(_IsSelfCalibration ? ControllerRunningStatus.CtrlValveCalibration : ControllerRunningStatus.SelfCalibration);
+        JudgeRunningStatus(_IsSelfCalibration ? ControllerRunningStatus.CtrlValveCalibration : ControllerRunningStatus.SupplyPressureModuleCalibration);
 
         if (liveData.LiquidCircuitInfo != null)
         {

@@ -49,8 +49,7 @@ namespace IXVOTRA.Common.Enum
         VirtualProcessTest = 256,
         // further states the other parts use. The board reports its status in one byte: of these it
         // reports the accumulator check (process test item 202), the calibration and the gas board's
-        // module switch (RUN), at values of their own past 10 (the cloud's VirtualProcessTest), and
-        // the liquid-source (supply) module calibration, which the UI waits for as SelfCalibration.
+        // module switch (RUN), at values of their own past 10 (the cloud's VirtualProcessTest).
         AccumulatorCheck = 11,
         AdjustPress = 258,
         AutoVenting = 259,
@@ -67,7 +66,7 @@ namespace IXVOTRA.Common.Enum
         RUN = 13,
         Ready = 271,
         STOPPED = 272,
-        SelfCalibration = SupplyPressureModuleCalibration,
+        SelfCalibration = 273,
         SensorCalibrationExecuting = 274,
         SettingMeasure = 275,
         SpecialOperation = 277,
