@@ -400,7 +400,7 @@ namespace IXVOTRA.BLL.NngService
 
             if (ServiceManager.Controller.Board.IsLiquidControl)
             {
-                if (ServiceManager.Controller.Board.BoardLiveData.ControlStatus == ControllerRunningStatus.CALIBRTE)
+                if (ServiceManager.Controller.Board.BoardLiveData.ControlStatus == ControllerRunningStatus.CtrlValveCalibration)
                 {
                     rt = LiquidControlBoard.Commands.SelfCalibration(0, false, role);
                 }
@@ -408,7 +408,7 @@ namespace IXVOTRA.BLL.NngService
             }
             else
             {
-                if (ServiceManager.Controller.Board.BoardLiveData.ControlStatus == ControllerRunningStatus.CALIBRTE)
+                if (ServiceManager.Controller.Board.BoardLiveData.ControlStatus == ControllerRunningStatus.CtrlValveCalibration)
                 {
                     rt = GasControlBoard.Commands.SetToAutoTune(role, false);
                 }

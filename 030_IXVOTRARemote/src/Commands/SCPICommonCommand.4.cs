@@ -384,7 +384,7 @@ namespace IXVOTRA.Remote.Commands
             string currentUnit =
                  (value.PType == Obdalio.Core.PressureType.Gauge && unit != null && unit.PUnitType == Obdalio.Core.PressureUnitType.SpecialUnit) ?
                  $"{unit.CommunicationName}.a" : unit.CommunicationName;
-            if (value.ControlStatus == IXVOTRA.Common.Enum.ControllerRunningStatus.Calibration)
+            if (value.ControlStatus == IXVOTRA.Common.Enum.ControllerRunningStatus.CtrlValveCalibration)
             {
                 results = $"{value.ValueText} {currentUnit},{value.ControlExecutinngProgress}";
             }
