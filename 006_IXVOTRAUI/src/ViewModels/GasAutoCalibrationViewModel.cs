@@ -187,10 +187,10 @@ namespace IXVOTRA.UI.ViewModels
             LiveData.ControlStatus = liveData.ControlStatus;
             LiveData.ControlExecutinngProgress = liveData.ControlExecutinngProgress;
 
-            // Completion is the Collected status with a progress of at least 100. Exactly 100
-            // means success; a value above 100 is an error code, for example 131 selects
-            // LAN_AutoTuneError131.
-            if (isFirstFinish && LiveData.ControlStatus == ControllerRunningStatus.ControlCollected && LiveData.ControlExecutinngProgress >= 100)
+            // Completion is the valve calibration (auto-tune) status with a progress of at least 100.
+            // Exactly 100 means success; a value above 100 is an error code, for example 131
+            // selects LAN_AutoTuneError131.
+            if (isFirstFinish && LiveData.ControlStatus == ControllerRunningStatus.CtrlValveCalibration && LiveData.ControlExecutinngProgress >= 100)
             {
                 Application.Current.Dispatcher.Invoke(() =>
                 {
