@@ -81,5 +81,15 @@ namespace IXVOTRA.Tests.RemoteBackend
             Assert.True(_F.Call(() => CommunicationAPI.SetCommunicationProtocol("6270A")));
             Assert.True(BackendFixture.WaitFor(() => _F.Ask("*IDN?", 8000) == "FLUKE,6270A,12345678,1.00"));
         }
+
+        // The board reports auto-tune as CtrlValveCalibration: the state answers its progress, and the stop ends it.
+        [Fact]
+        public void AutoTuneStateFollowsTheBoardUntilStopped()
+        {
+            Assert.Equal("0,\"No error\"", _F.Ask("DIAG:AUTOT:STAR 123456;SYST:ERR?"));
+            Assert.True(BackendFixture.WaitFor(() => _F.Ask("DIAG:AUTOT:STAT?")?.EndsWith(",100") == true));
+            Assert.Equal("0,\"No error\"", _F.Ask("DIAG:AUTOT:STOP 123456;SYST:ERR?"));
+            Assert.True(BackendFixture.WaitFor(() => _F.Ask("DIAG:AUTOT:STAT?")?.EndsWith(",0") == true));
+        }
     }
 }
