@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Text;
 using Obdalio.Business.PressureModule;
 using Obdalio.Business.PressureModule.Commands;
-using Obdalio.Check.CRC;
 using Obdalio.Comm.Client;
 using Obdalio.Core;
 using Obdalio.Protocols.Ascii;
@@ -88,13 +87,7 @@ namespace IXVOTRA.Tests.Business
                 if (!_Replies.TryGetValue(command, out var data)) return;
                 string name = command.Split(':')[1];
                 var reply = new iCppiTelegram(request.Address, request.Code,
-                    Encoding.ASCII.GetBytes($"{request.Block[0]}:F:{name}" + (data.Length > 0 ? ":" + data : ""))).Telegram;
-                reply[9] = iCppiTelegram.STATUS_OK;
-                var covered = new byte[reply.Length - 10];
-                System.Array.Copy(reply, 4, covered, 0, covered.Length);
-                ushort crc = CRC16.CCITT_FALSE.CheckSum(covered);
-                reply[reply.Length - 6] = (byte)(crc >> 8);
-                reply[reply.Length - 5] = (byte)crc;
+                    Encoding.ASCII.GetBytes($"{request.Block[0]}:F:{name}" + (data.Length > 0 ? ":" + data : "")), iCppiTelegram.STATUS_OK).Telegram;
                 foreach (var b in reply) _Output.Enqueue(b);
             }
         }

@@ -233,18 +233,7 @@ namespace BoardStandIn
         }
 
         static byte[] Frame(byte address, ushort code, Reply reply)
-        {
-            var frame = new iCppiTelegram(address, code, reply.Block).Telegram;
-            frame[9] = reply.Status;
-            frame[10] = (byte)(reply.ErrorCode >> 8);
-            frame[11] = (byte)reply.ErrorCode;
-            var covered = new byte[frame.Length - 10];
-            Array.Copy(frame, 4, covered, 0, covered.Length);
-            ushort crc = CRC16.CCITT_FALSE.CheckSum(covered);
-            frame[frame.Length - 6] = (byte)(crc >> 8);
-            frame[frame.Length - 5] = (byte)crc;
-            return frame;
-        }
+            => new iCppiTelegram(address, code, reply.Block, reply.Status, reply.ErrorCode).Telegram;
 
         /// <summary>the kind's own commands; null for a code it does not know</summary>
         protected virtual Reply Execute(ushort code, byte[] block)

@@ -47,11 +47,13 @@ namespace Obdalio.Protocols.Cppi
         /// <summary>False for bytes that are not one whole frame with a matching CRC.</summary>
         public bool IsValid { get; private set; }
 
-        public iCppiTelegram(byte address, int code, byte[] block = null)
+        /// <summary>A request, or with a status (and error code) the board's reply.</summary>
+        public iCppiTelegram(byte address, int code, byte[] block = null, byte status = STATUS_REQUEST, short errorCode = 0)
         {
             Address = address;
             Code = (ushort)code;
-            Status = STATUS_REQUEST;
+            Status = status;
+            ErrorCode = errorCode;
             Block = block ?? Array.Empty<byte>();
             Telegram = Build();
             IsValid = true;
