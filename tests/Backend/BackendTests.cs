@@ -34,7 +34,12 @@ namespace IXVOTRA.Tests.Backend
         private readonly BackendSession _Session;
         private string _Display;
 
-        public BackendFixture()
+        public BackendFixture() : this("gas")
+        {
+        }
+
+        /// <summary>The backend with the board stand-in of the given kind (gas or liquid).</summary>
+        protected BackendFixture(string boardKind)
         {
             try
             {
@@ -45,7 +50,7 @@ namespace IXVOTRA.Tests.Backend
                 XDirectory.CopyDirectory(Path.Combine(TestPaths.RepoRoot, "config", "Current"), Path.Combine(_Directory, "config", "Current"));
                 Start("sh", $"\"{Path.Combine(TestPaths.RepoRoot, "stubs", "serial", "ptypair.sh")}\" COM3 \"{board}\"");
                 for (int i = 0; i < 100 && !File.Exists(board); i++) Thread.Sleep(50);
-                Start("mono", $"\"{Path.Combine(bin, "BoardStandIn.exe")}\" \"{board}\" gas");
+                Start("mono", $"\"{Path.Combine(bin, "BoardStandIn.exe")}\" \"{board}\" {boardKind}");
                 var xvfb = Start("Xvfb", "-displayfd 1 -nolisten tcp", redirect: true);
                 _Display = ":" + xvfb.StandardOutput.ReadLine();
                 StartProgram(Path.Combine(bin, "IXVOTRA.BLL.exe"), _Directory);

@@ -12,9 +12,13 @@ namespace IXVOTRA.Tests.RemoteBackend
     /// that the UI's DataBase.Initialize creates (in a domain whose base is the programs' folder, so it
     /// finds their Data), then Remote in the programs' folder.
     /// </summary>
-    public sealed class RemoteFixture : BackendFixture
+    public class RemoteFixture : BackendFixture
     {
-        public RemoteFixture()
+        public RemoteFixture() : this("gas")
+        {
+        }
+
+        protected RemoteFixture(string boardKind) : base(boardKind)
         {
             try
             {
@@ -91,5 +95,21 @@ namespace IXVOTRA.Tests.RemoteBackend
             Assert.Equal("0,\"No error\"", _F.Ask("DIAG:AUTOT:STOP 123456;SYST:ERR?"));
             Assert.True(BackendFixture.WaitFor(() => _F.Ask("DIAG:AUTOT:STAT?")?.EndsWith(",0") == true));
         }
+    }
+
+    /// <summary>Remote beside the backend on the liquid board stand-in.</summary>
+    public sealed class LiquidRemoteFixture : RemoteFixture
+    {
+        public LiquidRemoteFixture() : base("liquid")
+        {
+        }
+    }
+
+    [Collection("Backend")]
+    public class LiquidRemoteOverBackendTests : IClassFixture<LiquidRemoteFixture>
+    {
+        private readonly LiquidRemoteFixture _F;
+
+        public LiquidRemoteOverBackendTests(LiquidRemoteFixture fixture) => _F = fixture;
     }
 }
