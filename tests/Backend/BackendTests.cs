@@ -255,6 +255,18 @@ namespace IXVOTRA.Tests.Backend
             Assert.Equal(new[] { false, false, true, true }, answers);
         }
 
+        // With the controlling module off line its pressure is NaN: live data goes on, showing the modules off line.
+        [Fact]
+        public void LiveDataGoesOnWhileTheInternalModulesArePoweredOff()
+        {
+            byte on = _F.Call(() => ControllerAPI.GetNngLiveData().PMStatus);
+            Assert.True(_F.Call(() => SystemAPI.SetComponentPowerStatus(new List<bool> { true, true, false, true })));
+            bool off = BackendFixture.WaitFor(() => _F.Call(() => ControllerAPI.GetNngLiveData().PMStatus) != on && double.IsNaN(_F.Pressure_kPa));
+            Assert.True(_F.Call(() => SystemAPI.SetComponentPowerStatus(new List<bool> { true, true, true, true })));
+            Assert.True(off);
+            Assert.True(BackendFixture.WaitFor(() => _F.Call(() => ControllerAPI.GetNngLiveData().PMStatus) == on && !double.IsNaN(_F.Pressure_kPa), 60));
+        }
+
         [Fact]
         public void ARestoredBackupBringsItsSettingsBackAfterTheRestart()
         {

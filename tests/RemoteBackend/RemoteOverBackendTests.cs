@@ -111,5 +111,15 @@ namespace IXVOTRA.Tests.RemoteBackend
         private readonly LiquidRemoteFixture _F;
 
         public LiquidRemoteOverBackendTests(LiquidRemoteFixture fixture) => _F = fixture;
+
+        // The board reports a process test as ProcessTest with its progress: op 3 answers it, and with no test running an execution error.
+        [Fact]
+        public void AProcessTestStartedAsTheUIStartsItAnswersItsProgress()
+        {
+            Assert.StartsWith("-200,", _F.Ask("DIAG:CONT:TEST 150,3;SYST:ERR?"));
+            Assert.True(_F.Call(() => ControllerAPI.EntryProcessDiagnostic() && ControllerAPI.SetProcessDiagnosticItem(150)));
+            Assert.True(BackendFixture.WaitFor(() => _F.Ask("DIAG:CONT:TEST 150,3") == "100"));
+            _F.Call(() => ControllerAPI.SetMeasure() && ControllerAPI.ExitProcessDiagnostic());
+        }
     }
 }

@@ -371,7 +371,7 @@ namespace IXVOTRA.Remote.Commands
             else if (operType == 3)
             {
                 var livedata = IXVOTRA.NngClient.API.ControllerAPI.GetLiveData();
-                if (livedata != null && livedata.ControlStatus == IXVOTRA.Common.Enum.ControllerRunningStatus.Completed)
+                if (livedata != null && livedata.ControlStatus == IXVOTRA.Common.Enum.ControllerRunningStatus.ProcessTest)
                 {
                     return new CommandResponse(livedata.ControlExecutinngProgress.ToString());
                 }

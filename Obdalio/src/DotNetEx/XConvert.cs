@@ -30,6 +30,7 @@ namespace Obdalio.DotNetEx
         /// </summary>
         public static string ToString(double value, int digits, int decimals, int width)
         {
+            if (double.IsNaN(value) || double.IsInfinity(value)) return ToString(value, decimals).PadLeft(width);
             int intDigits = XMath.Integerbits((long)Math.Abs(value));
             int dec = Math.Max(0, Math.Min(decimals, digits - intDigits));
             return ToString(value, dec).PadLeft(width);
