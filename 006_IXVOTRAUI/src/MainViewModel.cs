@@ -303,22 +303,22 @@ namespace IXVOTRA.UI
                 {
                     case ControllerProcessTestType.BoosterCylinderTest:
                         break;
-                    case ControllerProcessTestType.LowPressurePumpTest:
+                    case ControllerProcessTestType.LowLeakAndEmpty_101:
                         strDiagnoseType = "LowPressureModulePressureLeakAndDrainTest";
                         break;
-                    case ControllerProcessTestType.HighPressurePumpTest:
+                    case ControllerProcessTestType.HighLeakAndEmpty_102:
                         strDiagnoseType = "HighPressureModulePressureLeakAndDrainTest";
                         break;
-                    case ControllerProcessTestType.PumpEfficiencyCalibrationTest:
+                    case ControllerProcessTestType.LiquidPumpEfficiency_103:
                         strDiagnoseType = "LiquidPumpEfficiencyTest";
                         break;
-                    case ControllerProcessTestType.PumpMotorSpeedCalibrationTest:
+                    case ControllerProcessTestType.LiquidPumpAdjustSpeed_104:
                         strDiagnoseType = "SpeedRegulationTestOfLiquidPumpMotor";
                         break;
-                    case ControllerProcessTestType.PressureAccumulatorTest:
+                    case ControllerProcessTestType.AccumulatorChargingPressure_105:
                         strDiagnoseType = "AccumulatorChargingPressureTest";
                         break;
-                    case ControllerProcessTestType.CapDeletionTest:
+                    case ControllerProcessTestType.GridRulerMeasurement_106:
                         strDiagnoseType = "CapacitanceDeletionRulerMeasurement";
                         break;
                     case ControllerProcessTestType.SafetyValveTest:
@@ -339,13 +339,13 @@ namespace IXVOTRA.UI
                     case ControllerProcessTestType.SensorZeroPointDetection_150:
                         strDiagnoseType = "SensorZeroDetection";
                         break;
-                    case ControllerProcessTestType.ComponentInspectionTest:
+                    case ControllerProcessTestType.ComponentInitialTest_120:
                         strDiagnoseType = "InitialInspectionOfComponents";
                         break;
-                    case ControllerProcessTestType.OverpressureSafetyValveDetectionTest:
+                    case ControllerProcessTestType.LiquidSelfDiagnosis_121:
                         strDiagnoseType = "HydraulicPlateSelfDiagnosis";
                         break;
-                    case ControllerProcessTestType.PressureAccumulatorNewTest:
+                    case ControllerProcessTestType.PumpTest_200:
                         strDiagnoseType = "PumpTest";
                         break;
                     case ControllerProcessTestType.PressureAccumulatorCapacityTest:
@@ -567,7 +567,7 @@ namespace IXVOTRA.UI
             }
             #endregion
             //液体模块切换
-            if(liveData.ControlStatus == ControllerRunningStatus.VentAndGoToTarget && liveData.ControlExecutinngProgress < 100)
+            if(liveData.ControlStatus == ControllerRunningStatus.CtrlModuleChanging && liveData.ControlExecutinngProgress < 100)
             {
                 if (isModuleChangingProcess)
                 {
@@ -597,9 +597,9 @@ namespace IXVOTRA.UI
                         moduleChangingDialog = null;
                     }));
                 }
-                // VentAndGoToTarget at 100 % progress means the change has finished. Measure is
+                // CtrlModuleChanging at 100 % progress means the change has finished. Measure is
                 // sent so the controller does not stay in that combined state.
-                if (liveData.ControlStatus == ControllerRunningStatus.VentAndGoToTarget)
+                if (liveData.ControlStatus == ControllerRunningStatus.CtrlModuleChanging)
                 {
                     ControllerAPI.SetMeasure();
                 }

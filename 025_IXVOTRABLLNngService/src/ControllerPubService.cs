@@ -215,7 +215,7 @@ namespace IXVOTRA.BLL.NngService
             liveData.Decimals = controller.Decimals;
             // Stability is reported only in the two steady states. During ramps, IsStabled is
             // always false, even if IsControlStable is true.
-            if (controller.Status == ControllerRunningStatus.SteadyUp || controller.Status == ControllerRunningStatus.SteadyDown)
+            if (controller.Status == ControllerRunningStatus.Control || controller.Status == ControllerRunningStatus.Vent)
                 liveData.IsStabled = controller.IsControlStable;
             else
                 liveData.IsStabled = false;
@@ -226,7 +226,7 @@ namespace IXVOTRA.BLL.NngService
             if (controller.Board.IsLiquidControl && LiquidControlBoard.Instance?.Livedata.ExpanderStep != 0)
             {
                 var ctrlStatus = LiquidControlBoard.Commands.PreLoadExpenderProcessControlStatus;
-                if (ctrlStatus == ControllerRunningStatus.SteadyUp || ctrlStatus == ControllerRunningStatus.SteadyDown)
+                if (ctrlStatus == ControllerRunningStatus.Control || ctrlStatus == ControllerRunningStatus.Vent)
                 {
                     liveData.ControlStatus = ctrlStatus;
                 }
@@ -295,9 +295,9 @@ namespace IXVOTRA.BLL.NngService
             // The calibration stable flag follows the published ControlStatus, not
             // controller.Status. In liquid expander mode the two can differ, and outside a steady
             // state the model's default value is left in place.
-            if (liveData.ControlStatus == ControllerRunningStatus.SteadyUp)
+            if (liveData.ControlStatus == ControllerRunningStatus.Control)
                 liveData.CalibrationIsStabled = ServiceManager.CalibrationControlIsStabled;
-            else if (liveData.ControlStatus == ControllerRunningStatus.SteadyDown)
+            else if (liveData.ControlStatus == ControllerRunningStatus.Vent)
                 liveData.CalibrationIsStabled = ServiceManager.CalibrationVentIsStabled;
 
 
@@ -457,7 +457,7 @@ namespace IXVOTRA.BLL.NngService
                 // Stability is tracked only while the controller reports a steady state. Every
                 // other path clears both flags, so a stale "stable" from an earlier run never
                 // survives a state change.
-                if (controller.Status == ControllerRunningStatus.SteadyUp)
+                if (controller.Status == ControllerRunningStatus.Control)
                 {
                     if (ServiceManager.CalibrationPFItem?.VarMgr.Ref.PV is Obdalio.Business.Pressure.TPressureVar pVar && ServiceManager.CalibrationControlStability != null)
                     {
@@ -472,7 +472,7 @@ namespace IXVOTRA.BLL.NngService
                         ServiceManager.CalibrationVentIsStabled = false;
                     }
                 }
-                else if (controller.Status == ControllerRunningStatus.SteadyDown)
+                else if (controller.Status == ControllerRunningStatus.Vent)
                 {
                     if (ServiceManager.CalibrationPM != null && ServiceManager.CalibrationPFItem != null && ServiceManager.CalibrationVentStability != null && ServiceManager.CalibrationPFItem?.VarMgr.Ref.PV is Obdalio.Business.Pressure.TPressureVar pVar)
                     {
@@ -535,7 +535,7 @@ namespace IXVOTRA.BLL.NngService
 
             // A Running program whose controller is not yet steady is published as Stabling. This
             // lets subscribers tell waiting apart from holding at a point.
-            if (autoStepInfo.RunningState == AutoStepRunningState.Running && liveData.ControlStatus != ControllerRunningStatus.SteadyUp && liveData.ControlStatus != ControllerRunningStatus.SteadyDown)
+            if (autoStepInfo.RunningState == AutoStepRunningState.Running && liveData.ControlStatus != ControllerRunningStatus.Control && liveData.ControlStatus != ControllerRunningStatus.Vent)
             {
                 autoStepInfo.RunningState = AutoStepRunningState.Stabling;
             }

@@ -102,10 +102,10 @@ namespace IXVOTRA.BLL.NngService
             if (ServiceManager.Controller.Board.IsLiquidControl)
             {
                 var currPress = ServiceManager.Controller.Board.ControlExecutingProgress;
-                // While the controller is EXCEPTIONAL, the task counts as finished only once
+                // While the controller is VirtualProcessTest, the task counts as finished only once
                 // progress reaches 100. In every other status it counts as finished at once, and
                 // success still needs progress to be exactly 100.
-                if(ServiceManager.Controller.Status == ControllerRunningStatus.EXCEPTIONAL)
+                if(ServiceManager.Controller.Status == ControllerRunningStatus.VirtualProcessTest)
                 {
                     result.IsFinish = currPress >= 100;
                     result.IsSuccess = currPress == 100;
@@ -139,7 +139,7 @@ namespace IXVOTRA.BLL.NngService
             if (ServiceManager.Controller.Board.IsLiquidControl)
             {
                 var currPress = ServiceManager.Controller.Board.ControlExecutingProgress;
-                if (ServiceManager.Controller.Status == ControllerRunningStatus.EXCEPTIONAL)
+                if (ServiceManager.Controller.Status == ControllerRunningStatus.VirtualProcessTest)
                 {
                     result.IsFinish = currPress >= 100;
                     result.IsSuccess = currPress == 100;
@@ -176,7 +176,7 @@ namespace IXVOTRA.BLL.NngService
                 // Unlike the other polling replies, STOPPED is also treated as "still running"
                 // here. In those two statuses the check counts as finished only when progress
                 // reaches 100.
-                if (ServiceManager.Controller.Status == ControllerRunningStatus.STOPPED || ServiceManager.Controller.Status== ControllerRunningStatus.EXCEPTIONAL)//蓄能器
+                if (ServiceManager.Controller.Status == ControllerRunningStatus.STOPPED || ServiceManager.Controller.Status== ControllerRunningStatus.VirtualProcessTest)//蓄能器
                 {
                     result.IsFinish = currPress >= 100;
                     result.IsSuccess = currPress == 100;

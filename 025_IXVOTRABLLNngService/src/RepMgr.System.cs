@@ -22,10 +22,10 @@ namespace IXVOTRA.BLL.NngService
             var controller = ServiceManager.Controller;
 
             // Stopping a sensor calibration takes one of two paths. If the controller is still in
-            // SettingMeasure and the board reports progress at or above 100, the calibration has
-            // already finished and only measure mode is restored. Otherwise the board is told to
-            // stop the self calibration for the requested role.
-            if (controller.Status == ControllerRunningStatus.SettingMeasure && controller.Board.BoardLiveData.ControlExecutinngProgress >= 100)
+            // SupplyPressureModuleCalibration and the board reports progress at or above 100, the
+            // calibration has already finished and only measure mode is restored. Otherwise the
+            // board is told to stop the self calibration for the requested role.
+            if (controller.Status == ControllerRunningStatus.SupplyPressureModuleCalibration && controller.Board.BoardLiveData.ControlExecutinngProgress >= 100)
             {
                 res = ServiceManager.Controller.SetMeasure();
             }

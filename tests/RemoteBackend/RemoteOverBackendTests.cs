@@ -111,5 +111,18 @@ namespace IXVOTRA.Tests.RemoteBackend
         private readonly LiquidRemoteFixture _F;
 
         public LiquidRemoteOverBackendTests(LiquidRemoteFixture fixture) => _F = fixture;
+
+        // The auxiliary suction runs as VirtualProcessTest (1 << 8) and the board reports the sensor calibration as
+        // SupplyPressureModuleCalibration: each state query shows its job running.
+        [Fact]
+        public void AuxiliarySuctionAndSensorCalibrationStatesShowThemRunning()
+        {
+            Assert.Equal("0,\"No error\"", _F.Ask("DIAG:AUXI:LIQU:SUCT 1;SYST:ERR?"));
+            Assert.True(BackendFixture.WaitFor(() => _F.Ask("DIAG:AUXI:LIQU:SUCT?")?.StartsWith("1,") == true));
+            Assert.Equal("0,\"No error\"", _F.Ask("DIAG:AUXI:LIQU:SUCT 0;SYST:ERR?"));
+            Assert.Equal("0,\"No error\"", _F.Ask("CAL:SENS:STAR 123456;SYST:ERR?"));
+            Assert.True(BackendFixture.WaitFor(() => _F.Ask("CAL:SENS:STAT?")?.EndsWith(",100") == true));
+            Assert.Equal("0,\"No error\"", _F.Ask("CAL:SENS:STOP 123456;SYST:ERR?"));
+        }
     }
 }

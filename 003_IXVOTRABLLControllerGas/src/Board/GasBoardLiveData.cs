@@ -292,7 +292,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
         {
             // The byte is unsigned, so the >= 0 test always holds; a progress of 100 or more means
             // the change is done.
-            get { return this.CtrlStatus == ControllerRunningStatus.RUN && this.CtrlExecutingProgress >= 0 && this.CtrlExecutingProgress < 100; }
+            get { return this.CtrlStatus == ControllerRunningStatus.CtrlModuleChanging && this.CtrlExecutingProgress >= 0 && this.CtrlExecutingProgress < 100; }
         }
 
         public bool IsFrontDoorOpened

@@ -88,11 +88,11 @@ namespace IXVOTRA.UI.ViewModels
         {
             ControlStatus = liveData.ControlStatus;
 
-            if (ControlStatus == ControllerRunningStatus.SpecialOperation)
+            if (ControlStatus == ControllerRunningStatus.VirtualProcessTest)
                 ControlExecutinngProgress = liveData.ControlExecutinngProgress;
 
             // isFirst limits this to one transition; Restart sets it back.
-            if (isFirst && ControlStatus == ControllerRunningStatus.SpecialOperation && ControlExecutinngProgress >= 100)
+            if (isFirst && ControlStatus == ControllerRunningStatus.VirtualProcessTest && ControlExecutinngProgress >= 100)
             {
                 Application.Current.Dispatcher.Invoke(() =>
                 {

@@ -58,12 +58,12 @@ namespace IXVOTRA.UI.ViewModels
         {
             ControlStatus = liveData.ControlStatus;
 
-            if (ControlStatus == ControllerRunningStatus.SpecialOperation)
+            if (ControlStatus == ControllerRunningStatus.VirtualProcessTest)
                 ControlExecutinngProgress = liveData.ControlExecutinngProgress;
 
             // Exactly 100 marks relief as done and enables the next step; the handler stays
             // subscribed until StopTest.
-            if (isFirst && ControlStatus == ControllerRunningStatus.SpecialOperation && ControlExecutinngProgress >= 100)
+            if (isFirst && ControlStatus == ControllerRunningStatus.VirtualProcessTest && ControlExecutinngProgress >= 100)
             {
                 Application.Current.Dispatcher.Invoke(() =>
                 {

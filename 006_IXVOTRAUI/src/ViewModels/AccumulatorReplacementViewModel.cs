@@ -69,11 +69,11 @@ namespace IXVOTRA.UI.ViewModels
         {
             ControlStatus = liveData.ControlStatus;
 
-            if (ControlStatus == ControllerRunningStatus.SpecialOperation)
+            if (ControlStatus == ControllerRunningStatus.VirtualProcessTest)
                 ControlExecutinngProgress = liveData.ControlExecutinngProgress;
 
             // Runs once per window; 100 means relief is done, anything above 100 is failure.
-            if (isFirst && ControlStatus == ControllerRunningStatus.SpecialOperation && ControlExecutinngProgress >= 100)
+            if (isFirst && ControlStatus == ControllerRunningStatus.VirtualProcessTest && ControlExecutinngProgress >= 100)
             {
                 Application.Current.Dispatcher.Invoke(() =>
                 {

@@ -78,27 +78,27 @@ namespace IXVOTRA.UI.ViewModels
                     break;
                 case "SpeedRegulationTestOfLiquidPumpMotor":
                     Title = language["LAN_SpeedRegulationTestOfLiquidPumpMotor"];
-                    _DiagnoseType = ControllerProcessTestType.PM_Speed;
+                    _DiagnoseType = ControllerProcessTestType.LiquidPumpAdjustSpeed_104;
                     break;
                 case "BoosterCylinderMotorSpeedTest":
                     Title = language["LAN_BoosterCylinderMotorSpeedTest"];
-                    _DiagnoseType = ControllerProcessTestType.PCM_Speed;
+                    _DiagnoseType = ControllerProcessTestType.BoosterCylinderMotorSpeed_115;
                     break;
                 case "AccumulatorChargingPressureTest":
                     Title = language["LAN_AccumulatorChargingPressureTest"];
-                    _DiagnoseType = ControllerProcessTestType.BoosterCharge;
+                    _DiagnoseType = ControllerProcessTestType.AccumulatorChargingPressure_105;
                     break;
                 case "LiquidPumpEfficiencyTest":
                     Title = language["LAN_LiquidPumpEfficiencyTest"];
-                    _DiagnoseType = ControllerProcessTestType.PumpCapacity;
+                    _DiagnoseType = ControllerProcessTestType.LiquidPumpEfficiency_103;
                     break;
                 case "InitialInspectionOfComponents":
                     Title = language["LAN_InitialInspectionOfComponents"];
-                    _DiagnoseType = ControllerProcessTestType.ElScan;
+                    _DiagnoseType = ControllerProcessTestType.ComponentInitialTest_120;
                     break;
                 case "CapacitanceDeletionRulerMeasurement":
                     Title = language["LAN_CapacitanceDeletionRulerMeasurement"];
-                    _DiagnoseType = ControllerProcessTestType.Length;
+                    _DiagnoseType = ControllerProcessTestType.GridRulerMeasurement_106;
                     break;
                 case "PumpTest":
                     Title = language["LAN_PumpTest"];
@@ -106,19 +106,19 @@ namespace IXVOTRA.UI.ViewModels
                     break;
                 case "LowPressureModulePressureLeakAndDrainTest":
                     Title = language["LAN_LowPressureModulePressureLeakAndDrainTest"];
-                    _DiagnoseType = ControllerProcessTestType.PressureLeakAndDrainL;
+                    _DiagnoseType = ControllerProcessTestType.LowLeakAndEmpty_101;
                     break;
                 case "HighPressureModulePressureLeakAndDrainTest":
                     Title = language["LAN_HighPressureModulePressureLeakAndDrainTest"];
-                    _DiagnoseType = ControllerProcessTestType.PressureLeakAndDrainH;
+                    _DiagnoseType = ControllerProcessTestType.HighLeakAndEmpty_102;
                     break;
                 case "HydraulicPlateSelfDiagnosis":
                     Title = language["LAN_HydraulicPlateSelfDiagnosis"];
-                    _DiagnoseType = ControllerProcessTestType.ValveModuleCheck;
+                    _DiagnoseType = ControllerProcessTestType.LiquidSelfDiagnosis_121;
                     break;
                 case "RunningInOfBoosterCylinderPiston":
                     Title = language["LAN_RunningInOfBoosterCylinderPiston"];
-                    _DiagnoseType = ControllerProcessTestType.PCM_WearTest;
+                    _DiagnoseType = ControllerProcessTestType.BoosterCylinderPistonRunningIn_114;
                     break;
                 case "PressureControl":
                     Title = language["LAN_PressureControl"];
@@ -163,7 +163,7 @@ namespace IXVOTRA.UI.ViewModels
                         {
                             ControllerAPI.GetNngProcessDiagnosticMessages((byte)_DiagnoseType);
                             message = language["LAN_DiagnoseSuccessTip"];
-                            if (_DiagnoseType == ControllerProcessTestType.BoosterCharge)
+                            if (_DiagnoseType == ControllerProcessTestType.AccumulatorChargingPressure_105)
                             {
                                 // For the accumulator charging test, the success message also gets
                                 // the Ac1 reading if the frame contains one; without it, only the

@@ -310,14 +310,14 @@ namespace IXVOTRA.UI.ViewModels
             IsLoading = true;
             ControllerAPI.SetExhaust();
             // After exhaust is requested, the controller is polled once a second until it reports
-            // Stop with 100% progress. Only then is the loading indicator cleared.
+            // Exhaust with 100% progress. Only then is the loading indicator cleared.
             await Task.Run(() =>
             {
                 while (true)
                 {
                     Thread.Sleep(1000);
                     var liveData = ControllerAPI.GetLiveData();
-                    if (liveData.ControlStatus == ControllerRunningStatus.Stop && liveData.ControlExecutinngProgress == 100)
+                    if (liveData.ControlStatus == ControllerRunningStatus.Exhaust && liveData.ControlExecutinngProgress == 100)
                     {
                         return;
                     }

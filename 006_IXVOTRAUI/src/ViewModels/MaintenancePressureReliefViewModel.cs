@@ -95,15 +95,15 @@ namespace IXVOTRA.UI.ViewModels
                 }
             }
 
-            // Progress is copied only while the status is SpecialOperation, so a stale value from another
+            // Progress is copied only while the status is VirtualProcessTest, so a stale value from another
             // state never reaches the dialog check below.
-            if (LiveData.ControlStatus == ControllerRunningStatus.SpecialOperation)
+            if (LiveData.ControlStatus == ControllerRunningStatus.VirtualProcessTest)
                 LiveData.ControlExecutinngProgress = liveData.ControlExecutinngProgress;
 
             // Reaching 100 means the relief finished; any value above 100 is treated as a failure
             // code. Each live-data update that still meets this test shows a dialog, so StopTest
             // inside it unsubscribes the handler and resets progress to 0.
-            if (LiveData.ControlStatus == ControllerRunningStatus.SpecialOperation && LiveData.ControlExecutinngProgress >= 100)
+            if (LiveData.ControlStatus == ControllerRunningStatus.VirtualProcessTest && LiveData.ControlExecutinngProgress >= 100)
             {
                 // Live data may arrive off the UI thread; the dialog and the bound properties have
                 // to be touched on the dispatcher.

@@ -48,8 +48,8 @@ namespace IXVOTRA.Common.Enum
         ProcessTest = 9,
         VirtualProcessTest = 256,
         // further states the other parts use. The board reports its status in one byte: of these it
-        // reports the accumulator check (process test item 202), the calibration and the gas board's
-        // module switch (RUN), at values of their own past 10 (the cloud's VirtualProcessTest).
+        // reports the accumulator check (process test item 202) at a value of its own past 10 (the
+        // cloud's VirtualProcessTest).
         AccumulatorCheck = 11,
         AdjustPress = 258,
         AutoVenting = 259,

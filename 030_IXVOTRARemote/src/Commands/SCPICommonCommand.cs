@@ -105,7 +105,7 @@ namespace IXVOTRA.Remote.Commands
 
                 return new CommandResponse(ExecutionError.InvalidParameters);
             }
-            if (liveData.ControlStatus == Common.Enum.ControllerRunningStatus.SensorCalibrationExecuting)
+            if (liveData.ControlStatus == Common.Enum.ControllerRunningStatus.SupplyPressureModuleCalibration)
             {
                 ret = $"{PressureUnit.ConverttoKPa(liveData.Value, targetUnit)}kPa,{liveData.ControlExecutinngProgress}";
                 return new CommandResponse(ret);

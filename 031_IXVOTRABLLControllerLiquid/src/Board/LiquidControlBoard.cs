@@ -1038,9 +1038,9 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
             }
             else
             {
-                // If the controlling module drops out while the board is leaking, the board is
+                // If the controlling module drops out while the board is controlling, the board is
                 // returned to measure before the module is released.
-                if (pm == base.ControllingModule && base.Status == ControllerRunningStatus.Leaking)
+                if (pm == base.ControllingModule && base.Status == ControllerRunningStatus.Control)
                     base.SetMeasure();
 
                 pm.SetModuleStatus(ModuleStatus.Unknown);
@@ -1087,9 +1087,9 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
             }
             else
             {
-                // Gauge pressure depends on the barometer, so losing it during a leak forces
+                // Gauge pressure depends on the barometer, so losing it during control forces
                 // measure mode.
-                if (PressureType == PressureType.Gauge && base.Status == ControllerRunningStatus.Leaking)
+                if (PressureType == PressureType.Gauge && base.Status == ControllerRunningStatus.Control)
                     base.SetMeasure();
 
                 pm.SetModuleStatus(ModuleStatus.Unknown);
@@ -1950,12 +1950,12 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
             {
                 XResult result = XResult.Abort;
 
-                this.SetControlRunningStatus(ControllerRunningStatus.SpecialOperation, 0);
+                this.SetControlRunningStatus(ControllerRunningStatus.VirtualProcessTest, 0);
                 //2. 执行
                 bool rt = CheckingAccumulator(
                     progress =>
                     {
-                        SetControlRunningStatus(ControllerRunningStatus.SpecialOperation, progress);
+                        SetControlRunningStatus(ControllerRunningStatus.VirtualProcessTest, progress);
                         return ControlExecutingProgress;
                     }, 0, 100, new EventWaitHandle[] { ctrlTaskData.WaitEvent }, true, isForceChecking: true);
 
@@ -1966,7 +1966,7 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
                 }
                 else
                 {
-                    SetControlRunningStatus(ControllerRunningStatus.SpecialOperation,
+                    SetControlRunningStatus(ControllerRunningStatus.VirtualProcessTest,
                   (int)ControllerExceptionalStatus.MalfunctionStopped);
                     result = XResult.Failed_By_Execute;
                 }
@@ -2005,22 +2005,22 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
                 //2. 执行
                 XResult result = XResult.Abort;
 
-                SetControlRunningStatus(ControllerRunningStatus.SpecialOperation, 0);
+                SetControlRunningStatus(ControllerRunningStatus.VirtualProcessTest, 0);
                 bool rt = PowerOnPistonPositionReset(progress =>
                 {
-                    SetControlRunningStatus(ControllerRunningStatus.SpecialOperation, progress);
+                    SetControlRunningStatus(ControllerRunningStatus.VirtualProcessTest, progress);
                     return ControlExecutingProgress;
                 }, 0, 80, hpmPV_kPa, epmPV_kPa, drv1IsLoadVolumeExpander,new EventWaitHandle[] { ctrlTaskData.WaitEvent });
 
                 //3.设置任务的结果信息
                 if (rt)
                 {
-                    SetControlRunningStatus(ControllerRunningStatus.SpecialOperation, 100);
+                    SetControlRunningStatus(ControllerRunningStatus.VirtualProcessTest, 100);
                     result = XResult.Success;
                 }
                 else
                 {
-                    SetControlRunningStatus(ControllerRunningStatus.SpecialOperation,
+                    SetControlRunningStatus(ControllerRunningStatus.VirtualProcessTest,
                        (int)ControllerExceptionalStatus.MalfunctionStopped);
                     result = XResult.Failed_By_Execute;
                 }
@@ -2045,11 +2045,11 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
                 //2. 执行
                 XResult result = XResult.Abort;
 
-                this.SetControlRunningStatus(ControllerRunningStatus.SpecialOperation, 0);
+                this.SetControlRunningStatus(ControllerRunningStatus.VirtualProcessTest, 0);
 
                 bool rt = DoAuxiliaryliquidsuction(progress =>
                           {
-                              SetControlRunningStatus(ControllerRunningStatus.SpecialOperation, progress);
+                              SetControlRunningStatus(ControllerRunningStatus.VirtualProcessTest, progress);
                               return ControlExecutingProgress;
                           }, new EventWaitHandle[] { ctrlTaskData.WaitEvent });
 
@@ -2060,7 +2060,7 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
                 }
                 else
                 {
-                    SetControlRunningStatus(ControllerRunningStatus.SpecialOperation,
+                    SetControlRunningStatus(ControllerRunningStatus.VirtualProcessTest,
                   (int)ControllerExceptionalStatus.MalfunctionStopped);
                     result = XResult.Failed_By_Execute;
                 }
@@ -2227,11 +2227,11 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
                 //2. 执行
                 XResult result = XResult.Abort;
 
-                this.SetControlRunningStatus(ControllerRunningStatus.SpecialOperation, 0);
+                this.SetControlRunningStatus(ControllerRunningStatus.VirtualProcessTest, 0);
 
                 bool rt = DoCleaningValve(progress =>
                 {
-                    SetControlRunningStatus(ControllerRunningStatus.SpecialOperation, progress);
+                    SetControlRunningStatus(ControllerRunningStatus.VirtualProcessTest, progress);
                     return ControlExecutingProgress;
                 }, new EventWaitHandle[] { ctrlTaskData.WaitEvent });
 
@@ -2242,7 +2242,7 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
                 }
                 else
                 {
-                    SetControlRunningStatus(ControllerRunningStatus.SpecialOperation,
+                    SetControlRunningStatus(ControllerRunningStatus.VirtualProcessTest,
                   (int)ControllerExceptionalStatus.MalfunctionStopped);
                     result = XResult.Failed_By_Execute;
                 }

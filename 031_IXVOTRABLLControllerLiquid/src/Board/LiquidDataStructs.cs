@@ -682,14 +682,14 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
         }
 
         /// <summary>
-        /// A Calibration status with progress from 0 to 100 is treated as a module switch. The byte
+        /// A CtrlModuleChanging status with progress from 0 to 100 is treated as a module switch. The byte
         /// is never below 0, so only the upper bound matters.
         /// </summary>
         public bool IsCtrlModuleChanging
         {
             get
             {
-                return (this.CtrlStatus == ControllerRunningStatus.Calibration)
+                return (this.CtrlStatus == ControllerRunningStatus.CtrlModuleChanging)
                     && (this.CtrlExecutingProgress >= 0) && (this.CtrlExecutingProgress <= 100);
             }
         }

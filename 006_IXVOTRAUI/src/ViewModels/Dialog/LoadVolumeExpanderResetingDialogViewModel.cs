@@ -34,7 +34,7 @@ namespace IXVOTRA.UI.ViewModels.Dialog
         private void ReceiveLiveData(IXVOTRA.NngClient.Model.LiveData liveData)
         {
             // 初始化复位流程启动状态
-            if (!startVirtualProcessTest && (int)liveData.ControlStatus == (int)ControllerRunningStatus.ExecutingLoadVolumeExpanderReset)
+            if (!startVirtualProcessTest && (int)liveData.ControlStatus == (int)ControllerRunningStatus.VirtualProcessTest)
             {
                 // Once set this is never cleared, so any later frame with a different status
                 // counts as an interrupted reset.
@@ -42,7 +42,7 @@ namespace IXVOTRA.UI.ViewModels.Dialog
             }
 
             // 已启动复位 + 仍在复位状态
-            if (startVirtualProcessTest && (int)liveData.ControlStatus == (int)ControllerRunningStatus.ExecutingLoadVolumeExpanderReset)
+            if (startVirtualProcessTest && (int)liveData.ControlStatus == (int)ControllerRunningStatus.VirtualProcessTest)
             {
                 // 进度100%：复位成功
                 if (liveData.ControlExecutinngProgress == 100)
@@ -63,7 +63,7 @@ namespace IXVOTRA.UI.ViewModels.Dialog
                 }
             }
             // 已启动复位 + 复位状态中断
-            else if (startVirtualProcessTest && (int)liveData.ControlStatus != (int)ControllerRunningStatus.ExecutingLoadVolumeExpanderReset)
+            else if (startVirtualProcessTest && (int)liveData.ControlStatus != (int)ControllerRunningStatus.VirtualProcessTest)
             {
                 // 取消订阅，触发弹窗关闭（失败）
                 ControllerAPI.LiveDataReceived -= ReceiveLiveData;
