@@ -415,8 +415,8 @@ namespace IXVOTRA.Remote.Instruction.SELRENO
                 double rate;
                 if (double.TryParse(request.ParameterInfo.Params[0], out rate))
                 {
-                    // The controller is switched to slew mode before the rate is written.
-                    ControllerAPI.SetControllerMode(ControlWorkingPattern.Slew);
+                    // The controller is switched to custom mode before the rate is written.
+                    ControllerAPI.SetControllerMode(ControlWorkingPattern.Custom);
                     // The rate keeps the pressure unit already configured and is always given per
                     // second.
                     ret = ControllerAPI.SetSlewRate((byte)1, rate, setupInfo.ControlSlewRate.PressureUnitId, RateUnit._1_s.Id);

@@ -56,11 +56,11 @@ namespace IXVOTRA.UI
                         controlSetupInfo.EnableSetStability = false;
                         controlSetupInfo.EnableSetSlewRate = false;
                         break;
-                    case IXVOTRA.Common.Enum.ControlWorkingPattern.Novice:
+                    case IXVOTRA.Common.Enum.ControlWorkingPattern.Standard:
                         controlSetupInfo.EnableSetStability = false;
                         controlSetupInfo.EnableSetSlewRate = false;
                         break;
-                    case IXVOTRA.Common.Enum.ControlWorkingPattern.Adept:
+                    case IXVOTRA.Common.Enum.ControlWorkingPattern.Custom:
                         controlSetupInfo.EnableSetStability = true;
                         controlSetupInfo.EnableSetSlewRate = true;
                         break;

@@ -63,7 +63,7 @@ namespace IXVOTRA.Remote.Instruction.FLUKE6270
         }
 
         /// <summary>
-        /// SLEW:FAST ON/1 selects Fast and OFF/0 selects Slow. Any other word gives DataTypeError.
+        /// SLEW:FAST ON/1 selects Fast and OFF/0 selects Standard. Any other word gives DataTypeError.
         /// </summary>
         static CommandResponse SetControlFastMode(CommandRequest request)
         {
@@ -71,7 +71,7 @@ namespace IXVOTRA.Remote.Instruction.FLUKE6270
             bool success = false;
             if (values.Length > 0)
             {
-                ControlWorkingPattern mode = ControlWorkingPattern.Slow;
+                ControlWorkingPattern mode = ControlWorkingPattern.Standard;
                 if (values[0].Equals(ON, StringComparison.CurrentCultureIgnoreCase) ||
                     values[0].Equals("1"))
                 {
@@ -80,7 +80,7 @@ namespace IXVOTRA.Remote.Instruction.FLUKE6270
                 else if (values[0].Equals(OFF, StringComparison.CurrentCultureIgnoreCase) ||
                     values[0].Equals("0"))
                 {
-                    mode = ControlWorkingPattern.Slow;
+                    mode = ControlWorkingPattern.Standard;
                 }
                 else
                 {
@@ -448,7 +448,7 @@ namespace IXVOTRA.Remote.Instruction.FLUKE6270
         }
 
         /// <summary>
-        /// Switches the controller to Control mode before storing the tolerance. If that switch
+        /// Switches the controller to Custom mode before storing the tolerance. If that switch
         /// fails, the stability value is not set.
         /// </summary>
         static CommandResponse SetPressureStability(CommandRequest request)
@@ -461,7 +461,7 @@ namespace IXVOTRA.Remote.Instruction.FLUKE6270
                 var stability = info.Stability;
                 if (double.TryParse(values[0], out var value) && value >= stability.StabilityValueLower && value <= stability.StabilityValueUpper)
                 {
-                    success = IXVOTRA.NngClient.API.ControllerAPI.SetControllerMode(ControlWorkingPattern.Control) &&
+                    success = IXVOTRA.NngClient.API.ControllerAPI.SetControllerMode(ControlWorkingPattern.Custom) &&
                         IXVOTRA.NngClient.API.ControllerAPI.SetStability(false, stability.StabilityValueInPercent,
                         value, stability.StabilityUnitId, stability.StabilityTime);
                 }

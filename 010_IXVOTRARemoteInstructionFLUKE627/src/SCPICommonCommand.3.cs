@@ -124,7 +124,7 @@ namespace IXVOTRA.Remote.Instruction.FLUKE6270
                 else if (values[0].Equals(OFF, StringComparison.CurrentCultureIgnoreCase) ||
                     values[0].Equals("0"))
                 {
-                    success = IXVOTRA.NngClient.API.ControllerAPI.SetControllerMode(ControlWorkingPattern.Slow);
+                    success = IXVOTRA.NngClient.API.ControllerAPI.SetControllerMode(ControlWorkingPattern.Standard);
 
                 }
             }

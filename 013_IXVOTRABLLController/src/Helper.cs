@@ -185,7 +185,7 @@ namespace IXVOTRA.BLL.Controller
 
 
         /// <summary> 控制器模式 </summary>
-        private ControlWorkingPattern _ControllerMode = ControlWorkingPattern.Control;
+        private ControlWorkingPattern _ControllerMode = ControlWorkingPattern.Custom;
         /// <summary> 控制器模式 </summary>
         public ControlWorkingPattern ControllerMode
         {

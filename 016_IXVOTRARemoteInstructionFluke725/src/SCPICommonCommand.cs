@@ -209,7 +209,7 @@ namespace IXVOTRA.Remote.Instruction.Fluke7250
             else return new CommandResponse(ExecutionError.General);
         }
         /// <summary>
-        /// Maps overshoot ON or 1 to the Fast pattern and OFF or 0 to Accurate. The words are
+        /// Maps overshoot ON or 1 to the Fast pattern and OFF or 0 to Standard. The words are
         /// matched without regard to case, but the digits must match exactly; anything else gives
         /// InvalidCharacter.
         /// </summary>
@@ -219,11 +219,11 @@ namespace IXVOTRA.Remote.Instruction.Fluke7250
             bool isSucess = false;
             if (shoot.Length != 0)
             {
-                ControlWorkingPattern state = ControlWorkingPattern.Accurate;
+                ControlWorkingPattern state = ControlWorkingPattern.Standard;
                 if (shoot[0].Equals(ON, StringComparison.CurrentCultureIgnoreCase) || shoot[0].Equals("1"))
                     state = ControlWorkingPattern.Fast;
                 else if (shoot[0].Equals(OFF, StringComparison.CurrentCultureIgnoreCase) || shoot[0].Equals("0"))
-                    state = ControlWorkingPattern.Accurate;
+                    state = ControlWorkingPattern.Standard;
                 else
                     return new CommandResponse(CommandError.InvalidCharacter);
                 isSucess = ControllerAPI.SetControllerMode(state);

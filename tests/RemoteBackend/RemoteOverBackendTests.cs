@@ -86,6 +86,25 @@ namespace IXVOTRA.Tests.RemoteBackend
             Assert.True(BackendFixture.WaitFor(() => _F.Ask("*IDN?", 8000) == "FLUKE,6270A,12345678,1.00"));
         }
 
+        // A plug-in switches to Custom, the only mode that takes a slew rate or stability, before it sets them.
+        [Fact]
+        public void APlugInsSlewRateAndStabilityAreTakenInCustomModeAndReadBack()
+        {
+            Assert.Equal("0,\"No error\"", _F.Ask("PRES:CONT:MODE Standard;SYST:ERR?"));
+            Assert.True(_F.Call(() => CommunicationAPI.SetCommunicationProtocol("SELRENO_SCPI")));
+            Assert.True(BackendFixture.WaitFor(() => _F.Ask("*IDN?", 8000) == "VALRAREN,CPC6050,41000HDI,2.29.0"));
+            Assert.Equal("0,\"No error\"", _F.Ask("SOUR:PRES:SLEW 10;SYST:ERR?", 8000));
+            Assert.Equal("10.000", _F.Ask("SOUR:PRES:SLEW?", 8000));
+            Assert.Equal("2", _F.Ask("PRES:CONT:MODE?"));
+
+            Assert.Equal("0,\"No error\"", _F.Ask("PRES:CONT:MODE Standard;SYST:ERR?"));
+            Assert.True(_F.Call(() => CommunicationAPI.SetCommunicationProtocol("6270A")));
+            Assert.True(BackendFixture.WaitFor(() => _F.Ask("*IDN?", 8000) == "FLUKE,6270A,12345678,1.00"));
+            Assert.Equal("0,\"No error\"", _F.Ask("SOUR:PRES:TOL 0.5;SYST:ERR?", 8000));
+            Assert.Equal("+5.0000000E-001", _F.Ask("SOUR:PRES:TOL?", 8000));
+            Assert.Equal("0,\"No error\"", _F.Ask("PRES:CONT:MODE Standard;SYST:ERR?")); // the full rate again for the other tests
+        }
+
         // The board reports auto-tune as CtrlValveCalibration: the state answers its progress, and the stop ends it.
         [Fact]
         public void AutoTuneStateFollowsTheBoardUntilStopped()

@@ -85,7 +85,7 @@ namespace IXVOTRA.UI.ViewModels
             StabilityJudgment = ControlSetupInfo.Stability.StabilityText + ", "
                               + ControlSetupInfo.Stability.StabilityTimeText;
 
-            // Only Slew mode shows the rate-limit switch. HighSpeed and Standard clear
+            // Only Custom mode shows the rate-limit switch. HighSpeed and Standard clear
             // SlewRate.Enabled in the local copy only; nothing is sent to the device here. Any
             // other mode leaves the icon and switch as they are. EditControlMode repeats this
             // mapping, so keep the two in step.
@@ -104,7 +104,7 @@ namespace IXVOTRA.UI.ViewModels
                     IsShowRateLimitSwitch = false;
                     ControlSetupInfo.SlewRate.Enabled = false;
                     break;
-                case ControlWorkingPattern.Slew:
+                case ControlWorkingPattern.Custom:
                     ControlModeIconSource = "customControlMode_ControlSetting_DrawingImage";
                     IsShowRateLimitSwitch = true;
                     break;
@@ -221,7 +221,7 @@ namespace IXVOTRA.UI.ViewModels
                         ControlModeIconSource = "highSpeedControlMode_ControlSetting_DrawingImage";
 
                         IsShowRateLimitSwitch = false;
-                        // Same as in the constructor: leaving Slew mode turns the slew rate off
+                        // Same as in the constructor: leaving Custom mode turns the slew rate off
                         // locally, so the rate label reads as maximum.
                         ControlSetupInfo.SlewRate.Enabled = false;
                         break;
@@ -230,7 +230,7 @@ namespace IXVOTRA.UI.ViewModels
                         IsShowRateLimitSwitch = false;
                         ControlSetupInfo.SlewRate.Enabled = false;
                         break;
-                    case ControlWorkingPattern.Slew:
+                    case ControlWorkingPattern.Custom:
                         ControlModeIconSource = "customControlMode_ControlSetting_DrawingImage";
                         IsShowRateLimitSwitch = true;
                         break;

@@ -26,7 +26,7 @@ namespace IXVOTRA.ConfigCenter.Config
         /// <summary>
         /// 压力控制器工作模式，是否是主动控制还是状态反馈
         /// </summary>
-        public ControlWorkingPattern ControllerMode { get; set; } = ControlWorkingPattern.ActiveControl;
+        public ControlWorkingPattern ControllerMode { get; set; } = ControlWorkingPattern.Custom;
 
         /// <summary>
         /// 压力控制器中的辅助能力

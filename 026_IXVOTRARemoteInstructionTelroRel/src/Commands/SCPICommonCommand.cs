@@ -813,13 +813,13 @@ namespace IXVOTRA.Remote.Instruction.TelroRel.Commands
                 bool result = false;
                 if (request.ParameterInfo.Params[0].ToLower() == "max")
                 {
-                    // Max maps to the Normal working pattern and Custom maps to FineTune. The
+                    // Max maps to the Standard working pattern and Custom to Custom. The
                     // match ignores case.
                     result = ControllerAPI.SetControllerMode(IXVOTRA.Common.Enum.ControlWorkingPattern.Standard);
                 }
                 else
                 {
-                    result = ControllerAPI.SetControllerMode(IXVOTRA.Common.Enum.ControlWorkingPattern.FineTune);
+                    result = ControllerAPI.SetControllerMode(IXVOTRA.Common.Enum.ControlWorkingPattern.Custom);
                 }
                 return result ? CommandResponse.Success : new CommandResponse(ExecutionError.SettingConflict);
             }

@@ -176,8 +176,8 @@ namespace IXVOTRA.Remote.Instruction.DPI.Commands
             {
                 return;
             }
-            // The rate is applied only if the switch to MANUAL mode succeeds.
-            if (ControllerAPI.SetControllerMode(IXVOTRA.Common.Enum.ControlWorkingPattern.MANUAL))
+            // The rate is applied only if the switch to Custom mode succeeds.
+            if (ControllerAPI.SetControllerMode(IXVOTRA.Common.Enum.ControlWorkingPattern.Custom))
             {
                 ControllerAPI.SetSlewRate((byte)1, cmd.Value, controlSetupInfo.ControlSlewRate.PressureUnitId, controlSetupInfo.ControlSlewRate.RateUnitId);
             }
@@ -205,11 +205,11 @@ namespace IXVOTRA.Remote.Instruction.DPI.Commands
             // If the value is not 0, 1 or 2, rateValue stays empty and none of the branches act.
             if (rateValue.Equals("MAX", StringComparison.CurrentCultureIgnoreCase))
             {
-                ControllerAPI.SetControllerMode(IXVOTRA.Common.Enum.ControlWorkingPattern.MAX);
+                ControllerAPI.SetControllerMode(IXVOTRA.Common.Enum.ControlWorkingPattern.Fast);
             }
             else if (rateValue.Equals("AUTO", StringComparison.CurrentCultureIgnoreCase))
             {
-                ControllerAPI.SetControllerMode(IXVOTRA.Common.Enum.ControlWorkingPattern.AUTO);
+                ControllerAPI.SetControllerMode(IXVOTRA.Common.Enum.ControlWorkingPattern.Standard);
             }
             else
             {
@@ -314,9 +314,9 @@ namespace IXVOTRA.Remote.Instruction.DPI.Commands
                 return;
             var stability = controlSetupInfo.Stability;
 
-            // MANUAL mode is requested before the range check, so an out-of-range time still
+            // Custom mode is requested before the range check, so an out-of-range time still
             // changes the mode.
-            ControllerAPI.SetControllerMode(IXVOTRA.Common.Enum.ControlWorkingPattern.MANUAL);
+            ControllerAPI.SetControllerMode(IXVOTRA.Common.Enum.ControlWorkingPattern.Custom);
 
             // Truncates the float value to whole seconds.
             stability.StabilityTime = (int)cmd.Value;

@@ -351,8 +351,8 @@ namespace IXVOTRA.Remote.Instruction.PPC
                 // included. Outside them, nothing is changed and a parameter error is returned.
                 if (v >= stabilityValueInPercentLower && v <= stabilityValueInPercentUpper)
                 {
-                    // Switches to slew-rate mode before the percent stability is written.
-                    ControllerAPI.SetControllerMode(ControlWorkingPattern.SlewRate);
+                    // Switches to Custom mode before the percent stability is written.
+                    ControllerAPI.SetControllerMode(ControlWorkingPattern.Custom);
                     curControll.IsStabilityValueInPercent = true;
                     curControll.StabilityValueInPercent = v;
                     ControllerAPI.SetStability(curControll);
@@ -464,9 +464,9 @@ namespace IXVOTRA.Remote.Instruction.PPC
 
                 NngSlewRate ventSlewRate = NngControlSetupInfo.ControlSlewRate;
 
-                // The order matters: switch to slew-rate mode, set the maximum rate, arm the
+                // The order matters: switch to Custom mode, set the maximum rate, arm the
                 // timer, then lower the target.
-                ControllerAPI.SetControllerMode(ControlWorkingPattern.SlewRate);
+                ControllerAPI.SetControllerMode(ControlWorkingPattern.Custom);
                 //设置放空速率为最大值
                 bool isOk = ControllerAPI.SetSlewRate(1, 1, ventSlewRate.PressureUnitId, RateUnit._1_s.Id);
 
@@ -493,7 +493,7 @@ namespace IXVOTRA.Remote.Instruction.PPC
         }
         /// <summary>
         /// Runs on a thread-pool thread when the vent timer fires. The saved slew rate is reapplied
-        /// only if the saved mode was slew-rate, and the vent is issued last.
+        /// only if the saved mode was Custom, and the vent is issued last.
         /// </summary>
         private static void OnVentDone(object state)
         {
@@ -501,7 +501,7 @@ namespace IXVOTRA.Remote.Instruction.PPC
             if (state != null && (vParameter = state as VentParameter) != null)
             {
                 ControllerAPI.SetControllerMode(vParameter.Mode);
-                if (vParameter.Mode == ControlWorkingPattern.SlewRate)
+                if (vParameter.Mode == ControlWorkingPattern.Custom)
                 {
                     ControllerAPI.SetSlewRate(vParameter.SlewRate.SlewRateType, vParameter.SlewRate.SlewRateValuePerSecond, vParameter.SlewRate.PressureUnitId, RateUnit._1_s.Id);
                 }

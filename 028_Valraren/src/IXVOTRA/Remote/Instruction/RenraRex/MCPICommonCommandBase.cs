@@ -1184,9 +1184,9 @@ namespace IXVOTRA.Remote.Instruction.RenraRex
             if (request.ParameterInfo.Params.Length > 0
                 && double.TryParse(request.ParameterInfo.Params[0], out v))
             {
-                // The slew rate is only used in the Variable pattern, so the controller is
+                // The slew rate is only used in the Custom pattern, so the controller is
                 // switched to it before the rate is written.
-                ControllerAPI.SetControllerMode(ControlWorkingPattern.Variable);
+                ControllerAPI.SetControllerMode(ControlWorkingPattern.Custom);
                 // The rate is written for the primary channel in per-second units, keeping the
                 // pressure unit already set for slew rate.
                 result = ControllerAPI.SetSlewRate((byte)ControlChannel.Primary,
@@ -1209,13 +1209,13 @@ namespace IXVOTRA.Remote.Instruction.RenraRex
             // Patterns not listed here leave the cached mode from the last set or query unchanged.
             switch(mode)
             {
-                case ControlWorkingPattern.Slow:
+                case ControlWorkingPattern.Fast:
                     _ControlSlewRate = ControlSlewMode.Fast;
                     break;
-                case ControlWorkingPattern.Medium:
+                case ControlWorkingPattern.Standard:
                     _ControlSlewRate = ControlSlewMode.Medium;
                     break;
-                case ControlWorkingPattern.Variable:
+                case ControlWorkingPattern.Custom:
                     _ControlSlewRate = ControlSlewMode.Variable;
                     break; 
             }
@@ -1232,17 +1232,17 @@ namespace IXVOTRA.Remote.Instruction.RenraRex
                 _ControlSlewRate = csm;
                 switch (csm)
                 {
-                    // Slow and Medium both select the Medium pattern, so after setting Slow the
+                    // Slow and Medium both select the Standard pattern, so after setting Slow the
                     // query reports Medium.
                     case ControlSlewMode.Slow:
                     case ControlSlewMode.Medium:
-                        ControllerAPI.SetControllerMode(ControlWorkingPattern.Medium);
+                        ControllerAPI.SetControllerMode(ControlWorkingPattern.Standard);
                         break;
                     case ControlSlewMode.Fast:
-                        ControllerAPI.SetControllerMode(ControlWorkingPattern.Slow);
+                        ControllerAPI.SetControllerMode(ControlWorkingPattern.Fast);
                         break;
                     case ControlSlewMode.Variable:
-                        ControllerAPI.SetControllerMode(ControlWorkingPattern.Variable);
+                        ControllerAPI.SetControllerMode(ControlWorkingPattern.Custom);
                         break;
                 }
                 return CommandResponse.Success;

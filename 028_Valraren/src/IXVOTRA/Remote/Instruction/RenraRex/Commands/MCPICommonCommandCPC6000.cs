@@ -74,7 +74,7 @@ namespace IXVOTRA.Remote.Instruction.RenraRex.Commands
                 if (value.Equals("PRECISION", StringComparison.CurrentCultureIgnoreCase) || value.Equals("NONE", StringComparison.CurrentCultureIgnoreCase))
                     pattern = ControlWorkingPattern.Standard;
                 else if (value.Equals("HIGHSPEED", StringComparison.CurrentCultureIgnoreCase))
-                    pattern = ControlWorkingPattern.FAT;
+                    pattern = ControlWorkingPattern.Fast;
                 else if (value.Equals("CUSTOM", StringComparison.CurrentCultureIgnoreCase))
                     pattern = ControlWorkingPattern.Custom;
 
@@ -89,7 +89,7 @@ namespace IXVOTRA.Remote.Instruction.RenraRex.Commands
         {
             // This handler reads GetLiveData, but QueryFatMode reads GetNngLiveData.
             var data = ControllerAPI.GetLiveData();
-            if (data.ControllerMode == ControlWorkingPattern.FAT)
+            if (data.ControllerMode == ControlWorkingPattern.Fast)
                 return new CommandResponse("HIGHSPEED");
             else if (data.ControllerMode == ControlWorkingPattern.Standard)
                 return new CommandResponse("PRECISION");
@@ -101,7 +101,7 @@ namespace IXVOTRA.Remote.Instruction.RenraRex.Commands
         private CommandResponse QueryFatMode(CommandRequest request)
         {
             var data = ControllerAPI.GetNngLiveData();
-            if (data.ControllerMode == ControlWorkingPattern.FAT)
+            if (data.ControllerMode == ControlWorkingPattern.Fast)
             {
                 return new CommandResponse("YES");
             }
@@ -115,7 +115,7 @@ namespace IXVOTRA.Remote.Instruction.RenraRex.Commands
             if (request.ParameterInfo.Params.Length > 0)
             {
                 if (request.ParameterInfo.Params[0].Equals("ON", StringComparison.CurrentCultureIgnoreCase))
-                    ControllerAPI.SetControllerMode(ControlWorkingPattern.FAT);
+                    ControllerAPI.SetControllerMode(ControlWorkingPattern.Fast);
                 else if (request.ParameterInfo.Params[0].Equals("OFF", StringComparison.CurrentCultureIgnoreCase))
                     ControllerAPI.SetControllerMode(ControlWorkingPattern.Standard);
             }
