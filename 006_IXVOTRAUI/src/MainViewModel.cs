@@ -250,7 +250,7 @@ namespace IXVOTRA.UI
                             case ProcessItem.CalibrationSourceModule:
                                 title = LangRes["LAN_LiquidSourceModuleCalibration"];
                                 break;
-                            case ProcessItem.SystemPressureRelief:
+                            case ProcessItem.Exhaust:
                                 title = LangRes["LAN_SystemPressureRelief"];
                                 break;
                             default:
@@ -440,7 +440,7 @@ namespace IXVOTRA.UI
                 }
                 else
                 {
-                    if (UserConfig.Instance.Theme != ThemeType.Blue)
+                    if (UserConfig.Instance.Theme != ThemeType.Dark)
                         this.LiveData.ValueTextColor = "#111111";
                     else
                         this.LiveData.ValueTextColor = "#CCCCCC";
@@ -455,7 +455,7 @@ namespace IXVOTRA.UI
             }
             else
             {
-                if (UserConfig.Instance.Theme != ThemeType.Blue)
+                if (UserConfig.Instance.Theme != ThemeType.Dark)
                     this.LiveData.UnitTextColor = "#333333";
                 else
                     this.LiveData.UnitTextColor = "#BBBBBB";
@@ -537,30 +537,30 @@ namespace IXVOTRA.UI
             {
                 case BoardPMType.Unknown:
                 case BoardPMType.Controlling:
-                    this.LiveData.RangeSelectIconSource = UserConfig.Instance.Theme != ThemeType.Blue ? "intModule_Black_Range_DrawingImage" : "intModule_White_Range_DrawingImage";
+                    this.LiveData.RangeSelectIconSource = UserConfig.Instance.Theme != ThemeType.Dark ? "intModule_Black_Range_DrawingImage" : "intModule_White_Range_DrawingImage";
                     break;
                 case BoardPMType.PMH:
                     // A PMH module uses the PMH icon on gas boards and the INT icon on liquid
                     // boards. Any other board type leaves the previous icon in place.
                     if (liveData.BoardType == ControllerBoardType.Gas) //气体控制板
                     {
-                        this.LiveData.RangeSelectIconSource = UserConfig.Instance.Theme != ThemeType.Blue ? "pmhModule_Black_Range_DrawingImage" : "pmhModule_White_Range_DrawingImage";
+                        this.LiveData.RangeSelectIconSource = UserConfig.Instance.Theme != ThemeType.Dark ? "pmhModule_Black_Range_DrawingImage" : "pmhModule_White_Range_DrawingImage";
                     }
                     else if (liveData.BoardType == ControllerBoardType.Liquid) //液体控制板
                     {
-                        this.LiveData.RangeSelectIconSource = UserConfig.Instance.Theme != ThemeType.Blue ? "intModule_Black_Range_DrawingImage" : "intModule_White_Range_DrawingImage";
+                        this.LiveData.RangeSelectIconSource = UserConfig.Instance.Theme != ThemeType.Dark ? "intModule_Black_Range_DrawingImage" : "intModule_White_Range_DrawingImage";
                     }
                     break;
                 case BoardPMType.PML:
-                    this.LiveData.RangeSelectIconSource = UserConfig.Instance.Theme != ThemeType.Blue ? "pmlModule_Black_Range_DrawingImage" : "pmlModule_White_Range_DrawingImage";
+                    this.LiveData.RangeSelectIconSource = UserConfig.Instance.Theme != ThemeType.Dark ? "pmlModule_Black_Range_DrawingImage" : "pmlModule_White_Range_DrawingImage";
                     break;
                 case BoardPMType.ExtA:
                 case BoardPMType.ExtB:
-                    this.LiveData.RangeSelectIconSource = UserConfig.Instance.Theme != ThemeType.Blue ? "extModule_Black_Range_DrawingImage" : "extModule_White_Range_DrawingImage";
+                    this.LiveData.RangeSelectIconSource = UserConfig.Instance.Theme != ThemeType.Dark ? "extModule_Black_Range_DrawingImage" : "extModule_White_Range_DrawingImage";
                     break;
                 case BoardPMType.ATM:
                 case BoardPMType.BPM:
-                    this.LiveData.RangeSelectIconSource = UserConfig.Instance.Theme != ThemeType.Blue ? "atmModule_Black_Range_DrawingImage" : "atmModule_White_Range_DrawingImage";
+                    this.LiveData.RangeSelectIconSource = UserConfig.Instance.Theme != ThemeType.Dark ? "atmModule_Black_Range_DrawingImage" : "atmModule_White_Range_DrawingImage";
                     break;
                 default:
                     break;
@@ -612,10 +612,10 @@ namespace IXVOTRA.UI
             }
 
             // Booster dialog logic. A reciprocation dialog opens only while the expander is in the
-            // System stage with error code 0. Any other expander report closes that dialog. A
+            // Executing stage with error code 0. Any other expander report closes that dialog. A
             // positive error code then starts reset or error handling. When LoadVolumeExpanderInfo
             // is null, this whole block is skipped and no dialog changes state.
-            if (liveData.LoadVolumeExpanderInfo != null && liveData.LoadVolumeExpanderInfo.ExecuteStage == ReciprocationExecuteStage.System && liveData.LoadVolumeExpanderInfo.ExpanderErrorCode == 0)
+            if (liveData.LoadVolumeExpanderInfo != null && liveData.LoadVolumeExpanderInfo.ExecuteStage == ReciprocationExecuteStage.Executing && liveData.LoadVolumeExpanderInfo.ExpanderErrorCode == 0)
             {
                 if (this._ReciprocationDialog == null)
                 {
@@ -843,7 +843,7 @@ namespace IXVOTRA.UI
             ExtendInfo extendInfo = new ExtendInfo();
             Application.Current.Dispatcher.Invoke(new Action(() =>
             {
-                extendInfo = ExtendInfoList.FirstOrDefault(o => o.Type == ExtendInfoType.Supply);
+                extendInfo = ExtendInfoList.FirstOrDefault(o => o.Type == ExtendInfoType.S1);
             }));
             if (extendInfo != null)
             {

@@ -239,7 +239,7 @@ namespace Framework
         {
             if (HintType == "AltitudeDiff")
             {
-                HeadHeightHintWindow hintWindow = new HeadHeightHintWindow(AltitudeTipInfoType.m2_5);
+                HeadHeightHintWindow hintWindow = new HeadHeightHintWindow(AltitudeTipInfoType.AltitudeDiff);
                 hintWindow.ShowDialog();
             }
         }

@@ -330,7 +330,7 @@ namespace Framework
                                 }
                             });
                             break;
-                        case FrontDoorExecuteStage.CloseFrontDoor:
+                        case FrontDoorExecuteStage.CloseFinished:
                             Application.Current.Dispatcher.Invoke(() =>
                             {
                                 if (doorDetectionWindow != null)

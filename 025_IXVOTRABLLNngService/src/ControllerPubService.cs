@@ -265,14 +265,14 @@ namespace IXVOTRA.BLL.NngService
             liveData.RealTimeInfo = GetRealTimeInfo(liveData.PMStatus);
             liveData.ElectricalInfo = GetElectricalInfo();
             // When any electrical module is present, the auxiliary list is cut to at most three
-            // entries, and FocusOnSensor is put first unless already there. Example: five entries
-            // are cut to three, then FocusOnSensor is added in front to make four. The list from
+            // entries, and ElectricalA is put first unless already there. Example: five entries
+            // are cut to three, then ElectricalA is added in front to make four. The list from
             // ControlOption.Clone() is the one being changed.
             if (liveData.ElectricalInfo?.Electricals?.Count > 0)
             {
                 if (liveData.AuxiliaryInfo == null) liveData.AuxiliaryInfo = new List<string>();
                 if (liveData.AuxiliaryInfo.Count >= 4) liveData.AuxiliaryInfo.RemoveRange(3, liveData.AuxiliaryInfo.Count - 3);
-                if (!liveData.AuxiliaryInfo.Exists(o => o == ExtendInfoType.FocusOnSensor.ToString())) liveData.AuxiliaryInfo.Insert(0, ExtendInfoType.FocusOnSensor.ToString());
+                if (!liveData.AuxiliaryInfo.Exists(o => o == ExtendInfoType.ElectricalA.ToString())) liveData.AuxiliaryInfo.Insert(0, ExtendInfoType.ElectricalA.ToString());
             }
 
 

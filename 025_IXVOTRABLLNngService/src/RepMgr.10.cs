@@ -662,14 +662,14 @@ namespace IXVOTRA.BLL.NngService
         }
 
         /// <summary>
-        /// Reports fan 1 duty ratio; every running mode other than smart is reported as High.
+        /// Reports fan 1 duty ratio; every running mode other than smart is reported as Manual.
         /// </summary>
         private static NngFanInfo GetFanInfo(Obdalio.Message.NNG.CommMsg.NngCommMsg msg)
         {
             var result = new NngFanInfo();
             IXVOTRA.Platform.FanManager.GetFan1DutyRatio(out var ratio);
             result.FanRatio = ratio;
-            result.FanRunningMode = IXVOTRA.Platform.FanManager.RunningMode == Platform.FanManager.SystemFanRunningMode.SmartMode ? NngFanRunningMode.Smart : NngFanRunningMode.High;
+            result.FanRunningMode = IXVOTRA.Platform.FanManager.RunningMode == Platform.FanManager.SystemFanRunningMode.SmartMode ? NngFanRunningMode.Auto : NngFanRunningMode.Manual;
             return result;
         }
         #endregion

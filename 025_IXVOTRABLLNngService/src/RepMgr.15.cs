@@ -673,14 +673,14 @@ namespace IXVOTRA.BLL.NngService
             bool ret = false;
             NngIntgerModel intgerModel = msg.GetNngModel<NngIntgerModel>();
             ServiceManager.Controller.Board.LiveDataRunningMode = 1;
-            // The sensor calibration start is tagged as the StartGas UI step, while the automatic
-            // runs use PneumaticEmptying.
+            // The sensor calibration start is tagged as the source module calibration UI step,
+            // while the automatic runs use Exhaust.
             if (LiquidControlBoard.Commands.SelfCalibration(1, true, GetCalibrationRole((NngCalibrationRole)intgerModel.IntgerValue)))
             {
                 var scpiprocess = new NngSCPIProcessItem()
                 {
                     Role = (NngCalibrationRole)intgerModel.IntgerValue,
-                    Item = ProcessItem.StartGas,
+                    Item = ProcessItem.CalibrationSourceModule,
                 };
                 SystemPubService.SCPIProcessUIStart(scpiprocess);
                 ret = true;

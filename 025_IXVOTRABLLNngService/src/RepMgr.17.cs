@@ -494,7 +494,7 @@ namespace IXVOTRA.BLL.NngService
                     {
                         agreement = 1;
                     }
-                    else if (pressureMedium == PressureMedium.Liquid)
+                    else if (pressureMedium == PressureMedium.Water || pressureMedium == PressureMedium.Oil)
                     {
                         agreement = 2;
                     }

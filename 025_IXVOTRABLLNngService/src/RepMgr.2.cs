@@ -318,9 +318,9 @@ namespace IXVOTRA.BLL.NngService
         {
             var rt = false;
 
-            // Range selection is switched on before any module is touched. StopAutoTune later
+            // Auto range selection is switched on before any module is touched. StopAutoTune later
             // reloads the range selection and control options from stored configuration.
-            SetRangeSelectionMode(RangeSelectionMode.On, false);
+            SetRangeSelectionMode(RangeSelectionMode.Auto, false);
 
             if (ServiceManager.Controller.Board.IsLiquidControl)
             {

@@ -321,7 +321,7 @@ namespace IXVOTRA.BLL.NngService
             else
             {
                 var r = ServiceManager.Controller.CalculateSetpointRangeForFunctionItem(fItem,
-                    (para.RangeSelectionMode == RangeSelectionMode.DistributingRange));
+                    (para.RangeSelectionMode == RangeSelectionMode.Auto));
                 var lowVal = r.Lrv;
                 var upVal = r.Urv;
 

@@ -356,9 +356,9 @@ namespace IXVOTRA.BLL.NngService
 
              bool resetVolumn = true;
             // The volume is kept only when the client asks for the strategy, the option is
-            // UserActionToContinue, and control is not already running. In every other case the
+            // StayCurrent, and control is not already running. In every other case the
             // volume is reset.
-            if (setTarget.setPointStrategyEnable && ServiceManager.Controller.ControlOption.SetPointStrategy == Common.Enum.SetPointStrategy.UserActionToContinue && !ServiceManager.Controller.IsControlling)
+            if (setTarget.setPointStrategyEnable && ServiceManager.Controller.ControlOption.SetPointStrategy == Common.Enum.SetPointStrategy.StayCurrent && !ServiceManager.Controller.IsControlling)
             {
                 resetVolumn = false;
             }

@@ -345,9 +345,9 @@ namespace IXVOTRA.BLL.NngService
 
             var op = ServiceManager.Controller.ControlOption.Clone();
 
-            // Any volume type that is not fixed maps to Unknown. The fixed volume is still stored
+            // Any volume type that is not fixed maps to Adaption. The fixed volume is still stored
             // either way.
-            op.VolumeType = nngVo.VolumeTypeIsFixed ? VesselVolumeType.Manual : VesselVolumeType.Unknown;
+            op.VolumeType = nngVo.VolumeTypeIsFixed ? VesselVolumeType.Manual : VesselVolumeType.Adaption;
             op.VolumeML_Fixed = nngVo.VolumeML;
 
             bool bok = false;

@@ -46,7 +46,7 @@ namespace IXVOTRA.BLL.NngService
                 NngSCPIProcessItem item = new NngSCPIProcessItem()
                 {
                     Role = (NngCalibrationRole)intgerModel.IntgerValue,
-                    Item = ProcessItem.CalibrateSensor
+                    Item = ProcessItem.CalibrationSourceModule
                 };
 
                 SystemPubService.SCPIProcessUIStop(item);

@@ -286,9 +286,9 @@ namespace IXVOTRA.BLL.NngService
                 PressureType controllerType = ServiceManager.Controller.PressureType;
                 PressureUnit paraUnit = (PressureUnit)Units.GetUnitById(para.PUnitId);
 
-                // The second argument selects the maximum range only when that selection mode is
+                // The second argument selects the auto range only when that selection mode is
                 // requested.
-                var setpointRange = ServiceManager.Controller.CalculateSetpointRangeForFunctionItem(functionItem, para.RangeSelectionMode == IXVOTRA.Common.Enum.RangeSelectionMode.MaximumRange);
+                var setpointRange = ServiceManager.Controller.CalculateSetpointRangeForFunctionItem(functionItem, para.RangeSelectionMode == IXVOTRA.Common.Enum.RangeSelectionMode.Auto);
                 double rangeLower = para.RangeLower;
                 double rangeUpper = para.RangeUpper;
                 double rangeLowerValue = Unit.Convert(setpointRange.Lrv, setpointRange.PUnit, paraUnit);

@@ -295,7 +295,7 @@ namespace IXVOTRA.BLL.Controller.Liquid
             if (!frontDoorContext.Manager.WaitVentToFinished(30 * 1000, 30, frontDoorContext.ClosedEvents))
                 return;
             this.SetVent();
-            frontDoorContext.SetExecuteStage(FrontDoorExecuteStage.Vented);
+            frontDoorContext.SetExecuteStage(FrontDoorExecuteStage.OpenAccumulatorChecking);
             this.LiquidBoard.CheckingAccumulator((progress) => { return frontDoorContext.SetProgress(progress); }, frontDoorContext.Manager.Progress, 100, frontDoorContext.ClosedEvents, false);
         }
 

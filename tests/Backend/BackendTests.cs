@@ -216,6 +216,38 @@ namespace IXVOTRA.Tests.Backend
         }
 
         [Fact]
+        public void AStayCurrentSetPointStrategyTakesTheTargetWithoutStartingControl()
+        {
+            Assert.True(_F.Call(() => ControllerAPI.SetSetPointStrategy(SetPointStrategy.StayCurrent)));
+            Assert.True(BackendFixture.WaitFor(() => _F.Call(() => ControllerAPI.GetNngLiveData().ControlStatus) != ControllerRunningStatus.Control));
+            Assert.True(_F.Call(() => ControllerAPI.SetTarget(150, PressureUnit.kPa.Id, PressureType.Gauge, true).IsSuccess));
+            Assert.False(BackendFixture.WaitFor(() => _F.Call(() => ControllerAPI.GetNngLiveData().ControlStatus) == ControllerRunningStatus.Control, 3));
+            Assert.Equal("150", _F.Call(() => ControllerAPI.GetTargetInfo().TargetValueText));
+            _F.Call(() => ControllerAPI.SetSetPointStrategy(SetPointStrategy.SetControl));
+        }
+
+        // The low module's item: auto range selection gives it the setpoint range of the high module too.
+        [Fact]
+        public void TheAutoRangeSetpointRangeOfTheLowModuleReachesTheHighModule()
+        {
+            var upper = _F.Call(() => new[] { RangeSelectionMode.Manual, RangeSelectionMode.Auto }.SelectMany(mode =>
+            {
+                int low = ControllerAPI.GetRangeInfo().Modules.Single(m => m.BoardPMType == BoardPMType.PML).Ranges[0].ControlRangeIndex;
+                return new[] { ControllerAPI.GetCalculatePressureSupplyAbility(PressureUnit.kPa.Id, PressureType.Gauge, mode, low).URV,
+                    APPAPI.GetCalculateAutoStepPoints(mode, low, StepMode.Point, 1, 0, 1e6, PressureUnit.kPa.Id).ControlRangeUpper };
+            }).Select(v => Math.Round(v)).ToArray());
+            Assert.Equal(new double[] { 210, 210, 2100, 2100 }, upper);
+        }
+
+        [Fact]
+        public void AVolumeThatIsNotFixedReadsAsNotFixedOnTheParameterPage()
+        {
+            Assert.False(_F.Call(() => ControllerAPI.GetParameterSetting().MftParameterSetting.VolumeTypeIsFixed));
+            Assert.True(_F.Call(() => ControllerAPI.SetVolumeOption(false, 20)));
+            Assert.False(_F.Call(() => ControllerAPI.GetParameterSetting().MftParameterSetting.VolumeTypeIsFixed));
+        }
+
+        [Fact]
         public void ASubmittedCalibrationIsReadBackFromTheModule()
         {
             var result = _F.Call(() =>

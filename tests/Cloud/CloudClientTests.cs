@@ -58,6 +58,7 @@ namespace IXVOTRA.Tests.Cloud
             ALinkLiveData liveData = null;
             Assert.True(BackendFixture.WaitFor(() => (liveData = new ProtobufSerializer().Deserialize<ALinkLiveData>(_F.Session.NextLiveData())).SetPoint == 150));
             Assert.Equal(_F.Remote.Call(() => ControllerAPI.GetNngLiveData().UnitName), liveData.UnitName);
+            Assert.Single(liveData.ExtendInfos.OfType<ExtendSwitch>());
 
             // The stand-in bound the device to its organisation when it registered.
             MQResult status = MQResult.Parser.ParseFrom(_F.Session.QueryOrg());

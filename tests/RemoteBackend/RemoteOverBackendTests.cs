@@ -1,5 +1,6 @@
 using System.Net.Sockets;
 using System.Text;
+using IXVOTRA.Common.Enum;
 using IXVOTRA.DataCenter.Data.DB;
 using IXVOTRA.NngClient.API;
 using IXVOTRA.Tests.Backend;
@@ -86,11 +87,24 @@ namespace IXVOTRA.Tests.RemoteBackend
             Assert.True(BackendFixture.WaitFor(() => _F.Ask("*IDN?", 8000) == "FLUKE,6270A,12345678,1.00"));
         }
 
+        [Fact]
+        public void CpcAutorangeOnSelectsAutoRangeInTheBackend()
+        {
+            Assert.True(_F.Call(() => CommunicationAPI.SetCommunicationProtocol("CPC6000")));
+            Assert.True(BackendFixture.WaitFor(() => _F.Ask("Autorange?", 8000) == "NO"));
+            _F.Ask("Autorange ON", 8000);
+            Assert.Equal(RangeSelectionMode.Auto, _F.Call(() => ControllerAPI.GetRangeInfo().Mode));
+            Assert.True(BackendFixture.WaitFor(() => _F.Ask("Autorange?", 8000) == "YES"));
+            _F.Ask("Autorange OFF", 8000);
+        }
+
         // The board reports auto-tune as CtrlValveCalibration: the state answers its progress, and the stop ends it.
+        // Auto-tune runs on auto range selection.
         [Fact]
         public void AutoTuneStateFollowsTheBoardUntilStopped()
         {
             Assert.Equal("0,\"No error\"", _F.Ask("DIAG:AUTOT:STAR 123456;SYST:ERR?"));
+            Assert.Equal(RangeSelectionMode.Auto, _F.Call(() => ControllerAPI.GetRangeInfo().Mode));
             Assert.True(BackendFixture.WaitFor(() => _F.Ask("DIAG:AUTOT:STAT?")?.EndsWith(",100") == true));
             Assert.Equal("0,\"No error\"", _F.Ask("DIAG:AUTOT:STOP 123456;SYST:ERR?"));
             Assert.True(BackendFixture.WaitFor(() => _F.Ask("DIAG:AUTOT:STAT?")?.EndsWith(",0") == true));
@@ -111,5 +125,25 @@ namespace IXVOTRA.Tests.RemoteBackend
         private readonly LiquidRemoteFixture _F;
 
         public LiquidRemoteOverBackendTests(LiquidRemoteFixture fixture) => _F = fixture;
+
+        private static ProcessItem? _Started;
+
+        // The UI opens its screen for the item the backend publishes and closes the process by that item.
+        [Fact]
+        public void ASensorCalibrationStartedOverScpiIsPublishedAndClosedAsTheSourceModuleCalibration()
+        {
+            _F.Call(() => { SystemAPI.SCPIProcessUIStartEvent += (item, role) => _Started = item; return true; });
+            Assert.Equal("0,\"No error\"", _F.Ask("CAL:SENS:STAR 3721;SYST:ERR?"));
+            Assert.True(BackendFixture.WaitFor(() => _F.Call(() => _Started) == ProcessItem.CalibrationSourceModule));
+            Assert.True(_F.Call(() => SystemAPI.CloseProcessItem(ProcessItem.CalibrationSourceModule, NngCalibrationRole.User)));
+        }
+
+        [Fact]
+        public void PinAndPctlChosenByTheirNumbersOverScpiAreShownChecked()
+        {
+            Assert.Equal("0,\"No error\"", _F.Ask("DIAG:OPER:INFO 6,7;SYST:ERR?"));
+            Assert.True(BackendFixture.WaitFor(() => _F.Call(() => ControllerAPI.GetLiveData().RealTimeInfo
+                .Count(i => i.IsChecked && (i.Type == ExtendInfoType.Pin || i.Type == ExtendInfoType.Pctl))) == 2));
+        }
     }
 }

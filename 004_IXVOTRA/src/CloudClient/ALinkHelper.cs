@@ -82,7 +82,7 @@ namespace IXVOTRA.CloudClient
 
                 foreach (var info in data.RealTimeInfo)
                 {
-                    if (info.Type != Common.Enum.ExtendInfoType.External_Switch)
+                    if (info.Type != Common.Enum.ExtendInfoType.Switch)
                     {
                         aLinkLiveData.ExtendInfos.Add(new ExtendStatistics()
                         {

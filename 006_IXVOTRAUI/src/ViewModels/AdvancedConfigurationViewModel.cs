@@ -109,9 +109,9 @@ namespace IXVOTRA.UI.ViewModels
             // A role without a case here gets an empty list, and the menu shows no entries.
             switch (_Role)
             {
-                // The terminal role gets four entries, without config file edit and product
+                // The user role gets four entries, without config file edit and product
                 // authorization.
-                case PasswordRole.Terminal:
+                case PasswordRole.User:
                     showSettings = new List<ShowSetting>()
                     {
                         new ShowSetting{ Name=lan["LAN_ConfigurationManagement"],Icon="configurationManagement_Advanced_DrawingImage",SettingPageCommand=SettingPageCommand.OpenConfigurationManagement},
@@ -121,9 +121,9 @@ namespace IXVOTRA.UI.ViewModels
 
                     };
                     break;
-                // Administrator and developer get the same six entries. With six per page, they
+                // Engineer and manufacturer get the same six entries. With six per page, they
                 // fit on one page.
-                case PasswordRole.Administrator:
+                case PasswordRole.Engineer:
                     showSettings = new List<ShowSetting>()
                     {
                         new ShowSetting{ Name=lan["LAN_ConfigurationManagement"],Icon="configurationManagement_Advanced_DrawingImage",SettingPageCommand=SettingPageCommand.OpenConfigurationManagement},
@@ -134,7 +134,7 @@ namespace IXVOTRA.UI.ViewModels
                         new ShowSetting{ Name=lan["LAN_RemoteAssistance"],Icon="remoteDesktopSharing_Advanced_DrawingImage",SettingPageCommand=SettingPageCommand.RemoteAssistance},
                     };
                     break;
-                case PasswordRole.Developer:
+                case PasswordRole.Manufacturer:
                     showSettings = new List<ShowSetting>()
                     {
                         new ShowSetting{ Name=lan["LAN_ConfigurationManagement"],Icon="configurationManagement_Advanced_DrawingImage",SettingPageCommand=SettingPageCommand.OpenConfigurationManagement},

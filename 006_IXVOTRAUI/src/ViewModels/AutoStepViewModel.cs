@@ -657,7 +657,7 @@ namespace IXVOTRA.UI.ViewModels
         /// </summary>
         private void RefreshSupplyAlarm(object state)
         {
-            ExtendInfo item = ExtendInfoList.FirstOrDefault(o=>o.Type == Common.Enum.ExtendInfoType.Supply);
+            ExtendInfo item = ExtendInfoList.FirstOrDefault(o=>o.Type == Common.Enum.ExtendInfoType.S1);
             if (item!= null)
             {
                 item.IsShowSupplyAlarm = !item.IsShowSupplyAlarm;

@@ -508,7 +508,7 @@ namespace IXVOTRA.UI.ViewModels
         private void GetControlParameterInfo()
         {
             IsShowUserItem = true;
-            IsShowManufactorItem = _Role != PasswordRole.Terminal;
+            IsShowManufactorItem = _Role != PasswordRole.User;
 
             var setting = ControllerAPI.GetParameterSetting();
             if (setting == null)

@@ -159,7 +159,7 @@ namespace IXVOTRA.UI.ViewModels
                         {
                             // In gas control E is pulled out into its own panel and skipped in the
                             // running list so it is not shown twice.
-                            var etmp = liveData.RealTimeInfo.FirstOrDefault(o => o.Type == ExtendInfoType.E);
+                            var etmp = liveData.RealTimeInfo.FirstOrDefault(o => o.Type == ExtendInfoType.Ext);
                             if (etmp != null)
                             {
                                 IsShowExtModuleInfo = true;
@@ -171,7 +171,7 @@ namespace IXVOTRA.UI.ViewModels
                             }
                             for (int i = 0; i < liveData.RealTimeInfo.Count; i++)
                             {
-                                if (liveData.RealTimeInfo[i].Type == ExtendInfoType.E)
+                                if (liveData.RealTimeInfo[i].Type == ExtendInfoType.Ext)
                                     continue;
                                 var rti = GetExtendInfo(liveData.RealTimeInfo[i], liveData.PressureSwitchCategory);
                                 RunningInfoList.Add(rti);
@@ -184,7 +184,7 @@ namespace IXVOTRA.UI.ViewModels
                     // Unlike the build path, this does not check RealTimeInfo for null.
                     UpdateRealTimeInfo(liveData.RealTimeInfo, liveData.PressureSwitchCategory);
 
-                    var exitTmp = liveData.RealTimeInfo.FirstOrDefault(o => o.Type == ExtendInfoType.E);
+                    var exitTmp = liveData.RealTimeInfo.FirstOrDefault(o => o.Type == ExtendInfoType.Ext);
 
                     if (exitTmp != null && !IXVOTRA.NngClient.API.ControllerAPI.IsLiquidControl)
                     {
@@ -287,13 +287,13 @@ namespace IXVOTRA.UI.ViewModels
                     name = "I";
                     fullName = name + " (" + lan["LAN_RunningInfo_Int"] +")";
                     break;
-                case ExtendInfoType.SP1:
+                case ExtendInfoType.S1:
                     name = "Supply";
                     fullName = name + " (" + lan["LAN_RunningInfo_S1"] + ")";
                     // Needs _NngLiveData to be set first, or this throws.
                     extendInfo.ShowType = _NngLiveData.HasElecPressureRugulator ? ExtendInfoShowType.SP2P : ExtendInfoShowType.Supply; //不调压时只显示Supply
                     break;
-                case ExtendInfoType.SP2:
+                case ExtendInfoType.S2:
                     name = "Vacuum";
                     fullName = name + " (" + lan["LAN_RunningInfo_S2"] + ")";
                     break;
@@ -305,11 +305,11 @@ namespace IXVOTRA.UI.ViewModels
                     name = "Pctl";
                     fullName = name + " (" + lan["LAN_RunningInfo_Pctl"] + ")";
                     break;
-                case ExtendInfoType.BarometerIPM:
+                case ExtendInfoType.IPMH:
                     name = "H";
                     fullName = name + " (" + lan["LAN_RunningInfo_IPMH"] + ")";
                     break;
-                case ExtendInfoType.ReldIPM:
+                case ExtendInfoType.IPML:
                     name = "L";
                     fullName = name + " (" + lan["LAN_RunningInfo_IPML"] + ")";
                     break;
@@ -317,11 +317,11 @@ namespace IXVOTRA.UI.ViewModels
                     name = "Piston";
                     fullName = name + " (" + lan["LAN_RunningInfo_Piston"] + ")";
                     break;
-                case ExtendInfoType.E:
+                case ExtendInfoType.Ext:
                     name = "E";
                     fullName = name + " (" + lan["LAN_RunningInfo_Ext"] + ")";
                     break;
-                case ExtendInfoType.BarometerIntegrated:
+                case ExtendInfoType.Baro:
                     name = "Baro";
                     fullName = name + " (" + lan["LAN_RunningInfo_Baro"] + ")";
                     break;
@@ -442,7 +442,7 @@ namespace IXVOTRA.UI.ViewModels
                     selectList.Add(item.Type.ToString());
             }
             if (ExtModuleInfo.IsChecked)
-                selectList.Add(ExtendInfoType.E.ToString());
+                selectList.Add(ExtendInfoType.Ext.ToString());
             if(CurrElectricalModuleInfo.IsChecked)
                 selectList.Add(ExtendInfoType.ElectricalA.ToString());
 

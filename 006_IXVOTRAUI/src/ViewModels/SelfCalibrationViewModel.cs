@@ -211,7 +211,7 @@ public class SelfCalibrationViewModel : WindowViewModelBase
         NngProductInfo productInf = SystemAPI.GetProductInfo();
         string recoedName = productInf.Host.SN.Length == 0 ? "IXVOTRA" : productInf.Host.SN;
 
-        record.RecordType.Value = _IsSelfCalibration ? CalibrationRecordType.selfTuning : CalibrationRecordType.SelfCalibration;
+        record.RecordType.Value = _IsSelfCalibration ? CalibrationRecordType.SelfCalibration : CalibrationRecordType.PressureSource;
         record.RecordType.IsMfr = _Role != NngCalibrationRole.User;
         record.CalibrationDate = date;
         record.ID = record.RecordType.Value.ToString();

@@ -156,7 +156,7 @@ namespace IXVOTRA.UI.ViewModels
                     if (connectDialog.ShowDialog() == true)
                     {
                         //连接
-                        if (connectDialog.Result == ActionResult.SAVE) ConnectPoint(point.WifiName, point.Password);
+                        if (connectDialog.Result == ActionResult.Connect) ConnectPoint(point.WifiName, point.Password);
                         else if (connectDialog.Result == ActionResult.Cancel)
                         {
                             //确认忘记，返回list界面

@@ -10,7 +10,7 @@ namespace IXVOTRA.ConfigCenter.Config
         /// <summary>
         /// 容积的类型
         /// </summary>
-        public VesselVolumeType VolumeType { get; set; } = VesselVolumeType.NoVolume;
+        public VesselVolumeType VolumeType { get; set; } = VesselVolumeType.Adaption;
 
         /// <summary>
         /// 容积的体积,单位是毫升 ml

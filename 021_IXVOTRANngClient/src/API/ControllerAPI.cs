@@ -899,22 +899,22 @@ namespace IXVOTRA.NngClient.API
                 list.Add(
                    new ExtendInfo
                    {
-                       Type = ExtendInfoType.LiquidSource,
+                       Type = ExtendInfoType.Pin,
                        Value = nginfo.Pin,
                        ValueText = XConvert.ToString(nginfo.Pin, digits),
                        UnitText = nngLiveData.UnitText,
-                       IsChecked = nngLiveData.AuxiliaryInfo.Exists(o => o == ExtendInfoType.LiquidSource.ToString())
+                       IsChecked = nngLiveData.AuxiliaryInfo.Exists(o => o == ExtendInfoType.Pin.ToString())
                    }
                );
 
                 list.Add(
                       new ExtendInfo
                       {
-                          Type = ExtendInfoType.Supercharge,
+                          Type = ExtendInfoType.Pctl,
                           Value = nginfo.Pctl,
                           ValueText = XConvert.ToString(nginfo.Pctl, digits),
                           UnitText = nngLiveData.UnitText,
-                          IsChecked = nngLiveData.AuxiliaryInfo.Exists(o => o == ExtendInfoType.Supercharge.ToString())
+                          IsChecked = nngLiveData.AuxiliaryInfo.Exists(o => o == ExtendInfoType.Pctl.ToString())
                       }
                   );
 

@@ -588,7 +588,7 @@ namespace IXVOTRA.NngClient.API
             switch (item)
             {
                 case ProcessItem.CalibrationAuto:return SCPICALibrationAutoStop(role);
-                case ProcessItem.SCPISensor:return SCPICalibrationSensorStop(role);
+                case ProcessItem.CalibrationSourceModule:return SCPICalibrationSensorStop(role);
                 case ProcessItem.Exhaust:return SCPIExhaustStop();
                 default: return false;
             }

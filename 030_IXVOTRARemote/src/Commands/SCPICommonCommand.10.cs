@@ -386,7 +386,7 @@ namespace IXVOTRA.Remote.Commands
             {
                 // Only "0" selects manual mode; any other text, including "1" or "abc", selects
                 // automatic mode.
-                NngFanRunningMode fanRunningMode = request.ParameterInfo.Params[0].Equals("0") ? NngFanRunningMode.MANUAL : NngFanRunningMode.AUTO;
+                NngFanRunningMode fanRunningMode = request.ParameterInfo.Params[0].Equals("0") ? NngFanRunningMode.Manual : NngFanRunningMode.Auto;
                 float fanRatio = float.Parse(request.ParameterInfo.Params[1]);
                 return NngClient.API.SystemAPI.SetFanInfo(fanRunningMode, fanRatio) ? CommandResponse.Success : new CommandResponse(ExecutionError.ExecutionError);
             }
@@ -398,7 +398,7 @@ namespace IXVOTRA.Remote.Commands
             if (model != null)
             {
                 string value = string.Empty;
-                string fanRunningMode = model.FanRunningMode == NngFanRunningMode.MANUAL ? "0" : "1";
+                string fanRunningMode = model.FanRunningMode == NngFanRunningMode.Manual ? "0" : "1";
                 value = fanRunningMode + "," + model.FanRatio.ToString();
                 return new CommandResponse(value);
             }

@@ -168,14 +168,15 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
                 buffer.AddRange(volumeValue);
 
 
-                // Gas maps to 2 and Liquid to 1. Any other medium is sent as 2, the same as gas.
+                // Gas maps to 2, water and oil to 1. Any other medium is sent as 2, the same as gas.
                 byte value = 2;
                 switch (Medium)
                 {
                     case PressureMedium.Gas:
                         value = 2;
                         break;
-                    case PressureMedium.Liquid:
+                    case PressureMedium.Water:
+                    case PressureMedium.Oil:
                         value = 1;
                         break;
                 }

@@ -1404,7 +1404,7 @@ namespace IXVOTRA.Remote.Instruction.RenraRex
             if (request.ParameterInfo.Params.Length > 0)
             {
                 if (request.ParameterInfo.Params[0].Equals(ON, StringComparison.CurrentCultureIgnoreCase))
-                    ControllerAPI.SetRangeSelectionMode(RangeSelectionMode.ManualHoldCurrentRange);
+                    ControllerAPI.SetRangeSelectionMode(RangeSelectionMode.Auto);
                 else if (request.ParameterInfo.Params[0].Equals(OFF, StringComparison.CurrentCultureIgnoreCase))
                     ControllerAPI.SetRangeSelectionMode(RangeSelectionMode.Manual);
 
@@ -1417,8 +1417,8 @@ namespace IXVOTRA.Remote.Instruction.RenraRex
         private static CommandResponse QueryAutorange(CommandRequest request)
         {
             var ld = ControllerAPI.GetLiveData();
-            // YES only when the current range is being held.
-            string response = ld.RangeSelectionMode == RangeSelectionMode.ManualHoldCurrentRange ? YES : NO;
+            // YES only when auto range is on.
+            string response = ld.RangeSelectionMode == RangeSelectionMode.Auto ? YES : NO;
             return new CommandResponse(response);
         }
 
