@@ -1,5 +1,6 @@
 using System.Net.Sockets;
 using System.Text;
+using IXVOTRA.Common.Enum;
 using IXVOTRA.DataCenter.Data.DB;
 using IXVOTRA.NngClient.API;
 using IXVOTRA.Tests.Backend;
@@ -105,11 +106,24 @@ namespace IXVOTRA.Tests.RemoteBackend
             Assert.Equal("0,\"No error\"", _F.Ask("PRES:CONT:MODE Standard;SYST:ERR?")); // the full rate again for the other tests
         }
 
+        [Fact]
+        public void CpcAutorangeOnSelectsAutoRangeInTheBackend()
+        {
+            Assert.True(_F.Call(() => CommunicationAPI.SetCommunicationProtocol("CPC6000")));
+            Assert.True(BackendFixture.WaitFor(() => _F.Ask("Autorange?", 8000) == "NO"));
+            _F.Ask("Autorange ON", 8000);
+            Assert.Equal(RangeSelectionMode.Auto, _F.Call(() => ControllerAPI.GetRangeInfo().Mode));
+            Assert.True(BackendFixture.WaitFor(() => _F.Ask("Autorange?", 8000) == "YES"));
+            _F.Ask("Autorange OFF", 8000);
+        }
+
         // The board reports auto-tune as CtrlValveCalibration: the state answers its progress, and the stop ends it.
+        // Auto-tune runs on auto range selection.
         [Fact]
         public void AutoTuneStateFollowsTheBoardUntilStopped()
         {
             Assert.Equal("0,\"No error\"", _F.Ask("DIAG:AUTOT:STAR 123456;SYST:ERR?"));
+            Assert.Equal(RangeSelectionMode.Auto, _F.Call(() => ControllerAPI.GetRangeInfo().Mode));
             Assert.True(BackendFixture.WaitFor(() => _F.Ask("DIAG:AUTOT:STAT?")?.EndsWith(",100") == true));
             Assert.Equal("0,\"No error\"", _F.Ask("DIAG:AUTOT:STOP 123456;SYST:ERR?"));
             Assert.True(BackendFixture.WaitFor(() => _F.Ask("DIAG:AUTOT:STAT?")?.EndsWith(",0") == true));
@@ -141,17 +155,30 @@ namespace IXVOTRA.Tests.RemoteBackend
             _F.Call(() => ControllerAPI.SetMeasure() && ControllerAPI.ExitProcessDiagnostic());
         }
 
+        private static ProcessItem? _Started;
+
         // The auxiliary suction runs as VirtualProcessTest (1 << 8) and the board reports the sensor calibration as
-        // SupplyPressureModuleCalibration: each state query shows its job running.
+        // SupplyPressureModuleCalibration: each state query shows its job running. The UI opens its screen for the
+        // item the backend publishes and closes the process by that item.
         [Fact]
         public void AuxiliarySuctionAndSensorCalibrationStatesShowThemRunning()
         {
             Assert.Equal("0,\"No error\"", _F.Ask("DIAG:AUXI:LIQU:SUCT 1;SYST:ERR?"));
             Assert.True(BackendFixture.WaitFor(() => _F.Ask("DIAG:AUXI:LIQU:SUCT?")?.StartsWith("1,") == true));
             Assert.Equal("0,\"No error\"", _F.Ask("DIAG:AUXI:LIQU:SUCT 0;SYST:ERR?"));
+            _F.Call(() => { SystemAPI.SCPIProcessUIStartEvent += (item, role) => _Started = item; return true; });
             Assert.Equal("0,\"No error\"", _F.Ask("CAL:SENS:STAR 123456;SYST:ERR?"));
+            Assert.True(BackendFixture.WaitFor(() => _F.Call(() => _Started) == ProcessItem.CalibrationSourceModule));
             Assert.True(BackendFixture.WaitFor(() => _F.Ask("CAL:SENS:STAT?")?.EndsWith(",100") == true));
-            Assert.Equal("0,\"No error\"", _F.Ask("CAL:SENS:STOP 123456;SYST:ERR?"));
+            Assert.True(_F.Call(() => SystemAPI.CloseProcessItem(ProcessItem.CalibrationSourceModule, NngCalibrationRole.User)));
+        }
+
+        [Fact]
+        public void PinAndPctlChosenByTheirNumbersOverScpiAreShownChecked()
+        {
+            Assert.Equal("0,\"No error\"", _F.Ask("DIAG:OPER:INFO 6,7;SYST:ERR?"));
+            Assert.True(BackendFixture.WaitFor(() => _F.Call(() => ControllerAPI.GetLiveData().RealTimeInfo
+                .Count(i => i.IsChecked && (i.Type == ExtendInfoType.Pin || i.Type == ExtendInfoType.Pctl))) == 2));
         }
     }
 }
