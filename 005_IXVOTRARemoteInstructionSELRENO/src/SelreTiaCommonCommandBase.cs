@@ -357,11 +357,11 @@ namespace IXVOTRA.Remote.Instruction.SELRENO
             string  activeSensor = string.Empty;
             // The reply always ends in ",1". If the controller is neither primary nor secondary,
             // an empty string is returned.
-            if (data.ControllerPMType == IXVOTRA.Common.Enum.BoardPMType.PRIMARY)
+            if (data.ControllerPMType == IXVOTRA.Common.Enum.BoardPMType.PMH)
             {
                 activeSensor = "Primary,1";
             }
-            else if (data.ControllerPMType == IXVOTRA.Common.Enum.BoardPMType.SECONDARY)
+            else if (data.ControllerPMType == IXVOTRA.Common.Enum.BoardPMType.PML)
             {
                 activeSensor = "Secondary,1";                
             }

@@ -66,7 +66,7 @@ namespace IXVOTRA.UI
 
             var resourceDic = LanguageHelper.LanguageResource;
             //PM XIGA
-            if (controllerType == Common.Enum.ControllerBoardType.PMXIG)
+            if (controllerType == Common.Enum.ControllerBoardType.Liquid)
             {
                 // Layout values are read from the live controls, so the menu drops below the
                 // identify bar and matches the switch button's width.
@@ -117,7 +117,7 @@ namespace IXVOTRA.UI
             {
                 ModuleMenuItem item = new ModuleMenuItem();
                 //PM XIGA
-                if (controllerType == Common.Enum.ControllerBoardType.PMXIG)
+                if (controllerType == Common.Enum.ControllerBoardType.Liquid)
                 {
                     // On PMXIG, each module gets its own Auto item at the top of its list, built
                     // from that module's first range. It is checked only in Auto mode, and only
@@ -156,7 +156,7 @@ namespace IXVOTRA.UI
                     item.RangeList.Add(subItem);
                 }
 
-                if (controllerType == Common.Enum.ControllerBoardType.PMXIG)  
+                if (controllerType == Common.Enum.ControllerBoardType.Liquid)  
                 {
                     selectRangeMenu.MenuItemList.Add(item);
                 }
@@ -166,7 +166,7 @@ namespace IXVOTRA.UI
                 }
             }
             //PM XIGA
-            if (controllerType == Common.Enum.ControllerBoardType.PMXIG)
+            if (controllerType == Common.Enum.ControllerBoardType.Liquid)
             {
                 selectRangeMenu.ShowDialog();
             }
@@ -193,29 +193,29 @@ namespace IXVOTRA.UI
                     IconSource = "intModule_Range_DrawingImage";
                     SelectedIconSource = "intModule_White_Range_DrawingImage";
                     break;
-                case BoardPMType.PMHCAPI7300:
-                    if(controllerBoardType == ControllerBoardType.PMX)
+                case BoardPMType.PMH:
+                    if(controllerBoardType == ControllerBoardType.Gas)
                     {
                         IconSource = "pmhModule_Range_DrawingImage";
                         SelectedIconSource = "pmhModule_White_Range_DrawingImage";
                     }
-                    else if(controllerBoardType == ControllerBoardType.PMXIG)
+                    else if(controllerBoardType == ControllerBoardType.Liquid)
                     {
                         IconSource = "intModule_Range_DrawingImage";
                         SelectedIconSource = "intModule_White_Range_DrawingImage";
                     }
                     break;
-                case BoardPMType.PMHCAPI7500:
+                case BoardPMType.PML:
                     IconSource = "pmlModule_Range_DrawingImage";
                     SelectedIconSource = "pmlModule_White_Range_DrawingImage";
                     break;
-                case BoardPMType.PMEXUMS:
-                case BoardPMType.PMEXRMM:
+                case BoardPMType.ExtA:
+                case BoardPMType.ExtB:
                     IconSource = "extModule_Range_DrawingImage";
                     SelectedIconSource = "extModule_White_Range_DrawingImage";
                     break;
-                case BoardPMType.PMHCATM300L:
-                case BoardPMType.PMHCATM500L:
+                case BoardPMType.ATM:
+                case BoardPMType.BPM:
                     IconSource = "atmModule_Range_DrawingImage";
                     SelectedIconSource = "atmModule_White_Range_DrawingImage";
                     break;
@@ -259,15 +259,15 @@ namespace IXVOTRA.UI
                 var lastControllBoardType = ControllerAPI.GetNngLiveData()?.BoardType; 
                 switch (t)
                 {
-                    case BoardPMType.PMHCAPI7300:
-                        return lastControllBoardType == ControllerBoardType.PMXIG ? $"intModule_Range_DrawingImage" : $"pmhModule_Range_DrawingImage";
-                    case BoardPMType.PMHCAPI7500:
-                        return lastControllBoardType == ControllerBoardType.PMXIG ? $"intModule_Range_DrawingImage" : $"pmlModule_Range_DrawingImage";
-                    case BoardPMType.PMEXUMS:
-                    case BoardPMType.PMEXRMM:
+                    case BoardPMType.PMH:
+                        return lastControllBoardType == ControllerBoardType.Liquid ? $"intModule_Range_DrawingImage" : $"pmhModule_Range_DrawingImage";
+                    case BoardPMType.PML:
+                        return lastControllBoardType == ControllerBoardType.Liquid ? $"intModule_Range_DrawingImage" : $"pmlModule_Range_DrawingImage";
+                    case BoardPMType.ExtA:
+                    case BoardPMType.ExtB:
                         return $"extModule_Range_DrawingImage";
-                    case BoardPMType.PMHCATM300L:
-                    case BoardPMType.PMHCATM500L:
+                    case BoardPMType.ATM:
+                    case BoardPMType.BPM:
                         return $"atmModule_Range_DrawingImage";
                     default:
                         return $"";
@@ -285,15 +285,15 @@ namespace IXVOTRA.UI
 
                 switch (x.x)
                 {
-                    case BoardPMType.PMHCAPI7300:
-                    case BoardPMType.PMHCAPI7500:
+                    case BoardPMType.PMH:
+                    case BoardPMType.PML:
                         return checkCaliDateSxpire(x.Item2, remindConfig.InnerModuleRemindTime);
-                    case BoardPMType.PMEXRMM:
+                    case BoardPMType.ExtB:
                         return false;
-                    case BoardPMType.PMEXUMS:
+                    case BoardPMType.ExtA:
                         return checkCaliDateSxpire(x.Item2, remindConfig.ExterModuleRemindTime);
-                    case BoardPMType.PMHCATM300L:
-                    case BoardPMType.PMHCATM500L:
+                    case BoardPMType.ATM:
+                    case BoardPMType.BPM:
                         return checkCaliDateSxpire(x.Item2, remindConfig.ATMModuleRemindTime);
                 }
                 return false;

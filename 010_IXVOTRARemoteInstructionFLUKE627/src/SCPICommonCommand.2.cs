@@ -305,7 +305,7 @@ namespace IXVOTRA.Remote.Instruction.FLUKE6270
             var info = IXVOTRA.NngClient.API.SystemAPI.GetExtendInterfaceCPSOption();
             if(info != null)
             {
-                return  info.OutputMode == ExtendInterfaceOutputMode.Enable ? 
+                return  info.OutputMode == ExtendInterfaceOutputMode.CPSOutput ? 
                     new CommandResponse("1") : new CommandResponse("0");
             }
             return new CommandResponse(ExecutionError.SettingsConflict);
@@ -326,12 +326,12 @@ namespace IXVOTRA.Remote.Instruction.FLUKE6270
                 if (values[0].Equals(ON, StringComparison.CurrentCultureIgnoreCase) ||
                     values[0].Equals("1"))
                 {
-                    cps.OutputMode = ExtendInterfaceOutputMode.Enable;
+                    cps.OutputMode = ExtendInterfaceOutputMode.CPSOutput;
                 }
                 else if (values[0].Equals(OFF, StringComparison.CurrentCultureIgnoreCase) ||
                     values[0].Equals("0"))
                 {
-                    cps.OutputMode = ExtendInterfaceOutputMode.Disable;
+                    cps.OutputMode = ExtendInterfaceOutputMode.Manual;
                 }
                 success = IXVOTRA.NngClient.API.SystemAPI.SetExtendInterfaceCPSOption(cps);
             }

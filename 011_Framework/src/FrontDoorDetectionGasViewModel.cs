@@ -180,11 +180,11 @@ namespace Framework
                 infoL.PressureUnit = liveData.IPML_UnitText;
             }
 
-            var infoATM = ModuleInfoList.FirstOrDefault(o => o.ModuleType == BoardPMType.ATMC);
+            var infoATM = ModuleInfoList.FirstOrDefault(o => o.ModuleType == BoardPMType.ATM);
             // The ATM entry shows live values only when live data reports an ATMC module that is
             // online. If the entry was offline, the list is rebuilt instead so it picks up the new
             // state.
-            if(infoATM !=null && liveData.ATMType == BoardPMType.ATMC && liveData.ATMIsOnline)
+            if(infoATM !=null && liveData.ATMType == BoardPMType.ATM && liveData.ATMIsOnline)
             {
                 if (infoATM.IsOnline)
                 {

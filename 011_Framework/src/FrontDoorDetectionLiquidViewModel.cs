@@ -174,7 +174,7 @@ namespace Framework
                 infoH.PressureUnit = liveData.IPMH_UnitText;
             }
 
-            var infoATM = ModuleInfoList.FirstOrDefault(o => o.ModuleType == BoardPMType.ATMC);
+            var infoATM = ModuleInfoList.FirstOrDefault(o => o.ModuleType == BoardPMType.ATM);
             // The ATM entry is compared only on its online state; the module type in live data is
             // not checked here.
             if (infoATM != null && infoATM.IsOnline != liveData.ATMIsOnline)

@@ -133,7 +133,7 @@ namespace Framework
             IsDiagnosisAlarm = liveData.LiveDiagnosisAlarm;
 
             //CPS
-            IsShowCPS = liveData.ExtendInterfaceStatus.VentMode == ExtendInterfaceOutputMode.Common;
+            IsShowCPS = liveData.ExtendInterfaceStatus.VentMode == ExtendInterfaceOutputMode.CPSOutput;
             // When CPS is hidden the icon source is not updated, so it keeps its last value until
             // CPS is shown again.
             if (IsShowCPS)
@@ -147,9 +147,9 @@ namespace Framework
             //真空泵
             if (ControllerAPI.IsLiquidControl)
             {
-                // Under liquid control the pump icon follows DRV1 only, and only when it is in Drv
+                // Under liquid control the pump icon follows DRV1 only, and only when it is in ReciprocationControl
                 // mode, using the reciprocation icons.
-                if (liveData.ExtendInterfaceStatus.DRV1Mode == ExtendInterfaceOutputMode.Drv)
+                if (liveData.ExtendInterfaceStatus.DRV1Mode == ExtendInterfaceOutputMode.ReciprocationControl)
                 {
                     IsShowVacuumPump = true;
                 }

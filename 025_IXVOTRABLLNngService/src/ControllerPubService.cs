@@ -702,7 +702,7 @@ namespace IXVOTRA.BLL.NngService
                     target = ExtendInterfaceOutputMode.Preset;
                     break;
                 case ExtendInterfaceRunningMode.LoadVolumeExpander:
-                    target = ExtendInterfaceOutputMode.AutoZero;
+                    target = ExtendInterfaceOutputMode.ReciprocationControl;
                     break;
             }
 

@@ -172,12 +172,12 @@ namespace IXVOTRA.BLL.NngService
                         BoardPMType.ExtA,
                         LiquidControlBoard.Instance.ExternalModules[0].Channel.PressureFunctionalItems
                             .FirstOrDefault(o => o.Id == pfunctionalItem.Id) != null));
-                // The atmospheric reference module is reported as IPMA_T when it is inner and as
-                // HPM otherwise.
+                // The atmospheric reference module is reported as ATM when it is inner and as
+                // BPM otherwise.
                 if (LiquidControlBoard.Instance.ATMRefModule.IsOnline)
                     list.Add(CreateMeasureSetupInfoModule(
                         LiquidControlBoard.Instance.ATMRefModule,
-                        LiquidControlBoard.Instance.ATMRefModule.IsInnerModule ? BoardPMType.IPMA_T : BoardPMType.HPM,
+                        LiquidControlBoard.Instance.ATMRefModule.IsInnerModule ? BoardPMType.ATM : BoardPMType.BPM,
                         LiquidControlBoard.Instance.ATMRefModule.Channel.PressureFunctionalItems.FirstOrDefault(
                             o => o.Id == pfunctionalItem.Id) != null));
 
@@ -205,7 +205,7 @@ namespace IXVOTRA.BLL.NngService
                 if (GasControlBoard.Instance.ATMRefModule.IsOnline)
                     list.Add(CreateMeasureSetupInfoModule(
                         GasControlBoard.Instance.ATMRefModule,
-                        GasControlBoard.Instance.ATMRefModule.IsInnerModule ? BoardPMType.IPMA_T : BoardPMType.HPM,
+                        GasControlBoard.Instance.ATMRefModule.IsInnerModule ? BoardPMType.ATM : BoardPMType.BPM,
                         GasControlBoard.Instance.ATMRefModule.Channel.PressureFunctionalItems.FirstOrDefault(
                             o => o.Id == pfunctionalItem.Id) != null));
             }

@@ -466,13 +466,13 @@ namespace IXVOTRA.BLL.NngService
                     }
                     result.Modules.Add(p);
                 }
-                // Only the first external module is reported, and it is always labelled LPMH.
+                // Only the first external module is reported, and it is always labelled ExtA.
                 if (liquidBoard.IsExternalModuleOnline)
                 {
                     var module = ServiceManager.Controller.Board.ExternalModules[0];
                     var p = new NngProductPM()
                     {
-                        PMType = BoardPMType.LPMH,
+                        PMType = BoardPMType.ExtA,
                         SN = module.SN,
                         Version = module.SWVersion.Text
                     };
@@ -554,7 +554,7 @@ namespace IXVOTRA.BLL.NngService
                     var module = ServiceManager.Controller.Board.ExternalModules[0];
                     var p = new NngProductPM()
                     {
-                        PMType = BoardPMType.LPMH,
+                        PMType = BoardPMType.ExtA,
                         SN = module.SN,
                         Version = module.SWVersion.Text
                     };

@@ -95,6 +95,40 @@ namespace IXVOTRA.Tests.RemoteBackend
             Assert.Equal("0,\"No error\"", _F.Ask("DIAG:AUTOT:STOP 123456;SYST:ERR?"));
             Assert.True(BackendFixture.WaitFor(() => _F.Ask("DIAG:AUTOT:STAT?")?.EndsWith(",0") == true));
         }
+
+        // The 6270A's OUTP:CPS and the PPC's AUTOPURGE switch the CPS output between the backend's CPS output and manual modes.
+        [Fact]
+        public void CpsOutputModeSetByThe6270AAndThePpcReadsBack()
+        {
+            Assert.True(_F.Call(() => CommunicationAPI.SetCommunicationProtocol("6270A")));
+            Assert.True(BackendFixture.WaitFor(() => _F.Ask("*IDN?", 8000) == "FLUKE,6270A,12345678,1.00"));
+            Assert.Equal("1", _F.Ask("OUTP:CPS ON;OUTP:CPS?", 8000));
+            Assert.Equal("1&0,1", _F.Ask("PRES:EXTE:INTE:MODE? CPS"));
+            Assert.Equal("0", _F.Ask("OUTP:CPS OFF;OUTP:CPS?", 8000));
+
+            Assert.True(_F.Call(() => CommunicationAPI.SetCommunicationProtocol("PPC3")));
+            Assert.True(BackendFixture.WaitFor(() => _F.Ask("AUTOPURGE?", 8000) == "0"));
+            Assert.Equal("1", _F.Ask("AUTOPURGE=1", 8000));
+            Assert.Equal("1&0,1", _F.Ask("PRES:EXTE:INTE:MODE? CPS"));
+            Assert.Equal("0", _F.Ask("AUTOPURGE=0", 8000));
+        }
+
+        // SELRENO's SENS:ACT? and the CPC's Sensor? name the controlling module as the backend reports it: PMH primary, PML secondary.
+        [Fact]
+        public void ActiveSensorFollowsTheControllingModule()
+        {
+            Assert.True(_F.Call(() => CommunicationAPI.SetCommunicationProtocol("SELRENO_SCPI")));
+            Assert.True(BackendFixture.WaitFor(() => _F.Ask("SENS:ACT?", 8000) == "Primary,1"));
+            Assert.Equal("0,\"No error\"", _F.Ask("PRES:RANG:MODE 1;PRES:RANG:INDE 31;SYST:ERR?"));
+            Assert.True(BackendFixture.WaitFor(() => _F.Ask("SENS:ACT?", 8000) == "Secondary,1"));
+            Assert.Equal("TPM V3.1.0", _F.Ask("SYST:VERS? MODUle3:FIRMware"));
+
+            Assert.True(_F.Call(() => CommunicationAPI.SetCommunicationProtocol("CPC6000")));
+            Assert.True(BackendFixture.WaitFor(() => _F.Ask("Sensor?", 8000) == "Secondary,1"));
+            Assert.Equal("0,\"No error\"", _F.Ask("PRES:RANG:INDE 21;SYST:ERR?"));
+            Assert.True(BackendFixture.WaitFor(() => _F.Ask("Sensor?", 8000) == "Primary,1"));
+            Assert.Equal("0,\"No error\"", _F.Ask("PRES:RANG:MODE 0;SYST:ERR?"));
+        }
     }
 
     /// <summary>Remote beside the backend on the liquid board stand-in.</summary>
@@ -111,5 +145,16 @@ namespace IXVOTRA.Tests.RemoteBackend
         private readonly LiquidRemoteFixture _F;
 
         public LiquidRemoteOverBackendTests(LiquidRemoteFixture fixture) => _F = fixture;
+
+        // The liquid board takes five power flags (the fifth powers its barometer off and on) and its module values carry its own fields.
+        [Fact]
+        public void ComponentPowerAndModuleValuesFollowTheLiquidBoard()
+        {
+            Assert.Equal(7, _F.Ask("PRES:MODU:VALU?").Split('&').Length);
+            Assert.Equal("0,\"No error\"", _F.Ask("DIAG:COMP:POWE 1,1,1,1,0;SYST:ERR?"));
+            Assert.True(BackendFixture.WaitFor(() => _F.Ask("PRES:MOD:ONLI? 6") == "0"));
+            Assert.Equal("0,\"No error\"", _F.Ask("DIAG:COMP:POWE 1,1,1,1,1;SYST:ERR?"));
+            Assert.True(BackendFixture.WaitFor(() => _F.Ask("PRES:MOD:ONLI? 6") == "1"));
+        }
     }
 }

@@ -26,7 +26,7 @@ namespace IXVOTRA.CloudClient
             aLinkLiveData.IsExtModuleOnline = data.IsExternalModuleOnline;
             aLinkLiveData.ControlMode = (ControlMode)linkData.ControllerMode;
             aLinkLiveData.IsAutoRange = linkData.RangeSelectionMode == RangeSelectionMode.Auto;
-            aLinkLiveData.IsRunCPS = data.ExtendInterfaceStatus.VentMode == ExtendInterfaceOutputMode.ON;
+            aLinkLiveData.IsRunCPS = data.ExtendInterfaceStatus.VentMode == ExtendInterfaceOutputMode.CPSOutput;
             aLinkLiveData.SystemStatus = (UploadSystemStatus)linkData.SystemStatus;
 
             aLinkLiveData.CurrentModuleInfo = new ControlModuleInfo()
@@ -53,7 +53,7 @@ namespace IXVOTRA.CloudClient
                 case BoardPMType.PML:
                     aLinkLiveData.CurrentModuleInfo.RawValueText = linkData.RealTimeInfo.IPML_FilterPValueText;
                     break;
-                case BoardPMType.VirtualPM:
+                case BoardPMType.ExtA:
                     aLinkLiveData.CurrentModuleInfo.RawValueText = linkData.RealTimeInfo.ExtPM_FilterPValueText;
                     break;
             }

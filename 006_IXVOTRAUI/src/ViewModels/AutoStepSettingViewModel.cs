@@ -258,11 +258,11 @@ namespace IXVOTRA.UI.ViewModels
                     }
                 case Common.Enum.BoardPMType.PMH:
                     {
-                        if (liveData.BoardType == Common.Enum.ControllerBoardType.DigitalPressureController)
+                        if (liveData.BoardType == Common.Enum.ControllerBoardType.Gas)
                         {
                             this.RangeSelectIconSource = Configuration.UserConfig.Instance.Theme == Common.Enum.ThemeType.Dark ? "pmhModule_White_Range_DrawingImage" : "pmhModule_Range_DrawingImage";
                         }
-                        else if (liveData.BoardType == Common.Enum.ControllerBoardType.VacuumController)
+                        else if (liveData.BoardType == Common.Enum.ControllerBoardType.Liquid)
                         {
                             this.RangeSelectIconSource = Configuration.UserConfig.Instance.Theme == Common.Enum.ThemeType.Dark ? "intModule_White_Range_DrawingImage" : "intModule_Range_DrawingImage";
                         }
@@ -822,7 +822,7 @@ namespace IXVOTRA.UI.ViewModels
             LanguageResource lr = LanguageHelper.LanguageResource;
             // A vacuum controller has no shared auto range entry. Each module gets its own auto
             // entry in the loop below.
-            if (controllerBoardType == Common.Enum.ControllerBoardType.VacuumController)
+            if (controllerBoardType == Common.Enum.ControllerBoardType.Liquid)
             {
                 controllerSelectRangeWindow.IsShowAutoRangeMenu = false;
                 controllerSelectRangeWindow.MenuItemList.Clear();
@@ -870,7 +870,7 @@ namespace IXVOTRA.UI.ViewModels
             {
                 ModuleMenuItem moduleMenuItem = new ModuleMenuItem();
                 moduleMenuItem.PMType = rangeInfo.Modules[i].BoardPMType;
-                if (controllerBoardType == Common.Enum.ControllerBoardType.VacuumController)
+                if (controllerBoardType == Common.Enum.ControllerBoardType.Liquid)
                 {
                     rangeMenuItem = new RangeMenuItem();
                     //设置单位
@@ -942,11 +942,11 @@ namespace IXVOTRA.UI.ViewModels
                     }
                 case Common.Enum.BoardPMType.PMH:
                     {
-                        if (controllerBoardType == Common.Enum.ControllerBoardType.DigitalPressureController)
+                        if (controllerBoardType == Common.Enum.ControllerBoardType.Gas)
                         {
                             this.RangeSelectIconSource = Configuration.UserConfig.Instance.Theme == Common.Enum.ThemeType.Dark ? "pmhModule_White_Range_DrawingImage" : "pmhModule_Range_DrawingImage";
                         }
-                        else if (controllerBoardType == Common.Enum.ControllerBoardType.VacuumController)
+                        else if (controllerBoardType == Common.Enum.ControllerBoardType.Liquid)
                         {
                             this.RangeSelectIconSource = Configuration.UserConfig.Instance.Theme == Common.Enum.ThemeType.Dark ? "intModule_White_Range_DrawingImage" : "intModule_Range_DrawingImage";
                         }
@@ -992,29 +992,29 @@ namespace IXVOTRA.UI.ViewModels
                     IconSource = "intModule_Range_DrawingImage";
                     SelectedIconSource = "intModule_White_Range_DrawingImage";
                     break;
-                case Common.Enum.BoardPMType.PMc:
-                    if (controllerBoardType == Common.Enum.ControllerBoardType.DigitalPressureController)
+                case Common.Enum.BoardPMType.PMH:
+                    if (controllerBoardType == Common.Enum.ControllerBoardType.Gas)
                     {
                         IconSource = "pmhModule_Range_DrawingImage";
                         SelectedIconSource = "pmhModule_White_Range_DrawingImage";
                     }
-                    else if (controllerBoardType == Common.Enum.ControllerBoardType.VacuumController)
+                    else if (controllerBoardType == Common.Enum.ControllerBoardType.Liquid)
                     {
                         IconSource = "intModule_Range_DrawingImage";
                         SelectedIconSource = "intModule_White_Range_DrawingImage";
                     }
                     break;
-                case Common.Enum.BoardPMType.PMh:
+                case Common.Enum.BoardPMType.PML:
                     IconSource = "pmlModule_Range_DrawingImage";
                     SelectedIconSource = "pmlModule_White_Range_DrawingImage";
                     break;
-                case Common.Enum.BoardPMType.EXT500PSI:
-                case Common.Enum.BoardPMType.EXT17MA:
+                case Common.Enum.BoardPMType.ExtA:
+                case Common.Enum.BoardPMType.ExtB:
                     IconSource = "extModule_Range_DrawingImage";
                     SelectedIconSource = "extModule_White_Range_DrawingImage";
                     break;
-                case Common.Enum.BoardPMType.ATM500PSI:
-                case Common.Enum.BoardPMType.ATM1:
+                case Common.Enum.BoardPMType.ATM:
+                case Common.Enum.BoardPMType.BPM:
                     IconSource = "atmModule_Range_DrawingImage";
                     SelectedIconSource = "atmModule_White_Range_DrawingImage";
                     break;

@@ -877,11 +877,11 @@ namespace IXVOTRA.UI.ViewModels
                     break;
                 case Common.Enum.BoardPMType.PMH:
                     {
-                        if (liveData.BoardType == Common.Enum.ControllerBoardType.ControllerBoardInside)
+                        if (liveData.BoardType == Common.Enum.ControllerBoardType.Gas)
                         {
                             this.LiveData.RangeSelectIconSource = UserConfig.Instance.Theme == Common.Enum.ThemeType.Light ? "pmhModule_White_Range_DrawingImage" : "pmhModule_Black_Range_DrawingImage";
                         }
-                        else if (liveData.BoardType == Common.Enum.ControllerBoardType.ControllerBoardOutBoard)
+                        else if (liveData.BoardType == Common.Enum.ControllerBoardType.Liquid)
                             this.LiveData.RangeSelectIconSource = UserConfig.Instance.Theme == Common.Enum.ThemeType.Light ? "intModule_White_Range_DrawingImage" : "intModule_Black_Range_DrawingImage";
                     }
                     break;

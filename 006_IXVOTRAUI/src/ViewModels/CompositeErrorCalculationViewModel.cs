@@ -506,7 +506,7 @@ namespace IXVOTRA.UI.ViewModels
             // found.
             for (int i = 0; i < t_NngErrorCalculationPMCollections.PMs.Count; i++)
             {
-                if (t_NngErrorCalculationPMCollections.PMs[i].BoardPMType == IXVOTRA.Common.Enum.BoardPMType.PA || t_NngErrorCalculationPMCollections.PMs[i].BoardPMType == IXVOTRA.Common.Enum.BoardPMType.BA)
+                if (t_NngErrorCalculationPMCollections.PMs[i].BoardPMType == IXVOTRA.Common.Enum.BoardPMType.ATM || t_NngErrorCalculationPMCollections.PMs[i].BoardPMType == IXVOTRA.Common.Enum.BoardPMType.BPM)
                 {
                     for (int j = 0; j < t_NngErrorCalculationPMCollections.PMs[i].Ranges.Count; j++)
                     {
@@ -585,7 +585,7 @@ namespace IXVOTRA.UI.ViewModels
             {
                 // Barometer boards are left out because they are the source of the atmospheric
                 // error, not one of the listed modules.
-                if (t_NngErrorCalculationPMCollections.PMs[i].BoardPMType != IXVOTRA.Common.Enum.BoardPMType.PA && t_NngErrorCalculationPMCollections.PMs[i].BoardPMType != IXVOTRA.Common.Enum.BoardPMType.BA)//排除大气压的板卡传感器
+                if (t_NngErrorCalculationPMCollections.PMs[i].BoardPMType != IXVOTRA.Common.Enum.BoardPMType.ATM && t_NngErrorCalculationPMCollections.PMs[i].BoardPMType != IXVOTRA.Common.Enum.BoardPMType.BPM)//排除大气压的板卡传感器
                 {
                     RangeErrorItem t_RangeErrorItem = new RangeErrorItem();
                     t_RangeErrorItem.Index = RangeErrorList.Count;
@@ -688,28 +688,28 @@ namespace IXVOTRA.UI.ViewModels
                 case IXVOTRA.Common.Enum.BoardPMType.PI:
                     t_imageName = "intModule_Range_DrawingImage";
                     break;
-                case IXVOTRA.Common.Enum.BoardPMType.PG:
+                case IXVOTRA.Common.Enum.BoardPMType.PMH:
                     // For PG boards the icon depends on the live controller board type. Any other
                     // board type leaves the name empty.
                     var t_ControllerBoardType = ControllerAPI.GetLiveData().BoardType;
-                    if (t_ControllerBoardType == IXVOTRA.Common.Enum.ControllerBoardType.High_Pressure)
+                    if (t_ControllerBoardType == IXVOTRA.Common.Enum.ControllerBoardType.Gas)
                     {
                         t_imageName = "pmhModule_Range_DrawingImage";
                     }
-                    else if (t_ControllerBoardType == IXVOTRA.Common.Enum.ControllerBoardType.It_is_strong)
+                    else if (t_ControllerBoardType == IXVOTRA.Common.Enum.ControllerBoardType.Liquid)
                     {
                         t_imageName = "intModule_Range_DrawingImage";
                     }
                     break;
-                case IXVOTRA.Common.Enum.BoardPMType.PH:
+                case IXVOTRA.Common.Enum.BoardPMType.PML:
                     t_imageName = "pmlModule_Range_DrawingImage";
                     break;
-                case IXVOTRA.Common.Enum.BoardPMType.PJ:
-                case IXVOTRA.Common.Enum.BoardPMType.BJ:
+                case IXVOTRA.Common.Enum.BoardPMType.ExtA:
+                case IXVOTRA.Common.Enum.BoardPMType.ExtB:
                     t_imageName = "extModule_Range_DrawingImage";
                     break;
-                case IXVOTRA.Common.Enum.BoardPMType.PA:
-                case IXVOTRA.Common.Enum.BoardPMType.BA:
+                case IXVOTRA.Common.Enum.BoardPMType.ATM:
+                case IXVOTRA.Common.Enum.BoardPMType.BPM:
                     t_imageName = "atmModule_Range_DrawingImage";
                     break;
                 default:

@@ -146,12 +146,12 @@ namespace IXVOTRA.UI.ViewModels
             CPSIsOn = liveData.ExtendInterfaceStatus.Vent;
             DRV1IsOn = liveData.ExtendInterfaceStatus.DRV1;
             DRV2IsOn = liveData.ExtendInterfaceStatus.DRV2;
-            // An output is "enabled" only while its mode is CPSMotor_Start_Stop. ClickInterface
+            // An output is "enabled" only while its mode is Manual. ClickInterface
             // uses DRV1IsEnable and DRV2IsEnable to decide between toggling the output and opening
             // its settings dialog.
-            CPSIsEnable = liveData.ExtendInterfaceStatus.VentMode == ExtendInterfaceOutputMode.CPSMotor_Start_Stop;
-            DRV1IsEnable = liveData.ExtendInterfaceStatus.DRV1Mode == ExtendInterfaceOutputMode.CPSMotor_Start_Stop;
-            DRV2IsEnable = liveData.ExtendInterfaceStatus.DRV2Mode == ExtendInterfaceOutputMode.CPSMotor_Start_Stop;
+            CPSIsEnable = liveData.ExtendInterfaceStatus.VentMode == ExtendInterfaceOutputMode.Manual;
+            DRV1IsEnable = liveData.ExtendInterfaceStatus.DRV1Mode == ExtendInterfaceOutputMode.Manual;
+            DRV2IsEnable = liveData.ExtendInterfaceStatus.DRV2Mode == ExtendInterfaceOutputMode.Manual;
 
             //GPIB
             NngGPIBInfo nngGPIBInfo = CommunicationAPI.GetGPIBInfo();

@@ -190,7 +190,7 @@ namespace IXVOTRA.UI.ViewModels
 
             var drv1 = SystemAPI.GetExtendInterfaceDRVOption(ExtendInterfaceType.ExtPM);
             drv1.ManualActiveState = Obdalio.Core.Switch.SwitchStatus.Closed;
-            drv1.OutputMode = ExtendInterfaceOutputMode.MaintainOpen;
+            drv1.OutputMode = ExtendInterfaceOutputMode.Manual;
             SystemAPI.SetExtendInterfaceDRVOption(drv1);
             SystemAPI.SetExtendInterfaceDOIsOn(ExtendInterfaceType.ExtPM, false);
             return true;

@@ -281,12 +281,12 @@ namespace IXVOTRA.UI.ViewModels
                         case BoardPMType.PMH:
                             // For a PMH module on a board that is neither High nor Internal the
                             // icons keep the int-module defaults.
-                            if (BoardType == ControllerBoardType.High)
+                            if (BoardType == ControllerBoardType.Gas)
                             {
                                 info.IconSource = "pmhModule_Range_DrawingImage";
                                 info.SelectedIconSource = "pmhModule_White_Range_DrawingImage";
                             }
-                            else if (BoardType == ControllerBoardType.Internal)
+                            else if (BoardType == ControllerBoardType.Liquid)
                             {
                                 info.IconSource = "intModule_Range_DrawingImage";
                                 info.SelectedIconSource = "intModule_White_Range_DrawingImage";
@@ -296,13 +296,13 @@ namespace IXVOTRA.UI.ViewModels
                             info.IconSource = "pmlModule_Range_DrawingImage";
                             info.SelectedIconSource = "pmlModule_White_Range_DrawingImage";
                             break;
-                        case BoardPMType.ExtL:
-                        case BoardPMType.ExtH:
+                        case BoardPMType.ExtA:
+                        case BoardPMType.ExtB:
                             info.IconSource = "extModule_Range_DrawingImage";
                             info.SelectedIconSource = "extModule_White_Range_DrawingImage";
                             break;
-                        case BoardPMType.AtmL:
-                        case BoardPMType.AtmH:
+                        case BoardPMType.ATM:
+                        case BoardPMType.BPM:
                             info.IconSource = "atmModule_Range_DrawingImage";
                             info.SelectedIconSource = "atmModule_White_Range_DrawingImage";
                             break;

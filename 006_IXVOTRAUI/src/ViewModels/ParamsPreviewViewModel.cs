@@ -362,11 +362,11 @@ namespace IXVOTRA.UI.ViewModels
                 case BoardPMType.PMH:
                     // A PMH entry on an Internal board uses the internal icon. On any other board
                     // type the key stays empty.
-                    if (liveData.BoardType == ControllerBoardType.PMH)
+                    if (liveData.BoardType == ControllerBoardType.Gas)
                     {
                         pmSource = UserConfig.Instance.Theme == ThemeType.Light ? "pmhModule_White_Range_DrawingImage" : "pmhModule_Black_Range_DrawingImage";
                     }
-                    else if (liveData.BoardType == ControllerBoardType.Internal)
+                    else if (liveData.BoardType == ControllerBoardType.Liquid)
                     {
                         pmSource = UserConfig.Instance.Theme == ThemeType.Light ? "intModule_White_Range_DrawingImage" : "intModule_Black_Range_DrawingImage";
                     }
@@ -374,12 +374,12 @@ namespace IXVOTRA.UI.ViewModels
                 case BoardPMType.PML:
                     pmSource = UserConfig.Instance.Theme == ThemeType.Light ? "pmlModule_White_Range_DrawingImage" : "pmlModule_Black_Range_DrawingImage";
                     break;
-                case BoardPMType.Ext1:
-                case BoardPMType.Ext2:
+                case BoardPMType.ExtA:
+                case BoardPMType.ExtB:
                     pmSource = UserConfig.Instance.Theme == ThemeType.Light ? "extModule_White_Range_DrawingImage" : "extModule_Black_Range_DrawingImage";
                     break;
-                case BoardPMType.Abn1:
-                case BoardPMType.Abn2:
+                case BoardPMType.ATM:
+                case BoardPMType.BPM:
                     pmSource = UserConfig.Instance.Theme == ThemeType.Light ? "atmModule_White_Range_DrawingImage" : "atmModule_Black_Range_DrawingImage";
                     break;
             }

@@ -331,18 +331,18 @@ namespace IXVOTRA.UI.ViewModels
                     this.RangeSelectIconSource = UserConfig.Instance.Theme != Common.Enum.ThemeType.Dark ? "intModule_Range_DrawingImage" : "intModule_White_Range_DrawingImage";
                     break;
                 case BoardPMType.PMH:
-                    if (liveData.BoardType == ControllerBoardType.Combo) this.RangeSelectIconSource = UserConfig.Instance.Theme != Common.Enum.ThemeType.Dark ? "pmhModule_Range_DrawingImage" : "pmhModule_White_Range_DrawingImage";
-                    else if (liveData.BoardType == ControllerBoardType.Single) this.RangeSelectIconSource = UserConfig.Instance.Theme != Common.Enum.ThemeType.Dark ? "intModule_Range_DrawingImage" : "intModule_White_Range_DrawingImage";
+                    if (liveData.BoardType == ControllerBoardType.Gas) this.RangeSelectIconSource = UserConfig.Instance.Theme != Common.Enum.ThemeType.Dark ? "pmhModule_Range_DrawingImage" : "pmhModule_White_Range_DrawingImage";
+                    else if (liveData.BoardType == ControllerBoardType.Liquid) this.RangeSelectIconSource = UserConfig.Instance.Theme != Common.Enum.ThemeType.Dark ? "intModule_Range_DrawingImage" : "intModule_White_Range_DrawingImage";
                     break;
                 case BoardPMType.PML:
                     this.RangeSelectIconSource = UserConfig.Instance.Theme != Common.Enum.ThemeType.Dark ? "pmlModule_Range_DrawingImage" : "pmlModule_White_Range_DrawingImage";
                     break;
-                case BoardPMType.EXT:
-                case BoardPMType.Vac:
+                case BoardPMType.ExtA:
+                case BoardPMType.ExtB:
                     this.RangeSelectIconSource = UserConfig.Instance.Theme != Common.Enum.ThemeType.Dark ? "extModule_Range_DrawingImage" : "extModule_White_Range_DrawingImage";
                     break;
                 case BoardPMType.ATM:
-                case BoardPMType.Bar:
+                case BoardPMType.BPM:
                     this.RangeSelectIconSource = UserConfig.Instance.Theme != Common.Enum.ThemeType.Dark ? "atmModule_Range_DrawingImage" : "atmModule_White_Range_DrawingImage";
                     break;
             }
@@ -382,7 +382,7 @@ namespace IXVOTRA.UI.ViewModels
             var strs = LanguageHelper.LanguageResource;
             // Single boards have no shared auto-range entry. Instead, each module gets its own
             // auto item in its list.
-            if (boardType == ControllerBoardType.Single)
+            if (boardType == ControllerBoardType.Liquid)
             {
                 window.IsShowAutoRangeMenu = false;
                 window.MenuItemList.Clear();
@@ -424,7 +424,7 @@ namespace IXVOTRA.UI.ViewModels
                 var moduleMenuItem = new Framework.ModuleMenuItem();
                 moduleMenuItem.PMType = controlRangeInfo.Modules[i].BoardPMType;
 
-                if (boardType == ControllerBoardType.Single)
+                if (boardType == ControllerBoardType.Liquid)
                 {
                     var tempRange = new Framework.RangeMenuItem();
                     tempRange.Unit = controlRangeInfo.Modules[i].Ranges[0].UnitText;
@@ -491,18 +491,18 @@ namespace IXVOTRA.UI.ViewModels
                     this.RangeSelectIconSource = UserConfig.Instance.Theme != Common.Enum.ThemeType.Dark ? "intModule_Range_DrawingImage" : "intModule_White_Range_DrawingImage";
                     break;
                 case BoardPMType.PMH:
-                    if (boardType == ControllerBoardType.Combo) this.RangeSelectIconSource = UserConfig.Instance.Theme != Common.Enum.ThemeType.Dark ? "pmhModule_Range_DrawingImage" : "pmhModule_White_Range_DrawingImage";
-                    else if (boardType == ControllerBoardType.Single) this.RangeSelectIconSource = UserConfig.Instance.Theme != Common.Enum.ThemeType.Dark ? "intModule_Range_DrawingImage" : "intModule_White_Range_DrawingImage";
+                    if (boardType == ControllerBoardType.Gas) this.RangeSelectIconSource = UserConfig.Instance.Theme != Common.Enum.ThemeType.Dark ? "pmhModule_Range_DrawingImage" : "pmhModule_White_Range_DrawingImage";
+                    else if (boardType == ControllerBoardType.Liquid) this.RangeSelectIconSource = UserConfig.Instance.Theme != Common.Enum.ThemeType.Dark ? "intModule_Range_DrawingImage" : "intModule_White_Range_DrawingImage";
                     break;
                 case BoardPMType.PML:
                     this.RangeSelectIconSource = UserConfig.Instance.Theme != Common.Enum.ThemeType.Dark ? "pmlModule_Range_DrawingImage" : "pmlModule_White_Range_DrawingImage";
                     break;
-                case BoardPMType.EXT:
-                case BoardPMType.Vac:
+                case BoardPMType.ExtA:
+                case BoardPMType.ExtB:
                     this.RangeSelectIconSource = UserConfig.Instance.Theme != Common.Enum.ThemeType.Dark ? "extModule_Range_DrawingImage" : "extModule_White_Range_DrawingImage";
                     break;
                 case BoardPMType.ATM:
-                case BoardPMType.Bar:
+                case BoardPMType.BPM:
                     this.RangeSelectIconSource = UserConfig.Instance.Theme != Common.Enum.ThemeType.Dark ? "atmModule_Range_DrawingImage" : "atmModule_White_Range_DrawingImage";
                     break;
             }
@@ -566,12 +566,12 @@ namespace IXVOTRA.UI.ViewModels
                     SelectedIconSource = "intModule_White_Range_DrawingImage";
                     break;
                 case BoardPMType.PMH:
-                    if (controllerBoardType == ControllerBoardType.Combo)
+                    if (controllerBoardType == ControllerBoardType.Gas)
                     {
                         IconSource = "pmhModule_Range_DrawingImage";
                         SelectedIconSource = "pmhModule_White_Range_DrawingImage";
                     }
-                    else if (controllerBoardType == ControllerBoardType.Single)
+                    else if (controllerBoardType == ControllerBoardType.Liquid)
                     {
                         IconSource = "intModule_Range_DrawingImage";
                         SelectedIconSource = "intModule_White_Range_DrawingImage";
@@ -582,13 +582,13 @@ namespace IXVOTRA.UI.ViewModels
                     IconSource = "pmlModule_Range_DrawingImage";
                     SelectedIconSource = "pmlModule_White_Range_DrawingImage";
                     break;
-                case BoardPMType.EXT:
-                case BoardPMType.Vac:
+                case BoardPMType.ExtA:
+                case BoardPMType.ExtB:
                     IconSource = "extModule_Range_DrawingImage";
                     SelectedIconSource = "extModule_White_Range_DrawingImage";
                     break;
                 case BoardPMType.ATM:
-                case BoardPMType.Bar:
+                case BoardPMType.BPM:
                     IconSource = "atmModule_Range_DrawingImage";
                     SelectedIconSource = "atmModule_White_Range_DrawingImage";
                     break;

@@ -733,13 +733,13 @@ namespace IXVOTRA.UI.ViewModels
                         break;
                     case BoardPMType.PMH:
                         {
-                            if (liveData.BoardType == ControllerBoardType.PressureMain)
+                            if (liveData.BoardType == ControllerBoardType.Gas)
                             {
                                 LiveData.RangeSelectIconSource = Configuration.UserConfig.Instance.Theme != Common.Enum.ThemeType.Dark ?
                                     "pmhModule_Black_Range_DrawingImage" :
                                     "pmhModule_White_Range_DrawingImage";
                             }
-                            else if (liveData.BoardType == ControllerBoardType.PressureInternal)
+                            else if (liveData.BoardType == ControllerBoardType.Liquid)
                             {
                                 LiveData.RangeSelectIconSource = Configuration.UserConfig.Instance.Theme != Common.Enum.ThemeType.Dark ?
                                     "intModule_Black_Range_DrawingImage" :

@@ -548,11 +548,11 @@ public class PressureSwitchRunningViewModel : WindowViewModelBase
 				LiveData.RangeSelectIconSource = ((UserConfig.Instance.Theme != ThemeType.Dark) ? "intModule_Black_Range_DrawingImage" : "intModule_White_Range_DrawingImage");
 				break;
 			case 2:
-				if (liveData.BoardType == ControllerBoardType.MeasureAndControl_Mutil)
+				if (liveData.BoardType == ControllerBoardType.Gas)
 				{
 					LiveData.RangeSelectIconSource = ((UserConfig.Instance.Theme != ThemeType.Dark) ? "pmhModule_Black_Range_DrawingImage" : "pmhModule_White_Range_DrawingImage");
 				}
-				else if (liveData.BoardType == ControllerBoardType.MeasureAndControl_Single)
+				else if (liveData.BoardType == ControllerBoardType.Liquid)
 				{
 					LiveData.RangeSelectIconSource = ((UserConfig.Instance.Theme != ThemeType.Dark) ? "intModule_Black_Range_DrawingImage" : "intModule_White_Range_DrawingImage");
 				}

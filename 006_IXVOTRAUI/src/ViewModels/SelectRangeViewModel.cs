@@ -128,7 +128,7 @@ namespace IXVOTRA.UI.ViewModels
                 // PMSC has one shared auto item, so all range items are cleared. Barometer has an
                 // auto item per module, so only the matching tag is checked. For other board types
                 // only the mode changes.
-                if (liveData.BoardType == ControllerBoardType.PMSC)
+                if (liveData.BoardType == ControllerBoardType.Gas)
                 {
                     AutoRangeMenuItem.IsChecked = true;
                     _ControlRangeIndex = index;
@@ -140,7 +140,7 @@ namespace IXVOTRA.UI.ViewModels
                         }
                     }
                 }
-                else if (liveData.BoardType == ControllerBoardType.Barometer)
+                else if (liveData.BoardType == ControllerBoardType.Liquid)
                 {
                     foreach (var moduleItem in ModuleList)
                     {
@@ -246,7 +246,7 @@ namespace IXVOTRA.UI.ViewModels
             // When auto is not allowed, the starting mode is forced to Manual.
             _CurrentRangeSelectionMode = IsAllowAutoRange ? nngControlRangeInfo.Mode : RangeSelectionMode.Manual;
 
-            if (boardType == ControllerBoardType.Barometer)
+            if (boardType == ControllerBoardType.Liquid)
             {
                 IsAllowAutoRange = false;
                 ModuleList.Clear();
@@ -304,7 +304,7 @@ namespace IXVOTRA.UI.ViewModels
 
                 // Barometer puts an auto item at the top of each module's list. It is checked only
                 // in Auto mode and only if that module has the selected range.
-                if (boardType == ControllerBoardType.Barometer)
+                if (boardType == ControllerBoardType.Liquid)
                 {
                     RangeMenuItem autoRangeMenuItem = new RangeMenuItem();
                     autoRangeMenuItem.Unit = nngControlRangeInfo.Modules[i].Ranges[0].UnitText;
@@ -443,12 +443,12 @@ namespace IXVOTRA.UI.ViewModels
                     break;
 
                 case BoardPMType.PMH:
-                    if (controllerBoardType == ControllerBoardType.PMSC)
+                    if (controllerBoardType == ControllerBoardType.Gas)
                     {
                         IconSource = "pmhModule_Range_DrawingImage";
                         SelectedIconSource = "pmhModule_White_Range_DrawingImage";
                     }
-                    else if (controllerBoardType == ControllerBoardType.Barometer)
+                    else if (controllerBoardType == ControllerBoardType.Liquid)
                     {
                         IconSource = "intModule_Range_DrawingImage";
                         SelectedIconSource = "intModule_White_Range_DrawingImage";
@@ -459,13 +459,13 @@ namespace IXVOTRA.UI.ViewModels
                     IconSource = "pmlModule_Range_DrawingImage";
                     SelectedIconSource = "pmlModule_White_Range_DrawingImage";
                     break;
-                case BoardPMType.EXT1:
-                case BoardPMType.EXT2:
+                case BoardPMType.ExtA:
+                case BoardPMType.ExtB:
                     IconSource = "extModule_Range_DrawingImage";
                     SelectedIconSource = "extModule_White_Range_DrawingImage";
                     break;
-                case BoardPMType.ATM1:
-                case BoardPMType.ATM2:
+                case BoardPMType.ATM:
+                case BoardPMType.BPM:
                     IconSource = "atmModule_Range_DrawingImage";
                     SelectedIconSource = "atmModule_White_Range_DrawingImage";
                     break;

@@ -295,7 +295,7 @@ namespace IXVOTRA.UI.ViewModels
                         // Only fiber boards are polled for vent completion. The loop checks once a
                         // second for at most 60 seconds and stops early at Completed with progress
                         // of 100 or more. Decompression starts even if the minute runs out.
-                        if (nngLiveData?.BoardType == ControllerBoardType.Fiber)
+                        if (nngLiveData?.BoardType == ControllerBoardType.Gas)
                         {
                             int sumCount = 0;
                             IsWaitingVent = true;

@@ -297,7 +297,7 @@ namespace IXVOTRA.UI.ViewModels
                     //操作员认同，则风机回复
                     ControllerAPI.SetVent();
                     //L控制板不用等待
-                    if (nngLiveData?.BoardType == ControllerBoardType.H)
+                    if (nngLiveData?.BoardType == ControllerBoardType.Gas)
                     {
                         //等待风机恢复,1分钟后放弃等待
                         int sumCount = 0;

@@ -324,7 +324,7 @@ namespace IXVOTRA.UI.ViewModels
             var boardtype = ControllerAPI.GetLiveData().BoardType;
             // Only Embedded2GPU0 boards reuse the self-calibration window, with false as the first
             // argument; every other board gets the gas source window.
-            if (boardtype == ControllerBoardType.Embedded2GPU0)
+            if (boardtype == ControllerBoardType.Liquid)
             {
                 SelfCalibrationWindow selfCalibrationWindow = new SelfCalibrationWindow(false, _Role);
                 selfCalibrationWindow.ShowDialog();
@@ -344,11 +344,11 @@ namespace IXVOTRA.UI.ViewModels
             // board does nothing.
             switch (controllerType)
             {
-                case ControllerBoardType.Embedded2GPU0:
+                case ControllerBoardType.Liquid:
                     SelfCalibrationWindow selfCalibrationWindow = new SelfCalibrationWindow(true, _Role);
                     selfCalibrationWindow.ShowDialog();
                     break;
-                case ControllerBoardType.Embedded2GPU1:
+                case ControllerBoardType.Gas:
                     GasAutoCalibrationWindow gasAutoCalibrationWindow = new GasAutoCalibrationWindow(_Role);
                     gasAutoCalibrationWindow.ShowDialog();
                     break;

@@ -540,12 +540,12 @@ namespace IXVOTRA.UI.ViewModels
                         productItem.IconSource = "intModule_Range_DrawingImage";
                         break;
                     case 2: 
-                        if (controllerBoardType == ControllerBoardType.Controller2)
+                        if (controllerBoardType == ControllerBoardType.Gas)
                         {
                             moduleName = languageResource[Language.LAN_ProductInfo_HighPressure];
                             productItem.IconSource = "pmhModule_Range_DrawingImage";
                         }
-                        else if (controllerBoardType == ControllerBoardType.Controller1)
+                        else if (controllerBoardType == ControllerBoardType.Liquid)
                         {
                             moduleName = languageResource[Language.LAN_Internal];
                             productItem.IconSource = "intModule_Range_DrawingImage";

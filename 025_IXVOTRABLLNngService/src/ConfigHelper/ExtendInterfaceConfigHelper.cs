@@ -69,13 +69,13 @@ namespace IXVOTRA.BLL.NngService.ConfigHelper
         }
 
         /// <summary>
-        /// Zero-return mode becomes a zero returner on liquid-control boards and a gas-liquid
+        /// CPS output mode becomes a zero returner on liquid-control boards and a gas-liquid
         /// separator otherwise; every other output mode becomes manual with the saved switch state.
         /// </summary>
         internal static BaseRunningMode GetCPSByConfig(CPSConfig config)
         {
             BaseRunningMode mode = null;
-            if (config.OutputMode == IXVOTRA.Common.Enum.ExtendInterfaceOutputMode.ZeroReturner)
+            if (config.OutputMode == IXVOTRA.Common.Enum.ExtendInterfaceOutputMode.CPSOutput)
             {
                 // 此方法有多个调用者，如果点击`重置扩展接口`并调用此方法
                 // 此时控制器可能还未启动，可能liquid feature还未生成
@@ -145,7 +145,7 @@ namespace IXVOTRA.BLL.NngService.ConfigHelper
         internal static BaseRunningMode GetDOByConfig(DOConfig config)
         {
             BaseRunningMode mode = null;
-            if (config.OutputMode == IXVOTRA.Common.Enum.ExtendInterfaceOutputMode.StatusSwitch)
+            if (config.OutputMode == IXVOTRA.Common.Enum.ExtendInterfaceOutputMode.Status)
             {
                 mode = new StatusRunningMode(config.StatusModeParameter.SwitchStatus)
                 {

@@ -638,7 +638,7 @@ namespace IXVOTRA.Remote.Instruction.TelroRel.Commands
             string result=string.Empty;
             // On a BaroAndBump board, suffixes 4 and 5 are not mapped, so they always give
             // ParameterOutOfRange.
-            if (ControllerAPI.GetNngLiveData().BoardType == IXVOTRA.Common.Enum.ControllerBoardType.BaroAndBump)
+            if (ControllerAPI.GetNngLiveData().BoardType == IXVOTRA.Common.Enum.ControllerBoardType.Liquid)
             {
 
                 if (idx == 1 && mouduleList.PMs[0]?.IsOnline == true)

@@ -78,13 +78,13 @@ namespace IXVOTRA.Remote.Commands
                 else if (queryname.Equals("CONTroller:HARDware"))
                     version = model.Controller.HardWareVersion;
                 else if (queryname.Equals("MODUle2:FIRMware") && model.Modules.Count > 0)
-                    version = model.Modules.FirstOrDefault(o => o.PMType == BoardPMType.PM_FST)?.Version;
+                    version = model.Modules.FirstOrDefault(o => o.PMType == BoardPMType.PMH)?.Version;
                 else if (queryname.Equals("MODUle3:FIRMware") && model.Modules.Count > 0)
-                    version = model.Modules.FirstOrDefault(o => o.PMType == BoardPMType.PM_VST)?.Version;
+                    version = model.Modules.FirstOrDefault(o => o.PMType == BoardPMType.PML)?.Version;
                 else if (queryname.Equals("MODUle4:FIRMware") && model.Modules.Count > 0)
-                    version = model.Modules.FirstOrDefault(o => o.PMType == BoardPMType.PM_ST)?.Version;
+                    version = model.Modules.FirstOrDefault(o => o.PMType == BoardPMType.ExtA)?.Version;
                 else if (queryname.Equals("MODUle6:FIRMware") && model.Modules.Count > 0)
-                    version = model.Modules.FirstOrDefault(o => o.PMType == BoardPMType.PM_PTM || o.PMType == BoardPMType.PM_LIO)?.Version;
+                    version = model.Modules.FirstOrDefault(o => o.PMType == BoardPMType.ATM || o.PMType == BoardPMType.BPM)?.Version;
             }
             // A module query that finds no board leaves version null. Null is not equal to an
             // empty string, so it is passed into the response rather than reported as an error.

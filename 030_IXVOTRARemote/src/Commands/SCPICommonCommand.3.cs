@@ -433,7 +433,7 @@ namespace IXVOTRA.Remote.Commands
         private static CommandResponse SetComponentPowerStatus(CommandRequest request)
         {
             int maxP = 0;
-            if (ControllerAPI.GetNngLiveData().BoardType == ControllerBoardType.ControlBoard)
+            if (ControllerAPI.GetNngLiveData().BoardType == ControllerBoardType.Liquid)
             {
                 if (request.ParameterInfo.Params.Length > (int)NngPowerType.Purge2V)
                 {

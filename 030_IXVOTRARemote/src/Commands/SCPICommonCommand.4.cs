@@ -36,7 +36,7 @@ namespace IXVOTRA.Remote.Commands
                 IsExtModuleOnline = livedata.IsExternalModuleOnline,
                 ControlMode = nngLivedata.ControllerMode,
                 IsAutoRange = nngLivedata.RangeSelectionMode == IXVOTRA.Common.Enum.RangeSelectionMode.Auto,
-                IsRunCPS = livedata.ExtendInterfaceStatus.VentMode == IXVOTRA.Common.Enum.ExtendInterfaceOutputMode.VacuumAndVent,
+                IsRunCPS = livedata.ExtendInterfaceStatus.VentMode == IXVOTRA.Common.Enum.ExtendInterfaceOutputMode.CPSOutput,
                 SystemStatus = nngLivedata.SystemStatus,
                 CurrentModuleInfo = new ProtoData.ControlModuleInfo
                 {

@@ -89,7 +89,7 @@ namespace IXVOTRA.Remote.Commands
                 // The reply always has six '&'-separated fields in a fixed order: low module, high
                 // module, two direct readings, barometer and external module. Clients read the
                 // fields by position, so the order must be kept.
-                if (liveData.BoardType == ControllerBoardType.IXVOTRA6)
+                if (liveData.BoardType == ControllerBoardType.Liquid)
                 {
                     // PMStatus bit 0x2 marks the low internal module as present; when it is clear
                     // the field is just "," so the field count stays fixed.

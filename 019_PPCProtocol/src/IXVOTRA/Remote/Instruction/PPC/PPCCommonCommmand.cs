@@ -846,15 +846,15 @@ namespace IXVOTRA.Remote.Instruction.PPC
                 NngExtendInterfaceCPSOption options = new NngExtendInterfaceCPSOption();
                 options.Type = ExtendInterfaceType.CPS;
 
-                // "1" selects quick exhaust and "0" selects normal. Any other value sends the
+                // "1" selects CPS output and "0" selects manual. Any other value sends the
                 // options object with its default output mode.
                 if (para[0].Equals("1"))
                 {
-                    options.OutputMode = ExtendInterfaceOutputMode.QuickExhaust;
+                    options.OutputMode = ExtendInterfaceOutputMode.CPSOutput;
                 }
                 else if (para[0].Equals("0"))
                 {
-                    options.OutputMode = ExtendInterfaceOutputMode.Normal;
+                    options.OutputMode = ExtendInterfaceOutputMode.Manual;
                 }
                 isSuccess = SystemAPI.SetExtendInterfaceCPSOption(options);
             }
@@ -866,8 +866,8 @@ namespace IXVOTRA.Remote.Instruction.PPC
             NngExtendInterfaceCPSOption option = SystemAPI.GetExtendInterfaceCPSOption();
             if (option != null)
             {
-                // Quick exhaust is reported as "1" and any other mode as "0".
-                return ((option.OutputMode == ExtendInterfaceOutputMode.QuickExhaust) ? new CommandResponse("1") : new CommandResponse("0"));
+                // CPS output is reported as "1" and any other mode as "0".
+                return ((option.OutputMode == ExtendInterfaceOutputMode.CPSOutput) ? new CommandResponse("1") : new CommandResponse("0"));
             }
             else
             {
@@ -898,8 +898,8 @@ namespace IXVOTRA.Remote.Instruction.PPC
         {
             string range = string.Empty;
             LiveData liveData = ControllerAPI.GetLiveData();
-            // A PM2 board is reported as IH and anything else as IL.
-            string currentPM = liveData.ControllerPMType == BoardPMType.PM2 ? "IH" : "IL";
+            // The PMH module is reported as IH and anything else as IL.
+            string currentPM = liveData.ControllerPMType == BoardPMType.PMH ? "IH" : "IL";
             range = $"{liveData.URV},{liveData.UnitName},{liveData.PType.ToString()},{currentPM}";
             return new CommandResponse(range);
         }

@@ -1088,12 +1088,12 @@ namespace IXVOTRA.Remote.Instruction.RenraRex
                 if (pressureUnit != null && measureSetupInfo != null)
                 {
                     // Prefers the atmospheric module in the current measure setup and falls back
-                    // to the decavitation module. With neither present, the command fails.
+                    // to the outer barometer (BPM). With neither present, the command fails.
                     var module = measureSetupInfo.Modules.
                         Where(o => o.PMType == BoardPMType.ATM).FirstOrDefault();
                     if (module == null)
                     {
-                        module = measureSetupInfo.Modules.Where(o => o.PMType == BoardPMType.DecavitationPM).FirstOrDefault();
+                        module = measureSetupInfo.Modules.Where(o => o.PMType == BoardPMType.BPM).FirstOrDefault();
                     }
                     if (module != null)
                     {
@@ -1128,11 +1128,11 @@ namespace IXVOTRA.Remote.Instruction.RenraRex
             string response = string.Empty;
             // Reply is empty when the controller is on neither the primary nor the secondary
             // module.
-            if (ld.ControllerPMType == BoardPMType.Primary)
+            if (ld.ControllerPMType == BoardPMType.PMH)
             {
                 response = "Primary,1";
             }
-            else if (ld.ControllerPMType == BoardPMType.Secondary)
+            else if (ld.ControllerPMType == BoardPMType.PML)
             {
                 response = "Secondary,1";
             }

@@ -102,9 +102,9 @@ namespace IXVOTRA.Remote.Instruction.RenraRex
         {
             string output = string.Empty;
             var data = ControllerAPI.GetNngLiveData();
-            // "P" is reported only for a Paroscientific sensor; every other sensor type is
+            // "P" is reported only for the primary module (PMH); every other module is
             // reported as "S".
-            string device = data.ControllerPMType == BoardPMType.Paroscientific ? "P" : "S";
+            string device = data.ControllerPMType == BoardPMType.PMH ? "P" : "S";
             string stableTerminalCondition = data.IsStabled ? "stable" : "slewing";
             // The barometer reading is given only when the Barometer bit is set in PMStatus.
             string baroPress = (data.PMStatus & (int)ModuleStatus.Barometer) == (int)ModuleStatus.Barometer ? data.RealTimeInfo.Baro_PValue.ToString("F3") : "no barometer";
