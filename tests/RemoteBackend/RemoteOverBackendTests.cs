@@ -187,6 +187,7 @@ namespace IXVOTRA.Tests.RemoteBackend
             Assert.True(_F.Call(() => ControllerAPI.EntryProcessDiagnostic() && ControllerAPI.SetProcessDiagnosticItem(150)));
             Assert.True(BackendFixture.WaitFor(() => _F.Ask("DIAG:CONT:TEST 150,3") == "100"));
             _F.Call(() => ControllerAPI.SetMeasure() && ControllerAPI.ExitProcessDiagnostic());
+            Assert.Equal("0,\"No error\"", _F.Ask("*CLS;SYST:ERR?")); // the polls before the progress queued their errors
         }
 
         private static ProcessItem? _Started;
