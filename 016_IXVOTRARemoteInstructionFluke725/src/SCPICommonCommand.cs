@@ -616,7 +616,7 @@ namespace IXVOTRA.Remote.Instruction.Fluke7250
         {
             // The Rate entry is multiplied by 60 before it is sent, so the reply is 60 times the
             // stored rate. Example: a stored rate of 0.5 is reported as 30.
-            return new CommandResponse((liveData.RealTimeInfo.FirstOrDefault(o => o.Type == ExtendInfoType.ChangeRate).Value * 60).ToString());
+            return new CommandResponse((liveData.StatisticsInfo.FirstOrDefault(o => o.Type == ExtendInfoType.ChangeRate).Value * 60).ToString());
         }
         else
             return new CommandResponse(ExecutionError.General);

@@ -91,7 +91,7 @@ namespace IXVOTRA.Tests.NngClient
             var frame = new NngLiveData
             {
                 BoardType = ControllerBoardType.Gas,
-                UnitID = -3, UnitText = "cu", RateUnitText = "/s", ValueText = "12.345",
+                UnitID = -3, UnitText = "cu", RateUnitText = "1/s", ValueText = "12.345",
                 PMStatus = 0x0D, ExtendInterfaceStatus = 0x91,
                 AuxiliaryInfo = new List<string>(),
             };

@@ -43,7 +43,7 @@ namespace IXVOTRA.Tests.Plugins
             MfrConfigManager.LoadProduct();
             var frame = new NngLiveData
             {
-                BoardType = ControllerBoardType.Gas, Value = 12.345, ValueText = "12.345", UnitID = PressureUnit.kPa.Id, UnitText = "kPa", RateUnitText = "/s",
+                BoardType = ControllerBoardType.Gas, Value = 12.345, ValueText = "12.345", UnitID = PressureUnit.kPa.Id, UnitText = "kPa", RateUnitText = "1/s",
                 AuxiliaryInfo = new List<string>(),
             };
             for (int i = 0; i < 100 && ControllerAPI.GetLiveData() == null; i++)

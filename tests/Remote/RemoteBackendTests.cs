@@ -47,7 +47,7 @@ namespace IXVOTRA.Tests.Remote
             ClientManager.InitializeSync();
             var frame = new NngLiveData
             {
-                BoardType = ControllerBoardType.Gas, ControllerPMType = BoardPMType.PMH, IsOverRange = true, UnitText = "kPa", RateUnitText = "/s",
+                BoardType = ControllerBoardType.Gas, ControllerPMType = BoardPMType.PMH, IsOverRange = true, UnitText = "kPa", RateUnitText = "1/s",
                 ManualStepInfo = new NngManualStepInfo { ValueStep = { ValueStepText = "0.5" } }, AuxiliaryInfo = new List<string>(),
             };
             for (int i = 0; i < 100 && ControllerAPI.GetLiveData() == null; i++)

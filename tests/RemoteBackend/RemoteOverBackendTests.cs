@@ -86,6 +86,33 @@ namespace IXVOTRA.Tests.RemoteBackend
             Assert.True(BackendFixture.WaitFor(() => _F.Ask("*IDN?", 8000) == "FLUKE,6270A,12345678,1.00"));
         }
 
+        // CPC answers a set with an empty line and keeps its errors for Error?: the rate units the backend names 1/s and 1/min, mode, pressure type and high speed.
+        [Fact]
+        public void CpcSettersAnswerNoErrorAndReadBack()
+        {
+            Assert.True(_F.Call(() => CommunicationAPI.SetCommunicationProtocol("CPC6000")));
+            Assert.True(BackendFixture.WaitFor(() => _F.Ask("Ptype?", 8000) == "Gauge" && _F.Ask("Error?", 8000) == "0,\"No error\""));
+            foreach (var (set, query, answer) in new[] { ("Runits min", "Runits?", "min"), ("Runits sec", "Runits?", "sec"), ("Ptype Gauge", "Ptype?", "Gauge"),
+                ("Highspeed ON", "Highspeed?", "YES"), ("Highspeed OFF", "Highspeed?", "NO"), ("Mode CONTROL", "Mode?", "Control"), ("Mode VENT", "Mode?", "Vent") })
+            {
+                Assert.Equal("", _F.Ask(set, 8000));
+                Assert.Equal(set + ": 0,\"No error\"", set + ": " + _F.Ask("Error?", 8000));
+                Assert.True(BackendFixture.WaitFor(() => _F.Ask(query, 8000) == answer), set);
+            }
+        }
+
+        // 7250's slew is the change rate the backend publishes among its statistics.
+        [Fact]
+        public void The7250SlewIsTheChangeRateWhileControlling()
+        {
+            Assert.True(_F.Call(() => CommunicationAPI.SetCommunicationProtocol("7250")));
+            Assert.True(BackendFixture.WaitFor(() => _F.Ask("*IDN?", 8000) == "FLUKE,7250,12345678,1.00"));
+            Assert.Equal("0,\"No error\"", _F.Ask("PRES:TARG 300;PRES:MODE CONTROL;SYST:ERR?"));
+            Assert.True(BackendFixture.WaitFor(() => double.TryParse(_F.Ask("MEAS:SLEW?", 8000), out double slew) && slew > 0));
+            Assert.Equal("0,\"No error\"", _F.Ask("SYST:ERR?", 8000));
+            _F.Ask("PRES:MODE VENT");
+        }
+
         // The board reports auto-tune as CtrlValveCalibration: the state answers its progress, and the stop ends it.
         [Fact]
         public void AutoTuneStateFollowsTheBoardUntilStopped()

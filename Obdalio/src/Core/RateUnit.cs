@@ -8,8 +8,8 @@ namespace Obdalio.Core
         {
         }
 
-        public static readonly RateUnit _1_s = new RateUnit(201, "/s", "/s", 1);
-        public static readonly RateUnit _1_min = new RateUnit(202, "/min", "/min", 60);
+        public static readonly RateUnit _1_s = new RateUnit(201, "1/s", "1/s", 1);
+        public static readonly RateUnit _1_min = new RateUnit(202, "1/min", "1/min", 60);
 
         public static RateUnit[] Collection { get; } = { _1_s, _1_min };
     }

@@ -1606,14 +1606,17 @@ namespace IXVOTRA.Remote.Instruction.RenraRex
                 if (mode.Equals("MEASURE", StringComparison.CurrentCultureIgnoreCase))
                 {
                     ControllerAPI.SetMeasure();
+                    return CommandResponse.Success;
                 }
                 else if (mode.Equals("CONTROL", StringComparison.CurrentCultureIgnoreCase))
                 {
                     ControllerAPI.SetControl();
+                    return CommandResponse.Success;
                 }
                 else if (mode.Equals("VENT", StringComparison.CurrentCultureIgnoreCase))
                 {
                     ControllerAPI.SetVent();
+                    return CommandResponse.Success;
                 }
             }
 
@@ -1640,10 +1643,12 @@ namespace IXVOTRA.Remote.Instruction.RenraRex
                 if (pressType.Equals("Gauge", StringComparison.CurrentCultureIgnoreCase))
                 {
                     ControllerAPI.SetPressureType(PressureType.Gauge);
+                    return CommandResponse.Success;
                 }
                 else if (pressType.Equals("Absolute", StringComparison.CurrentCultureIgnoreCase) && ControllerAPI.GetEnableSetPType())
                 {
                     ControllerAPI.SetPressureType(PressureType.Absolute);
+                    return CommandResponse.Success;
                 }
             }
 

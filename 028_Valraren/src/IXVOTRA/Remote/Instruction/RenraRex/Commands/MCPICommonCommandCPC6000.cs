@@ -118,9 +118,10 @@ namespace IXVOTRA.Remote.Instruction.RenraRex.Commands
                     ControllerAPI.SetControllerMode(ControlWorkingPattern.FAT);
                 else if (request.ParameterInfo.Params[0].Equals("OFF", StringComparison.CurrentCultureIgnoreCase))
                     ControllerAPI.SetControllerMode(ControlWorkingPattern.Standard);
+
+                return CommandResponse.Success;
             }
-            // The mode is changed for ON or OFF, yet the reply is always Execution_error, even
-            // when the change was made.
+
             return new CommandResponse(ExecutionError.Execution_error);
         }
         private CommandResponse SetAlarm_limit(CommandRequest request)
