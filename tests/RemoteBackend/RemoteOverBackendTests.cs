@@ -95,6 +95,24 @@ namespace IXVOTRA.Tests.RemoteBackend
             Assert.Equal("0,\"No error\"", _F.Ask("DIAG:AUTOT:STOP 123456;SYST:ERR?"));
             Assert.True(BackendFixture.WaitFor(() => _F.Ask("DIAG:AUTOT:STAT?")?.EndsWith(",0") == true));
         }
+
+        // 323 is a gas diagnosis: its name comes from the gas names, not the liquid ones.
+        [Fact]
+        public void FactoryDiagnosticDataNamesARaisedGasDiagnosis()
+        {
+            Assert.Equal("0,\"No error\"", _F.Ask("PRES:MODE VENT;PRES:TARG 300;PRES:MODE CONTROL;SYST:ERR?"));
+            Assert.True(BackendFixture.WaitFor(() => _F.Ask("DIAG:FACT:DATA?")?.Split('&').Contains("323: Low pressure module is overpressure alarm.") == true, 40));
+            Assert.Equal("0,\"No error\"", _F.Ask("PRES:MODE VENT;SYST:ERR?"));
+        }
+
+        // A board running its live data (RunningWithStarted) is connected.
+        [Fact]
+        public void TheRunningBoardAnswersConnected() => Assert.Equal("1", _F.Ask("DIAG:CONT:CONN?"));
+
+        // ControllingModule, IPMH, IPML, ExternalModules[0], OuterBPM, InnerBPM, PositiveSupplyPM, VaccumSupplyPM
+        [Fact]
+        public void TheControllerPMsListTheGasModulesWithTheAbsentExternalOneOffLine() => Assert.Equal(
+            new[] { true, true, true, false, true, false, true, true }, _F.Call(() => SystemAPI.GetControllerPMs().PMs.Select(p => p.IsOnline).ToArray()));
     }
 
     /// <summary>Remote beside the backend on the liquid board stand-in.</summary>
@@ -111,5 +129,13 @@ namespace IXVOTRA.Tests.RemoteBackend
         private readonly LiquidRemoteFixture _F;
 
         public LiquidRemoteOverBackendTests(LiquidRemoteFixture fixture) => _F = fixture;
+
+        [Fact]
+        public void TheRunningBoardAnswersConnected() => Assert.Equal("1", _F.Ask("DIAG:CONT:CONN?"));
+
+        // ControllingModule, IPMH, IPML, ExternalModules[0], ATMRefModule
+        [Fact]
+        public void TheControllerPMsListTheLiquidModulesWithTheAbsentExternalOneOffLine() => Assert.Equal(
+            new[] { true, true, true, false, true }, _F.Call(() => SystemAPI.GetControllerPMs().PMs.Select(p => p.IsOnline).ToArray()));
     }
 }

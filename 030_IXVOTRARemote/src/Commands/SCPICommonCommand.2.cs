@@ -241,7 +241,7 @@ namespace IXVOTRA.Remote.Commands
             GetControllerBoardConnectionState(CommandRequest request)
         {
             var state = ControllerAPI.GetControllerBoardConnectionState();
-            return new CommandResponse(state == BoardConnectionStatus.Initialized ? "1" : "0");
+            return new CommandResponse(state >= BoardConnectionStatus.Initialized && state != BoardConnectionStatus.Disaster ? "1" : "0");
         }
 
         private static CommandResponse GetAppList(CommandRequest request)

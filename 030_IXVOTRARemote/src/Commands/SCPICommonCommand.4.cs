@@ -718,7 +718,7 @@ namespace IXVOTRA.Remote.Commands
             StringBuilder stringBuilder = new StringBuilder();
             foreach (var diag in nngDiagnosisCollections.DiagnosisList)
             {
-                stringBuilder.Append("&").Append(DiagnosisDic.LiquidDiagnosisDic[diag.ExceptionCode]);
+                stringBuilder.Append("&").Append(DiagnosisDic.LiquidDiagnosisDic.TryGetValue(diag.ExceptionCode, out var name) ? name : GasDiagnosicException.GetMessage(diag.ExceptionCode));
             }
             if (stringBuilder.Length > 0)
             {

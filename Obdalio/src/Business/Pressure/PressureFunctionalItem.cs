@@ -28,7 +28,7 @@ namespace Obdalio.Business.Pressure
             _PRange = new TPressureRange(innerRange);
         }
 
-        /// <summary>an item with no range, stood in while no module is there</summary>
+        /// <summary>an item with no range on the channel of a module off line, stood in while no module is there</summary>
         public static PressureFunctionalItem Empty { get; } = CreateEmpty();
 
         public PressureChannel? Channel { get; }
@@ -178,7 +178,7 @@ namespace Obdalio.Business.Pressure
 
         private static PressureFunctionalItem CreateEmpty()
         {
-            var item = new PressureFunctionalItem(Guid.Empty, null, TPressureRange.Empty);
+            var item = new PressureFunctionalItem(Guid.Empty, new PressureModule.TelveriaPressureModule(string.Empty, false).Channel, TPressureRange.Empty);
             item.InitializeProcessVariableManager();
             item.InitializeProcessFunctionManager();
             return item;
