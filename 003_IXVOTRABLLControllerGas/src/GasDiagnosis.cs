@@ -388,9 +388,9 @@ namespace IXVOTRA.BLL.Controller.Gas
                 //想要降压到0KPa，当前压力是10KPa,PM会降压到50KPa
                 if (innerDiagnosis.Controller.GasBoard.BoardLiveDiagnosis.IsTargetUnreachableInPressureDropWithPositive)
                 {
-                    // Running mode selects the code: 307 under WIxvotra6000, otherwise 308.
+                    // With CPS enabled (the gas-liquid separator running) the code is 307, otherwise 308.
                     int tempTargetCode = 308;
-                    if (ExtendInterfaceService.Instance.CPSInterface.RunningMode.Mode == ExtendInterfaceRunningMode.WIxvotra6000)
+                    if (ExtendInterfaceService.Instance.CPSInterface.RunningMode.Mode == ExtendInterfaceRunningMode.GasLiquidSeparator)
                         tempTargetCode = 307;
                     var tuple = GasDiagnosicException.GetPair(tempTargetCode);
                     XException exception = new XException(tuple.Item1, tuple.Item2, ExceptionLogLevel.MustRecord, ExceptionLevel.NeedExitAndCannotBeCancelled);
@@ -450,9 +450,9 @@ namespace IXVOTRA.BLL.Controller.Gas
                     //当前压力为30KPa，供气+70KPa，排气动作异常
                     //当前压力为80 PaD，供气70 PaD，排气动作异常
                     int tempCodeAssist = 316;
-                    // Under WIxvotra6000 a slow pressure drop reports 315; otherwise it reports 316,
+                    // With CPS enabled a slow pressure drop reports 315; otherwise it reports 316,
                     // the same code as a vent valve fault.
-                    if (ExtendInterfaceService.Instance.CPSInterface.RunningMode.Mode == ExtendInterfaceRunningMode.WIxvotra6000)
+                    if (ExtendInterfaceService.Instance.CPSInterface.RunningMode.Mode == ExtendInterfaceRunningMode.GasLiquidSeparator)
                         tempCodeAssist = 315;
                     var tuple = GasDiagnosicException.GetPair(tempCodeAssist);
                     XException exception = new XException(tuple.Item1, tuple.Item2, ExceptionLogLevel.MustRecord, ExceptionLevel.NeedExitAndCannotBeCancelled);

@@ -284,7 +284,7 @@ namespace IXVOTRA.BLL.Controller.Gas
         }
 
         /// <summary>
-        /// Accepts only Manual and CPSLink modes and returns false for any other, or when there is
+        /// Accepts only Manual and GasLiquidSeparator modes and returns false for any other, or when there is
         /// no controller.
         /// </summary>
         public override bool SetRunningMode(BaseRunningMode runningMode)
@@ -292,7 +292,7 @@ namespace IXVOTRA.BLL.Controller.Gas
             if (this.Controller == null) return false;
             lock (this._LockingObj)
             {
-                if (runningMode.Mode == ExtendInterfaceRunningMode.Manual || runningMode.Mode == ExtendInterfaceRunningMode.CPSLink)
+                if (runningMode.Mode == ExtendInterfaceRunningMode.Manual || runningMode.Mode == ExtendInterfaceRunningMode.GasLiquidSeparator)
                 {
                     bool differentMode = true;
                     if (this.RunningMode != null) differentMode = this.RunningMode.Mode != runningMode.Mode;

@@ -13,7 +13,7 @@ namespace IXVOTRA.BLL.ExtInterface.Modes
     public class GasLiquidSeparatorRunningMode : BaseRunningMode
     {
         public GasLiquidSeparatorRunningMode()
-            : base(SwitchStatus.Closed,  ExtendInterfaceRunningMode.CPSLink)
+            : base(SwitchStatus.Closed,  ExtendInterfaceRunningMode.GasLiquidSeparator)
         {
         }
 
