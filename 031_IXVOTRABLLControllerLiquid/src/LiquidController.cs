@@ -312,9 +312,9 @@ namespace IXVOTRA.BLL.Controller.Liquid
                 float ipmHValue = LiquidBoard.Livedata.IPMH_kPa_InnerPType;
                 float extvalue = LiquidBoard.Livedata.ExtAPressure;
                 bool forceSwitchOff = false;
-                // If DRV1 is in digital-output mode it is forced to manual OFF, which makes the
+                // If DRV1 is in expander mode it is forced to manual OFF, which makes the
                 // piston reset run below.
-                if (ExtendInterfaceService.Instance?.DRV1?.RunningMode?.Mode == ExtendInterfaceRunningMode.DOUT)
+                if (ExtendInterfaceService.Instance?.DRV1?.RunningMode?.Mode == ExtendInterfaceRunningMode.LoadVolumeExpander)
                 {
                     ManualRunningMode rm = new ManualRunningMode(Obdalio.Core.Switch.SwitchStatus.Opened);
                     ExtendInterfaceService.Instance.SetDORunningMode("DRV1", rm);

@@ -638,7 +638,7 @@ namespace IXVOTRA.BLL.Controller.Liquid
                 #region 扩展接口
 
                 //液压装置的基准面与扩展模块的0面发生了变化
-                if (ctrl.LiquidBoard.Livedata.ExpanderPistonPositionIsOffline && ExtendInterfaceService.Instance?.DRV1?.RunningMode?.Mode == ExtendInterfaceRunningMode.WaitOpt)
+                if (ctrl.LiquidBoard.Livedata.ExpanderPistonPositionIsOffline && ExtendInterfaceService.Instance?.DRV1?.RunningMode?.Mode == ExtendInterfaceRunningMode.LoadVolumeExpander)
                 {
                         var exception = new XException(229, DiagnosisDic.LiquidDiagnosisDic[229], ExceptionLogLevel.InformationLog, ExceptionLevel.NeedExitButCanBeCancelled);
                     exceptions.Add(exception);

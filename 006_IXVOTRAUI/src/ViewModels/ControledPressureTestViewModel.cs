@@ -188,11 +188,11 @@ namespace IXVOTRA.UI.ViewModels
             else return false;
             ControllerAPI.SetMeasure();
 
-            var drv1 = SystemAPI.GetExtendInterfaceDRVOption(ExtendInterfaceType.ExtPM);
+            var drv1 = SystemAPI.GetExtendInterfaceDRVOption(ExtendInterfaceType.DRV1);
             drv1.ManualActiveState = Obdalio.Core.Switch.SwitchStatus.Closed;
             drv1.OutputMode = ExtendInterfaceOutputMode.Manual;
             SystemAPI.SetExtendInterfaceDRVOption(drv1);
-            SystemAPI.SetExtendInterfaceDOIsOn(ExtendInterfaceType.ExtPM, false);
+            SystemAPI.SetExtendInterfaceDOIsOn(ExtendInterfaceType.DRV1, false);
             return true;
         }
 
@@ -204,7 +204,7 @@ namespace IXVOTRA.UI.ViewModels
         {
             IsInProgress = false;
             this.StopRunMEvent.Set();
-            SystemAPI.SetExtendInterfaceDOIsOn(ExtendInterfaceType.ExtPM, false);
+            SystemAPI.SetExtendInterfaceDOIsOn(ExtendInterfaceType.DRV1, false);
         }
 
         /// <summary>
@@ -241,7 +241,7 @@ namespace IXVOTRA.UI.ViewModels
                 this.currentRunTimesValue = 0;
                 while (this.currentRunTimesValue < maxValue)
                 {
-                    SystemAPI.SetExtendInterfaceDOIsOn(ExtendInterfaceType.ExtPM, true);
+                    SystemAPI.SetExtendInterfaceDOIsOn(ExtendInterfaceType.DRV1, true);
                     // Polls the live external pressure every 500 ms; extPV is written by
                     // ControllerAPI_LiveDataReceived, so this loop only ends once live data
                     // reports the upper limit or the stop event is set.
@@ -264,7 +264,7 @@ namespace IXVOTRA.UI.ViewModels
                     {
                         if (!IsInProgress) return;
                     }
-                    SystemAPI.SetExtendInterfaceDOIsOn(ExtendInterfaceType.ExtPM, false);
+                    SystemAPI.SetExtendInterfaceDOIsOn(ExtendInterfaceType.DRV1, false);
                     // A run is counted once the output is switched off after the hold, before the
                     // pressure has fallen, so a stop during the fall still counts that run.
                     this.currentRunTimesValue++;

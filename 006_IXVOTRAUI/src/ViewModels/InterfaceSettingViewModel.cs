@@ -313,8 +313,8 @@ namespace IXVOTRA.UI.ViewModels
                     // assignment.
                     _NngExtendInterfaceCPSOption = cpsNngValue;
                     break;
-                case IXVOTRA.Common.Enum.ExtendInterfaceType.CCG1:
-                case IXVOTRA.Common.Enum.ExtendInterfaceType.CCG2:
+                case IXVOTRA.Common.Enum.ExtendInterfaceType.DRV1:
+                case IXVOTRA.Common.Enum.ExtendInterfaceType.DRV2:
                     ActiveStateList = ActiveState.GetChargeTypeList();
                     var drvNngValue = SystemAPI.GetExtendInterfaceDRVOption(type);
                     // Boards that have both a vacuum pump and a positive supply offer the gas mode
@@ -353,7 +353,7 @@ namespace IXVOTRA.UI.ViewModels
                     ActiveStateList = ActiveState.GetTypeList();
                     ExpansionInterfaceModeList = ExpansionInterfaceMode.GetDOTypeList();
                     var doNngValue = SystemAPI.GetExtendInterfaceDOOption(type);
-                    // Gas board detection only affects the DO ports; CPS and CCG ports leave
+                    // Gas board detection only affects the DO ports; CPS and DRV ports leave
                     // IsGasBoard false.
                     IsGasBoard = doNngValue.StatusModeExistVaccumAndSupply;
                     if (doNngValue.OutputMode == IXVOTRA.Common.Enum.ExtendInterfaceOutputMode.Manual)
@@ -489,8 +489,8 @@ namespace IXVOTRA.UI.ViewModels
                         cpsOption.OutputMode = IXVOTRA.Common.Enum.ExtendInterfaceOutputMode.CPSOutput;
                     flag = SystemAPI.SetExtendInterfaceCPSOption(cpsOption);
                     break;
-                case IXVOTRA.Common.Enum.ExtendInterfaceType.CCG1:
-                case IXVOTRA.Common.Enum.ExtendInterfaceType.CCG2:
+                case IXVOTRA.Common.Enum.ExtendInterfaceType.DRV1:
+                case IXVOTRA.Common.Enum.ExtendInterfaceType.DRV2:
                     var drvOption = new NngExtendInterfaceDRVOption();
                     drvOption.Type = _ExtendInterfaceType;
                     if (SelectExpansionInterfaceMode == ExpansionInterfaceMode.ManualOutput)
@@ -607,8 +607,8 @@ namespace IXVOTRA.UI.ViewModels
                         SelectActiveState = _NngExtendInterfaceCPSOption.ManualActiveState == Obdalio.Core.Switch.SwitchStatus.Opened ? ActiveState.Close : ActiveState.Open;
                     }
                     break;
-                case IXVOTRA.Common.Enum.ExtendInterfaceType.CCG1:
-                case IXVOTRA.Common.Enum.ExtendInterfaceType.CCG2:
+                case IXVOTRA.Common.Enum.ExtendInterfaceType.DRV1:
+                case IXVOTRA.Common.Enum.ExtendInterfaceType.DRV2:
                     if (_SelectExpansionInterfaceMode == ExpansionInterfaceMode.RemoteControl)
                     {
                         ActiveStateIsEnabled = false;
@@ -668,8 +668,8 @@ namespace IXVOTRA.UI.ViewModels
                         _NngExtendInterfaceCPSOption.ManualActiveState = SelectActiveState == ActiveState.Close ? Obdalio.Core.Switch.SwitchStatus.Opened : Obdalio.Core.Switch.SwitchStatus.Closed;
                     }
                     break;
-                case IXVOTRA.Common.Enum.ExtendInterfaceType.CCG1:
-                case IXVOTRA.Common.Enum.ExtendInterfaceType.CCG2:
+                case IXVOTRA.Common.Enum.ExtendInterfaceType.DRV1:
+                case IXVOTRA.Common.Enum.ExtendInterfaceType.DRV2:
                     if (_SelectExpansionInterfaceMode == ExpansionInterfaceMode.RemoteControl)
                     {
                         _NngExtendInterfaceDRVOption.RemoteControlActiveState = SelectActiveState == ActiveState.Close ? Obdalio.Core.Switch.SwitchStatus.Opened : Obdalio.Core.Switch.SwitchStatus.Closed;

@@ -67,7 +67,7 @@ namespace IXVOTRA.BLL.ExtInterface.Modes
                     }
                     break;
                 // Any unlisted reference variable falls back to the displayed pressure.
-                case ExtendInterfaceRefProcessVariable.Display:
+                case ExtendInterfaceRefProcessVariable.Pressure:
                 default:
                     value = controller.Board.BoardLiveData.Pressure_kPa;
                     if (option.PressureType == PressureType.Gauge)
