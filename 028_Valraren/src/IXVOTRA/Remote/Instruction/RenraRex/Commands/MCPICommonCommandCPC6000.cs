@@ -121,7 +121,6 @@ namespace IXVOTRA.Remote.Instruction.RenraRex.Commands
 
                 return CommandResponse.Success;
             }
-
             return new CommandResponse(ExecutionError.Execution_error);
         }
         private CommandResponse SetAlarm_limit(CommandRequest request)
