@@ -670,36 +670,36 @@ namespace IXVOTRA.BLL.NngService
         {
             ExtendInterfaceOutputMode target = ExtendInterfaceOutputMode.None;
 
-            // Oscillate has no output mode of its own and is published as External. Values not
-            // listed here map to None.
+            // Each running mode is published as the output mode it was built from (see
+            // ExtendInterfaceConfigHelper): the CPS's separator and zero returner as CPSOutput, the
+            // vacuum pump's switch without deadband as VacuumPump, the expander as
+            // ReciprocationControl; the other names are shared by both enums.
             switch (runingmode)
             {
-                case ExtendInterfaceRunningMode.Invalid:
-                    target = ExtendInterfaceOutputMode.Invalid;
+                case ExtendInterfaceRunningMode.Manual:
+                    target = ExtendInterfaceOutputMode.Manual;
                     break;
-                case ExtendInterfaceRunningMode.High:
-                    target = ExtendInterfaceOutputMode.High;
+                case ExtendInterfaceRunningMode.Status:
+                    target = ExtendInterfaceOutputMode.Status;
                     break;
-                case ExtendInterfaceRunningMode.Low:
-                    target = ExtendInterfaceOutputMode.Low;
+                case ExtendInterfaceRunningMode.RemoteControl:
+                    target = ExtendInterfaceOutputMode.RemoteControl;
                     break;
-                case ExtendInterfaceRunningMode.None:
-                    target = ExtendInterfaceOutputMode.None;
+                case ExtendInterfaceRunningMode.PositiveSupply:
+                    target = ExtendInterfaceOutputMode.PositiveSupply;
                     break;
-                case ExtendInterfaceRunningMode.External:
-                    target = ExtendInterfaceOutputMode.External;
+                case ExtendInterfaceRunningMode.GasLiquidSeparator:
+                case ExtendInterfaceRunningMode.ZeroReturner:
+                    target = ExtendInterfaceOutputMode.CPSOutput;
                     break;
-                case ExtendInterfaceRunningMode.Oscillate:
-                    target = ExtendInterfaceOutputMode.External;
-                    break;
-                case ExtendInterfaceRunningMode.Pwm:
-                    target = ExtendInterfaceOutputMode.Pwm;
+                case ExtendInterfaceRunningMode.SwitchWithouDeadband:
+                    target = ExtendInterfaceOutputMode.VacuumPump;
                     break;
                 case ExtendInterfaceRunningMode.Switch:
                     target = ExtendInterfaceOutputMode.Switch;
                     break;
-                case ExtendInterfaceRunningMode.Preset:
-                    target = ExtendInterfaceOutputMode.Preset;
+                case ExtendInterfaceRunningMode.Window:
+                    target = ExtendInterfaceOutputMode.Window;
                     break;
                 case ExtendInterfaceRunningMode.LoadVolumeExpander:
                     target = ExtendInterfaceOutputMode.ReciprocationControl;
