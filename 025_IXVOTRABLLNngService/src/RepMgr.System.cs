@@ -218,17 +218,13 @@ namespace IXVOTRA.BLL.NngService
             return nss;
         }
 
-        /// <summary>
-        /// The values change the config object returned by the getter, but nothing here saves it,
-        /// unlike the custom and slew-rate setters. Whether the change persists depends on how that
-        /// getter caches the config.
-        /// </summary>
         private static NngBooleanModel SetFastStabilitySetting(NngCommMsg msg)
         {
             NngStabilitySetting nss = msg.GetNngModel<NngStabilitySetting>();
             var cfg = IXVOTRA.BLL.NngService.ConfigHelper.ControllerConfigHelper.GetSpecialBoardFeatureConfig();
             cfg.FastModeStabilityInPercent = nss.StabilityValueInPercent;
             cfg.FastModeStabilitySeconds = nss.StabilitySecond;
+            IXVOTRA.BLL.NngService.ConfigHelper.ControllerConfigHelper.SaveSpecialBoardFealtConfig(cfg);
             return new NngBooleanModel(true);
         }
 
@@ -250,6 +246,7 @@ namespace IXVOTRA.BLL.NngService
             var cfg = IXVOTRA.BLL.NngService.ConfigHelper.ControllerConfigHelper.GetSpecialBoardFeatureConfig();
             cfg.StandardModeStabilityInPercent = nss.StabilityValueInPercent;
             cfg.StandardModeStablilitySeconds = nss.StabilitySecond;
+            IXVOTRA.BLL.NngService.ConfigHelper.ControllerConfigHelper.SaveSpecialBoardFealtConfig(cfg);
             return new NngBooleanModel(true);
         }
 

@@ -114,12 +114,15 @@ namespace IXVOTRA.Tests.RemoteBackend
             Assert.True(_F.Call(() => CommunicationAPI.SetCommunicationProtocol("CPC6000")));
             Assert.True(BackendFixture.WaitFor(() => _F.Ask("Ptype?", 8000) == "Gauge" && _F.Ask("Error?", 8000) == "0,\"No error\""));
             foreach (var (set, query, answer) in new[] { ("Runits min", "Runits?", "min"), ("Runits sec", "Runits?", "sec"), ("Ptype Gauge", "Ptype?", "Gauge"),
-                ("Highspeed ON", "Highspeed?", "YES"), ("Highspeed OFF", "Highspeed?", "NO"), ("Mode CONTROL", "Mode?", "Control"), ("Mode VENT", "Mode?", "Vent") })
+                ("Highspeed ON", "Highspeed?", "YES"), ("Highspeed OFF", "Highspeed?", "NO"), ("Mode CONTROL", "Mode?", "Control"), ("Mode VENT", "Mode?", "Vent"),
+                ("Units psi", "Units?", "psi"), ("Units kPa", "Units?", "kPa"), ("Barounits psi", "Barounits?", "psi"), ("Barounits kPa", "Barounits?", "kPa.a") })
             {
                 Assert.Equal("", _F.Ask(set, 8000));
                 Assert.Equal(set + ": 0,\"No error\"", set + ": " + _F.Ask("Error?", 8000));
                 Assert.True(BackendFixture.WaitFor(() => _F.Ask(query, 8000) == answer), set);
             }
+            Assert.Equal("", _F.Ask("Highspeed MAYBE", 8000));
+            Assert.NotEqual("0,\"No error\"", _F.Ask("Error?", 8000));
             Assert.Equal("", _F.Ask("Autorange ON", 8000));
             Assert.Equal(RangeSelectionMode.Auto, _F.Call(() => ControllerAPI.GetRangeInfo().Mode));
             Assert.True(BackendFixture.WaitFor(() => _F.Ask("Autorange?", 8000) == "YES"));
@@ -191,6 +194,36 @@ namespace IXVOTRA.Tests.RemoteBackend
             Assert.Equal("0,\"No error\"", _F.Ask("PRES:MODE VENT;PRES:TARG 300;PRES:MODE CONTROL;SYST:ERR?"));
             Assert.True(BackendFixture.WaitFor(() => _F.Ask("DIAG:FACT:DATA?")?.Split('&').Contains("323: Low pressure module is overpressure alarm.") == true, 40));
             Assert.Equal("0,\"No error\"", _F.Ask("PRES:MODE VENT;SYST:ERR?"));
+        }
+
+        // Each extend interface's live mode is the output mode it was set to; DRV1 in remote control is switched over SCPI.
+        [Fact]
+        public void ExtendInterfaceModesArePublishedAsSetAndARemoteDrvSwitches()
+        {
+            ExtendInterfaceOutputMode[] modes() => _F.Call(() =>
+                ControllerAPI.GetLiveData().ExtendInterfaceStatus is var s ? new[] { s.VentMode, s.DRV1Mode, s.DO1Mode } : null);
+            Assert.Equal("0,\"No error\"", _F.Ask("PRES:EXTE:INTE:MODE CPS,CPSOutput;PRES:EXTE:INTE:MODE DRV1,RemoteControl;PRES:EXTE:INTE:MODE DO1,Status;SYST:ERR?"));
+            Assert.True(BackendFixture.WaitFor(() => modes().SequenceEqual(new[] { ExtendInterfaceOutputMode.CPSOutput, ExtendInterfaceOutputMode.RemoteControl, ExtendInterfaceOutputMode.Status })));
+            Assert.Equal("0,\"No error\"", _F.Ask("PRES:EXTE:INTE:Remote DRV1,1;SYST:ERR?"));
+            Assert.True(BackendFixture.WaitFor(() => _F.Ask("PRES:EXTE:INTE:STAT?")?.Split(',')[1] == "1"));
+            Assert.Equal("0,\"No error\"", _F.Ask("PRES:EXTE:INTE:Remote DRV1,0;SYST:ERR?"));
+            Assert.True(BackendFixture.WaitFor(() => _F.Ask("PRES:EXTE:INTE:STAT?")?.Split(',')[1] == "0"));
+            Assert.Equal("0,\"No error\"", _F.Ask("PRES:EXTE:INTE:MODE CPS,Manual;PRES:EXTE:INTE:MODE DRV1,Manual;PRES:EXTE:INTE:MODE DO1,Manual;SYST:ERR?"));
+            Assert.True(BackendFixture.WaitFor(() => modes().All(m => m == ExtendInterfaceOutputMode.Manual)));
+        }
+
+        // Fast and standard stability settings are kept, and each mode takes its own when it is chosen.
+        [Fact]
+        public void FastAndStandardStabilitySettingsAreKeptAndUsedByTheirModes()
+        {
+            Assert.Equal("0,\"No error\"", _F.Ask("DIAG:FAST:STAB:SETT 0.04,2;DIAG:STAN:STAB:SETT 0.006,3;SYST:ERR?"));
+            Assert.Equal("0.04,%FS,2", _F.Ask("DIAG:FAST:STAB:SETT?"));
+            Assert.Equal("0.006,%FS,3", _F.Ask("DIAG:STAN:STAB:SETT?"));
+            Assert.Equal("0,\"No error\"", _F.Ask("PRES:CONT:MODE Fast;SYST:ERR?"));
+            Assert.True(BackendFixture.WaitFor(() => _F.Ask("PRES:CONT:STAB?")?.EndsWith(",0.04,%FS,2") == true));
+            Assert.Equal("0,\"No error\"", _F.Ask("PRES:CONT:MODE Standard;SYST:ERR?"));
+            Assert.True(BackendFixture.WaitFor(() => _F.Ask("PRES:CONT:STAB?")?.EndsWith(",0.006,%FS,3") == true));
+            Assert.Equal("0,\"No error\"", _F.Ask("DIAG:FAST:STAB:SETT 0.05,1;DIAG:STAN:STAB:SETT 0.005,2;PRES:CONT:MODE Standard;SYST:ERR?"));
         }
 
         // A board running its live data (RunningWithStarted) is connected.

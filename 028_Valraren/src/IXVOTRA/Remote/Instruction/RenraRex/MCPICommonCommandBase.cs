@@ -1069,7 +1069,7 @@ namespace IXVOTRA.Remote.Instruction.RenraRex
             if (request.ParameterInfo.Params.Length > 0)
             {
                 string val = request.ParameterInfo.Params[0];
-                string unitName = string.Empty;
+                string unitName = val;
                 PressureUnit pressureUnit = null;
 
                 // A number selects a 1-based entry of the instrument unit list. For example, "1"
@@ -1874,7 +1874,7 @@ namespace IXVOTRA.Remote.Instruction.RenraRex
             if (request.ParameterInfo.Params.Length > 0)
             {
                 var val = request.ParameterInfo.Params[0];
-                string unitName = string.Empty;
+                string unitName = val;
                 PressureUnit pressureUnit = null;
 
                 // Same 1-based unit table lookup as "Barounits": "n" maps to entry n-1.

@@ -118,6 +118,8 @@ namespace IXVOTRA.Remote.Instruction.RenraRex.Commands
                     ControllerAPI.SetControllerMode(ControlWorkingPattern.Fast);
                 else if (request.ParameterInfo.Params[0].Equals("OFF", StringComparison.CurrentCultureIgnoreCase))
                     ControllerAPI.SetControllerMode(ControlWorkingPattern.Standard);
+                else
+                    return new CommandResponse(ExecutionError.Execution_error);
 
                 return CommandResponse.Success;
             }
