@@ -426,7 +426,7 @@ namespace IXVOTRA.UI
 
             #region 测量值颜色
             // Color precedence for the reading: over-range red first, then stable green. Otherwise
-            // a theme-dependent neutral color is used, light for the Blue theme and dark for the
+            // a theme-dependent neutral color is used, light for the Dark theme and dark for the
             // rest.
             if (liveData.IsOverRange)
             {
@@ -838,7 +838,7 @@ namespace IXVOTRA.UI
         /// </summary>
         private void RefreshSupplyAlarm(object state)
         {
-            // If the list has no Supply entry, FirstOrDefault returns null. The toggle is then
+            // If the list has no S1 entry, FirstOrDefault returns null. The toggle is then
             // skipped, but the timer is still re-armed.
             ExtendInfo extendInfo = new ExtendInfo();
             Application.Current.Dispatcher.Invoke(new Action(() =>

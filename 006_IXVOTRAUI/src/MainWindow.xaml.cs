@@ -59,7 +59,7 @@ namespace IXVOTRA.UI
             // throw.
             if (rangeInfo.Modules.Count == 0) return;
            
-            // Both menus are built on every click but only one is filled and shown: PMXIG boards
+            // Both menus are built on every click but only one is filled and shown: Liquid boards
             // use the liquid menu, every other board type uses the gas menu.
             SelectRangeMenuLiquidWindow selectRangeMenu = new SelectRangeMenuLiquidWindow();
             SelectRangeMenuGasWindow selectRangeMenuGas = new SelectRangeMenuGasWindow();
@@ -119,7 +119,7 @@ namespace IXVOTRA.UI
                 //PM XIGA
                 if (controllerType == Common.Enum.ControllerBoardType.Liquid)
                 {
-                    // On PMXIG, each module gets its own Auto item at the top of its list, built
+                    // On Liquid, each module gets its own Auto item at the top of its list, built
                     // from that module's first range. It is checked only in Auto mode, and only
                     // for a module that has a selected range.
                     RangeMenuItem autoRange = new RangeMenuItem();
@@ -178,7 +178,7 @@ namespace IXVOTRA.UI
 
         /// <summary>
         /// Icon names are resource keys. PMX and PMXIG modules, and any unlisted type, leave both
-        /// refs unchanged, so callers start them as empty strings. PMHCAPI7300 depends on the
+        /// refs unchanged, so callers start them as empty strings. PMH depends on the
         /// controller board type as well.
         /// </summary>
         private void GetIconSource(ControllerBoardType controllerBoardType,BoardPMType boardPMType,ref string IconSource, ref string SelectedIconSource)
@@ -252,8 +252,8 @@ namespace IXVOTRA.UI
                 return false;
             };
             // Same icon keys as GetIconSource, but only the unselected variant. This one reads the
-            // live board type on every call, and unlike GetIconSource, it maps PMHCAPI7500 to the
-            // int icon on PMXIG boards.
+            // live board type on every call, and unlike GetIconSource, it maps PML to the
+            // int icon on Liquid boards.
             Func<BoardPMType, string> getPMIcon = t => 
             {
                 var lastControllBoardType = ControllerAPI.GetNngLiveData()?.BoardType; 
@@ -276,7 +276,7 @@ namespace IXVOTRA.UI
             };
 
             // Every BoardPMType value is probed by its integer index. A module is kept only if it
-            // has a calibration date and is online; PMEXRMM and any unlisted type are never
+            // has a calibration date and is online; ExtB and any unlisted type are never
             // reminded.
             var itemList = Enum.GetValues<BoardPMType>().Select(x => ( ModuleAPI.GetModuleInfoByIndex((int)x), ModuleAPI.GetCalDateWithoutRole((int)x), x, getPMIcon(x))).Where(x =>
             {

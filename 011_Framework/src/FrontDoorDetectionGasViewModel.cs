@@ -181,7 +181,7 @@ namespace Framework
             }
 
             var infoATM = ModuleInfoList.FirstOrDefault(o => o.ModuleType == BoardPMType.ATM);
-            // The ATM entry shows live values only when live data reports an ATMC module that is
+            // The ATM entry shows live values only when live data reports an ATM module that is
             // online. If the entry was offline, the list is rebuilt instead so it picks up the new
             // state.
             if(infoATM !=null && liveData.ATMType == BoardPMType.ATM && liveData.ATMIsOnline)

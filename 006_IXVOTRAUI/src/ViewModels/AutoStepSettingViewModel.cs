@@ -246,7 +246,7 @@ namespace IXVOTRA.UI.ViewModels
 
             //刷新范围选择图标
             IXVOTRA.NngClient.Model.LiveData liveData = ControllerAPI.GetLiveData();
-            // The icon depends on the live sensor type and the theme. PMc maps to different icons
+            // The icon depends on the live sensor type and the theme. PMH maps to different icons
             // on a pressure controller and a vacuum controller.
             switch (liveData.ControllerPMType)
             {

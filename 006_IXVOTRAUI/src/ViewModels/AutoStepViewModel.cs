@@ -651,7 +651,7 @@ namespace IXVOTRA.UI.ViewModels
 
         #region 私有方法
         /// <summary>
-        /// Runs on a thread-pool thread. Each tick flips the supply alarm flag of the Supply
+        /// Runs on a thread-pool thread. Each tick flips the supply alarm flag of the S1
         /// readout, if that readout is in the list, and arms one more tick 500 ms later. The flag
         /// therefore toggles about twice a second.
         /// </summary>

@@ -501,7 +501,7 @@ namespace IXVOTRA.UI.ViewModels
         {
             #region 模块式大气压
             var t_NngErrorCalculationPMCollections = APPAPI.GetErrorCalculationPMCollections();
-            // Only PA and BA boards count as barometers. If several exist, each one adds its
+            // Only ATM and BPM boards count as barometers. If several exist, each one adds its
             // ranges to the same list, and the fields set after the loop reflect the last board
             // found.
             for (int i = 0; i < t_NngErrorCalculationPMCollections.PMs.Count; i++)
@@ -689,7 +689,7 @@ namespace IXVOTRA.UI.ViewModels
                     t_imageName = "intModule_Range_DrawingImage";
                     break;
                 case IXVOTRA.Common.Enum.BoardPMType.PMH:
-                    // For PG boards the icon depends on the live controller board type. Any other
+                    // For PMH boards the icon depends on the live controller board type. Any other
                     // board type leaves the name empty.
                     var t_ControllerBoardType = ControllerAPI.GetLiveData().BoardType;
                     if (t_ControllerBoardType == IXVOTRA.Common.Enum.ControllerBoardType.Gas)

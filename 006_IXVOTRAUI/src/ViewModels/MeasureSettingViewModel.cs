@@ -279,7 +279,7 @@ namespace IXVOTRA.UI.ViewModels
                             info.SelectedIconSource = "intModule_White_Range_DrawingImage";
                             break;
                         case BoardPMType.PMH:
-                            // For a PMH module on a board that is neither High nor Internal the
+                            // For a PMH module on a board that is neither Gas nor Liquid the
                             // icons keep the int-module defaults.
                             if (BoardType == ControllerBoardType.Gas)
                             {

@@ -360,7 +360,7 @@ namespace IXVOTRA.UI.ViewModels
                     pmSource = UserConfig.Instance.Theme == ThemeType.Light ? "intModule_White_Range_DrawingImage" : "intModule_Black_Range_DrawingImage";
                     break;
                 case BoardPMType.PMH:
-                    // A PMH entry on an Internal board uses the internal icon. On any other board
+                    // A PMH entry on a Liquid board uses the internal icon. On any other board
                     // type the key stays empty.
                     if (liveData.BoardType == ControllerBoardType.Gas)
                     {

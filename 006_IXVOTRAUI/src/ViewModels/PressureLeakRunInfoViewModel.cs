@@ -380,7 +380,7 @@ namespace IXVOTRA.UI.ViewModels
             window.CurrentRangeSelectionMode = this._RangeSelectionMode;
 
             var strs = LanguageHelper.LanguageResource;
-            // Single boards have no shared auto-range entry. Instead, each module gets its own
+            // Liquid boards have no shared auto-range entry. Instead, each module gets its own
             // auto item in its list.
             if (boardType == ControllerBoardType.Liquid)
             {
@@ -552,7 +552,7 @@ namespace IXVOTRA.UI.ViewModels
 
         /// <summary>
         /// Unknown and Non types leave both icon sources unchanged. A PMH module on a board that is
-        /// neither Combo nor Single does too.
+        /// neither Gas nor Liquid does too.
         /// </summary>
         private void GetIconSource(ControllerBoardType controllerBoardType, BoardPMType boardPMType, ref string IconSource, ref string SelectedIconSource)
         {

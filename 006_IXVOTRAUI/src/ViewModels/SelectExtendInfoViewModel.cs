@@ -157,7 +157,7 @@ namespace IXVOTRA.UI.ViewModels
                         }
                         else
                         {
-                            // In gas control E is pulled out into its own panel and skipped in the
+                            // In gas control Ext is pulled out into its own panel and skipped in the
                             // running list so it is not shown twice.
                             var etmp = liveData.RealTimeInfo.FirstOrDefault(o => o.Type == ExtendInfoType.Ext);
                             if (etmp != null)
@@ -425,7 +425,7 @@ namespace IXVOTRA.UI.ViewModels
         }
 
         /// <summary>
-        /// Sends every checked type by name, then unsubscribes from live data. E and Electrical are
+        /// Sends every checked type by name, then unsubscribes from live data. Ext and ElectricalA are
         /// added from their own panels because they are not in either list.
         /// </summary>
         private void SaveInfo()

@@ -125,7 +125,7 @@ namespace IXVOTRA.UI.ViewModels
                 int index = int.Parse(tagIndex.Replace("Auto", ""));
 
                 var liveData = ControllerAPI.GetLiveData();
-                // PMSC has one shared auto item, so all range items are cleared. Barometer has an
+                // Gas has one shared auto item, so all range items are cleared. Liquid has an
                 // auto item per module, so only the matching tag is checked. For other board types
                 // only the mode changes.
                 if (liveData.BoardType == ControllerBoardType.Gas)
@@ -302,7 +302,7 @@ namespace IXVOTRA.UI.ViewModels
                 ModuleMenuItem moduleMenuItem = new ModuleMenuItem();
                 moduleMenuItem.PMType = nngControlRangeInfo.Modules[i].BoardPMType;
 
-                // Barometer puts an auto item at the top of each module's list. It is checked only
+                // Liquid puts an auto item at the top of each module's list. It is checked only
                 // in Auto mode and only if that module has the selected range.
                 if (boardType == ControllerBoardType.Liquid)
                 {
@@ -426,8 +426,8 @@ namespace IXVOTRA.UI.ViewModels
         }
 
         /// <summary>
-        /// Chooses the icon resource keys for a module type. None, LP2 and unlisted types leave
-        /// both keys as the caller set them. IP_PMH uses a different icon for PMSC and Barometer
+        /// Chooses the icon resource keys for a module type. Unknown, LP2 and unlisted types leave
+        /// both keys as the caller set them. PMH uses a different icon for Gas and Liquid
         /// boards.
         /// </summary>
         private void GetIconSource(ControllerBoardType controllerBoardType, BoardPMType boardPMType, ref string IconSource, ref string SelectedIconSource)

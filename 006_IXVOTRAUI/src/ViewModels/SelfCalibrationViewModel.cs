@@ -124,8 +124,8 @@ public class SelfCalibrationViewModel : WindowViewModelBase
         LiveData.UnitText = liveData.UnitText;
         LiveData.ControlStatus = liveData.ControlStatus;
         LiveData.ControlExecutinngProgress = liveData.ControlExecutinngProgress;
-        // The status to wait for depends on the mode: valve tuning expects SelfTuning,
-        // liquid-source calibration expects SelfCalibration.
+        // The status to wait for depends on the mode: valve tuning expects CtrlValveCalibration,
+        // liquid-source calibration expects SupplyPressureModuleCalibration.
         JudgeRunningStatus(_IsSelfCalibration ? ControllerRunningStatus.CtrlValveCalibration : ControllerRunningStatus.SupplyPressureModuleCalibration);
 
         if (liveData.LiquidCircuitInfo != null)

@@ -322,7 +322,7 @@ namespace IXVOTRA.UI.ViewModels
         private void OpenLiquidSourceModuleCalibration()
         {
             var boardtype = ControllerAPI.GetLiveData().BoardType;
-            // Only Embedded2GPU0 boards reuse the self-calibration window, with false as the first
+            // Only Liquid boards reuse the self-calibration window, with false as the first
             // argument; every other board gets the gas source window.
             if (boardtype == ControllerBoardType.Liquid)
             {

@@ -27,9 +27,7 @@ namespace IXVOTRA.Common.Enum
         Unknow = 0,
         AltitudeDiff = 1,
         InnerPressureSource = 2,
-        ExternPressureSource = 3,
-        // further states the other parts use
-        m2_5 = 4
+        ExternPressureSource = 3
     }
 
     //控制板连接状态
@@ -53,23 +51,7 @@ namespace IXVOTRA.Common.Enum
         Standard = 1,
         Custom = 2,
         // further states the other parts use
-        AUTO = 3,
-        Accurate = 4,
-        Active = 5,
-        ActiveControl = 6,
-        Adept = 7,
-        Control = 8,
-        FAT = 9,
-        FineTune = 10,
-        MANUAL = 11,
-        MAX = 12,
-        Medium = 13,
-        Novice = 14,
-        Slew = 15,
-        SlewRate = 16,
-        Slow = 17,
-        Target_Vent = 18,
-        Variable = 19
+        Target_Vent = 18
     }
 
     //自动步骤 应用程序运行状态
@@ -97,77 +79,27 @@ namespace IXVOTRA.Common.Enum
         ATM=6,          // 主控板内大气压压力模块
         BPM=7, // 外接大气压压力模块
         // further states the other parts use
-        ATM1 = 8,
-        ATM2 = 9,
-        ATM500PSI = 10,
-        ATMC = 11,
-        Abn1 = 12,
-        Abn2 = 13,
-        AtmH = 14,
-        AtmL = 15,
         Atmo = 16,
-        BA = 17,
-        BJ = 18,
-        Bar = 19,
         BigManometer = 20,
         DOSE_RATE_ALARM = 21,
         DOSE_RATE_ALARM_BACKUP = 22,
-        DecavitationPM = 23,
         Dut = 24,
         DutUnit = 25,
-        EXT = 26,
-        EXT1 = 27,
-        EXT17MA = 28,
-        EXT2 = 29,
-        EXT500PSI = 30,
-        Ext1 = 31,
-        Ext2 = 32,
-        ExtH = 33,
-        ExtL = 34,
-        HPM = 37,
         INT = 38,
-        IPMA_T = 39,
         IP_PMI = 40,
         Inner = 41,
         Int = 42,
         Internal = 43,
         LP2 = 47,
-        LPMH = 48,
-        PA = 49,
-        PG = 50,
-        PH = 51,
         PI = 52,
-        PJ = 53,
-        PM2 = 54,
-        PMEXRMM = 55,
-        PMEXUMS = 56,
         PMHC = 57,
-        PMHCAPI7300 = 58,
-        PMHCAPI7500 = 59,
-        PMHCATM300L = 60,
-        PMHCATM500L = 61,
         PMX = 62,
         PMXIG = 63,
-        PM_FST = 64,
-        PM_LIO = 65,
-        PM_PTM = 66,
         PM_PT_Lo = 67,
-        PM_ST = 68,
-        PM_VST = 69,
-        PMc = 70,
-        PMh = 71,
-        PRIMARY = 72,
-        Paroscientific = 73,
-        Primary = 74,
         RPM7 = 75,
-        SECONDARY = 76,
-        SecondBoard = 77,
-        Secondary = 78,
         SmallManometer = 79,
         Standard = 80,
         StandardUnit = 81,
-        Vac = 82,
-        VirtualPM = 83,
         WG_0_32mA_B = 84,
         WG_0_32mA_D = 85,
         Non = 86
@@ -194,35 +126,7 @@ namespace IXVOTRA.Common.Enum
         Liquid = 0,
         Gas = 1,
         // further states the other parts use
-        AC1 = 2,
-        BaroAndBump = 3,
-        Barometer = 4,
-        Combo = 5,
-        ControlBoard = 6,
-        Controller1 = 7,
-        Controller2 = 8,
-        ControllerBoardInside = 9,
-        ControllerBoardOutBoard = 10,
-        DigitalPressureController = 11,
-        Embedded2GPU0 = 12,
-        Embedded2GPU1 = 13,
-        Fiber = 14,
-        H = 15,
-        High = 16,
-        High_Pressure = 17,
-        IXVOTRA6 = 18,
-        Internal = 19,
-        It_is_strong = 20,
-        MeasureAndControl_Mutil = 21,
-        MeasureAndControl_Single = 22,
-        PMH = 23,
-        PMSC = 24,
-        PMX = 25,
-        PMXIG = 26,
-        PressureInternal = 27,
-        PressureMain = 28,
-        Single = 29,
-        VacuumController = 30
+        AC1 = 2
     }
 
     //控制板类型
@@ -376,8 +280,6 @@ namespace IXVOTRA.Common.Enum
         PressureSource = 1,
         //自身校准
         SelfCalibration = 2,
-        // further states the other parts use
-        selfTuning = 3
     }
     public enum ActionResult
     {
@@ -386,9 +288,7 @@ namespace IXVOTRA.Common.Enum
         Cancel,
         Delete,
         Connect,
-        DisConnect,
-        // further states the other parts use
-        SAVE = 6
+        DisConnect
     }
 
     public enum ControllerProcessTestType : byte
@@ -417,29 +317,10 @@ namespace IXVOTRA.Common.Enum
         Unknow = 201,
         // further states the other parts use
         AccumulatorCheck = 202,
-        BoosterCharge = 203,
         BoosterCylinderTest = 204,
-        CapDeletionTest = 205,
-        ComponentInspectionTest = 206,
-        ElScan = 207,
-        HighPressurePumpTest = 208,
-        Length = 209,
-        LowPressurePumpTest = 210,
         ManualValveLeakTest = 211,
-        OverpressureSafetyValveDetectionTest = 212,
-        PCM_Speed = 213,
-        PCM_WearTest = 214,
-        PM_Speed = 215,
         PressureAccumulatorCapacityTest = 216,
-        PressureAccumulatorNewTest = 217,
-        PressureAccumulatorTest = 218,
-        PressureLeakAndDrainH = 219,
-        PressureLeakAndDrainL = 220,
-        PumpCapacity = 221,
-        PumpEfficiencyCalibrationTest = 222,
-        PumpMotorSpeedCalibrationTest = 223,
         RPAValveTest = 224,
-        SafetyValveTest = 225,
-        ValveModuleCheck = 226
+        SafetyValveTest = 225
     }
 }

@@ -79,25 +79,7 @@ namespace IXVOTRA.Common.Enum
         /// </summary>
         ElectricalA = 18,
         // further states the other parts use
-        BarometerIPM = 21,
-        BarometerIntegrated = 22,
-        E = 23,
-        External_Switch = 24,
-        FocusOnSensor = 25,
-        GasSourceOxygenConcentration = 26,
-        IndependentPressurizationHigh = 27,
-        IndependentPressurizationLow = 28,
-        IntegralP = 29,
-        Integration = 30,
-        LiquidSource = 31,
-        MulitipurposeModulePressure = 32,
-        RateOfRise = 33,
-        ReldIPM = 34,
-        SP1 = 35,
-        SP2 = 36,
-        Supercharge = 37,
-        Supply = 38,
-        Vacuum = 39
+        Integration = 30
     }
     
 }

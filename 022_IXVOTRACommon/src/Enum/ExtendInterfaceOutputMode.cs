@@ -21,30 +21,9 @@ namespace IXVOTRA.Common.Enum
         ReciprocationControl = 8,
         // further states the other parts use
         Alarm = 9,
-        AutoZero = 10,
-        CPSMotor_Start_Stop = 11,
-        Common = 12,
-        DO = 13,
-        Disable = 14,
-        Drv = 15,
-        Enable = 16,
-        External = 17,
-        High = 18,
-        Invalid = 19,
-        Low = 20,
-        MaintainOpen = 21,
         Mode1 = 22,
         None = 23,
-        Normal = 24,
-        ON = 25,
-        OpenDrain = 26,
-        PVReset = 27,
-        Preset = 28,
-        Pwm = 29,
-        QuickExhaust = 30,
-        StatusSwitch = 31,
-        VacuumAndVent = 32,
-        ZeroReturner = 33
+        OpenDrain = 26
     }
 
     /// <summary>
@@ -95,13 +74,9 @@ namespace IXVOTRA.Common.Enum
         Switch = 7,
         // further states the other parts use
         AIO = 8,
-        CCG1 = 9,
-        CCG2 = 10,
         DO = 11,
         DRV = 12,
-        ExtPM = 13,
         HighActiveState = 14,
-        None = 15,
         Unknown = 16
     }
 
@@ -144,19 +119,7 @@ namespace IXVOTRA.Common.Enum
         /// </summary>
         LoadVolumeExpander = 9,
         // further states the other parts use
-        CPSLink = 11,
-        DOUT = 12,
-        External = 13,
-        High = 14,
-        Invalid = 15,
-        Low = 16,
-        None = 17,
-        Oscillate = 18,
-        Preset = 19,
-        Pwm = 20,
         RangeAlarm = 21,
-        WIxvotra6000 = 22,
-        WaitOpt = 23,
         ZeroReturnerPump = 24
     }
     /// <summary>
@@ -182,7 +145,6 @@ namespace IXVOTRA.Common.Enum
         /// </summary>
         Target,
         // further states the other parts use
-        Display = 4,
         Hydrant1Pressure = 5,
         Position1 = 6,
         RefKPa = 7

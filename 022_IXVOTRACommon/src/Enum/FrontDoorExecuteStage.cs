@@ -12,9 +12,6 @@ namespace IXVOTRA.Common.Enum
         OpenAccumulatorChecking = 3,
         OpenFinished = 4,
         CloseAccumulatorChecking = 5,
-        CloseFinished = 6,
-        // further states the other parts use
-        CloseFrontDoor = 7,
-        Vented = 8
+        CloseFinished = 6
     }
 }

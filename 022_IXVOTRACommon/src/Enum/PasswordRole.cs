@@ -18,8 +18,6 @@ namespace IXVOTRA.Common.Enum
         /// </summary>
         Engineer = 2,
         // further states the other parts use
-        Administrator = 3,
-        Developer = 4,
         None = 5,
         Observer = 6,
         Terminal = 7

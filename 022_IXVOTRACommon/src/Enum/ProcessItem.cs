@@ -8,11 +8,6 @@ namespace IXVOTRA.Common.Enum
     {
         CalibrationAuto,
         CalibrationSourceModule,
-        Exhaust,
-        // further states the other parts use
-        CalibrateSensor = 3,
-        SCPISensor = 4,
-        StartGas = 5,
-        SystemPressureRelief = 6
+        Exhaust
     }
 }

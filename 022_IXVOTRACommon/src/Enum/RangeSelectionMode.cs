@@ -8,10 +8,6 @@ namespace IXVOTRA.Common.Enum
         Manual,
         Auto,
         // further states the other parts use
-        A = 2,
-        DistributingRange = 3,
-        ManualHoldCurrentRange = 4,
-        MaximumRange = 5,
-        On = 6
+        A = 2
     }
 }

@@ -12,8 +12,6 @@ namespace IXVOTRA.Common.Enum
         /// <summary>
         /// 执行中
         /// </summary>
-        Executing = 1,
-        // further states the other parts use
-        System = 2
+        Executing = 1
     }
 }

@@ -38,14 +38,9 @@ namespace IXVOTRA.Common.Enum
         [Description("RemoteProtocol_CPC4000")]
         RemoteProtocol_CPC4000 = 13,
         // names the other parts use: aliases of the members above, and further states
-        CPC = 14,
-        CPCEmulator = 15,
         DPI = 16,
-        DrueckerDPI = 17,
         Fluke6270 = 18,
-        Fluke6270Emulator = 19,
         PACE = 20,
-        PACE55XX = 21,
         UNDEFINED = 22
     }
 }

@@ -14,7 +14,6 @@ namespace IXVOTRA.Common.Enum
         /// </summary>
         StayCurrent,
         // further states the other parts use
-        SourceMeasure = 2,
-        UserActionToContinue = 3
+        SourceMeasure = 2
     }
 }

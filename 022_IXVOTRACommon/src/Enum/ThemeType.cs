@@ -7,9 +7,6 @@ namespace IXVOTRA.Common.Enum
     {
         None = 0,
         Dark = 1,
-        Light = 2,
-        // further states the other parts use
-        Blue = 3,
-        Common = 4
+        Light = 2
     }
 }

@@ -19,8 +19,6 @@ namespace IXVOTRA.Common.Enum
         Normal = 2,
         // further states the other parts use
         External = 3,
-        NoVolume = 4,
-        Small = 5,
-        Unknown = 6
+        Small = 5
     }
 }

@@ -636,7 +636,7 @@ namespace IXVOTRA.Remote.Instruction.TelroRel.Commands
             int idx = request.HeaderInfo["TYPE"];
             var mouduleList = SystemAPI.GetControllerPMs();
             string result=string.Empty;
-            // On a BaroAndBump board, suffixes 4 and 5 are not mapped, so they always give
+            // On a Liquid board, suffixes 4 and 5 are not mapped, so they always give
             // ParameterOutOfRange.
             if (ControllerAPI.GetNngLiveData().BoardType == IXVOTRA.Common.Enum.ControllerBoardType.Liquid)
             {
