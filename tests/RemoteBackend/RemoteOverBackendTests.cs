@@ -201,7 +201,10 @@ namespace IXVOTRA.Tests.RemoteBackend
         public void ExtendInterfaceModesArePublishedAsSetAndARemoteDrvSwitches()
         {
             ExtendInterfaceOutputMode[] modes() => _F.Call(() =>
-                ControllerAPI.GetLiveData().ExtendInterfaceStatus is var s ? new[] { s.VentMode, s.DRV1Mode, s.DO1Mode } : null);
+            {
+                var status = ControllerAPI.GetLiveData().ExtendInterfaceStatus;
+                return new[] { status.VentMode, status.DRV1Mode, status.DO1Mode };
+            });
             Assert.Equal("0,\"No error\"", _F.Ask("PRES:EXTE:INTE:MODE CPS,CPSOutput;PRES:EXTE:INTE:MODE DRV1,RemoteControl;PRES:EXTE:INTE:MODE DO1,Status;SYST:ERR?"));
             Assert.True(BackendFixture.WaitFor(() => modes().SequenceEqual(new[] { ExtendInterfaceOutputMode.CPSOutput, ExtendInterfaceOutputMode.RemoteControl, ExtendInterfaceOutputMode.Status })));
             Assert.Equal("0,\"No error\"", _F.Ask("PRES:EXTE:INTE:Remote DRV1,1;SYST:ERR?"));
