@@ -78,6 +78,8 @@ namespace IXVOTRA.Tests.RemoteBackend
             Assert.True(Math.Abs(_F.Pressure_kPa - 200) < 1);
 
             Assert.Equal("0,\"No error\"", _F.Ask("PRES:MODE VENT;SYST:ERR?"));
+            Assert.True(BackendFixture.WaitFor(() => _F.Ask("PRES?") == "0,kPa"));
+            Assert.True(BackendFixture.WaitFor(() => _F.Ask("PRES:STAB?") == "1"));
         }
 
         [Fact]
@@ -300,6 +302,19 @@ namespace IXVOTRA.Tests.RemoteBackend
             Assert.True(BackendFixture.WaitFor(() => _F.Ask("PRES:MOD:ONLI? 6") == "0"));
             Assert.Equal("0,\"No error\"", _F.Ask("DIAG:COMP:POWE 1,1,1,1,1;SYST:ERR?"));
             Assert.True(BackendFixture.WaitFor(() => _F.Ask("PRES:MOD:ONLI? 6") == "1"));
+        }
+
+        // A gauge vent settles at zero and reads stable; with vent-to-measure on, the board measures after the dwell.
+        [Fact]
+        public void AVentReadsStableAndTurnsToMeasureAfterTheDwell()
+        {
+            Assert.True(_F.Call(() => ControllerAPI.SetVentConvertMeasure(true, 2)));
+            Assert.Equal("0,\"No error\"", _F.Ask("PRES:TARG 500;PRES:MODE CONTROL;SYST:ERR?"));
+            Assert.True(BackendFixture.WaitFor(() => _F.Ask("PRES:STAB?") == "1", 60));
+            Assert.Equal("0,\"No error\"", _F.Ask("PRES:MODE VENT;SYST:ERR?"));
+            Assert.True(BackendFixture.WaitFor(() => _F.Ask("PRES:MODE?") == "VENT" && _F.Ask("PRES:STAB?") == "1", 60));
+            Assert.True(BackendFixture.WaitFor(() => _F.Ask("PRES:MODE?") == "MEASURE"));
+            Assert.True(_F.Call(() => ControllerAPI.SetVentConvertMeasure(false, 120)));
         }
 
         [Fact]

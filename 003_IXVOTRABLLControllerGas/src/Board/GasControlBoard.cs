@@ -1107,9 +1107,9 @@ namespace IXVOTRA.BLL.Controller.Gas.Board {
                     else
                         FinalPressure_kPa = HeightCorrectedPressure_kPa;
 
-                    // In gauge control, the gauge value is the absolute filtered value minus the
-                    // barometric reading.
-                    FilteredPressure_kPa_G = Livedata.CtrllingPressureType == PressureType.Gauge ? FilteredPressure_kPa - Livedata.BPMPressure_kPa_Abs : FilteredPressure_kPa; //确保FilteredPressure_kPa更新在壁面
+                    // "Filtered" is kept in the controlling pressure type (SetParameters above), so
+                    // in gauge control it already is the gauge value.
+                    FilteredPressure_kPa_G = FilteredPressure_kPa; //确保FilteredPressure_kPa更新在壁面
                 }
                 else {
                     // With no online controlling module, every stage takes the raw pressure.

@@ -14,7 +14,9 @@ namespace IXVOTRA.Scripts.Python
         private readonly ScriptEngine _Engine = IronPython.Hosting.Python.CreateEngine();
         private readonly string _ScriptPath;
         private readonly FileSystemWatcher? _Watcher;
-        private readonly object _ReloadLock = new object();
+        // Shared by every engine: each reload re-registers through SCPICommonCommand's one static
+        // entity, so two reloads must not overlap.
+        private static readonly object _ReloadLock = new object();
 
         public ScriptScope? Scope { get; private set; }
 

@@ -929,9 +929,9 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
                     else
                         base.FinalPressure_kPa = base.HeightCorrectedPressure_kPa;
 
-                    // For gauge control the atmosphere is subtracted. For example, 350 kPa
-                    // filtered minus 100 kPa atmosphere gives 250 kPa.
-                    base.FilteredPressure_kPa_G = Livedata.CtrllingPressureType == PressureType.Gauge ? base.FilteredPressure_kPa - Livedata.Atmosphere : base.FilteredPressure_kPa;
+                    // "Filtered" is kept in the controlling pressure type (SetParameters above), so
+                    // in gauge control it already is the gauge value.
+                    base.FilteredPressure_kPa_G = base.FilteredPressure_kPa;
                 }
                 else
                 {
