@@ -827,7 +827,7 @@ public class DecimalDigitsRound
     {
         var empty = "";
         var dataDigits = GetDataDigits(numericValue);
-        if (dataDigits < roundDigits)
+        if (dataDigits < roundDigits || double.IsNaN(numericValue) || double.IsInfinity(numericValue))
         {
             empty = GetBindingValue(numericValue, roundDigits);
         }
