@@ -132,7 +132,7 @@ namespace Configuration
             {
                 try
                 {
-                    using (FileStream fs = new FileStream(filePath, FileMode.Open))
+                    using (FileStream fs = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.Read))
                     {
                         ResourceDictionary rd = XamlReader.Load(fs) as ResourceDictionary;
                         rd.Source = new Uri(filePath);
