@@ -34,6 +34,7 @@ namespace Configuration
             {
                 var cultureInfo = new System.Globalization.CultureInfo(culture);
                 System.Threading.Thread.CurrentThread.CurrentCulture = cultureInfo;
+                System.Threading.Thread.CurrentThread.CurrentUICulture = cultureInfo;
                 System.Globalization.CultureInfo.DefaultThreadCurrentCulture = cultureInfo;
                 System.Globalization.CultureInfo.DefaultThreadCurrentUICulture = cultureInfo;
             }
