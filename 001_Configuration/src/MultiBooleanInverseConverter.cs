@@ -14,7 +14,7 @@ namespace Configuration
             }
             for (int i = 0; i < values.Length; i++)
             {
-                if (bool.Parse(values[i].ToString()))
+                if (values[i] != null && bool.TryParse(values[i].ToString(), out bool parsed) && parsed)
                 {
                     return false;
                 }
