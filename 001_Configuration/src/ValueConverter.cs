@@ -84,7 +84,7 @@ namespace Configuration
         }
         public override object ProvideValue(IServiceProvider serviceProvider)
         {
-            return new BooleanToVisibilityConverter
+            return new BooleanToVisibilityInverseConverter
             {
                 FalseTreatment = this.FalseTreatment,
                 TrueTreatment = this.TrueTreatment
