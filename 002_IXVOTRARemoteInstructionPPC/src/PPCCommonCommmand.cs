@@ -82,9 +82,9 @@ namespace IXVOTRA.Remote.Instruction.PPC
                   new PPCCommand( "DS", QueryAutoPurge ),
                   new PPCCommand( "DS <state>", QueryAutoPurge ),
                   new PPCCommand( "GPIB?", QueryAutoPurge ),
-                  new PPCCommand( "GPIB <addr>", SetAutoPurge ),
+                  new PPCCommand( "GPIB <addr>", AlwaysSuccess ),
                   new PPCCommand( "HEAD?", QueryAutoPurge ),
-                  new PPCCommand( "HEAD <h>,<u>,<f>", SetAutoPurge ),
+                  new PPCCommand( "HEAD <h>,<u>,<f>", AlwaysSuccess ),
                   new PPCCommand( "HS", QueryAutoPurge ),
                   new PPCCommand( "HS <state>", QueryAutoPurge ),
                   new PPCCommand( "HS%", QueryAutoPurge ),
@@ -405,7 +405,7 @@ namespace IXVOTRA.Remote.Instruction.PPC
         {
             bool bIsOK = false;
             string[] sParams = request.ParameterInfo.Params;
-            if ( sParams.Length != 0 )
+            if ( sParams.Length != 0 && ( sParams[ 0 ].Equals( "0" ) || sParams[ 0 ].Equals( "1" ) ) )
             {
                 bool bIsOn = false;
                 NngExtendInterfaceCPSOption cps = new NngExtendInterfaceCPSOption();
