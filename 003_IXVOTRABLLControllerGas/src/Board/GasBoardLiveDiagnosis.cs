@@ -266,7 +266,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
             if (
                 (!GasControlBoard.Instance.GasFeature.HardwareInfo.HasElecPressureRugulator) ||
                 execParams.CtrlStatus != ControllerRunningStatus.Control ||
-                (execParams.Target_kPa_G < 0 && (execParams.VSupply_kPa_G - execParams.Target_kPa_G <= 2.5d)))
+                (execParams.Target_kPa_G >= 0 || (execParams.VSupply_kPa_G - execParams.Target_kPa_G <= 2.5d)))
             {
                 _EnterVSupplyInsufficient = false;
                 IsVSupplyInsufficient = false;
@@ -612,9 +612,9 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
             {
                 // The callback uses the parameters of the most recent call, not those present when
                 // the timer started.
-                if (_LastExecParams.Target_kPa > 0 && !_LastExecParams.IsPositiveSupplyEnough)
+                if (_LastExecParams.Target_kPa_G > 0 && !_LastExecParams.IsPositiveSupplyEnough)
                     IsControlUnstableWithS1NotEnough = true;
-                else if (_LastExecParams.Target_kPa < 0 && !_LastExecParams.IsVacuumSupplyEnough)
+                else if (_LastExecParams.Target_kPa_G < 0 && !_LastExecParams.IsVacuumSupplyEnough)
                     IsControlUnstableWithS2NotEnough = true;
             }
             if (!IsControlUnstableWithS1NotEnough && !IsControlUnstableWithS2NotEnough)
