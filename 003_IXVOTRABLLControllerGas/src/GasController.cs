@@ -163,9 +163,9 @@ namespace IXVOTRA.BLL.Controller.Gas
             }
             else
             {
-                // Auto-range items are excluded from removal, matching the internal modules that
-                // never added them.
-                foreach (var i in pm.Channel.PressureFunctionalItems.Where(o => !(o is PressureFunctionalItem_AutoRange)))
+                // All items are removed, including auto-range items that the external module
+                // added; items that were never added are simply not found.
+                foreach (var i in pm.Channel.PressureFunctionalItems)
                     _ControlableFuncItems.Remove(i);
 
                 // Reselection happens only when a non-inner module that was being controlled is
