@@ -133,10 +133,9 @@ namespace IXVOTRA.BLL.Controller.Gas
                 // ResetOverTargetTriggeredFlag is called.
                 if (s_IsOverTargetTriggered || innerDiagnosis.Controller.GasBoard.BoardLiveDiagnosis.IsTargetOverPressure)
                 {
-                    // The limit comes from the board in kPa but is formatted without unit
-                    // conversion, while the unit name appended below is the controller's display
-                    // unit.
-                    string overPressure = XConvert.ToString(innerDiagnosis.Controller.GasBoard.BoardLiveDiagnosis.TargetOverPressure_kPa, gasController.Decimals, true);
+                    // The limit comes from the board in kPa and is converted to the controller's
+                    // display unit, matching the unit name appended below.
+                    string overPressure = XConvert.ToString(PressureUnit.ConvertFromKPa(innerDiagnosis.Controller.GasBoard.BoardLiveDiagnosis.TargetOverPressure_kPa, gasController.PressureUnit), gasController.Decimals, true);
 
                     //排气排出是电磁阀没有打开导致的问题，所以不表示为预警
                     if (innerDiagnosis.Controller.IsVenting)
