@@ -128,6 +128,10 @@ namespace IXVOTRA.BLL.Controller.Gas
                                 this.StartContinuousDetectionTimer();
                                 if (this._ContinuousDectionFinishedEvent.WaitOne(1000))
                                 {
+                                    if (this._TaskExitEvent.WaitOne(0))
+                                    {
+                                        break;
+                                    }
                                     checkingValid = true;
                                     isOnline = this.IsOnlineByDetectionData;
                                 }
@@ -171,6 +175,7 @@ namespace IXVOTRA.BLL.Controller.Gas
                 // Releases a round that is waiting for a burst.
                 this._ContinuousDectionFinishedEvent?.Set();
                 this._AutomaticCheckingTask.Wait();
+                this._ContinuousDectionFinishedEvent?.Reset();
                 this._AutomaticCheckingTask.Dispose();
                 this._AutomaticCheckingTask = null;
             }
