@@ -85,9 +85,9 @@ namespace IXVOTRA.CloudClient
             deviceInfo.Model = "Contoso 860";
             deviceInfo.Properties = "[{\"Key\":\"Pressure\",\"Range\":"+prodinfo.Host.ControlPressureRange+"}]";
             deviceInfo.MainVersion = prodinfo.Host.FirmwareVersion;
-            deviceInfo.ComponentsVersion = "{\"SystemVersion_Hardware\":" + prodinfo.Host.FirmwareVersion + 
-                ",\"ControlBoardVersion_Hardware\":" + prodinfo.Controller.HardWareVersion + 
-                ",\"ControlBoardVersion_Firmware\":" + prodinfo.Controller.FirmwareVersion + "}";
+            deviceInfo.ComponentsVersion = "{\"SystemVersion_Hardware\":" + JsonConvert.SerializeObject(prodinfo.Host.FirmwareVersion) + 
+                ",\"ControlBoardVersion_Hardware\":" + JsonConvert.SerializeObject(prodinfo.Controller.HardWareVersion) + 
+                ",\"ControlBoardVersion_Firmware\":" + JsonConvert.SerializeObject(prodinfo.Controller.FirmwareVersion) + "}";
             deviceInfo.ManufacturerName = "Contoso";
             deviceInfo.BleMac = "";
             deviceInfo.HaveGps = false;
