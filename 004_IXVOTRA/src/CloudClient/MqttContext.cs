@@ -102,8 +102,7 @@ namespace IXVOTRA.CloudClient
         /// <param name="pram">发布参数</param>
         public async Task Publish(MqttSendParm pram)
         {
-            // Any failure while building or sending is swallowed, so callers cannot tell a dropped
-            // message from a sent one.
+            // Any failure while building or sending is logged and passed on to the caller.
             try
             {
                 if (pram != null)
@@ -122,8 +121,10 @@ namespace IXVOTRA.CloudClient
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                LogHelper.Error("MQTT publish failed! R:" + ex.Message);
+                throw;
             }
         }
 
