@@ -436,10 +436,25 @@ namespace IXVOTRA.UI
         /// </summary>
         public static ExpansionInterfaceMode Parse(int id)
         {
-            // Searches only GetTypeList, which holds ids 1 to 4. Ids 0, 5 and 11 to 23 are not
-            // found there. They return default(ExpansionInterfaceMode), with Id 0 and a null Name,
-            // not the matching named instance.
-            var list = GetTypeList();
+            // Searches every named mode, ids 1 to 5 and 11 to 23, after refreshing the cached names.
+            // Id 0 and any id not listed return default(ExpansionInterfaceMode), with Id 0 and a
+            // null Name.
+            RefreshList();
+            var list = new List<ExpansionInterfaceMode>
+            {
+                _SwitchMode,
+                _WindowMode,
+                _StatusMode,
+                _ManualMode,
+                _ZeroMode,
+                _ManualOutput,
+                _VacuumPumpControlOutput,
+                _CPSControlOutput,
+                _StatusOutput,
+                _RemoteControl,
+                _SupplySwitch,
+                _ReciprocationControl
+            };
             return list.FirstOrDefault(t => t.Id == id);
         }
     }
