@@ -29,14 +29,15 @@ namespace IXVOTRA.UI.Helper
             Object retval;
             if (type.IsArray)
             {
-                Type elementType = Type.GetType(type.FullName.Replace("[]", string.Empty));
+                Type elementType = type.GetElementType();
                 Array array = obj as Array;
                 Array copied = Array.CreateInstance(elementType, array.Length);
                 for (int i = 0; i < array.Length; i++)
                 {
                     // Each element is cloned recursively, so an array of references gets new
                     // element objects.
-                    copied.SetValue(DeepCopyWithReflection(array.GetValue(i)), i);
+                    object item = array.GetValue(i);
+                    copied.SetValue(item == null ? null : DeepCopyWithReflection(item), i);
                 }
                 return (T)Convert.ChangeType(copied, obj.GetType());
             }
@@ -45,10 +46,12 @@ namespace IXVOTRA.UI.Helper
             {
                 // The type needs a public parameterless constructor.
                 retval = Activator.CreateInstance(obj.GetType());
-                // Only properties are copied, not fields. Static ones are included.
-                PropertyInfo[] pros = obj.GetType().GetProperties(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static);
+                // Only properties are copied, not fields. Static ones are not included.
+                PropertyInfo[] pros = obj.GetType().GetProperties(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
                 foreach (PropertyInfo pro in pros)
                 {
+                    if (!pro.CanRead || !pro.CanWrite || pro.GetIndexParameters().Length > 0)
+                        continue;
                     object data = pro.GetValue(obj, null);
                     // A property that is null keeps whatever value the new instance's constructor
                     // gave it.
