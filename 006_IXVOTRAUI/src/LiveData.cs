@@ -440,9 +440,8 @@ namespace IXVOTRA.UI
         /// </summary>
         public bool MuteControlEnable
         {
-            // Init-only: it can be set only while the object is created and stays fixed after, so
-            // the notification this raises reaches no binding yet.
-            init { SetProperty(ref _MuteControlEnable, value); }
+            // Can be set at any time; each change notifies bound views so they follow the device.
+            set { SetProperty(ref _MuteControlEnable, value); }
             get { return _MuteControlEnable; }
         }
 
