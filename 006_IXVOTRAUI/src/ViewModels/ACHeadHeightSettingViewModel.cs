@@ -325,9 +325,10 @@ public class ACHeadHeightSettingViewModel : WindowViewModelBase
             }
             // The value is parsed a second time here, as the stored density. The preset name above
             // was decided from the same text.
-            _Density = double.Parse(keyPad.ReturnValue);
-            HeightCorrection.Density = _Density;
-            HeightCorrection.DensityText = _Density.ToString() + suffix;
+            double density = double.Parse(keyPad.ReturnValue);
+            _Density = GetRealValue(density);
+            HeightCorrection.Density = density;
+            HeightCorrection.DensityText = density.ToString() + suffix;
             SaveHeadHeightParam();
         }
     }
