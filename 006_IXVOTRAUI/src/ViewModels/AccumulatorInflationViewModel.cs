@@ -174,12 +174,12 @@ namespace IXVOTRA.UI.ViewModels
         }
 
         /// <summary>
-        /// Closes with true even when detection is cancelled midway.
+        /// Closes with true only when the wizard has reached Step4; otherwise closes with false.
         /// </summary>
         public override void WindowClose()
         {
             _DetectionCancelTokenSource.Cancel();
-            RaiseCloseRequest(true);
+            RaiseCloseRequest(CurrentStep == InflationStep.Step4);
         }
     }
 }
