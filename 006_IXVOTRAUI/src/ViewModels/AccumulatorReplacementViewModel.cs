@@ -141,6 +141,7 @@ namespace IXVOTRA.UI.ViewModels
                 QuestionDialog questionDialog = new QuestionDialog(resource["Tip"], resource["LAN_ConfirmToStopAccumulatorReplacement"], resource["LAN_Yes"], resource["LAN_No"]);
                 if (questionDialog.ShowDialog() == true)
                 {
+                    StopTest();
                     RaiseCloseRequest(false);
                 }
             }
