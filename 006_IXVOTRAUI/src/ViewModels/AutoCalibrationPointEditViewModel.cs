@@ -143,10 +143,12 @@ namespace IXVOTRA.UI.ViewModels
                     string unit = "";
                     // The keypad allows ±10% of the edit span around the current value, e.g. span
                     // 0..600 and value 300 gives 240..360.
-                    double from = double.Parse(editPoint.Value) - (item.Urv - item.Lrv) * 0.1;
-                    double to = double.Parse(editPoint.Value) + (item.Urv - item.Lrv) * 0.1;
+                    // A value that cannot be parsed is edited within the whole edit range.
+                    bool parsed = double.TryParse(editPoint.Value, out var current);
+                    double from = parsed ? current - (item.Urv - item.Lrv) * 0.1 : item.Lrv;
+                    double to = parsed ? current + (item.Urv - item.Lrv) * 0.1 : item.Urv;
                     ValueRangeType valueRangeType = new ValueRangeType(from, to, unit);
-                    DigitalKeyboard digitalKeyboard = new DigitalKeyboard("", valueRangeType, editPoint.Value.ToString(), 6);
+                    DigitalKeyboard digitalKeyboard = new DigitalKeyboard("", valueRangeType, editPoint.Value ?? "", 6);
                     var result = digitalKeyboard.ShowDialog();
                     if (result.HasValue && result.Value)
                     {
