@@ -127,7 +127,6 @@ namespace IXVOTRA.UI.ViewModels
             this.heightCorrection = model.HeightCorrection;
             this._CancellationToken = new CancellationTokenSource();
             ControllerAPI.LiveDataReceived += ReceiveLiveData;
-            InitCorrectionAltitudePressure();
             StartAutoCalibration();
         }
 
@@ -199,7 +198,10 @@ namespace IXVOTRA.UI.ViewModels
                 #region 线程执行
                 foreach (SysCalibrationModuleInfo module in this.DetectedCalibrationModules)
                 {
+                    if (this._CancellationToken.IsCancellationRequested)
+                        return;
                     this.InitCalibraitonPoint(module);
+                    this.InitCorrectionAltitudePressure();
                     GridSelIndex = 0;
                     int retryCount = 0;
 
@@ -451,7 +453,7 @@ namespace IXVOTRA.UI.ViewModels
         }
 
         /// <summary>
-        /// Computed once at start, in the current module's unit; a NaN result becomes 0 so the
+        /// Computed at the start of each module, in the current module's unit; a NaN result becomes 0 so the
         /// reference values go through uncorrected.
         /// </summary>
         private void InitCorrectionAltitudePressure()
