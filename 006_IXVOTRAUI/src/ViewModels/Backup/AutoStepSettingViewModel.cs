@@ -111,10 +111,13 @@ namespace IXVOTRA.UI.ViewModels.Backup
                 AutoStep.CycleCountText = (AutoStep.CycleCount == int.MaxValue) ? "+∞" : AutoStep.CycleCount.ToString(); ;
 
                 // 更新配置(important)
-                UserConfig.Instance.AutoStep.CycleCount = AutoStep.CycleCount;
-                // Unlike trip mode, this assumes the AutoStep config exists; every change is saved
-                // right away.
-                UserConfig.Instance.Save();
+                if (UserConfig.Instance.AutoStep != null)
+                {
+                    UserConfig.Instance.AutoStep.CycleCount = AutoStep.CycleCount;
+                    // Like trip mode, this is skipped when the AutoStep config is missing; every change is saved
+                    // right away.
+                    UserConfig.Instance.Save();
+                }
             }
         }
 
@@ -133,8 +136,11 @@ namespace IXVOTRA.UI.ViewModels.Backup
                 AutoStep.DwellTimeText = AutoStep.DwellTime.ToString() + " s";
 
                 // 更新配置(important)
-                UserConfig.Instance.AutoStep.DwellTime = AutoStep.DwellTime;
-                UserConfig.Instance.Save();
+                if (UserConfig.Instance.AutoStep != null)
+                {
+                    UserConfig.Instance.AutoStep.DwellTime = AutoStep.DwellTime;
+                    UserConfig.Instance.Save();
+                }
             }
         }
 
@@ -150,12 +156,19 @@ namespace IXVOTRA.UI.ViewModels.Backup
             if (keyboard.ShowDialog() == true)
             {
                 // 更新视图
+                if (AutoStep.PointList == null)
+                {
+                    AutoStep.PointList = new List<string>();
+                }
                 AutoStep.PointList.Add(keyboard.ReturnValue);
                 AutoStep.PointListText = string.Join(", ", AutoStep.PointList.ToArray());
 
                 // 更新配置(important)
-                UserConfig.Instance.AutoStep.PointList = AutoStep.PointList;
-                UserConfig.Instance.Save();
+                if (UserConfig.Instance.AutoStep != null)
+                {
+                    UserConfig.Instance.AutoStep.PointList = AutoStep.PointList;
+                    UserConfig.Instance.Save();
+                }
             }
         }
 
@@ -169,11 +182,11 @@ namespace IXVOTRA.UI.ViewModels.Backup
             if (questionDialog.ShowDialog() == true)
             {
                 // 更新视图
-                AutoStep.PointList.Clear();
+                AutoStep.PointList?.Clear();
                 AutoStep.PointListText = string.Empty;
 
                 // 更新配置(important)
-                UserConfig.Instance.AutoStep.PointList.Clear();
+                UserConfig.Instance.AutoStep?.PointList?.Clear();
                 UserConfig.Instance.Save();
             }
         }
@@ -192,8 +205,11 @@ namespace IXVOTRA.UI.ViewModels.Backup
                 AutoStep.PointListText = string.Join(", ", AutoStep.PointList.ToArray());
 
                 // 更新配置(important)
-                UserConfig.Instance.AutoStep.PointList = AutoStep.PointList;
-                UserConfig.Instance.Save();
+                if (UserConfig.Instance.AutoStep != null)
+                {
+                    UserConfig.Instance.AutoStep.PointList = AutoStep.PointList;
+                    UserConfig.Instance.Save();
+                }
             }
         }
 
