@@ -414,6 +414,7 @@ namespace IXVOTRA.UI.ViewModels.Backup
                 if ((bool)dialog.ShowDialog())
                 {
                     _SetPointCancelTokenSource.Cancel();
+                    ControllerAPI.SetMeasure();
                     // Unsubscribing keeps this page from receiving live data after it is left; the
                     // run was cancelled on the line above.
                     ControllerAPI.LiveDataReceived -= ReceiveLiveData;
@@ -440,6 +441,7 @@ namespace IXVOTRA.UI.ViewModels.Backup
                 if ((bool)dialog.ShowDialog())
                 {
                     _SetPointCancelTokenSource.Cancel();
+                    ControllerAPI.SetMeasure();
                     ControllerAPI.LiveDataReceived -= ReceiveLiveData;
                     base.GoHomepage();
                 }
