@@ -323,9 +323,9 @@ namespace IXVOTRA.UI.ViewModels.Backup
                     for (int x = 0; x < calculationPMCollections.PMs[i].Ranges.Count; x++)
                     {
                         RangeError item = new RangeError();
-                        // Index restarts per module, so it matches the list position only while
-                        // the ATM ranges come from a single module.
-                        item.Index = x;
+                        // ATM ranges from all modules share one list, so Index follows the list
+                        // position.
+                        item.Index = list2.Count;
                         int Decimals = calculationPMCollections.PMs[i].Ranges[x].Decimals;
                         item.RangeLowLimit = Math.Round(calculationPMCollections.PMs[i].Ranges[x].LRV, Decimals);
                         item.RangeUpperLimit = Math.Round(calculationPMCollections.PMs[i].Ranges[x].URV, Decimals);
