@@ -402,6 +402,8 @@ namespace IXVOTRA.UI.ViewModels.Backup
         private void OpenInternet()
         {
             NngEthernets nngEthernets = CommunicationAPI.NngEthernets;
+            if (nngEthernets.Enthernets.Count == 0)
+                return;
             EthernetWindow window = new EthernetWindow(nngEthernets.Enthernets[0].AdapterName);
             window.ShowDialog();
         }
@@ -593,7 +595,15 @@ namespace IXVOTRA.UI.ViewModels.Backup
             {
                 _cancellationTokenSource.Cancel();
             }
+            UnsubscribeStatusEvents();
             RaiseCloseRequest(true);
+        }
+
+        private void UnsubscribeStatusEvents()
+        {
+            CommunicationAPI.NngEthernetsReceived -= RefreshEthernetStatus;
+            SystemAPI.LiveDiagnosisCollectionsChange -= SystemAPI_LiveDiagnosisCollectionsChange;
+            CommunicationAPI.WifiReceivedChanged -= CommunicationAPI_WifiReceivedChanged;
         }
 
         private void WindowQuit()
@@ -702,6 +712,7 @@ namespace IXVOTRA.UI.ViewModels.Backup
             lockScreenWindow.Show();
             //激活锁屏
             SystemAPI.SetLockScreenState(true, false);
+            UnsubscribeStatusEvents();
             RaiseCloseRequest(true);
         }
     }
