@@ -126,14 +126,12 @@ namespace IXVOTRA.UI.ViewModels.Backup
         {
             ControllerAPI.LiveDataReceived -= ReceiveLiveData;
             base.GoHomepage();
-            ControllerAPI.LiveDataReceived += ReceiveLiveData;
         }
 
         public override void GoBack()
         {
             ControllerAPI.LiveDataReceived -= ReceiveLiveData;
             base.GoBack();
-            ControllerAPI.LiveDataReceived += ReceiveLiveData;
         }
 
         private void OpenInterfaceSetting(string strInterfaceType)
