@@ -330,6 +330,7 @@ namespace IXVOTRA.UI.ViewModels.Backup
 
                 SetPoint = _NngExtendInterfaceOption.SwitchMode_Setpoint;
                 ResetPoint = _NngExtendInterfaceOption.SwitchMode_Resetpoint;
+                RefreshSketchMap();
             }
             else if (SelectExpansionInterfaceMode == ExpansionInterfaceMode.WindowMode)
             {
@@ -377,6 +378,7 @@ namespace IXVOTRA.UI.ViewModels.Backup
                 // The unit symbol is taken from the stored option so that the range text shows the
                 // pressure unit.
                 WindowRange.Symbol = PUnitText;
+                WindowRange.RefreshDesc();
             }
             else if (SelectExpansionInterfaceMode == ExpansionInterfaceMode.StatusMode)
             {
