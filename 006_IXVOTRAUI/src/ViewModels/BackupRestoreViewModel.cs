@@ -528,11 +528,14 @@ namespace IXVOTRA.UI.ViewModels
                 if (dialogResult.HasValue)
                 {
                     // False means the user cancelled, so the loop stops after the current item.
-                    // Wait then blocks until the task has actually finished, so the list is
+                    // The dispatcher is then pumped until the task has actually finished, so the list is
                     // reloaded only after file work has ended.
                     if (!dialogResult.Value)
                         _CancellationTokenSource.Cancel();
 
+                    var waitFrame = new System.Windows.Threading.DispatcherFrame();
+                    task.ContinueWith(t => { waitFrame.Continue = false; });
+                    System.Windows.Threading.Dispatcher.PushFrame(waitFrame);
                     task.Wait();
 
                     actionAfterFinish?.Invoke();
