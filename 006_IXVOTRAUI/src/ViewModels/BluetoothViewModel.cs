@@ -140,8 +140,14 @@ namespace IXVOTRA.UI.ViewModels
                 }
             }
             // Rearmed even when NngBluetooth is null, so polling continues until the bluetooth
-            // object shows up.
-            _BluetoothTimer.Change(_BluetoothInterval, Timeout.Infinite);
+            // object shows up or the screen is closed.
+            try
+            {
+                _BluetoothTimer.Change(_BluetoothInterval, Timeout.Infinite);
+            }
+            catch (ObjectDisposedException)
+            {
+            }
         }
 
         private void OpenBluetooth()
@@ -180,12 +186,14 @@ namespace IXVOTRA.UI.ViewModels
 
         public override void GoBack()
         {
+            _BluetoothTimer.Dispose();
             SaveData();
             RaiseCloseRequest(true);
         }
 
         public override void GoHomepage()
         {
+            _BluetoothTimer.Dispose();
             SaveData();
             base.GoHomepage();
         }
