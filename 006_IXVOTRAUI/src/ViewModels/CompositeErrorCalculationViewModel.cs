@@ -393,6 +393,7 @@ namespace IXVOTRA.UI.ViewModels
                     this.CustomAtmRange.SubRangeError.IsAbsError = isAbsError;
                 }
                 //设置绝对误差类型
+                bool t_PrevIsAbsError = this.CustomAtmRange.IsAbsError;
                 this.CustomAtmRange.IsAbsError = isAbsError;
 
                 LanguageResource LanguageResource = LanguageHelper.LanguageResource;
@@ -424,7 +425,9 @@ namespace IXVOTRA.UI.ViewModels
                     : LanguageHelper.CombineMultiLanguage(new List<string>() { LanguageResource["LAN_RelativeError"], LanguageResource["LAN_Colon"], LanguageResource["LAN_InstrumentRange"] });
 
                 ErrorRangeKeyboard t_ErrorRangeKeyboard = new ErrorRangeKeyboard(t_Title, t_keyboardUnitRange, t_UnitId, t_UnitName, true, -1, this.CustomAtmRange.IsAbsError, t_ErrorValue);
-                if (t_ErrorRangeKeyboard.ShowDialog().Value)
+                bool t_Confirmed = t_ErrorRangeKeyboard.ShowDialog().Value;
+                if (!t_Confirmed) this.CustomAtmRange.IsAbsError = t_PrevIsAbsError;
+                if (t_Confirmed)
                 {
                     if (this.CustomAtmRange.IsAbsError)
                     {
