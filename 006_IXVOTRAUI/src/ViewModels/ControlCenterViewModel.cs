@@ -824,6 +824,7 @@ namespace IXVOTRA.UI.ViewModels
         private void OpenInternet()
         {
             NngEthernets nngEthernets = CommunicationAPI.NngEthernets;
+            if (nngEthernets.Enthernets.Count == 0) return;
             EthernetWindow ethernetNotificationWindow = new EthernetWindow(nngEthernets.Enthernets[0].AdapterName);
             ethernetNotificationWindow.ShowDialog();
         }
@@ -1207,7 +1208,7 @@ namespace IXVOTRA.UI.ViewModels
             LockScreenWindow lockScreenWindow = new Framework.LockScreenWindow();
             lockScreenWindow.Show();
             SystemAPI.SetLockScreenState(true, false);
-            RaiseCloseRequest(true);
+            GoBack();
         }
 
         private void OpenRS232()
