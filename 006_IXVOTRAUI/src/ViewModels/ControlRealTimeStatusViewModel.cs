@@ -57,8 +57,8 @@ namespace IXVOTRA.UI.ViewModels
             // subscribed.
             IXVOTRA.NngClient.API.ControllerAPI.StartBoardLiveData();
             DataList.Clear();
-            // The handler is never unsubscribed here, so this instance keeps receiving live data
-            // for as long as the event source keeps it.
+            // The handler is unsubscribed in GoBack and GoHomepage, together with stopping the
+            // board streaming.
             IXVOTRA.NngClient.API.ControllerAPI.LiveDataReceived += ControllerAPI_LiveDataReceived;
         }
 
@@ -80,7 +80,7 @@ namespace IXVOTRA.UI.ViewModels
             {
                 if (DataList.Count > 0)
                 {
-                    UpdateControlInfos(boardLiveData);
+                    Application.Current.Dispatcher.Invoke(() => UpdateControlInfos(boardLiveData));
                 }
                 else
                 {
@@ -212,44 +212,43 @@ namespace IXVOTRA.UI.ViewModels
                 foreach (var item in boardLiveData.BaseData)
                 {
                     // Updates match groups by the same fixed names used when adding and items by
-                    // key; a group or key missing from the first packet makes a lookup return null
-                    // and this line throw.
-                    DataList.FirstOrDefault(x => string.Equals(x.Name, "Base Data")).ItemList.FirstOrDefault(y => string.Equals(y.Key, item.Key)).Value = item.Value;
+                    // key; a group or key missing from the first packet is skipped.
+                    SetItemValue("Base Data", item.Key, item.Value);
                 }
             }
             if (boardLiveData.CalibrationData != null && boardLiveData.CalibrationData.Count > 0)
             {
                 foreach (var item in boardLiveData.CalibrationData)
                 {
-                    DataList.FirstOrDefault(x => string.Equals(x.Name, "Calibration Data")).ItemList.FirstOrDefault(y => string.Equals(y.Key, item.Key)).Value = item.Value;
+                    SetItemValue("Calibration Data", item.Key, item.Value);
                 }
             }
             if (boardLiveData.VoltageData != null && boardLiveData.VoltageData.Count > 0)
             {
                 foreach (var item in boardLiveData.VoltageData)
                 {
-                    DataList.FirstOrDefault(x => string.Equals(x.Name, "Voltage Data")).ItemList.FirstOrDefault(y => string.Equals(y.Key, item.Key)).Value = item.Value;
+                    SetItemValue("Voltage Data", item.Key, item.Value);
                 }
             }
             if (boardLiveData.TemperatureData != null && boardLiveData.TemperatureData.Count > 0)
             {
                 foreach (var item in boardLiveData.TemperatureData)
                 {
-                    DataList.FirstOrDefault(x => string.Equals(x.Name, "Temperature Data")).ItemList.FirstOrDefault(y => string.Equals(y.Key, item.Key)).Value = item.Value;
+                    SetItemValue("Temperature Data", item.Key, item.Value);
                 }
             }
             if (boardLiveData.CurrentData != null && boardLiveData.CurrentData.Count > 0)
             {
                 foreach (var item in boardLiveData.CurrentData)
                 {
-                    DataList.FirstOrDefault(x => string.Equals(x.Name, "Current Data")).ItemList.FirstOrDefault(y => string.Equals(y.Key, item.Key)).Value = item.Value;
+                    SetItemValue("Current Data", item.Key, item.Value);
                 }
             }
             if (boardLiveData.CtrlInformationData != null && boardLiveData.CtrlInformationData.Count > 0)
             {
                 foreach (var item in boardLiveData.CtrlInformationData)
                 {
-                    DataList.FirstOrDefault(x => string.Equals(x.Name, "Control Information Data")).ItemList.FirstOrDefault(y => string.Equals(y.Key, item.Key)).Value = item.Value;
+                    SetItemValue("Control Information Data", item.Key, item.Value);
                 }
             }
             // The detail list holds copies, not the group's items, so changed values have to be
@@ -265,6 +264,14 @@ namespace IXVOTRA.UI.ViewModels
                     }
                 }
             }
+        }
+
+        private void SetItemValue(string groupName, string key, string value)
+        {
+            var group = DataList.FirstOrDefault(x => string.Equals(x.Name, groupName));
+            var keyValue = group?.ItemList.FirstOrDefault(y => string.Equals(y.Key, key));
+            if (keyValue != null)
+                keyValue.Value = value;
         }
         #endregion
 
@@ -295,12 +302,14 @@ namespace IXVOTRA.UI.ViewModels
         public override void GoBack()
         {
             IXVOTRA.NngClient.API.ControllerAPI.StopBoardLiveData();
+            IXVOTRA.NngClient.API.ControllerAPI.LiveDataReceived -= ControllerAPI_LiveDataReceived;
             base.GoBack();
         }
 
         public override void GoHomepage()
         {
             IXVOTRA.NngClient.API.ControllerAPI.StopBoardLiveData();
+            IXVOTRA.NngClient.API.ControllerAPI.LiveDataReceived -= ControllerAPI_LiveDataReceived;
 
             base.GoHomepage();
         }
