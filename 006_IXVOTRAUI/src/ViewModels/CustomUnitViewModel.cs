@@ -221,15 +221,17 @@ namespace IXVOTRA.UI.ViewModels
                 bool? digResult = dig.ShowDialog();
                 if (digResult != null && digResult.Value)
                 {
-                    // Unlike the factor and name branches, this one writes the new reference
-                    // factor into the row before saving, and it stays there even when the save
-                    // fails.
-                    unitInfo.InfoList.FirstOrDefault(y => y.TypeId == 3).Content = dig.ReturnValue;
+                    // Like the factor and name branches, this one writes the new reference
+                    // factor into the row only after the service accepts it.
                     var result = ModuleAPI.SetCustomPressurUnit(unitInfo.UnitId, unitInfo.RefId, unitInfo.InfoList.FirstOrDefault(y => y.TypeId == 2).Content,double.Parse(unitInfo.InfoList.FirstOrDefault(y => y.TypeId == 1).Content), double.Parse(dig.ReturnValue));
                     if(!result.IsSuccess)
                     {
                         var rejectDialog = new ErrorInfoDialog(LanguageHelper.LanguageResource["LAN_Tip"], NngMutualInfoHelper.GetSystemErrorMessage(result.Code));
                         rejectDialog.ShowDialog();
+                    }
+                    else
+                    {
+                        unitInfo.InfoList.FirstOrDefault(y => y.TypeId == 3).Content = dig.ReturnValue;
                     }
                 }
             }
@@ -246,8 +248,11 @@ namespace IXVOTRA.UI.ViewModels
                 {
                     var selectUnitViewModel = selectWindow.DataContext as SelectUnitViewModel;
                     // RefId and RefName on the row are updated before the save is tried, and they
-                    // are not rolled back if it fails. The TypeId 4 entry's UnitId is not changed
+                    // are rolled back if it fails. The TypeId 4 entry's UnitId is not changed
                     // here, so it keeps the reference id from load time.
+                    int oldRefId = unitInfo.RefId;
+                    string oldRefName = unitInfo.RefName;
+                    string oldRefContent = unitInfo.InfoList.FirstOrDefault(y => y.TypeId == 4).Content;
                     unitInfo.RefId = selectUnitViewModel.SelectUnitID;
                     unitInfo.RefName = selectUnitViewModel.SelectUnit;
                     string valueUnit = unitInfo.InfoList.FirstOrDefault(y => y.TypeId == 1).Content;
@@ -258,6 +263,9 @@ namespace IXVOTRA.UI.ViewModels
                     var result = ModuleAPI.SetCustomPressurUnit(unitInfo.UnitId, unitInfo.RefId, unitInfo.InfoList.FirstOrDefault(y => y.TypeId == 2).Content, double.Parse(unitInfo.InfoList.FirstOrDefault(y => y.TypeId == 1).Content), double.Parse(unitInfo.InfoList.FirstOrDefault(y => y.TypeId == 3).Content));
                     if (!result.IsSuccess)
                     {
+                        unitInfo.RefId = oldRefId;
+                        unitInfo.RefName = oldRefName;
+                        unitInfo.InfoList.FirstOrDefault(y => y.TypeId == 4).Content = oldRefContent;
                         var rejectDialog = new ErrorInfoDialog(LanguageHelper.LanguageResource["LAN_Tip"], NngMutualInfoHelper.GetSystemErrorMessage(result.Code));
                         rejectDialog.ShowDialog();
                     }
