@@ -600,6 +600,8 @@ namespace IXVOTRA.UI.ViewModels
                 return;
             }
 
+            try
+            {
             var exportPath = SystemStatusManager.Instance.UDiskDrive;
 
             var productInfo = SystemAPI.GetProductInfo();
@@ -623,8 +625,6 @@ namespace IXVOTRA.UI.ViewModels
             // Copying stops at the first exception. Files already copied stay on the drive and
             // their entries stay unchecked, while later entries keep their check marks. Operation
             // mode is left on only in the failure case.
-            try
-            {
                 CopyLog(selectData1, exportPath);
                 CopyLog(selectData2, exportPath);
                 CopyLog(selectData3, exportPath);
@@ -662,7 +662,7 @@ namespace IXVOTRA.UI.ViewModels
                 // The destination keeps the entry's own name, and the true argument overwrites a
                 // file of the same name from an earlier export.
                 string destName = Path.Combine(filePath, data.Name);
-                File.Copy(Path.Combine(LogPath, data.Name), destName, true);
+                File.Copy(Path.Combine(Path.GetDirectoryName(LogPath), _LogType, data.Name), destName, true);
                 // Unchecked only after its copy succeeds, so the remaining checked entries are
                 // exactly those not yet exported.
                 data.IsChecked = false;
