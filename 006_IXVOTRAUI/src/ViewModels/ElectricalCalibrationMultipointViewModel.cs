@@ -288,7 +288,9 @@ namespace IXVOTRA.UI.ViewModels
                 {
                     // The value is formatted to the channel's decimals and trailing zeros are
                     // trimmed, so 2.500 is stored as "2.5" and 3.000 as "3".
-                    info.StandardCalValue = resValue.ToString($"F{_ModuleInfo.Accuracy}").TrimEnd('0').TrimEnd('.');
+                    info.StandardCalValue = _ModuleInfo.Accuracy > 0
+                        ? resValue.ToString($"F{_ModuleInfo.Accuracy}").TrimEnd('0').TrimEnd('.')
+                        : resValue.ToString("F0");
                 }
             }
         }
@@ -323,14 +325,16 @@ namespace IXVOTRA.UI.ViewModels
                 calPoints.Role = _Role;
                 calPoints.ChannelType = _ModuleInfo.ChannelType;
                 calPoints.Points = new System.Collections.Generic.List<NngElectricalWriteCalibrationPoint>();
-                // Every row is sent in grid order, and its strings are parsed back to doubles; the
+                // Rows whose strings parse back to doubles are sent in grid order; the
                 // device receives pairs of standard value and live reading.
                 for (int i = 0; i < MultipointCalInfos.Count; i++)
                 {
+                    if (!double.TryParse(MultipointCalInfos[i].StandardCalValue, out double standardValue)
+                        || !double.TryParse(MultipointCalInfos[i].RealCalValue, out double realValue)) continue;
                     calPoints.Points.Add(new NngElectricalWriteCalibrationPoint
                     {
-                        StandardValue = double.Parse(MultipointCalInfos[i].StandardCalValue),
-                        RealValue = double.Parse(MultipointCalInfos[i].RealCalValue)
+                        StandardValue = standardValue,
+                        RealValue = realValue
                     });
                 }
                 bool res = ElectricalAPI.WriteElectricalCalibrationData(calPoints);
