@@ -285,7 +285,7 @@ namespace IXVOTRA.UI.ViewModels
             CloseDelayCommand = new RelayCommand(CloseDelay);
             EditCycleCountCommand = new RelayCommand(EditCycleCount);
             // The liquid circuit is entered here, and the matching exit is called when the page is
-            // left after a running test is stopped.
+            // left.
             _IsLiquidControl = ControllerAPI.IsLiquidControl;
             if (_IsLiquidControl)
             {
@@ -547,10 +547,10 @@ namespace IXVOTRA.UI.ViewModels
             GasCircuitInfo.V4 = info.V4;
             GasCircuitInfo.V5 = info.V5;
             GasCircuitInfo.VVent = info.VVent;
-            GasCircuitInfo.VInText = info.VInText;
-            GasCircuitInfo.VOutText = info.VOutText;
+            GasCircuitInfo.VInText = info.VInText ?? "0";
+            GasCircuitInfo.VOutText = info.VOutText ?? "0";
             GasCircuitInfo.IV = info.IV;
-            GasCircuitInfo.PumpText = info.PumpText;
+            GasCircuitInfo.PumpText = info.PumpText ?? "0";
             S1S2Text = $"S1: {info.S1Text}、S2: {info.S2Text} ({unit})";
 
             var tempDataList = DataList.ToList();
@@ -642,6 +642,7 @@ namespace IXVOTRA.UI.ViewModels
                     Thread.Sleep(Math.Max(OpenDelayTime, CloseDelayTime) * 1000);
                 });
             }
+            if (!IsInProgress) return;
             _TestCancelTokenSource = new CancellationTokenSource();
             // The selection is captured once, at the start of the test. SelectItem is blocked
             // while a test is in progress, so this copy matches DataList for the whole run.
@@ -736,6 +737,7 @@ namespace IXVOTRA.UI.ViewModels
                     Thread.Sleep(Math.Max(OpenDelayTime, CloseDelayTime) * 1000);
                 });
             }
+            if (!IsInProgress) return;
             _TestCancelTokenSource = new CancellationTokenSource();
             var tempDataList = DataList.ToList();
 
@@ -967,6 +969,13 @@ namespace IXVOTRA.UI.ViewModels
             }
             else
             {
+                if (_IsLiquidControl)
+                {
+                    if (!ControllerAPI.ExitLiquidCircuitInfo())
+                    {
+                        ProgramLogHelper.Warn("ControllerAPI.ExitLiquidCircuitInfo Error", "UI");
+                    }
+                }
                 base.GoBack();
             }
         }
@@ -997,6 +1006,13 @@ namespace IXVOTRA.UI.ViewModels
             }
             else
             {
+                if (_IsLiquidControl)
+                {
+                    if (!ControllerAPI.ExitLiquidCircuitInfo())
+                    {
+                        ProgramLogHelper.Warn("ControllerAPI.ExitLiquidCircuitInfo Error", "UI");
+                    }
+                }
                 base.GoHomepage();
             }
         }
