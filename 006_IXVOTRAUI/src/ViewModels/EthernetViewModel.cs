@@ -153,7 +153,7 @@ namespace IXVOTRA.UI.ViewModels
         public void SelectedDHCP()
         {
             NngEthernets nngEthernets = CommunicationAPI.NngEthernets;
-            var ethernet = nngEthernets.Enthernets.FirstOrDefault(o => o.AdapterName == _AdapterName);
+            var ethernet = nngEthernets?.Enthernets.FirstOrDefault(o => o.AdapterName == _AdapterName);
             if (ethernet != null)
             {
                 if (this.IsSelectedDHCP)
