@@ -13,7 +13,7 @@ namespace IXVOTRA.UI.ViewModels
 {
     /// <summary>
     /// View model for the gas-valve self-calibration screen. It puts the controller into
-    /// self-calibration mode on construction and leaves it only when the user stops and navigates
+    /// self-calibration mode on construction and leaves it when the user navigates
     /// away.
     /// </summary>
     public class GasAutoCalibrationViewModel : WindowViewModelMainBase
@@ -326,7 +326,7 @@ namespace IXVOTRA.UI.ViewModels
 
         /// <summary>
         /// While a run is active, leaving needs confirmation. Declining stays on the screen with
-        /// the run continuing. Self-calibration mode is exited only on this path.
+        /// the run continuing. Self-calibration mode is exited whenever the screen is left.
         /// </summary>
         public override void GoBack()
         {
@@ -344,6 +344,7 @@ namespace IXVOTRA.UI.ViewModels
             }
             else
             {
+                ControllerAPI.ExitSelfCalibration();
                 ControllerAPI.LiveDataReceived -= ReceiveLiveData;
                 base.GoBack();
             }
@@ -369,6 +370,7 @@ namespace IXVOTRA.UI.ViewModels
             }
             else
             {
+                ControllerAPI.ExitSelfCalibration();
                 ControllerAPI.LiveDataReceived -= ReceiveLiveData;
                 base.GoHomepage();
             }
