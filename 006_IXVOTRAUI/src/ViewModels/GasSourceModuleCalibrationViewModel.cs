@@ -44,7 +44,7 @@ namespace IXVOTRA.UI.ViewModels
         {
             Role = role;
             IsUser = role == NngCalibrationRole.User;
-            IsPumpAssemblySupport = ControllerAPI.GetNngLiveData().IsPumpAssemblySupport;
+            IsPumpAssemblySupport = ControllerAPI.GetNngLiveData()?.IsPumpAssemblySupport ?? false;
             IsCalibrationing = false;
             SetS1ClearZeroCommand = new RelayCommand(SetS1ClearZero);
             SetS2ClearZeroCommand = new RelayCommand(SetS2ClearZero);
