@@ -35,8 +35,8 @@ namespace IXVOTRA.UI.ViewModels
             EditGravitationalAccelerationCommand = new RelayCommand(EditGravitationalAcceleration);
             EditTemperatureCommand = new RelayCommand(EditTemperature);
 
-            // Handler is added here and never removed in this class, so the publisher keeps this
-            // instance alive and it keeps updating CorrectedValueText after the window closes.
+            // Handler is added here and removed when this view model requests the window to close
+            // or goes to the home page.
             ControllerAPI.LiveDataReceived += ReceiveLiveData;
             this.MeasureSetupInfo = CommonData.GetControlSetupInfo();
             if (this.MeasureSetupInfo is not null)
@@ -517,6 +517,7 @@ namespace IXVOTRA.UI.ViewModels
             //保存参数
             SaveData();
 
+            ControllerAPI.LiveDataReceived -= ReceiveLiveData;
             RaiseCloseRequest(true);
         }
 
@@ -528,6 +529,7 @@ namespace IXVOTRA.UI.ViewModels
             //保存参数
             SaveData();
 
+            ControllerAPI.LiveDataReceived -= ReceiveLiveData;
             base.GoHomepage();
         }
 
@@ -581,6 +583,7 @@ namespace IXVOTRA.UI.ViewModels
             {
                 // The window closes only when the device accepts the values; on failure it stays
                 // open after the error dialog.
+                ControllerAPI.LiveDataReceived -= ReceiveLiveData;
                 RaiseCloseRequest(true);
             }
         }
