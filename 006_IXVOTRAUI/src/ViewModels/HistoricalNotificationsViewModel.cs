@@ -238,7 +238,8 @@ namespace IXVOTRA.UI.ViewModels
                 {
                     string folderName = Path.GetFileName(folder);
                     string destSubFolder = Path.Combine(destFolder, folderName);
-                    CopyFolder(folder, destSubFolder);
+                    if (!CopyFolder(folder, destSubFolder))
+                        return false;
                 }
 
                 return true;
@@ -276,6 +277,8 @@ namespace IXVOTRA.UI.ViewModels
                 // thread even though it was started from Task.Run.
                 Application.Current.Dispatcher.Invoke(() =>
                 {
+                    try
+                    {
                     DirectoryInfo directoryInfo = new DirectoryInfo(deletePath);
                     if (directoryInfo.Exists)
                     {
@@ -293,6 +296,11 @@ namespace IXVOTRA.UI.ViewModels
                                 File.Delete(subDirOrFile.FullName);
                             }
                         }
+                    }
+                    }
+                    catch (Exception e)
+                    {
+                        ProgramLogHelper.Error(e.Message, "UI");
                     }
 
                     // Reloads the list so it reflects the now-empty store.
