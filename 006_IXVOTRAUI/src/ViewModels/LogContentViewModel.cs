@@ -91,8 +91,8 @@ namespace IXVOTRA.UI.ViewModels
                     strings.Add(item);
                 }
             }
-            // Each term is used as a regular expression, not literal text, so characters such as
-            // "." or "(" keep their regex meaning.
+            // Each term is used as a regular expression, so characters such as "." or "(" keep
+            // their regex meaning; a term that is not a valid pattern is matched as literal text.
             foreach (string patten in strings)
             {
                 // Snapshot the current results before clearing, because the loop below cannot read
@@ -101,7 +101,16 @@ namespace IXVOTRA.UI.ViewModels
                 SearchedList.Clear();
                 foreach (var logStorage in tempList)
                 {
-                    if (Regex.IsMatch(logStorage.AllContent, patten))
+                    bool matched;
+                    try
+                    {
+                        matched = Regex.IsMatch(logStorage.AllContent, patten);
+                    }
+                    catch (ArgumentException)
+                    {
+                        matched = logStorage.AllContent.Contains(patten);
+                    }
+                    if (matched)
                     {
                         SearchedList.Add(logStorage);
                     }
