@@ -103,27 +103,28 @@ namespace IXVOTRA.UI.ViewModels
                     if (!(bool)questionDialog.ShowDialog())
                         return;
 
-                    // Matching is a case-insensitive substring test, so any process whose name
-                    // contains "IXVOTRA.UI" is ended, not only this one.
+                    // Matching is a case-insensitive substring test, so any other process whose name
+                    // contains "IXVOTRA.UI" is ended; this one is ended by its exit watcher.
                     KillProcess("IXVOTRA.UI");
 
-                    // This line runs only if the current process was not itself ended by the
-                    // previous step.
+                    // The exit watcher started in Program sees this notification and exits the
+                    // current process.
                     ApplicationExitWatcher.NotifyAppExit("IXVOTRA.UI");
                     break;
             }
         }
 
         /// <summary>
-        /// Ends every running process whose name contains the given text; a failure on one process
-        /// is logged and the rest are still tried.
+        /// Ends every running process other than the current one whose name contains the given
+        /// text; a failure on one process is logged and the rest are still tried.
         /// </summary>
         private void KillProcess(string strProcessesByName)
         {
             Process[] localAll = Process.GetProcesses();
+            int currentId = Process.GetCurrentProcess().Id;
             foreach (Process item in localAll)
             {
-                if (item.ProcessName.ToUpper().Contains(strProcessesByName.ToUpper()))
+                if (item.Id != currentId && item.ProcessName.ToUpper().Contains(strProcessesByName.ToUpper()))
                 {
                     try
                     {
