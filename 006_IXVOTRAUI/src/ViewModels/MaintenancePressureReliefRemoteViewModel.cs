@@ -67,5 +67,15 @@ namespace IXVOTRA.UI.ViewModels
             SystemAPI.CloseProcessItem(_ProcessItem, _Role);
             base.GoBack();
         }
+
+        /// <summary>
+        /// The window is also closed by the remote stop event, not only by GoBack, so the handler
+        /// is removed here.
+        /// </summary>
+        public override void OnClosed(EventArgs e)
+        {
+            IXVOTRA.NngClient.API.ControllerAPI.LiveDataReceived -= ReceiveLiveData;
+            base.OnClosed(e);
+        }
     }
 }
