@@ -517,7 +517,10 @@ namespace IXVOTRA.UI.ViewModels
             LiveData.ControlExecutinngProgress = 0;
             // The state is set last, so the callbacks only act on this stage once the command and
             // timing are in place.
-            _TestState = PistonMaintenanceTestState.Vent;
+            lock (this)
+            {
+                if (IsInProgress) _TestState = PistonMaintenanceTestState.Vent;
+            }
         }
 
         //助推器回位
@@ -528,7 +531,10 @@ namespace IXVOTRA.UI.ViewModels
             _StartTime = System.DateTime.Now;
             _EndTime = System.DateTime.Now;
             LiveData.ControlExecutinngProgress = 0;
-            _TestState = PistonMaintenanceTestState.BoosterReturn;
+            lock (this)
+            {
+                if (IsInProgress) _TestState = PistonMaintenanceTestState.BoosterReturn;
+            }
         }
 
         /// <summary>
@@ -544,7 +550,10 @@ namespace IXVOTRA.UI.ViewModels
             // The consecutive count is reset so samples from the previous stage do not count
             // towards this one.
             _PushCount = 0;
-            _TestState = PistonMaintenanceTestState.ForwardPush;
+            lock (this)
+            {
+                if (IsInProgress) _TestState = PistonMaintenanceTestState.ForwardPush;
+            }
         }
 
         /// <summary>
@@ -558,7 +567,10 @@ namespace IXVOTRA.UI.ViewModels
             _EndTime = System.DateTime.Now;
             LiveData.ControlExecutinngProgress = 0;
             _PushCount = 0;
-            _TestState = PistonMaintenanceTestState.ReversePush;
+            lock (this)
+            {
+                if (IsInProgress) _TestState = PistonMaintenanceTestState.ReversePush;
+            }
         }
 
         /// <summary>
@@ -571,7 +583,10 @@ namespace IXVOTRA.UI.ViewModels
             _StartTime = System.DateTime.Now;
             _EndTime = System.DateTime.Now;
             LiveData.ControlExecutinngProgress = 0;
-            _TestState = PistonMaintenanceTestState.SetVent;
+            lock (this)
+            {
+                if (IsInProgress) _TestState = PistonMaintenanceTestState.SetVent;
+            }
         }
 
         /// <summary>
@@ -587,7 +602,11 @@ namespace IXVOTRA.UI.ViewModels
         {
             // Clearing the state first stops the timer from resending stage commands while the
             // controller is being returned to measure mode.
-            _TestState = PistonMaintenanceTestState.None;
+            lock (this)
+            {
+                _TestState = PistonMaintenanceTestState.None;
+                IsInProgress = false;
+            }
 
             ControllerAPI.LiveDataReceived -= ReceiveLiveData;
 
