@@ -197,7 +197,8 @@ namespace IXVOTRA.UI.ViewModels
                 // The value is rounded to the controller's decimals, then trailing zeros and the
                 // point are trimmed. Example: 12.500 with 3 decimals gives "12.5", and 10.000
                 // gives "10".
-                RunInfo.TestPressureValueStr = Math.Round(double.Parse(keyboard.ReturnValue), decimals).ToString($"F{decimals}").TrimEnd('0').TrimEnd('.');
+                string valueStr = Math.Round(double.Parse(keyboard.ReturnValue), decimals).ToString($"F{decimals}");
+                RunInfo.TestPressureValueStr = decimals > 0 ? valueStr.TrimEnd('0').TrimEnd('.') : valueStr;
                 RunInfo.FormatTestPressureValueStr_WithUnit();
                 this.GetControllerRange();
                 this.RefreshSetPValueColor();
@@ -516,6 +517,7 @@ namespace IXVOTRA.UI.ViewModels
         /// </summary>
         private bool GetControllerRange()
         {
+            if (this.SelectControllerRangeInfo == null) return false;
             int unitId = this.RunInfo.UnitId;
             var pType = this.RunInfo.PType;
             var controllerRange = ControllerAPI.GetCalculatePressureSupplyAbility(this.RunInfo.UnitId, this.RunInfo.PType, this._RangeSelectionMode, this.SelectControllerRangeInfo.RangeIndex);
