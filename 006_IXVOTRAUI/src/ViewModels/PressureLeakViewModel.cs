@@ -268,7 +268,14 @@ namespace IXVOTRA.UI.ViewModels
                         dialog.CurrentNumber = i + 1;
                         dialog.Name = _SelectedItems[i].Name;
                     });
-                    operateAction?.Invoke(_SelectedItems[i].ID);
+                    try
+                    {
+                        operateAction?.Invoke(_SelectedItems[i].ID);
+                    }
+                    catch
+                    {
+
+                    }
                     // Cancellation is checked only after the current item finishes, so the item in
                     // progress is always completed.
                     if (_CancellationTokenSource.IsCancellationRequested)
