@@ -44,11 +44,12 @@ namespace IXVOTRA.UI.ViewModels
             var data = ModuleAPI.GetCalibrationPMs();
             if (data != null)
             {
-                // Declared outside the loop and never reset. Once one module qualifies, that
-                // module and every later one are marked as supporting single-point calibration.
+                // Reset for each module, so only a module that qualifies is marked as
+                // supporting single-point calibration.
                 bool isSupportSinglePointCalibration = false;
                 foreach (var pm in data.Modules)
                 {
+                    isSupportSinglePointCalibration = false;
                     if (pm.InnerPType == Obdalio.Core.PressureType.Absolute || pm.PMType == BoardPMType.PM_PT_Lo || pm.PMType == BoardPMType.Inner)
                         isSupportSinglePointCalibration = true;
 
