@@ -233,17 +233,19 @@ namespace IXVOTRA.UI.ViewModels
 
             var cs = new CancellationTokenSource();
             // Items are processed on a worker task while the modal progress dialog runs on the UI
-            // thread. Dispatcher.Invoke is synchronous, so the dialog shows the current i before
-            // that item is handled.
+            // thread. Dialog updates are posted asynchronously, so the worker never waits on the
+            // UI thread.
             var task = new Task(() =>
             {
                 for (int i = 0; i < _SelectedItems.Count; i++)
                 {
-                    Application.Current.Dispatcher.Invoke(() =>
+                    int index = i;
+                    string name = _SelectedItems[i].Name;
+                    Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                     {
-                        dialog.CurrentNumber = i + 1;
-                        dialog.Name = _SelectedItems[i].Name;
-                    });
+                        dialog.CurrentNumber = index + 1;
+                        dialog.Name = name;
+                    }));
                     operateAction?.Invoke(_SelectedItems[i].ID);
                     // Cancellation is checked only after each item, so the item in progress always
                     // finishes first.
@@ -257,10 +259,10 @@ namespace IXVOTRA.UI.ViewModels
                 if (cs.IsCancellationRequested)
                     return;
 
-                Application.Current.Dispatcher.Invoke(() =>
+                Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                 {
                     dialog.SetCompleted();
-                });
+                }));
             }, cs.Token);
 
             task.Start();
