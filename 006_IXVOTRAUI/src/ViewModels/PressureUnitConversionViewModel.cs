@@ -212,6 +212,8 @@ public class PressureUnitConversionViewModel : WindowViewModelBase
     {
         // Only when the base itself changes are all entries recomputed; any other entry recomputes
         // just its own value against the base.
+        if (BasePressureUnitInfo == null)
+            return;
         if (pressureValue == BasePressureUnitInfo)
         {
             var param = new NngPressureUnitConvert();
