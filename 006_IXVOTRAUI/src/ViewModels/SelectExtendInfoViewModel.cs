@@ -133,10 +133,9 @@ namespace IXVOTRA.UI.ViewModels
                         }
                     }
                 }
-                else
+                else if (liveData.StatisticsInfo != null)
                 {
-                    // Types absent from the first frame are never added later, and a null
-                    // StatisticsInfo here throws.
+                    // Types absent from the first frame are never added later.
                     UpdateStatisticsInfo(liveData.StatisticsInfo);
                 }
 
@@ -179,9 +178,9 @@ namespace IXVOTRA.UI.ViewModels
                         }
                     }
                 }
-                else
+                else if (liveData.RealTimeInfo != null)
                 {
-                    // Unlike the build path, this does not check RealTimeInfo for null.
+                    // Like the build path, a frame without RealTimeInfo is skipped.
                     UpdateRealTimeInfo(liveData.RealTimeInfo, liveData.PressureSwitchCategory);
 
                     var exitTmp = liveData.RealTimeInfo.FirstOrDefault(o => o.Type == ExtendInfoType.Ext);
