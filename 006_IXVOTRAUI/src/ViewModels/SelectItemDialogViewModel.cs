@@ -82,9 +82,9 @@ namespace IXVOTRA.UI.ViewModels
             Title = title;
             ShowInfo selectedShow = new ShowInfo();
             selectedShow.Source = selectedItem;
-            // selectedItem must not be null. Its ToString is used for matching even when a
-            // toString delegate is supplied.
-            selectedShow.Value = selectedItem.ToString();
+            // selectedItem must not be null. Its display text, from the toString delegate when
+            // one is supplied, is used for matching.
+            selectedShow.Value = toString == null ? selectedItem.ToString() : toString(selectedItem);
             ItemsSourceDic = new ObservableCollection<ShowInfo>();
             foreach (T item in itemsSource)
             {
