@@ -22,6 +22,7 @@ namespace IXVOTRA.UI.ViewModels
 
         private string _TempUnit;
         private int _TempUnitID;
+        private string _RangeId = "";
 
         /// <summary>
         /// 选择的单位
@@ -92,6 +93,7 @@ namespace IXVOTRA.UI.ViewModels
 
             _IsShowCustPUnit = isShowCustPUnit;
             _UnitId = unitId;
+            _RangeId = rangeId;
 
             // Page of the checked unit, pages being 1-based with 20 items: index 45 gives 45 / 20
             // + 1 = page 3. With no checked unit the index stays 0 and page 1 opens.
@@ -223,7 +225,7 @@ namespace IXVOTRA.UI.ViewModels
             if (customUnitWindow.ShowDialog().Value)
             {
                 int selectIndex = 0;
-                unitDataInfos = InitMethodUnits(ref selectIndex, "");
+                unitDataInfos = InitMethodUnits(ref selectIndex, _RangeId);
                 // pageIndex is computed here but never passed on, so RefreshData keeps the current
                 // page and only clamps it to the new page count.
                 int pageIndex = selectIndex / 25 + 1;
