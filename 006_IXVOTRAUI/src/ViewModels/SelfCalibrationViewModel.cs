@@ -322,6 +322,7 @@ public class SelfCalibrationViewModel : WindowViewModelBase
         }
         else
         {
+            ControllerAPI.ExitSelfCalibration();
             ControllerAPI.LiveDataReceived -= ReceiveLiveData;
             base.GoBack();
         }
@@ -343,6 +344,7 @@ public class SelfCalibrationViewModel : WindowViewModelBase
         }
         else
         {
+            ControllerAPI.ExitSelfCalibration();
             ControllerAPI.LiveDataReceived -= ReceiveLiveData;
             base.GoHomepage();
         }
