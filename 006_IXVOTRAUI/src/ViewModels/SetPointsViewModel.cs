@@ -162,7 +162,7 @@ namespace IXVOTRA.UI.ViewModels
                 var value = double.Parse(setPoints[i]);
                 // In-range values get the normal foreground for the theme, and out-of-range values
                 // get red.
-                item.ValueColor = (value <= _Upper && value >= _Lower) ? (UserConfig.Instance.Theme == ThemeType.Light ? "#F7F7F7" : "#111111") : "#FF0000";
+                item.ValueColor = (value <= _Upper && value >= _Lower) ? (UserConfig.Instance.Theme == ThemeType.Light ? "#111111" : "#F7F7F7") : "#FF0000";
 
                 list.Add(item);
             }
