@@ -78,7 +78,7 @@ namespace IXVOTRA.UI.ViewModels
                 }
             }
             //超过电源源测试上限,结束测试
-            if (!double.IsNaN(liveData.SupplySourceUpperLimit) && _S1Value > liveData.SupplySourceTestUpperLimit)
+            if (!double.IsNaN(liveData.SupplySourceTestUpperLimit) && _S1Value > liveData.SupplySourceTestUpperLimit)
             {
                 IsOverUpperLimit = true;
                 LanguageResource language = LanguageHelper.LanguageResource;
