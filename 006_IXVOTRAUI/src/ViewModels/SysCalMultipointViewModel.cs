@@ -420,9 +420,9 @@ namespace IXVOTRA.UI.ViewModels
 
         /// <summary>
         /// Final step. The active row must pass the deviation check before the confirm dialog
-        /// appears. If the user says yes, the last point is written (multi-point, unless it is
-        /// already finished), then the calibration is submitted and a record is stored. If the user
-        /// says no, the calibration is marked finished and the mode is set to 4.
+        /// appears. If the user says yes, the last point is written (multi-point only), then the
+        /// calibration is submitted and, if that succeeds, a record is stored. If the user says no,
+        /// the calibration is marked finished and the mode is set to 4.
         /// </summary>
         private void SaveCal()
         {
@@ -438,9 +438,9 @@ namespace IXVOTRA.UI.ViewModels
             var r = setStageInput.ShowDialog();
             if (r == true)
             {
-                // If the user declined once and later confirms, nothing is written here, because
-                // the last point is already stored through NextPoint.
-                if (!IsCalibratFinished && !IsSingleCalibration)
+                // The last point is written here, also when the user declined once and later
+                // confirms.
+                if (!IsSingleCalibration)
                 {
                     NngWritePoint writeData = new NngWritePoint()
                     {
@@ -453,10 +453,12 @@ namespace IXVOTRA.UI.ViewModels
                         IsMultiRange = CalibrationModule.IsMultiRange
                     };
                     var res = ModuleAPI.WriteCalPoint(writeData, false);
+                    if (!CheckCalibrationRes(res, false)) return;
                 }
                 MultipointCalInfos[GridSelIndex].IsActive = false;
                 string date = DateTime.Today.ToString("yyyy-MM-dd");
                 IsCalibratSaved = true;
+                bool calOk;
                 // Single-point calibration applies an absolute zero offset in kPa instead of
                 // submitting points, then ends the module session with CalAbort.
                 if (IsSingleCalibration)
@@ -465,14 +467,17 @@ namespace IXVOTRA.UI.ViewModels
                         Obdalio.Core.Units.GetUnitById(CalibrationModule.UnitId) as Obdalio.Core.PressureUnit;
                     float stdVal = float.Parse(info.StandardCalValue);
                     float stdKpa = Obdalio.Core.PressureUnit.ConverttoKPa(stdVal, unit);
-                    CheckCalibrationRes(ModuleAPI.AbsZero_kp(CalibrationModule.ModuleIndex, stdKpa), true);
+                    calOk = CheckCalibrationRes(ModuleAPI.AbsZero_kp(CalibrationModule.ModuleIndex, stdKpa), true);
                     ModuleAPI.CalAbort(CalibrationModule.ModuleIndex, Role, CalibrationModule.IsMultiRange);
                 }
                 else
                 {
-                    CheckCalibrationRes(ModuleAPI.CalSubmitWithDate(CalibrationModule.ModuleIndex, Role, date, CalibrationModule.IsMultiRange), true);
+                    calOk = CheckCalibrationRes(ModuleAPI.CalSubmitWithDate(CalibrationModule.ModuleIndex, Role, date, CalibrationModule.IsMultiRange), true);
                 }
-                SaveCalibrationRecord(date);//记录保存
+                if (calOk)
+                    SaveCalibrationRecord(date);//记录保存
+                else if (!IsSingleCalibration)
+                    ModuleAPI.CalAbort(CalibrationModule.ModuleIndex, Role, CalibrationModule.IsMultiRange);
 
                 ExitCalibration();
             }
@@ -806,13 +811,13 @@ namespace IXVOTRA.UI.ViewModels
         }
 
         /// <summary>
-        /// float.Parse throws on "---" or empty text, so a row without a reading cannot pass this
+        /// "---" or empty text does not parse, so a row without a reading cannot pass this
         /// check.
         /// </summary>
         private bool CheckStandardDeviation(string strStandard, string strRef)
         {
-            float standard = float.Parse(strStandard);
-            float reference = float.Parse(strRef);
+            if (!float.TryParse(strStandard, out float standard) || !float.TryParse(strRef, out float reference))
+                return false;
             //只有当预设的校准点的标示值和量值相差较小的时候才会存储。
             double deviation = (CalibrationModule.Urv - CalibrationModule.Lrv) * AllowedCalibrationDeviation;
             if (deviation > Math.Abs(reference - standard))
