@@ -64,8 +64,8 @@ namespace IXVOTRA.UI.ViewModels
 
         private void ReceiveLiquidCircuitInfo(IXVOTRA.NngComm.BusinessModel.Controller.LiquidCircuitInfo info)
         {
-            // PistonOut is filled from the pump output text, the same source as PumpOut.
-            this.LiquidCircuitInfo.PistonOut = info.PumpOutText;
+            // PistonOut is filled from the piston output text.
+            this.LiquidCircuitInfo.PistonOut = info.PistonOutText;
             this.LiquidCircuitInfo.PistonPos = info.PistonPosText;
             this.LiquidCircuitInfo.PistonRpm = info.PistonRpm;
             this.LiquidCircuitInfo.PumpOut = info.PumpOutText;
