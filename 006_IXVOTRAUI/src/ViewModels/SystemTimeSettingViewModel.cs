@@ -246,16 +246,17 @@ namespace IXVOTRA.UI.ViewModels
         {
             List<ExTimeZoneInfo> dateSeparatorList = SystemConfig.Instance.TimeZoneList;
             var dateFormatInfo = LanguageHelper.LanguageResource;
-            TimeZoneDic = new Dictionary<string, string>();
+            var timeZoneDic = new Dictionary<string, string>();
             // Cleared first so repeated calls, one per time zone dialog, do not add the same label
             // twice.
             TimeZoneKeyList.Clear();
             foreach (var item in dateSeparatorList)
             {
-                TimeZoneDic.Add(item.UTC + " " + dateFormatInfo[item.Key], item.Code);
+                timeZoneDic.Add(item.UTC + " " + dateFormatInfo[item.Key], item.Code);
                 TimeZoneKeyList.Add(item.UTC + " " + dateFormatInfo[item.Key]);
 
             }
+            TimeZoneDic = timeZoneDic;
         }
 
         /// <summary>
@@ -289,11 +290,12 @@ namespace IXVOTRA.UI.ViewModels
 
                 // TimeZoneDic can still be null here until ListTimeZone has run, and the loop
                 // below needs it.
-                if (null != TimeZoneKeyList)
+                var timeZoneDic = TimeZoneDic;
+                if (null != TimeZoneKeyList && null != timeZoneDic)
                 {
                     foreach (var item in TimeZoneKeyList)
                     {
-                        if (TimeZoneDic[item] == date.TimeZoneName)
+                        if (timeZoneDic.TryGetValue(item, out string code) && code == date.TimeZoneName)
                             CurrentTimeZone = item;
                     }
                 }
@@ -604,7 +606,7 @@ namespace IXVOTRA.UI.ViewModels
                         string iPAddress = null;
                         // Servers are tried in order. The first one that answers sets the clock
                         // and ends the loop.
-                        foreach (var item in NTPServerList)
+                        foreach (var item in NTPServerList ?? new string[0])
                         {
                             bool isSuccess = PingHelper.PingDevice(item);
                             if (isSuccess)
@@ -617,7 +619,16 @@ namespace IXVOTRA.UI.ViewModels
                                 var ntpData = new byte[48];
                                 ntpData[0] = LeapVersionMode;
 
-                                IPAddress[] addresses = Dns.GetHostEntry(iPAddress).AddressList;
+                                IPAddress[] addresses;
+                                try
+                                {
+                                    addresses = Dns.GetHostEntry(iPAddress).AddressList;
+                                }
+                                catch (Exception)
+                                {
+                                    iPAddress = null;
+                                    continue;
+                                }
                                 // UDP port 123 is the NTP port. Only the first resolved address is
                                 // used.
                                 var ipEndPoint = new IPEndPoint(addresses[0], 123);
