@@ -218,7 +218,7 @@ namespace IXVOTRA.UI.ViewModels
             NngWifi wifi = CommunicationAPI.Wifi;
             // Returns before the busy flag and the unsubscribe, so an early exit leaves the event
             // handler attached.
-            if (string.IsNullOrEmpty(wifi.WlanInterfaceGuid)) return;
+            if (string.IsNullOrEmpty(wifi?.WlanInterfaceGuid)) return;
             IsRefresh = true;
             bool isOn = !WifiIsTurnOn;
 
