@@ -46,14 +46,15 @@ namespace IXVOTRA.UI.Views
 
         /// <summary>
         /// Subscribes to live updates before reading the initial snapshot, so no update is missed
-        /// in between. The subscription is removed only in btnGoBack_Click. Closing the window any
-        /// other way leaves the handler attached to the static event.
+        /// in between. The subscription is removed when the window closes, whichever way it is
+        /// closed.
         /// </summary>
         public GasCircuitInfoWindow()
         {
             InitializeComponent();
 
             ControllerAPI.LiveDataReceived += ReceiveLiveData;
+            Closed += (sender, args) => ControllerAPI.LiveDataReceived -= ReceiveLiveData;
             IXVOTRA.NngClient.Model.LiveData liveData = ControllerAPI.GetLiveData();
             // Written into the default GasCircuitInfo instance. This works only because the
             // property has not been reassigned at this point.
