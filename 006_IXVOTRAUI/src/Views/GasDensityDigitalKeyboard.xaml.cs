@@ -163,9 +163,8 @@ namespace IXVOTRA.UI.Views
 
         #region Window model
         /// <summary>
-        /// InputBoxInit runs twice, so NormalInputBox gets EIBPreviewKeyDown subscribed twice. Each
-        /// key press therefore reaches IdentifyKeyContent twice, and a digit typed on a hardware
-        /// keyboard is added twice.
+        /// InputBoxInit runs twice, but it removes EIBPreviewKeyDown before adding it, so
+        /// NormalInputBox holds one subscription and each key press reaches IdentifyKeyContent once.
         /// </summary>
         private void OnWindowLoaded(object sender, RoutedEventArgs e)
         {
@@ -189,6 +188,7 @@ namespace IXVOTRA.UI.Views
             InputBox.Text = CurrentValue.ToString();
 
             //当前的输入框（有光标的那个）
+            NormalInputBox.PreviewKeyDown -= EIBPreviewKeyDown;
             NormalInputBox.PreviewKeyDown += EIBPreviewKeyDown;
         }
 
@@ -214,9 +214,8 @@ namespace IXVOTRA.UI.Views
             }
             else
             {
-                // This path also runs when KeyboardTitle is null, and ToString on a null title
-                // throws.
-                Title = KeyboardTitle.ToString();
+                // This path also runs when KeyboardTitle is null, which leaves the title empty.
+                Title = KeyboardTitle?.ToString();
             }
 
             txbErrorPrompt.Text = Configuration.LanguageHelper.LanguageResource["LAN_PleaseEnterCorrecValue"];
