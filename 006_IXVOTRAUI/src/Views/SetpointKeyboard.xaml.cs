@@ -720,7 +720,8 @@ namespace IXVOTRA.UI.Views
             ErrorPromptText.Visibility = Visibility.Hidden;
             // This re-adds the current text through the normal input path. When the text is
             // highlighted, that clears the highlight and keeps the value.
-            AddInputStr(InputBox.Text);
+            if (InputBackground.Visibility == Visibility.Visible)
+                AddInputStr(InputBox.Text);
             SetpointLimitWindow setpointLimitWindow = new SetpointLimitWindow();
             bool? res = setpointLimitWindow.ShowDialog();
             // When the device limits are reloaded, the range is rebuilt with both bounds
@@ -731,9 +732,10 @@ namespace IXVOTRA.UI.Views
                 NngTargetInfo target = ControllerAPI.GetTargetInfo();
                 string unit = " " + target.UnitText;
                 double zeroValue = target.InputZeroEnable ? 0.0 : double.NaN;
-                // The sign key state is not recomputed here, so it still reflects the old range.
+                // The sign key state is recomputed from the new range.
                 ValueRangeType newKeyboardValueRange = new ValueRangeType(target.Lrv, target.Urv, unit, true, true, zeroValue);
                 KeyboardValueRange = newKeyboardValueRange;
+                PlusOrMinus.IsEnabled = newKeyboardValueRange.LowerValue < 0 || (!double.IsNaN(newKeyboardValueRange.SpecialValue) && newKeyboardValueRange.SpecialValue < 0);
                 RangeDes = newKeyboardValueRange.ToDecimalString(6);
                 txbErrorPrompt.Text = RangeDes;
                 KBRange.Text = RangeDes;
