@@ -81,6 +81,13 @@ namespace IXVOTRA.DataCenter.Data.DB
             }
         }
 
+        private static Expression StripConvert(Expression e)
+        {
+            while (e is UnaryExpression u && (u.NodeType == ExpressionType.Convert || u.NodeType == ExpressionType.ConvertChecked))
+                e = u.Operand;
+            return e;
+        }
+
         /// <summary>
         /// 插入一组用户配置数据
         /// </summary>
@@ -202,12 +209,12 @@ namespace IXVOTRA.DataCenter.Data.DB
             // AND.
             dataTable.HasWhere = true;
             BinaryExpression b = (BinaryExpression)expression.Body;
-            MemberExpression left = (MemberExpression)b.Left;
+            MemberExpression left = (MemberExpression)StripConvert(b.Left);
 
-            var result = b.Right.Evaluate();
+            var result = StripConvert(b.Right).Evaluate();
             var parameters = new DynamicParameters();
             string right;
-            // A null value produces "= NULL", which matches no rows in SQL.
+            // A null value is compared with IS NULL or IS NOT NULL.
             if (result == null)
                 right = "NULL";
             else
@@ -220,6 +227,8 @@ namespace IXVOTRA.DataCenter.Data.DB
             }
 
             var temp = b.NodeType.ToSqlSymbol();
+            if (result == null && (b.NodeType == ExpressionType.Equal || b.NodeType == ExpressionType.NotEqual))
+                temp = b.NodeType == ExpressionType.Equal ? "IS" : "IS NOT";
             // The operator is not checked here. An unsupported node type leaves an empty symbol
             // and produces invalid SQL.
             dataTable.sqlBuilder.Where($"{left.Member.Name} {temp} {right}", parameters);
