@@ -66,6 +66,7 @@ namespace IXVOTRA.DataCenter.Data.DB
         /// <returns></returns>
         private string GetSql()
         {
+            string baseTemplate = Template;
             if (HasWhere)
             {
                 //如果有Limit 限制，则增加的条件插入在 Limit 之前；
@@ -103,7 +104,11 @@ namespace IXVOTRA.DataCenter.Data.DB
 
             if (HasHaving)
             {
-                if (Template.Contains(LimitStr))
+                if (HasOrderBy)
+                {
+                    Template = Template.Insert(Template.IndexOf(OrderByFormat), HavingFormat);
+                }
+                else if (Template.Contains(LimitStr))
                 {
                     Template = Template.Insert(Template.IndexOf(LimitStr), HavingFormat);
                 }
@@ -116,7 +121,9 @@ namespace IXVOTRA.DataCenter.Data.DB
             HasOrderBy = false;
             HasHaving = false;
             IsAsc = true;
-            return sqlBuilder.AddTemplate(Template).RawSql;
+            string rawSql = sqlBuilder.AddTemplate(Template).RawSql;
+            Template = baseTemplate;
+            return rawSql;
         }
 
         /// <summary>
