@@ -15,9 +15,10 @@ namespace IXVOTRA.DataCenter
         public static void Debug(string message, string type = "UI")
         {
             // The lock is taken before GetLogName counts rows, so two writers cannot both read the
-            // same count. Exit is not in a finally block; an exception from Insert leaves the lock
-            // held.
+            // same count. Exit is in a finally block, so an exception from Insert releases the lock.
             Monitor.Enter(locker);
+            try
+            {
             var log = new DBProgramLogInfo();
             log.Name = GetLogName(type, "Debug");
             log.Type = type;
@@ -27,12 +28,18 @@ namespace IXVOTRA.DataCenter
 
             //插入消息记录
             DBProgramLogInfo.Insert(log);
-            Monitor.Exit(locker);
+            }
+            finally
+            {
+                Monitor.Exit(locker);
+            }
         }
 
         public static void Trace(string message, string type = "UI")
         {
             Monitor.Enter(locker);
+            try
+            {
             var log = new DBProgramLogInfo();
             log.Name = GetLogName(type, "Trace");
             log.Type = type;
@@ -42,12 +49,18 @@ namespace IXVOTRA.DataCenter
 
             //插入消息记录
             DBProgramLogInfo.Insert(log);
-            Monitor.Exit(locker);
+            }
+            finally
+            {
+                Monitor.Exit(locker);
+            }
         }
 
         public static void Info(string message, string type = "UI")
         {
             Monitor.Enter(locker);
+            try
+            {
             var log = new DBProgramLogInfo();
             log.Name = GetLogName(type, "Info");
             log.Type = type;
@@ -57,12 +70,18 @@ namespace IXVOTRA.DataCenter
 
             //插入消息记录
             DBProgramLogInfo.Insert(log);
-            Monitor.Exit(locker);
+            }
+            finally
+            {
+                Monitor.Exit(locker);
+            }
         }
 
         public static void Warn(string message, string type = "UI")
         {
             Monitor.Enter(locker);
+            try
+            {
             var log = new DBProgramLogInfo();
             log.Name = GetLogName(type, "Warn");
             log.Type = type;
@@ -72,12 +91,18 @@ namespace IXVOTRA.DataCenter
 
             //插入消息记录
             DBProgramLogInfo.Insert(log);
-            Monitor.Exit(locker);
+            }
+            finally
+            {
+                Monitor.Exit(locker);
+            }
         }
 
         public static void Error(Exception ex, string type = "UI")
         {
             Monitor.Enter(locker);
+            try
+            {
             var log = new DBProgramLogInfo();
             log.Name = GetLogName(type, "Error");
             log.Type = type;
@@ -88,12 +113,18 @@ namespace IXVOTRA.DataCenter
 
             //插入消息记录
             DBProgramLogInfo.Insert(log);
-            Monitor.Exit(locker);
+            }
+            finally
+            {
+                Monitor.Exit(locker);
+            }
         }
 
         public static void Error(string message, string type = "UI")
         {
             Monitor.Enter(locker);
+            try
+            {
             var log = new DBProgramLogInfo();
             log.Name = GetLogName(type, "Error");
             log.Type = type;
@@ -103,12 +134,18 @@ namespace IXVOTRA.DataCenter
 
             //插入消息记录
             DBProgramLogInfo.Insert(log);
-            Monitor.Exit(locker);
+            }
+            finally
+            {
+                Monitor.Exit(locker);
+            }
         }
 
         public static void Fatal(string message, string type = "UI")
         {
             Monitor.Enter(locker);
+            try
+            {
             var log = new DBProgramLogInfo();
             log.Name = GetLogName(type, "Fatal");
             log.Type = type;
@@ -118,7 +155,11 @@ namespace IXVOTRA.DataCenter
 
             //插入消息记录
             DBProgramLogInfo.Insert(log);
-            Monitor.Exit(locker);
+            }
+            finally
+            {
+                Monitor.Exit(locker);
+            }
         }
 
         /// <summary>
