@@ -217,7 +217,7 @@ namespace IXVOTRA.ConfigCenter.Config
             ExfactoryDate = exfactoryDate;
         }
 
-        public ProductInfoConfig(ProductInfoConfig config) : this(config.SN, config.Model, config.Tag, config.Name, config.BoardID, config.ManufactureDate, config.ExfactoryDate) { }
+        public ProductInfoConfig(ProductInfoConfig config) : this(config.SN, config.Model, config.Tag, config.Name, config.BoardID, config.ManufactureDate, config.ExfactoryDate) { FactoryName = config.FactoryName; }
     }
     /// <summary>
     /// 有效期配置类,手动设置
