@@ -2,6 +2,7 @@
 
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 using IXVOTRA.Remote.Instruction.DPI520;
 using Obdalio.Comm.Server;
@@ -169,7 +170,7 @@ namespace IXVOTRA.Remote.Instruction.DPI
                     j = k;
 
 
-                    if (float.TryParse(sb.ToString(), out var num))
+                    if (float.TryParse(sb.ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out var num))
                     {
                         result.Commands.Add(new DPICommand(chr, false, num));
                     }
