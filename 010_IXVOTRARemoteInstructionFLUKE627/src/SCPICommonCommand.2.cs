@@ -205,8 +205,8 @@ namespace IXVOTRA.Remote.Instruction.FLUKE6270
         }
 
         /// <summary>
-        /// Needs both a name and a numeric coefficient. The coefficient is read with double.Parse,
-        /// so text that is not a number throws instead of returning an error response.
+        /// Needs both a name and a numeric coefficient. The coefficient is read with double.TryParse,
+        /// so text that is not a number returns DataTypeError.
         /// </summary>
         static CommandResponse SetCustomUnits(CommandRequest request)
         {
@@ -215,7 +215,10 @@ namespace IXVOTRA.Remote.Instruction.FLUKE6270
             if (values.Length > 1)
             {
                 var name = values[0];
-                var value = double.Parse(values[1].Trim());
+                if (!double.TryParse(values[1].Trim(), out var value))
+                {
+                    return new CommandResponse(CommandError.DataTypeError);
+                }
 
                 var list = IXVOTRA.NngClient.API.Module.ModuleAPI.GetCustomPressurUnitList();
                 var unit = list.List[index];
