@@ -278,8 +278,8 @@ namespace IXVOTRA.Remote.Instruction.FLUKE6270
         /// </summary>
         static CommandResponse SetSenseIndex(CommandRequest request)
         {
-            // Params[0] is read without a length check.
-            if(int.TryParse(request.ParameterInfo.Params[0], out var index) && index > 1 && index < 6)
+            // Params[0] is read only after a length check.
+            if(request.ParameterInfo.Params.Length > 0 && int.TryParse(request.ParameterInfo.Params[0], out var index) && index > 1 && index < 6)
             {
                 int active = index * 10 + 1;
                 IXVOTRA.NngClient.API.ControllerAPI.SetRangeSelectionMode(RangeSelectionMode.Manual);
