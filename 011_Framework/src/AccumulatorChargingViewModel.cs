@@ -100,6 +100,7 @@ namespace Framework
                 // Cancel comes before the close request so the polling task exits at its next
                 // check instead of writing into a closed dialog.
                 _DetectionCancelTokenSource.Cancel();
+                ControllerAPI.LiveDataReceived -= ReceiveLiveData;
                 RaiseCloseRequest(false);
                 return;
             }
@@ -181,6 +182,7 @@ namespace Framework
                     break;
                 // Step4 is reached only after a successful check, so Next here closes with true.
                 case InflationStep.Step4:
+                    ControllerAPI.LiveDataReceived -= ReceiveLiveData;
                     RaiseCloseRequest(true);
                     break;
                 // Any other name, such as Detecting or None, leaves the wizard at None.
@@ -222,6 +224,7 @@ namespace Framework
             if ((bool)questionDialog.ShowDialog())
             {
                 ControllerAPI.SetVent();
+                ControllerAPI.LiveDataReceived -= ReceiveLiveData;
                 base.GoBack();
             }
         }
