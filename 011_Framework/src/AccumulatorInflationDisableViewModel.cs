@@ -131,6 +131,7 @@ namespace Framework
                 Application.Current.Dispatcher.Invoke(() =>
                 {
                     _DetectionCancelTokenSource.Cancel();
+                    StopTest();
                     RaiseCloseRequest(false);
                 });
             }
@@ -226,6 +227,7 @@ namespace Framework
                 // Cancelling with no active loop has no effect; it stops any pending poll before
                 // the close.
                 _DetectionCancelTokenSource.Cancel();
+                StopTest();
                 base.GoBack();
             }
         }
