@@ -329,7 +329,7 @@ namespace Framework
             //设置为输入最大字节数限制,优先采用字符串长度限制逻輯
             else
             {
-                if (_maxBytesLength != -1 && System.Text.Encoding.UTF8.GetBytes(KeyBoardInput.Text + addValue).Length > _maxBytesLength)
+                if (_maxBytesLength != -1 && System.Text.Encoding.UTF8.GetBytes((_isPassWord ? Result : KeyBoardInput.Text) + addValue).Length > _maxBytesLength)
                 {
                     KeyBoardInput.CaretIndex = cursorIndex;
                     return;
@@ -1048,6 +1048,7 @@ namespace Framework
         private void RefreshCandidateList()
         {
             _candidates.Clear();
+            _candidateCount = 0;
             if (_candidateStrs.Count > 0)
             {
                 Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background, new RefreshStandardCandidateListDelegate(RefreshStandardCandidateList), _candidateStrs);
@@ -1062,12 +1063,12 @@ namespace Framework
             double unit = (this.CandidateList.ActualWidth - 50) / 10;
 
             int itemCount = candidateStrs.Count;
-            if (candidateStrs.Count - CandidateList.Items.Count > _candidatePreviewLoad)
+            if (candidateStrs.Count - _candidateCount > _candidatePreviewLoad)
             {
-                itemCount = _candidatePreviewLoad + CandidateList.Items.Count;
+                itemCount = _candidatePreviewLoad + _candidateCount;
             }
 
-            for (int i = CandidateList.Items.Count; i < itemCount; i++)
+            for (int i = _candidateCount; i < itemCount; i++)
             {
                 if (!candidateStrs[i].Equals(string.Empty))
                 {
@@ -1082,7 +1083,8 @@ namespace Framework
                     });
                 }
             }
-            if (candidateStrs.Count > CandidateList.Items.Count)
+            _candidateCount = itemCount;
+            if (candidateStrs.Count > _candidateCount)
                 Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background, new RefreshStandardCandidateListDelegate(RefreshStandardCandidateList), _candidateStrs);
 
         }
