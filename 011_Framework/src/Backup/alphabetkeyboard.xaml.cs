@@ -48,6 +48,7 @@ namespace Framework.Backup
         /// Zero until InitIME creates a context.
         /// </summary>
         private IntPtr _imeContent;
+        private Task _imeInitTask;
         private List<string> _candidateStrs;
         private ObservableCollection<CandidateItemInfo> _candidates;
         private ObservableCollection<CandidateItemInfo> _memoryRecords;
@@ -931,12 +932,13 @@ namespace Framework.Backup
 
         private void MemoryOutOperation(object sender, RoutedEventArgs e)
         {
-            // With nothing left, the list is collapsed through MemoryExpand, which collapses only
-            // if currently expanded, and its buttons are hidden. Hidden keeps layout space, unlike
+            // With nothing left, the list is collapsed through MemoryExpand if currently
+            // expanded, and its buttons are hidden. Hidden keeps layout space, unlike
             // Collapsed.
             if (this._memoryRecords.Count == 0)
             {
-                this.MemoryExpand(null, null);
+                if (this.ToolBlock.Height == this.BigBox.ActualHeight)
+                    this.MemoryExpand(null, null);
                 this.MemoryDownList.Visibility = Visibility.Hidden;
                 this.MemoryOperation.Visibility = Visibility.Hidden;
             }
@@ -1459,10 +1461,12 @@ namespace Framework.Backup
             {
                 // The context is created lazily on the first key when Chinese was entered without
                 // ChangeChinesePatternStatus, as when the window opens in Chinese.
-                await Task.Run(() =>
-                {
-                    InitIME();
-                });
+                if (_imeInitTask == null)
+                    _imeInitTask = Task.Run(() =>
+                    {
+                        InitIME();
+                    });
+                await _imeInitTask;
             }
             IMECore.ImeProcessKeyEx(_imeContent, 0, 0, key);
             RefreshCandidateList();
@@ -1539,14 +1543,15 @@ namespace Framework.Backup
             // Item width grows by one tenth of the list width (less 50) per 4 characters. With a
             // width of 1050 the step is 100: 1 to 3 chars get 100, 4 to 7 get 200.
             var actualWidth = (CandidateList.ActualWidth - 50) / 10;
+            var loadStart = _candidates.Count == 0 ? 0 : _candidates[_candidates.Count - 1].ValueIndex + 1;
             var loadCount = candidateStrs.Count;
 
             // At most _candidatePreviewLoad new items are added per pass.
-            if (candidateStrs.Count - CandidateList.Items.Count > _candidatePreviewLoad)
+            if (candidateStrs.Count - loadStart > _candidatePreviewLoad)
             {
-                loadCount = _candidatePreviewLoad + CandidateList.Items.Count;
+                loadCount = _candidatePreviewLoad + loadStart;
             }
-            for (int i = CandidateList.Items.Count; i < loadCount; i++)
+            for (int i = loadStart; i < loadCount; i++)
             {
                 if (!candidateStrs[i].Equals(string.Empty))
                 {
@@ -1556,7 +1561,7 @@ namespace Framework.Backup
                 }
             }
             // Reschedules itself until every candidate is shown.
-            if (candidateStrs.Count > CandidateList.Items.Count)
+            if (candidateStrs.Count > loadCount)
                 this.Dispatcher.BeginInvoke(DispatcherPriority.Background, new RefreshStandardCandidateListDelegate(RefreshStandardCandidateList), _candidateStrs);
         }
         /// <summary>
