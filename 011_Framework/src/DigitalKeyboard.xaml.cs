@@ -1075,7 +1075,7 @@ namespace Framework
                     break;
                 case KeyboardPattern.IPV4:
                     var textBoxId = GetIPV4InputBoxes();
-                    TextBox tempTextBox = textBoxId.FirstOrDefault(p => p.IsFocused);
+                    TextBox tempTextBox = textBoxId.FirstOrDefault(p => p.IsFocused) ?? textBoxId.FirstOrDefault(p => p.Name == _ipv4NameFour);
                     SubtractInputStr(tempTextBox);
                     break;
                 case KeyboardPattern.UnitRange:
@@ -1241,7 +1241,7 @@ namespace Framework
                     break;
                 case KeyboardPattern.IPV4:
                     var textBoxId = GetIPV4InputBoxes();
-                    TextBox tempTextBox = textBoxId.FirstOrDefault(p => p.IsFocused);
+                    TextBox tempTextBox = textBoxId.FirstOrDefault(p => p.IsFocused) ?? textBoxId.FirstOrDefault(p => p.Name == _ipv4NameFour);
                     tempTextBox.Text = _zero;
                     tempTextBox.CaretIndex+=1;
                     break;
