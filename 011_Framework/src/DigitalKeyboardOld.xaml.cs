@@ -1008,6 +1008,8 @@ namespace Framework
                 if (textBoxIndex > 0)
                 {
                     textBox.Text = textBox.Text.Remove(textBoxIndex - 1, 1);
+                    if (CurrentPattern == KeyboardPattern.OnlyDigitalPassWord)
+                        CurrentValue = CurrentValue.Remove(textBoxIndex - 1, 1);
                     textBox.CaretIndex = textBoxIndex - 1;
                 }
             }
@@ -1015,6 +1017,8 @@ namespace Framework
             {
                 int selectedTextLength = textBox.SelectedText.Length;
                 textBox.Text = textBox.Text.Remove(textBoxIndex, selectedTextLength);
+                if (CurrentPattern == KeyboardPattern.OnlyDigitalPassWord)
+                    CurrentValue = CurrentValue.Remove(textBoxIndex, selectedTextLength);
                 textBox.CaretIndex = textBoxIndex;
             }
 
@@ -1275,9 +1279,10 @@ namespace Framework
         {
             // Only one exponent is allowed. A dot is added first when the mantissa has none, so
             // "12" becomes "12.E+".
-            if (ExpButton.IsEnabled && !InputBox.Text.Contains(_eSymbol.ToUpper()))
+            TextBox expTextBox = CurrentPattern == KeyboardPattern.UnitRange ? GetUnitRangeFoucsTextBox() : InputBox;
+            if (ExpButton.IsEnabled && !expTextBox.Text.Contains(_eSymbol.ToUpper()))
             {
-                if (!InputBox.Text.Contains(_dot))
+                if (!expTextBox.Text.Contains(_dot))
                 {
                     AddInputStr(_dotEPlus);
                 }
@@ -1517,7 +1522,7 @@ namespace Framework
             // error tone.
             if (int.TryParse(UnitValueInput.Text, out int timeValue))
             {
-                int timeUnitID = ((TimeUnit)UnitListComBox.SelectedItem).Id;
+                int timeUnitID = UnitListComBox.SelectedItem == null ? TimeUnit.Second.Id : ((TimeUnit)UnitListComBox.SelectedItem).Id;
                 // Zero and negative values are rejected with red text.
                 if (timeValue > 0)
                 {
