@@ -91,12 +91,10 @@ namespace Framework
         /// <returns></returns>
         private string GuidTo16String()
         {
-            long i = 1;
-            foreach (byte b in Guid.NewGuid().ToByteArray())
-                i *= ((int)b + 1);
+            long i = BitConverter.ToInt64(Guid.NewGuid().ToByteArray(), 0);
 
-            // The product of sixteen byte values plus one overflows long silently in the default
-            // unchecked context, so the result wraps; subtracting the current ticks mixes in time,
+            // The first eight bytes of a new GUID are read as a long; the subtraction wraps silently
+            // in the default unchecked context, subtracting the current ticks mixes in time,
             // and x16 pads to exactly sixteen hex digits.
             return string.Format("{0:x16}", i - DateTime.Now.Ticks);
         }
