@@ -231,7 +231,7 @@ namespace Framework
                     //如果暂停操作，则一直等待
                     manualResetEvent?.WaitOne();
                     // The bool result is not checked. After a cancel inside the subfolder, the
-                    // token is still set, so the next check in this loop returns false.
+                    // token is still set, so the next check returns false.
                     DirectoryDelete(info.FullName, allSize, ref delelteSize, func, cancellationToken, manualResetEvent);
                 }
                 foreach (FileInfo item in dir.GetFiles())
@@ -247,6 +247,10 @@ namespace Framework
                     delelteSize += item.Length;
                     item.Delete();
                     func(allSize, delelteSize);
+                }
+                if (cancellationToken != null && cancellationToken.Token.IsCancellationRequested)
+                {
+                    return false;
                 }
                 // DirectoryInfo.Delete without recursion needs the folder to be empty. Read-only
                 // flags are not cleared here.
@@ -437,11 +441,11 @@ namespace Framework
             DirectoryInfo di = new DirectoryInfo(dirPath);
             DirectorySecurity ds = di.GetAccessControl(AccessControlSections.All);
             InheritanceFlags inherits = InheritanceFlags.ContainerInherit | InheritanceFlags.ObjectInherit;
-            // Both rules grant FullControl to the named accounts. ContainerInherit and
+            // Both rules grant Modify to the named accounts. ContainerInherit and
             // ObjectInherit make subfolders and files inherit them. The accounts are resolved by
             // name when the rule is created.
-            FileSystemAccessRule writeRule = new FileSystemAccessRule("Everyone", FileSystemRights.FullControl, inherits, PropagationFlags.None, AccessControlType.Allow);
-            FileSystemAccessRule writeRule2 = new FileSystemAccessRule("Users", FileSystemRights.FullControl, inherits, PropagationFlags.None, AccessControlType.Allow);
+            FileSystemAccessRule writeRule = new FileSystemAccessRule("Everyone", FileSystemRights.Modify, inherits, PropagationFlags.None, AccessControlType.Allow);
+            FileSystemAccessRule writeRule2 = new FileSystemAccessRule("Users", FileSystemRights.Modify, inherits, PropagationFlags.None, AccessControlType.Allow);
             bool isModified = false;
             ds.ModifyAccessRule(AccessControlModification.Add, writeRule, out isModified);
             ds.ModifyAccessRule(AccessControlModification.Add, writeRule2, out isModified);
@@ -465,8 +469,9 @@ namespace Framework
             else//如果存在
             {
                 //如果已经更名过，则改变（2）为（3）
-                int startIndex = fileName.IndexOf("(");
-                int endIndex = fileName.IndexOf(")");
+                int nameStart = fileName.Length - Path.GetFileName(fileName).Length;
+                int startIndex = fileName.IndexOf("(", nameStart);
+                int endIndex = fileName.IndexOf(")", nameStart);
                 int s = -1;
                 if (startIndex != -1 && endIndex != -1 && endIndex > startIndex && int.TryParse(fileName.Substring(startIndex + 1, endIndex - startIndex - 1), out s))
                 {
