@@ -61,9 +61,13 @@ namespace Framework
         private void Confirm()
         {
             string selectLanguage = string.Empty;
-            // Assumes exactly one item is enabled; ItemSelect keeps that true, but if none is
-            // enabled select is null and the property reads throw.
+            // Assumes at most one item is enabled; ItemSelect keeps that true, and if none is
+            // enabled nothing is saved and the window stays open.
             var select = HandWriteLanguages.FirstOrDefault(p => p.IsEnable);
+            if (select == null)
+            {
+                return;
+            }
             UserConfig.Instance.HandWriteLanguageSelect = new ExHandWriteCultureInfo()
             {
                 IsEnable = select.IsEnable,
