@@ -63,8 +63,8 @@ namespace Framework
             ClickCommand = new RelayCommand(Click);
             VentCommand = new RelayCommand(Vent);
 
-            // Subscribes at construction, and no unsubscribe is shown, so the status text keeps
-            // updating while the instance lives.
+            // Subscribes at construction and unsubscribes on unlock or when the window closes, so
+            // the status text keeps updating while the lock screen is shown.
             ControllerAPI.LiveDataReceived += ReceiveLiveData;
         }
 
@@ -173,7 +173,17 @@ namespace Framework
         {
             // The lock state is cleared through SystemAPI before the window closes with true.
             SystemAPI.SetLockScreenState(false, false);
+            ControllerAPI.LiveDataReceived -= ReceiveLiveData;
             RaiseCloseRequest(true);
+        }
+
+        /// <summary>
+        /// The lock window is also closed from outside, by an unlock from the service, without
+        /// Unlock running here.
+        /// </summary>
+        public override void OnClosed(System.EventArgs e)
+        {
+            ControllerAPI.LiveDataReceived -= ReceiveLiveData;
         }
     }
 }
