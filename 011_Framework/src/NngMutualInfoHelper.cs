@@ -224,9 +224,9 @@ namespace Framework
                     info.StatusText = GetWarningParamsText(nameList28, nngDiagnosis.ExceptionParams);
                     // The last parameter is wrapped in literal braces and used as argument {0} of
                     // the Code311 text. For example, a last parameter of "5" becomes "{5}" in the
-                    // step. Last() throws when ExceptionParams is empty. This case is the only one
+                    // step. An empty ExceptionParams gives "{}". This case is the only one
                     // where the step text depends on a parameter.
-                    info.DisposalTextList = new List<string> { "1." + string.Format(LanguageResource["GasDiagnosis_Disposal_Code311"], "{" + nngDiagnosis.ExceptionParams.Last() + "}") };
+                    info.DisposalTextList = new List<string> { "1." + string.Format(LanguageResource["GasDiagnosis_Disposal_Code311"], "{" + nngDiagnosis.ExceptionParams.LastOrDefault() + "}") };
                     break;
                 case 315:
                     info.TitleText = LanguageResource["GasDiagnosis_" + 315.ToString()];
