@@ -185,6 +185,7 @@ namespace Framework
             // that callback already refreshes the page and executes Command.
             if (bl.Value)
             {
+                int oldPageIndex = PageIndex;
                 //将键盘输入的数字返回给PageIndex,ShowItemsSource和TextBlock_PageIndex.Text均获得数据源
                 PageIndex = int.Parse(digitalKeyboard.ReturnValue);
                 //从第几项开始取\索引
@@ -193,10 +194,10 @@ namespace Framework
                 TextBlock_PageIndex.Text = PageIndex.ToString();
                 //截取源数据的前几条数据
 
-                var result = AllItemsSource.Cast<object>();
+                var result = AllItemsSource?.Cast<object>();
                 // ShowItemsSource is a deferred LINQ query, evaluated when enumerated rather than
                 // here. Page 3 at PageSize 10 skips 20 and shows items 21 to 30.
-                ShowItemsSource = result.Skip(skip).Take(PageSize);
+                if (result != null) ShowItemsSource = result.Skip(skip).Take(PageSize);
                 #endregion
 
                 #region 控制上下关闭按钮的启用情况
@@ -208,7 +209,7 @@ namespace Framework
                 #endregion
 
                 //最后执行命令，跳转页面
-                Command?.Execute(PageIndex);
+                if (PageIndex == oldPageIndex || AllItemsSource == null || Button_Prev == null) Command?.Execute(PageIndex);
             }
         }
 
@@ -235,7 +236,7 @@ namespace Framework
             // skips 10.
             ShowItemsSource = result.Skip(skip).Take(PageSize);
             //最后执行命令，跳转页面
-            Command?.Execute(PageIndex);
+            if (AllItemsSource == null || Button_Prev == null) Command?.Execute(PageIndex);
         }
 
         /// <summary>
@@ -261,7 +262,7 @@ namespace Framework
             // page's start. Page 2 at PageSize 10 skips 20, which is the start of page 3.
             ShowItemsSource = result.Skip(skip).Take(PageSize);
             //最后执行命令，跳转页面
-            Command?.Execute(PageIndex);
+            if (AllItemsSource == null || Button_Prev == null) Command?.Execute(PageIndex);
         }
 
         /// <summary>
@@ -300,13 +301,14 @@ namespace Framework
                 {
                     //如果当前页面没有发生变化则退出方法
                     if (e.NewValue == e.OldValue) return;
-                    //切换页面之后启用上一页按钮
-                    paginationLazy.Button_Prev.IsEnabled = true;
+                    //切换页面之后按页码设置上一页按钮
+                    paginationLazy.Button_Prev.IsEnabled = paginationLazy.PageIndex > 1;
                     //从第几项开始取\索引
                     int skip = paginationLazy.PageSize * (paginationLazy.PageIndex - 1);
                     //控制按钮启用禁用
                     if (paginationLazy.PageIndex >= paginationLazy.PageCount) 
                         paginationLazy.Button_Next.IsEnabled = false;
+                    else paginationLazy.Button_Next.IsEnabled = true;
                     //改变页码
                     paginationLazy.TextBlock_PageIndex.Text = paginationLazy.PageIndex.ToString();
                     //截取源数据的前几条数据
