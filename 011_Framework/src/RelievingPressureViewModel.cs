@@ -84,6 +84,7 @@ namespace Framework
             {
                 // A closed front door closes the window with false. Processing still goes on for
                 // this frame, so the progress check below can still run.
+                ControllerAPI.LiveDataReceived -= ReceiveLiveData;
                 RaiseCloseRequest(false);
             }
 
@@ -108,6 +109,7 @@ namespace Framework
                         // The flag is cleared before the close request, so a frame that comes in
                         // during the close cannot open a second charging window.
                         isFirst = false;
+                        ControllerAPI.LiveDataReceived -= ReceiveLiveData;
                         RaiseCloseRequest(true);
                     }
                     // 失败
@@ -145,8 +147,8 @@ namespace Framework
         /// </summary>
         private void StopTest()
         {
-            // On the failure path, vent comes before the unsubscribe. On success the handler stays
-            // subscribed, and isFirst is what blocks a repeat.
+            // On the failure path, vent comes before the unsubscribe. On success the handler is
+            // unsubscribed without venting, and isFirst blocks a repeat.
             ControllerAPI.SetVent();
             ControllerAPI.LiveDataReceived -= ReceiveLiveData;
             ControlExecutinngProgress = 0;
