@@ -4,6 +4,7 @@ using IXVOTRA.Common.Enum;
 using IXVOTRA.NngClient.API;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
@@ -64,6 +65,10 @@ namespace Framework
         /// <param name="delay">延迟时间</param>
         public void LoadSystemWarningInfos(List<IXVOTRA.NngComm.BusinessModel.SysData.NngDiagnosis> nngDiagnoses, bool isImportent = false, WarningWindowStrategy strategy = WarningWindowStrategy.ManualClose, int delay = 0)
         {
+            // The caller reloads on every live-data frame. A reload with the same codes keeps the
+            // running countdown; other codes or another strategy stop it.
+            if (strategy != WarningWindowStrategy.DelayClose || !WarningInfoList.Select(p => p.ExceptionCode).SequenceEqual(nngDiagnoses.Select(p => p.ExceptionCode)))
+                _CancelTokenSource.Cancel();
             IsImportentWarning = isImportent;
             WarningInfoList.Clear();
             for (int i = 0; i < nngDiagnoses.Count; i++)
@@ -71,10 +76,10 @@ namespace Framework
                 WarningInfoList.Add(NngMutualInfoHelper.GetSystemWarningInfo(nngDiagnoses[i]));
             }
 
-            if (strategy == WarningWindowStrategy.DelayClose)
+            if (strategy == WarningWindowStrategy.DelayClose && _CancelTokenSource.IsCancellationRequested)
             {
-                // A fresh source is made for each timed load, so a cancel from an earlier load
-                // does not stop the new countdown.
+                // A fresh source is made for each new countdown, so a cancel from an earlier load
+                // does not stop it.
                 _CancelTokenSource = new CancellationTokenSource();
                 StartTiming(delay);
             }
@@ -86,6 +91,7 @@ namespace Framework
         /// <param name="delay">延迟时间</param>
         private void StartTiming(int delay)
         {
+            CancellationTokenSource source = _CancelTokenSource;
             Task.Run(() =>
             {
                 // Delay is counted in whole seconds, and cancellation is checked only between
@@ -93,7 +99,7 @@ namespace Framework
                 // s. A delay of 0 or less closes at once.
                 for (int i = 0; i < delay; i++)
                 {
-                    if (_CancelTokenSource.IsCancellationRequested)
+                    if (source.IsCancellationRequested)
                     {
                         return;
                     }
@@ -103,7 +109,7 @@ namespace Framework
                 // thread, where WarningInfoList is bound to the view.
                 Application.Current.Dispatcher.Invoke(() =>
                 {
-                    if (!_CancelTokenSource.IsCancellationRequested)
+                    if (!source.IsCancellationRequested)
                     {
                         // Cancel() also sets the token, so this check keeps the timer from running
                         // the ignore step twice when the operator has already closed the dialog.
