@@ -612,6 +612,12 @@ namespace Framework
                         item.Close();
                     }
                 }
+                doorDetectionWindow = null;
+                ventCountdownWindow = null;
+                doorDetectionLiquidWindow = null;
+                doorDetectionGasWindow = null;
+                systemWarningDialog = null;
+                systemImportentWarningDialog = null;
             });
         }
 
@@ -882,11 +888,11 @@ namespace Framework
         {
             try
             {
-                await Task.Run(() =>
+                return await Task.Run(() =>
                 {
                     // The file work runs through the dispatcher, so it executes on the UI thread
                     // even though it is started from Task.Run.
-                    Application.Current.Dispatcher.Invoke(() =>
+                    return Application.Current.Dispatcher.Invoke(() =>
                     {
                         string uTXTName = $"{DateTime.Now.ToString("yyyy-MM-dd-hh-mm-ss-fff")}.txt";
                         string path = Path.Combine(drive, uTXTName);
@@ -903,15 +909,15 @@ namespace Framework
                             File.Delete(path);//删除文件
                             return false ;
                         }
-                        catch (Exception)
+                        catch (Exception ex)
                         {
-                            return false ;
+                            UDiskConnection = "usb_Repair_DrawingImage";
+                            ProgramLogHelper.Error(ex, "UI");
+                            return true;
                         }
 
                     });
                 });
-
-                return false;
             }
             catch (Exception ex)
             {
