@@ -4,6 +4,7 @@ using IXVOTRA.Common.Enum;
 using IXVOTRA.NngClient.API;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
@@ -74,6 +75,10 @@ namespace Framework
         /// <param name="delay">延迟时间</param>
         public void LoadSystemWarningInfos(List<IXVOTRA.NngComm.BusinessModel.SysData.NngDiagnosis> nngDiagnoses, bool isImportent=false,WarningWindowStrategy strategy=WarningWindowStrategy.ManualClose,int delay = 0)
         {
+            // The caller reloads on every live-data frame. A reload with the same codes keeps the
+            // running countdown; other codes or another strategy stop it.
+            if (strategy != WarningWindowStrategy.DelayClose || !WarningInfoList.Select(p => p.ExceptionCode).SequenceEqual(nngDiagnoses.Select(p => p.ExceptionCode)))
+                _CancelTokenSource.Cancel();
             IsImportentWarning = isImportent;
             WarningInfoList.Clear();
             for (int i = 0; i < nngDiagnoses.Count; i++)
@@ -81,10 +86,9 @@ namespace Framework
                 WarningInfoList.Add(NngMutualInfoHelper.GetSystemWarningInfo(nngDiagnoses[i]));
             }
 
-            if(strategy== WarningWindowStrategy.DelayClose)
+            if(strategy== WarningWindowStrategy.DelayClose && _CancelTokenSource.IsCancellationRequested)
             {
-                // A new source for each timed load keeps an earlier cancel from stopping this
-                // countdown.
+                // A new source for each new countdown keeps an earlier cancel from stopping it.
                 _CancelTokenSource = new CancellationTokenSource();
                 StartTiming(delay);
             }
@@ -96,13 +100,14 @@ namespace Framework
         /// <param name="delay">延迟时间</param>
         private void StartTiming(int delay)
         {
+            CancellationTokenSource cancelTokenSource = _CancelTokenSource;
             Task.Run(() =>
             {
                 // One pass per second of delay. A cancel is seen within 1 s. A delay of 0 or less
                 // confirms right away.
                 for (int i = 0; i < delay; i++)
                 {
-                    if (_CancelTokenSource.IsCancellationRequested)
+                    if (cancelTokenSource.IsCancellationRequested)
                     {
                         return;
                     }
@@ -114,7 +119,7 @@ namespace Framework
                 {
                     // Confirm sets the token, so this check stops a second confirm if the operator
                     // confirmed while the timer was finishing.
-                    if (!_CancelTokenSource.IsCancellationRequested)
+                    if (!cancelTokenSource.IsCancellationRequested)
                     {
                         // When the countdown ends without a cancel, the dialog confirms itself, so
                         // all listed codes are ignored without any operator action.
