@@ -112,8 +112,7 @@ namespace Framework
                     {
                         foreach (var pagesInfo in TurnPageList)
                         {
-                            if(pagesInfo.Page==Config.PageNumber)
-                                pagesInfo.IsChecked = true;
+                            pagesInfo.IsChecked = pagesInfo.Page == Config.PageNumber;
                         }
                     }
                 }
