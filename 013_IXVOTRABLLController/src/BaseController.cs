@@ -719,7 +719,7 @@ namespace IXVOTRA.BLL.Controller
                 var channel = pFuncItem.Channel as PressureChannel;
                 if (this.Board.IsLiquidControl)
                 {
-                    unionRange = channel.UnionRange;
+                    unionRange = channel?.UnionRange;
                 }
                 else
                 {
@@ -744,7 +744,7 @@ namespace IXVOTRA.BLL.Controller
                     }
                     else
                     {
-                        unionRange = channel.UnionRange;
+                        unionRange = channel?.UnionRange;
                     }
                 }
                 // An item without a PressureChannel falls back to its own range.
