@@ -251,17 +251,29 @@ namespace IXVOTRA.BLL.Controller.Board
                         // Set from the worker thread. Only StopCurrentControlTask clears it, so
                         // after a task ends normally it stays true until a stop is requested.
                         IsControlTaskState = true;
-                        var r = taskData.ExecuteFunc.Invoke(taskData);
+                        IXVOTRA.BLL.Controller.ControlTask.ControlTaskResult r;
+                        try
+                        {
+                            r = taskData.ExecuteFunc.Invoke(taskData);
+                        }
+                        catch (Exception ex)
+                        {
+                            LogHelper.Info(ex.ToString());
+                            r = new IXVOTRA.BLL.Controller.ControlTask.ControlTaskResult(taskData.TaskId, XResult.Failed_By_Execute);
+                        }
                         tcs.SetResult(r);
                     });
                     // Blocks this daemon thread until the task's function returns. No other queued
-                    // task and no status restore runs meanwhile. If the function throws, SetResult
-                    // is never reached and this wait does not return.
+                    // task and no status restore runs meanwhile. If the function throws, a failed
+                    // result is stored.
                     _LastControlTaskResult = tcs.Task.Result;
                     // Dequeue happens only after the result is stored. If StopCurrentControlTask
-                    // already removed the entry, this TryDequeue finds nothing and the call has no
-                    // effect.
-                    _ = _ControlTaskDataQueue.TryDequeue(out var removeTaskData);
+                    // already removed the entry, the head is no longer this task and nothing is
+                    // removed.
+                    if (_ControlTaskDataQueue.TryPeek(out var headTaskData) && ReferenceEquals(headTaskData, taskData))
+                    {
+                        _ = _ControlTaskDataQueue.TryDequeue(out var removeTaskData);
+                    }
                 }
 
                 //控制结束
