@@ -46,6 +46,7 @@ namespace IXVOTRA.BLL.Controller.Calculator
 
         public void Reset()
         {
+            _LivePressureList.Clear();
             Head = 0;
             IsFull = false;
         }
@@ -107,7 +108,7 @@ namespace IXVOTRA.BLL.Controller.Calculator
             int lenAfterConversion = ((timeSeconds * 1000) / HeartbeatMilliSeconds);
             var section = GetLastSectionWithFixedLength(lenAfterConversion);
             if (section.startOffset == -1 || section.lastOffset == -1) return float.NaN;
-            else return (_LivePressureList[section.lastOffset].Pressure_kPa - _LivePressureList[section.startOffset].Pressure_kPa) / timeSeconds;
+            else return (_LivePressureList[section.lastOffset].Pressure_kPa - _LivePressureList[section.startOffset].Pressure_kPa) / ((lenAfterConversion - 1) * HeartbeatMilliSeconds / 1000f);
         }
 
         public float CalculatePeaktoPeakPressurekPa(int timeSeconds)
