@@ -138,18 +138,19 @@ namespace IXVOTRA.BLL.Controller
             _OpenWaitingEvent?.Set();
             _ExitThreadEvent?.Set();
 
+            bool threadExited = true;
             if (_RunningThread != null)
             {
-                // The join waits at most one second, and the events are disposed afterwards either
-                // way.
-                _RunningThread.Join(1000);
+                // The join waits at most one second, and the events are disposed only if the
+                // thread has exited.
+                threadExited = _RunningThread.Join(1000);
                 _RunningThread = null;
             }
 
-            _OpenWaitingEvent?.Dispose();
+            if (threadExited) _OpenWaitingEvent?.Dispose();
             _OpenWaitingEvent = null;
 
-            _ExitThreadEvent?.Dispose();
+            if (threadExited) _ExitThreadEvent?.Dispose();
             _ExitThreadEvent = null;
 
             _Initialized = false;
@@ -314,7 +315,7 @@ namespace IXVOTRA.BLL.Controller
                 Progress = progora;
             }
 
-            if (outTimeCount == outTimeFlag)
+            if (outTimeCount > outTimeFlag)
                 return false;
 
             return true;
