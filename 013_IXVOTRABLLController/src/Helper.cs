@@ -346,7 +346,9 @@ namespace IXVOTRA.BLL.Controller
         {
             // Deep copy by a JSON round trip, so nested option objects in the copy are new
             // instances and are not shared with the source.
-            return Newtonsoft.Json.JsonConvert.DeserializeObject<ControlOption>(Newtonsoft.Json.JsonConvert.SerializeObject(this));
+            var copy = new ControlOption { SetpointLimits = new SetpointLimits() };
+            Newtonsoft.Json.JsonConvert.PopulateObject(Newtonsoft.Json.JsonConvert.SerializeObject(this), copy);
+            return copy;
         }
         #endregion
     }
@@ -521,6 +523,7 @@ namespace IXVOTRA.BLL.Controller
         /// <summary> 下限（压力，kPa ，表压） </summary>
         private double _Lower_kPa;
         /// <summary> 下限（压力，kPa ，表压） </summary>
+        [Newtonsoft.Json.JsonProperty]
         public double Lower_kPa
         {
             get
@@ -539,6 +542,7 @@ namespace IXVOTRA.BLL.Controller
         /// <summary> 上限（压力，kPa ，表压） </summary>
         private double _Upper_kPa;
         /// <summary> 上限（压力，kPa ，表压） </summary>
+        [Newtonsoft.Json.JsonProperty]
         public double Upper_kPa
         {
             get
