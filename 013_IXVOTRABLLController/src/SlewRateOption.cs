@@ -89,6 +89,8 @@ namespace IXVOTRA.BLL.Controller
         #endregion
         public static bool operator ==(SlewRateOption lSlewRateOption, SlewRateOption rSlewRateOption)
         {
+            if (ReferenceEquals(lSlewRateOption, null) || ReferenceEquals(rSlewRateOption, null))
+                return ReferenceEquals(lSlewRateOption, rSlewRateOption);
             // Compares all three fields, with both rates compared within XMath.IsEqual tolerance.
             if (lSlewRateOption.MaxRateEnable == rSlewRateOption.MaxRateEnable &&
                 XMath.IsEqual(lSlewRateOption.CustomSlewRate_kPa_sec, rSlewRateOption.CustomSlewRate_kPa_sec) &&
