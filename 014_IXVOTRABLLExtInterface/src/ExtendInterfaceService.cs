@@ -156,13 +156,13 @@ namespace IXVOTRA.BLL.ExtInterface
         public void RegisterInterface(DOInterface outInterface)
         {
             if (outInterface != null && !string.IsNullOrEmpty(outInterface.Name))
-                _DOs[outInterface.Name] = outInterface;
+                lock (_DOs) { _DOs[outInterface.Name] = outInterface; }
         }
 
         public void UnregisterInterface(string outInterfaceName)
         {
             if (!string.IsNullOrEmpty(outInterfaceName))
-                _DOs.Remove(outInterfaceName);
+                lock (_DOs) { _DOs.Remove(outInterfaceName); }
         }
 
         /// <summary>
@@ -242,7 +242,9 @@ namespace IXVOTRA.BLL.ExtInterface
             while (true)
             {
                 //EXEC DOs
-                foreach (DOInterface io in _DOs.Values)
+                DOInterface[] dos;
+                lock (_DOs) { dos = _DOs.Values.ToArray(); }
+                foreach (DOInterface io in dos)
                 {
                     io.Execute(_Controller);
                 }
