@@ -42,10 +42,8 @@ namespace IXVOTRA.Updater
             IUpgrader upgrader = new ControllerUpgrader_CSTLoaderV2();
             try
             {
-                // This line dereferences updateProgress without a null check. A null
-                // updateProgress therefore throws here, and the general catch block logs it as
-                // error code 100.
-                if (upgrader.UpgradeFirmware(UpgradeFilePath, new UpgradeOption(false), updateProgress.Invoke))
+                // A null updateProgress is replaced by an empty callback, so progress reporting is optional.
+                if (upgrader.UpgradeFirmware(UpgradeFilePath, new UpgradeOption(false), (progress, speed) => updateProgress?.Invoke(progress, speed) ?? 0))
                 {
                     result = true;
                 }
