@@ -79,9 +79,8 @@ namespace IXVOTRA.Updater
             IUpgrader upgrader = new ElectricalModuleUpgrader_CSTLoaderV2(_PortName);
             try
             {
-                // This line dereferences updateProgress without a null check. A null
-                // updateProgress therefore throws here, and the error is logged as code 100.
-                if (upgrader.UpgradeFirmware(UpgradeFilePath, new UpgradeOption(false), updateProgress.Invoke))
+                // A null updateProgress is passed on as a callback that reports nothing.
+                if (upgrader.UpgradeFirmware(UpgradeFilePath, new UpgradeOption(false), (progress, speed) => updateProgress?.Invoke(progress, speed) ?? 0))
                 {
                     result = true;
                 }
