@@ -89,6 +89,9 @@ namespace IXVOTRA.Updater.Helper
                 // Start the process
                 using (Process process = Process.Start(psi))
                 {
+                    process.BeginOutputReadLine();
+                    process.BeginErrorReadLine();
+
                     // Wait for the process to exit
                     process.WaitForExit();
 
