@@ -115,7 +115,7 @@ namespace IXVOTRA.Updater
                 }
                 else
                 {
-                    if (upgrader.UpgradeFirmware(UpgradeFilePath, new UpgradeOption(false), updateProgress.Invoke))
+                    if (upgrader.UpgradeFirmware(UpgradeFilePath, new UpgradeOption(false), (progress, speed) => updateProgress?.Invoke(progress, speed) ?? 0))
                     {
                         result = true;
                     }
