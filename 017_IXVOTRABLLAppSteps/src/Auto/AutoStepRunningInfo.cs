@@ -110,7 +110,7 @@ namespace IXVOTRA.BLL.App.Steps.Auto
                     isCross = true;
 
                     //重复检测: 开始检测点是否与结束点是同一个点，如果是，就跳过开始检测点
-                    if (Option.IsSkipSamePointBetweenCycle && currentPoint != null
+                    if (Option.IsSkipSamePointBetweenCycle && currentPoint != null && StepPointsCount > 1
                         && object.Equals(currentPoint.Value, StepPoints[tempIndex].Value))
                     {
                         tempIndex++;
@@ -140,7 +140,7 @@ namespace IXVOTRA.BLL.App.Steps.Auto
                 tempIndex = 0;
 
                 //重复检测: 开始检测点是否与结束点是同一个点，如果是，就跳过开始检测点
-                if (Option.IsSkipSamePointBetweenCycle && currentPoint != null
+                if (Option.IsSkipSamePointBetweenCycle && currentPoint != null && StepPointsCount > 1
                     && object.Equals(currentPoint.Value, StepPoints[tempIndex].Value))
                 {
                     tempIndex++;
@@ -168,7 +168,7 @@ namespace IXVOTRA.BLL.App.Steps.Auto
                     isCross = true;
 
                     //重复检测: 开始检测点是否与结束点是同一个点，如果是，就跳过开始检测点
-                    if (Option.IsSkipSamePointBetweenCycle && currentPoint != null
+                    if (Option.IsSkipSamePointBetweenCycle && currentPoint != null && StepPointsCount > 1
                         && object.Equals(currentPoint.Value, StepPoints[tempIndex].Value))
                     {
                         tempIndex--;
@@ -192,7 +192,7 @@ namespace IXVOTRA.BLL.App.Steps.Auto
                 tempIndex = StepPointsCount - 1;
 
                 //重复检测: 开始检测点是否与结束点是同一个点，如果是，就跳过开始检测点
-                if (Option.IsSkipSamePointBetweenCycle && currentPoint != null
+                if (Option.IsSkipSamePointBetweenCycle && currentPoint != null && StepPointsCount > 1
                     && object.Equals(currentPoint.Value, StepPoints[tempIndex].Value))
                 {
                     tempIndex--;
