@@ -157,7 +157,7 @@ namespace IXVOTRA.BLL.Gas
             }
             else
             {
-                _UpdatingTimer.Change(-1, -1);
+                _UpdatingTimer?.Change(-1, -1);
             }
         }
 
