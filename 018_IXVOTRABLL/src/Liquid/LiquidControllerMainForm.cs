@@ -164,9 +164,9 @@ public class LiquidControllerMainForm : Form
         }
         else
         {
-            // Stops the timer once the grid is gone; this branch assumes the timer already exists,
-            // which holds because only the timer calls this method.
-            _UpdatingTimer.Change(-1, -1);
+            // Stops the timer once the grid is gone; the timer may already have been cleared by
+            // Dispose when a queued callback runs late.
+            _UpdatingTimer?.Change(-1, -1);
         }
     }
 
