@@ -25,6 +25,7 @@ namespace IXVOTRA.BLL
         private System.Windows.Forms.Button btnDebug;
         private System.Windows.Forms.DataGridView dgvData;
         Task _InitializingTask = null;
+        private bool _OwnsUpdatingTimer = false;
 
         private System.ComponentModel.IContainer components = null;
 
@@ -82,6 +83,7 @@ namespace IXVOTRA.BLL
             {
                 // First tick after 1000 ms, then every 330 ms, about three refreshes a second.
                 _UpdatingTimer = new System.Threading.Timer(UpdatingTask, null, 1000, 330);
+                _OwnsUpdatingTimer = true;
             }
         }
 
@@ -116,6 +118,12 @@ namespace IXVOTRA.BLL
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing && _OwnsUpdatingTimer && _UpdatingTimer != null)
+            {
+                _UpdatingTimer.Dispose();
+                _UpdatingTimer = null;
+                _OwnsUpdatingTimer = false;
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();
