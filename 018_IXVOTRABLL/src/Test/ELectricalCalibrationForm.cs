@@ -124,11 +124,13 @@ namespace IXVOTRA.BLL.Test
                 }
                 data.Item = item;
                 data.DataType = dataType;
+                try
+                {
                 data.Points = new System.Collections.Generic.List<double>();
                 if (item == CalibrationItem.Calibration22mA)
                 {
                     // double.Parse uses the current culture and throws FormatException on
-                    // non-numeric text, and this handler does not catch it.
+                    // non-numeric text, which this handler catches and reports.
                     if (!string.IsNullOrEmpty(this.tbstandard1.Text.Trim()))
                     {
                         // Calibration22mA values are scaled by 0.001 before sending, so entering 20
@@ -192,6 +194,12 @@ namespace IXVOTRA.BLL.Test
                     {
                         data.Actuals.Add(double.Parse(this.tbPoint3.Text.Trim()));
                     }
+                }
+                }
+                catch (FormatException)
+                {
+                    MessageBox.Show("数值不正确");
+                    return;
                 }
                 // PointNumber follows Points only, never Actuals. With three boxes at most, the
                 // count always fits in a byte.
