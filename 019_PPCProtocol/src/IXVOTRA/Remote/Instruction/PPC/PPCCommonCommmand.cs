@@ -132,9 +132,9 @@ namespace IXVOTRA.Remote.Instruction.PPC
             _Entity.Commands.AddCommand(new PPCCommand("DRV[1-2] <state>", SetDrivePort));
             _Entity.Commands.AddCommand(new PPCCommand("DS", DecreasePressureSlow));
             _Entity.Commands.AddCommand(new PPCCommand("GPIB?", QueryAutoPurge));
-            _Entity.Commands.AddCommand(new PPCCommand("GPIB <addr>", SetAutoPurge));
+            _Entity.Commands.AddCommand(new PPCCommand("GPIB <addr>", AlwaysSuccess));
             _Entity.Commands.AddCommand(new PPCCommand("HEAD?", QueryAutoPurge));
-            _Entity.Commands.AddCommand(new PPCCommand("HEAD <h>,<u>,<f>", SetAutoPurge));
+            _Entity.Commands.AddCommand(new PPCCommand("HEAD <h>,<u>,<f>", AlwaysSuccess));
             _Entity.Commands.AddCommand(new PPCCommand("HS?", GetHS));
             _Entity.Commands.AddCommand(new PPCCommand("HS%", SetHS));
             _Entity.Commands.AddCommand(new PPCCommand("ID", QueryAutoPurge));
@@ -470,9 +470,10 @@ namespace IXVOTRA.Remote.Instruction.PPC
                 //设置放空速率为最大值
                 bool isOk = ControllerAPI.SetSlewRate(1, 1, ventSlewRate.PressureUnitId, RateUnit._1_s.Id);
 
-                // The state object is bound only when the timer is first created. Later calls just
-                // rearm the timer with the snapshot from that first vent.
-                if (timer == null) timer = new System.Threading.Timer(OnVentDone, ventMode, Timeout.Infinite, Timeout.Infinite);
+                // The timer is recreated on each vent so it carries the snapshot taken by this
+                // call.
+                timer?.Dispose();
+                timer = new System.Threading.Timer(OnVentDone, ventMode, Timeout.Infinite, Timeout.Infinite);
 
                 // Five seconds after arming, OnVentDone restores the saved settings and then
                 // vents.
