@@ -380,8 +380,8 @@ namespace PPC.Protocol
 					Thread.Sleep(20);
 					await Task.Run(()=>
 					{
-						// The original request is passed to the handler, not queryReq.
-						CommandResponse queryResp = command.ExecuteHandle(req);
+						// The query request is passed to the handler.
+						CommandResponse queryResp = command.ExecuteHandle(queryReq);
 						if(queryResp != null)
 						{
 							response= queryResp.OutputString;
