@@ -184,11 +184,15 @@ namespace PPC.Protocol
 			if (numberIdx != -1)
 			{
 				///分析数字后辍
-				int suffix = int.Parse(header.Substring(numberIdx));
+				int numberEnd = numberIdx;
+				while (numberEnd < header.Length && header[numberEnd] >= '0' && header[numberEnd] <= '9')
+					numberEnd++;
+				int suffix = int.Parse(header.Substring(numberIdx, numberEnd - numberIdx));
 				///头部离开后辍
 				strHeader = header.Remove(numberIdx);
 				///将表头和数字后辍加入到数字后辍字典中
 				this[strHeader] = suffix;
+				strHeader += header.Substring(numberEnd);
 
 				///返回没有后辍的表头
 				NumericSuffix= suffix;				
