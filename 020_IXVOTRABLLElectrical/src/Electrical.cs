@@ -824,6 +824,10 @@ namespace IXVOTRA.BLL.Electrical
                         _ElectricalList.Add(electrical);
                     }
                 }
+                else
+                {
+                    electrical.UnInitialize();
+                }
             });
         }
 
