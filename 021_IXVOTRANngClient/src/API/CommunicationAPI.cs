@@ -27,9 +27,11 @@ namespace IXVOTRA.NngClient.API
         {
             NngBooleanModel para = new NngBooleanModel(switched);
             NngCommMsg sendMsg = ReqClient.SendAndReceive(MethodName.SetBluetoothSwitch, para);
-            // The reply carries the resulting switch state, not just an acknowledgement. No null
-            // check is made on the reply, unlike the getters that use ?.
-            return sendMsg.GetNngModel<NngBooleanModel>().BooleanValue;
+            // The reply carries the resulting switch state, not just an acknowledgement. A null
+            // reply, or one without a model (a receive timeout), yields false.
+            if (sendMsg == null)
+                return false;
+            return ReqClient.AnalyzeBooleanMsg(sendMsg);
         }
 
         #endregion
