@@ -432,7 +432,7 @@ namespace IXVOTRA.NngClient.API
             // True only when at least one electrical device is reported. A missing ElectricalInfo
             // or list makes the comparison false, so the loop below runs only when the list
             // exists.
-            data.ElectricalIsOnline = nngLiveData?.ElectricalInfo?.Electricals.Count > 0;
+            data.ElectricalIsOnline = nngLiveData?.ElectricalInfo?.Electricals?.Count > 0;
             if (data.ElectricalIsOnline)
             {
                 foreach (var electrical in nngLiveData?.ElectricalInfo?.Electricals)
