@@ -65,9 +65,8 @@ public static class ServiceAPI
         };
         NngCommMsg r = ReqClient.SendAndReceive(MethodName.GetAutoTuningTime, re, SerializeType.Binary);
 
-        // Throws NullReferenceException if the service returns no model, unlike the getters that
-        // return a nullable model.
-        return r.GetNngModel<NngAutoTune>().Date;
+        // Returns null if the service returns no model.
+        return r.GetNngModel<NngAutoTune>()?.Date;
     }
     /// <summary>
     /// 自动调谐时间归零,不过限时间还是会产生一笔调谐，不允许归零
