@@ -322,8 +322,8 @@ namespace IXVOTRA.Common
                 }
                 using (FileStream fs = File.Open(sourcePath, new FileStreamOptions()
                 {
-                    Access = FileAccess.ReadWrite,
-                    Mode = FileMode.OpenOrCreate,
+                    Access = FileAccess.Read,
+                    Mode = FileMode.Open,
                     Share = FileShare.ReadWrite,
                     Options = FileOptions.WriteThrough
                 }))
