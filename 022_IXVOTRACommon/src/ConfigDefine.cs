@@ -56,9 +56,9 @@ namespace IXVOTRA.Common
         public static string ReqTcpURI = "tcp://" + ServiceAddress + ":6061";
 
         /// <summary>
-        /// This pipe name differs from ScPubIpcURI, so it does not reach that publisher's pipe.
+        /// This pipe name matches ScPubIpcURI, so it reaches that publisher's pipe.
         /// </summary>
-        public static string ScSubIpcURI = "ipc://./pipe/ScSubIpcURI";
+        public static string ScSubIpcURI = "ipc://./pipe/ScPubIpcURI";
         public static string ScSubTcpURI = "tcp://" + ServiceAddress + ":6063";
         #endregion
 
