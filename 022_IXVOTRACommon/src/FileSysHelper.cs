@@ -333,10 +333,11 @@ namespace IXVOTRA.Common
 
             if (fileInfo.Exists)
             {
-                // IndexOf searches the whole path, so the first "(" and ")" anywhere are used,
-                // including those in folder names.
-                int firstIndex = fileName.IndexOf("(");
-                int endIndex = fileName.IndexOf(")");
+                // IndexOf searches only the file name part, so the first "(" and ")" after the
+                // last folder separator are used.
+                int nameStart = fileName.Length - Path.GetFileName(fileName).Length;
+                int firstIndex = fileName.IndexOf("(", nameStart);
+                int endIndex = fileName.IndexOf(")", nameStart);
                 int number = -1;
 
                 if (firstIndex != -1 && endIndex != -1 && endIndex > firstIndex
