@@ -129,6 +129,11 @@ namespace IXVOTRA.Tools.Transmission
                     {
                         recData.Remove(0, begin);
                     }
+                    else
+                    {
+                        recData.Remove(0, s.Length - 11);
+                    }
+                    s = recData.ToString();
                 }
                 int index1 = s.LastIndexOf("AA-BB-CC-DD");
                 int index2 = s.LastIndexOf("DD-CC-BB-AA");
