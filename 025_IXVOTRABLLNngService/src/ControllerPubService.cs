@@ -1250,7 +1250,7 @@ namespace IXVOTRA.BLL.NngService
         {
             // A channel or module that is missing gives Unknown. That is also the result for a
             // module not matched below, including the external module when it is offline.
-            if (item.Channel == null || item.Channel.Module == null) return BoardPMType.Unknown;
+            if (item?.Channel == null || item.Channel.Module == null) return BoardPMType.Unknown;
             if (ServiceManager.Controller.Board.IsLiquidControl)
             {
                 // On liquid boards, only IPMH, the atmospheric reference and the external module
