@@ -202,17 +202,16 @@ namespace IXVOTRA.BLL.NngService
         private static NngBooleanModel SetVentPressure(Obdalio.Message.NNG.CommMsg.NngCommMsg msg)
         {
             var model = msg.GetNngModel<NngVentPressure>();
-            var value = model.VentPressureValue;
-            // For sealed gauge, 100 kPa is subtracted before the unit conversion, so the offset is
-            // counted in the request's unit rather than in kPa; for example a sealed-gauge request
-            // of 150 becomes 50 before conversion.
+            var value = PressureUnit.ConverttoKPa(model.VentPressureValue,
+                Obdalio.Core.Units.GetUnitById(model.UnitId) as Obdalio.Core.PressureUnit);
+            // For sealed gauge, 100 kPa is subtracted after the unit conversion, so the offset is
+            // counted in kPa; for example a sealed-gauge request of 150 kPa is stored as 50.
             if (model.PType == Obdalio.Core.PressureType.SealedGauge)
             {
                 value = value - 100;
             }
             var option = ServiceManager.Controller.ControlOption.Clone();
-            option.AutoVentPressurekPa = PressureUnit.ConverttoKPa(value,
-                Obdalio.Core.Units.GetUnitById(model.UnitId) as Obdalio.Core.PressureUnit);
+            option.AutoVentPressurekPa = value;
             var result = ServiceManager.Controller.SetControlOption(option, false);
             if (result)
             {
