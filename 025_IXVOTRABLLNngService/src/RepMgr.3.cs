@@ -126,7 +126,7 @@ namespace IXVOTRA.BLL.NngService
             }
             else
                 return new(false);
-            bool isOk = true;
+            bool isOk = false;
             var arg = msg.GetNngModel<NngCalModule>();
             // The result of the lookup is used without a null check. This path relies on the
             // requested index resolving to a module.
@@ -137,14 +137,14 @@ namespace IXVOTRA.BLL.NngService
             // so both methods read the same module index.
             var pointResult = ReadModuleCalPointList(msg);
             // The reference module's ranges are tried in order, and the first one that covers the
-            // module under test and passes every point is the one kept. isOk is never reset
-            // between ranges. After one range fails, every later range returns early without being
-            // applied, and the method returns false.
+            // module under test and passes every point is the one kept. isOk is reset for each
+            // covering range, and the method returns false when no range passes.
             foreach (var standFunItem in extPM.Channel.FunctionalItems)
             {
                 var standAccuracy = standFunItem.Range.Accuracy;
                 if (CheckRange(standFunItem, detectPM) && pointResult.IsOK && pointResult.PointList.Count > 0)
                 {
+                    isOk = true;
                     for (int i = 0; i < pointResult.PointList.Count; i++)
                     {
                         // Point strings that do not parse as a number are skipped and do not count
@@ -190,7 +190,7 @@ namespace IXVOTRA.BLL.NngService
         /// </summary>
         private static bool CheckRange(IFunctionalItem standFunItem, TelveriaPressureModule detectPM)
         {
-            var standPType = detectPM.Channel.PUnit;
+            var standPType = detectPM.Channel.UnionRange.Unit;
             var detectPUnit = standFunItem.Range.Unit;
 
             var detectLrv = Units.Convert(detectPM.Channel.UnionRange.LRV, standPType, detectPUnit);
@@ -280,7 +280,7 @@ namespace IXVOTRA.BLL.NngService
                 {
                     result = ServiceManager.Controller.Zero();
                 }
-                else if (!ServiceManager.Controller.Board.IsLiquidControl && pm == IXVOTRA.BLL.Controller.Gas.Board.GasControlBoard.Instance.ExternalModules?[0])
+                else if (!ServiceManager.Controller.Board.IsLiquidControl && pm == IXVOTRA.BLL.Controller.Gas.Board.GasControlBoard.Instance.ExternalModules?.FirstOrDefault())
                 {
                     result = SetGasExtPMZero();
                 }
