@@ -110,9 +110,16 @@ namespace IXVOTRA.BLL.NngService
         [System.Runtime.Versioning.SupportedOSPlatform("Windows10.0.15086.0")]
         private static NngWlanPoints WlanScan(NngCommMsg msg)
         {
-            // The scan task is started but not awaited, so the list returned below comes from the
-            // last completed scan report and may not yet include the new results.
-            ServiceManager.Wifi?.ScanAsync().AsTask();
+            // The scan is waited on before the list is read, so the list returned below comes from
+            // the new scan report; a scan error is logged and the last report is used.
+            try
+            {
+                ServiceManager.Wifi?.ScanAsync().AsTask().Wait();
+            }
+            catch (Exception ex)
+            {
+                Obdalio.Log.LogHelper.Error(ex);
+            }
             return GetWLanPoint();
 
         }
