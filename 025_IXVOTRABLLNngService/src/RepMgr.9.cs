@@ -561,9 +561,10 @@ namespace IXVOTRA.BLL.NngService
             if (bok && Save)
             {
                 ControllerConfigHelper.SaveControllerConfig();
-                // This relies on SelectedControllingFuncItem being non-null when the mode is
-                // saved, because the range selection is stored per logical id.
-                ControllerConfigHelper.SaveRangeSlectionConfig(ServiceManager.Controller.SelectedControllingFuncItem.LogicalId);
+                // The range selection is stored per logical id, so it is only saved when a
+                // controlling function is selected.
+                if (ServiceManager.Controller.SelectedControllingFuncItem != null)
+                    ControllerConfigHelper.SaveRangeSlectionConfig(ServiceManager.Controller.SelectedControllingFuncItem.LogicalId);
             }
 
             return bok;
