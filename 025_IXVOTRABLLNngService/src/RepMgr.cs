@@ -118,9 +118,9 @@ namespace IXVOTRA.BLL.NngService
             setting.AutoStepOption = option;
 
             setting.AutoStepPoints.Points = new System.Collections.Generic.List<NngAutoStepPoint>();
-            // Custom points are converted using the module range unit id, while the limits are
-            // already in the controller unit.
-            setting.AutoStepPoints = GetNngAutoStepPointCollections(module.StepMode, module.RangeUnit.Id, option.RangeLower, option.RangeUpper, module.StepValue);
+            // Custom points are converted using the controller unit id, matching the limits.
+            setting.AutoStepPoints = GetNngAutoStepPointCollections(module.StepMode, pUnit.Id, option.RangeLower, option.RangeUpper,
+                module.StepMode == IXVOTRA.Common.Enum.StepMode.Value ? option.StepValue : module.StepValue);
             return setting;
         }
 
