@@ -155,7 +155,7 @@ namespace IXVOTRA.BLL.NngService
         /// When no Bluetooth radio is present, a default model is still published, so screens get a
         /// Bluetooth update every second either way.
         /// </summary>
-        internal async static void SystemPubBluetooth()
+        internal static void SystemPubBluetooth()
         {
             NngBluetooth para = new();
             if (Bluetooth.Radio != null)
