@@ -24,7 +24,7 @@ namespace IXVOTRA.Remote.Instruction.RenraRex
             new Tuple<int, string, PressureUnit>(4, "inH2O_4C", PressureUnit.inH2O_4C), // "inH2O4oC" - inch water @ 4oC
             new Tuple<int, string, PressureUnit>(5, "inH2O_20C", PressureUnit.inH2O_20C), // "inH2O20oC" - inch water @ 20oC
             new Tuple<int, string, PressureUnit>(6, "INH2O60F", PressureUnit.inH2O_60F), // "inH2O60oF" - inch water @ 60oF
-            new Tuple<int, string, PressureUnit>(7, "FTH2OFC", PressureUnit.ftH2O_4C), // "ftH2O4oC" - ft. water @ 4oC
+            new Tuple<int, string, PressureUnit>(7, "FTH2O4C", PressureUnit.ftH2O_4C), // "ftH2O4oC" - ft. water @ 4oC
             new Tuple<int, string, PressureUnit>(8, "FTH2O20C", PressureUnit.ftH2O_20C), // "ftH2O20oC" - ft. water @ 20oC
             new Tuple<int, string, PressureUnit>(9, "FTH2O60F", PressureUnit.ftH2O_60F), // "ftH2O60oF" - ft. water @ 60oF
             new Tuple<int, string, PressureUnit>(10, "MTORR", PressureUnit.mtorr), // "mTorr" - milliTorr
