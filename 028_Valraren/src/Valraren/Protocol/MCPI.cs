@@ -66,6 +66,7 @@ namespace Valraren.Protocol
             // Calling Initialize more than once starts only one listener thread.
             if (_ListeningThread == null)
             {
+                _ListenThreadExitFlag = false;
                 _ListeningThread = new Thread(OnListenning);
                 _ListeningThread.Start();
             }
@@ -85,9 +86,10 @@ namespace Valraren.Protocol
                 // Waits at most 100 ms. A handler that is still running may outlive this call.
                 _ListeningThread.Join(100);
                 _ListeningThread = null;
-                // Disposed only after the listener has been signalled. Calling Initialize again
-                // afterwards would reuse the disposed event.
+                // Disposed only after the listener has been signalled. A fresh event is created so
+                // that Initialize can be called again afterwards.
                 _ListenEvent.Dispose();
+                _ListenEvent = new AutoResetEvent(false);
             }
             // This also clears the registered commands, so they must be added again before the
             // next use.
