@@ -15,10 +15,12 @@ namespace Valraren.Protocol
         private Dictionary<int, string> _ErrorDic = new Dictionary<int, string>();
 
         /// <summary>
-        /// Not synchronized. Pushes come from the listener thread and from WriteToRequestQueue,
+        /// Guarded by _ErrorStackLock. Pushes come from the listener thread and from WriteToRequestQueue,
         /// under different locks.
         /// </summary>
         private Stack < string > _ErrorStack;
+
+        private readonly object _ErrorStackLock = new object();
 
 
         /// <summary>
@@ -228,14 +230,17 @@ namespace Valraren.Protocol
         /// <param name="errorMessage"></param>
         public void PushErrorStack(string errorMessage)
         {
-            // A limit of 0 means no limit. Below the limit each error is pushed.
-            if (MaxCountOfErrorStack == 0 || _ErrorStack.Count < MaxCountOfErrorStack)
+            lock (_ErrorStackLock)
             {
-                _ErrorStack.Push(errorMessage);
-            }
-            else if (_ErrorStack.Count == MaxCountOfErrorStack)
-            {
-                _ErrorStack.Push(FormatError(-350));
+                // A limit of 0 means no limit. Below the limit each error is pushed.
+                if (MaxCountOfErrorStack == 0 || _ErrorStack.Count < MaxCountOfErrorStack)
+                {
+                    _ErrorStack.Push(errorMessage);
+                }
+                else if (_ErrorStack.Count == MaxCountOfErrorStack)
+                {
+                    _ErrorStack.Push(FormatError(-350));
+                }
             }
         }
 
@@ -246,13 +251,16 @@ namespace Valraren.Protocol
         public string PopErrorStack()
         {
             string errText;
-            if (_ErrorStack.Count != 0)
+            lock (_ErrorStackLock)
             {
-                _ErrorStack.TryPop(out errText);
-            }
-            else
-            {
-                errText = FormatError(0);
+                if (_ErrorStack.Count != 0)
+                {
+                    _ErrorStack.TryPop(out errText);
+                }
+                else
+                {
+                    errText = FormatError(0);
+                }
             }
             return errText;
         }
@@ -262,7 +270,10 @@ namespace Valraren.Protocol
         /// </summary>
         public void ClearErrorStack()
         {
-            _ErrorStack.Clear();
+            lock (_ErrorStackLock)
+            {
+                _ErrorStack.Clear();
+            }
         }
 
         /// <summary>
