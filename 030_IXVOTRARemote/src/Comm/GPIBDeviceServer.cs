@@ -92,6 +92,7 @@ namespace IXVOTRA.Remote.Comm
             {
                 var instSP = SerialServer.SerialClient.Client;
                 sp.PortName = instSP.PortName;
+                sp.BaudRate = instSP.BaudRate;
                 sp.DataBits = instSP.DataBits;
                 sp.StopBits = instSP.StopBits;
                 sp.Parity = instSP.Parity;
