@@ -147,7 +147,7 @@ namespace IXVOTRA.Remote.Comm
         }
 
         /// <summary>
-        /// Creates the COM1 server on first call; later calls, including UpdateRS232Event, only
+        /// Creates the COM1 server when none exists; later calls, including UpdateRS232Event, only
         /// change the settings of the open port. isSave false keeps the stored settings untouched.
         /// </summary>
         public static void InitializeSerialport(int baudRate, int databits, StopBits stopBits, Parity parity, bool isSave = true)
@@ -155,6 +155,7 @@ namespace IXVOTRA.Remote.Comm
             if (s_SerialServer == null)
             {
                 s_SerialServer = new XSerialServer(null, "COM1", baudRate, databits, stopBits, parity);
+                s_SerialServer.Protocol = s_CurrentProtocol;
                 s_SerialServer.Start();
             }
             else
@@ -172,6 +173,7 @@ namespace IXVOTRA.Remote.Comm
         public static void UninitializeSerialport()
         {
             s_SerialServer?.Stop();
+            s_SerialServer = null;
         }
 
         /// <summary>
