@@ -34,16 +34,20 @@ namespace IXVOTRA.Remote.Commands
                 NngUnits moduleUnitInfo = ModuleAPI.GetCurrentRangeUnits();
                 string moduleUnit = request.ParameterInfo.Params[1];
                 var resultInfo = ModuleAPI.GetModuleInfoByIndex(id);
+                if (resultInfo == null)
+                {
+                    return new CommandResponse(ExecutionError.ConditionsForExecutionNotMet);
+                }
                 // The index is stamped onto the info before writing, so SetModuleInfoByIndex
                 // targets the module that was read.
                 resultInfo.ModuleIndex = id;
                 var target = Units.GetUnitByName(moduleUnit);
-                // An unknown unit name leaves the stored unit unchanged but still writes the
-                // module info back, so the command can report success without changing anything.
-                if (target != null)
+                // An unknown unit name is rejected as an invalid parameter and nothing is written.
+                if (target == null)
                 {
-                    resultInfo.MeasureSetupInfo.UnitId = target.Id;
+                    return new CommandResponse(CommandError.InvalidParameter);
                 }
+                resultInfo.MeasureSetupInfo.UnitId = target.Id;
                 var result = ModuleAPI.SetModuleInfoByIndex(resultInfo);
 
                 return result ? CommandResponse.Success : new CommandResponse(ExecutionError.ConditionsForExecutionNotMet);
