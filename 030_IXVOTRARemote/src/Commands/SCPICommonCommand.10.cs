@@ -86,9 +86,9 @@ namespace IXVOTRA.Remote.Commands
                 else if (queryname.Equals("MODUle6:FIRMware") && model.Modules.Count > 0)
                     version = model.Modules.FirstOrDefault(o => o.PMType == BoardPMType.ATM || o.PMType == BoardPMType.BPM)?.Version;
             }
-            // A module query that finds no board leaves version null. Null is not equal to an
-            // empty string, so it is passed into the response rather than reported as an error.
-            return version != string.Empty ? new CommandResponse(version) : new CommandResponse(ExecutionError.ExecutionError);
+            // A module query that finds no board leaves version null, which is reported as an
+            // error just like an empty string.
+            return !string.IsNullOrEmpty(version) ? new CommandResponse(version) : new CommandResponse(ExecutionError.ExecutionError);
         }
         static CommandResponse SetSystemVolumeOverrage(CommandRequest request)
         {
@@ -231,15 +231,18 @@ namespace IXVOTRA.Remote.Commands
             if (request.ParameterInfo.Params.Length == 1)
             {
                 // Codes 1, 2 and 3 mean year, month or day first. Any other code leaves the format
-                // empty, and that empty string is still written.
+                // empty, and nothing is written.
                 if (request.ParameterInfo.Params[0].Equals("1"))
                     format = "yyyy/MM/dd";
                 else if (request.ParameterInfo.Params[0].Equals("2"))
                     format = "MM/dd/yyyy";
                 else if (request.ParameterInfo.Params[0].Equals("3"))
                     format = "dd/MM/yyyy";
-                model.DateFormat = format;
-                result = NngClient.API.PersonalizationAPI.SetDateTimeFormat(model);
+                if (!string.IsNullOrEmpty(format))
+                {
+                    model.DateFormat = format;
+                    result = NngClient.API.PersonalizationAPI.SetDateTimeFormat(model);
+                }
             }
             return result ? CommandResponse.Success : new CommandResponse(ExecutionError.ExecutionError);
         }
@@ -556,9 +559,9 @@ namespace IXVOTRA.Remote.Commands
                 }
                 catch (Exception ex)
                 {
-                    // An exception is only logged and does not set the failure value, so the
-                    // progress reported to the remote side stays at its last value.
+                    // An exception is logged and sets the failure value, like the failure returns.
                     ProgramLogHelper.ErrorRemote(ex);
+                    d_ExtractPercentage = 110;
                 }
                 finally
                 {
