@@ -143,7 +143,7 @@ namespace IXVOTRA.Remote.Commands
                 {
                     byte[] res = null;
                     if (isBase64) res = Convert.FromBase64String(p[3]);
-                    else res = Encoding.ASCII.GetBytes(p[3]);
+                    else res = Convert.FromHexString(p[3].Replace(" ", ""));
                     return ControllerAPI.SetControllerFeRamData(address, offset, res) ? CommandResponse.Success : new CommandResponse(ExecutionError.ExecutionError);
                 }
             }
@@ -476,6 +476,8 @@ namespace IXVOTRA.Remote.Commands
 
 
 
+        private static CommandRequest s_UploadLiveDataRequest;
+
         /// <summary>
         /// Upload datas for MFT control, start for 1, stop for 0, then interval for milliseconds
         /// </summary>
@@ -489,15 +491,16 @@ namespace IXVOTRA.Remote.Commands
                 {
                     if (interval >= 20 && interval <= 60000)
                     {
+                        s_UploadLiveDataRequest = request;
                         if (s_UploadTimer == null)
                         {
                             s_UploadTimer = new System.Timers.Timer(interval);
                             s_UploadTimer.AutoReset = true;
                             s_UploadTimer.Enabled = true;
-                            s_UploadTimer.Elapsed -= new System.Timers.ElapsedEventHandler((s, e) => LiveDataUploader(s, e, request));
+                            s_UploadTimer.Elapsed -= new System.Timers.ElapsedEventHandler((s, e) => LiveDataUploader(s, e, s_UploadLiveDataRequest));
                             if (s_UploadTimer.Enabled)
                             {
-                                s_UploadTimer.Elapsed += new System.Timers.ElapsedEventHandler((s, e) => LiveDataUploader(s, e, request));
+                                s_UploadTimer.Elapsed += new System.Timers.ElapsedEventHandler((s, e) => LiveDataUploader(s, e, s_UploadLiveDataRequest));
                             }
                         }
                         s_UploadTimer.Interval = interval;
@@ -522,7 +525,7 @@ namespace IXVOTRA.Remote.Commands
             {
                 byte[] data = CommonMethod.ProtobufSerialize(upload);
                 if (request.Request.Client != null && request.Request.Client.IsOpen)
-                    request.Request.Send(Encoding.UTF8.GetString(data));
+                    request.Request.Send(Convert.ToBase64String(data));
             }
             catch (Exception ex)
             {
