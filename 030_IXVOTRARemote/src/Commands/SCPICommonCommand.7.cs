@@ -549,7 +549,8 @@ namespace IXVOTRA.Remote.Commands
                 // aborted and a hardware error is returned.
                 if (!result)
                 {
-                    ModuleAPI.CalAbort(moduleId, role, module.IsMultirange);
+                    if (module != null)
+                        ModuleAPI.CalAbort(moduleId, role, module.IsMultirange);
                     return new(ExecutionError.HardwarError);
                 }
                 else
