@@ -101,7 +101,7 @@ namespace IXVOTRA.Remote.Commands
                 var range = ControllerAPI.GetValueStepModeRange();
                 // Bounds are inclusive and use the same range the step-range query reports. The
                 // step is sent in that range's unit.
-                if (pressureStep >= range.LRV && pressureStep <= range.URV)
+                if (range != null && pressureStep >= range.LRV && pressureStep <= range.URV)
                 {
                     var state = ControllerAPI.SetValueStepModeStep(pressureStep, range.UnitId);
                     return state ? CommandResponse.Success : new CommandResponse(ExecutionError.ExecutionError300);
@@ -181,6 +181,8 @@ namespace IXVOTRA.Remote.Commands
         private static CommandResponse GetPressureAutoZero(CommandRequest request)
         {
             var info = ControllerAPI.GetControlSetupInfo();
+            if (info == null)
+                return new CommandResponse(ExecutionError.ExecutionError300);
             string result = info.IsAutoZero ? "1" : "0";
             return new CommandResponse(result);
         }
