@@ -30,6 +30,8 @@ namespace IXVOTRA.Remote.Commands
         private static CommandResponse GetStability(CommandRequest request)
         {
             var controlSetupInfo = ControllerAPI.GetControlSetupInfo();
+            if (controlSetupInfo is null)
+                return new CommandResponse(ExecutionError.MeterNotActive);
             // In this reply 0 means percent mode and 1 means absolute-value mode. SetStability
             // reads its first parameter with the same mapping, so a queried value can be sent back
             // unchanged.
@@ -51,6 +53,8 @@ namespace IXVOTRA.Remote.Commands
         private static CommandResponse GetStabilityLimit(CommandRequest request)
         {
             var controlSetupInfo = ControllerAPI.GetControlSetupInfo();
+            if (controlSetupInfo is null)
+                return new CommandResponse(ExecutionError.MeterNotActive);
             var limitResponse = $"{controlSetupInfo.Stability.StabilityValueLower},{controlSetupInfo.Stability.StabilityValueUpper}";
             return new CommandResponse(limitResponse);
         }
@@ -120,7 +124,7 @@ namespace IXVOTRA.Remote.Commands
                 var result = false;
                 // When the controller disallows changing the pressure type, the command reports
                 // MeterNotActive, not InvalidValue.
-                if (info.EnableSetPType)
+                if (info?.EnableSetPType == true)
                     result = ControllerAPI.SetPressureType(pressureType);
                 return result ? CommandResponse.Success : new CommandResponse(ExecutionError.MeterNotActive);
             }
@@ -147,9 +151,8 @@ namespace IXVOTRA.Remote.Commands
         {
             var statusInfo = ControllerAPI.GetNngLiveData();
             var controllerLiveData = ControllerAPI.GetLiveData();
-            // statusInfo is dereferenced here without a null check, although the lines below use
-            // null-conditional access on it.
-            var isStabled = statusInfo.IsStabled ? 1 : 0;
+            // statusInfo is read here with null-conditional access, as in the lines below.
+            var isStabled = statusInfo?.IsStabled == true ? 1 : 0;
 
             var extPressure = string.Empty;
             var extPressureScpiUnit = string.Empty;
@@ -192,7 +195,7 @@ namespace IXVOTRA.Remote.Commands
 
             // Only the first electrical channel is reported. The Count check keeps the index in
             // range when the electrical module is online but has no entries.
-            if (controllerLiveData.ElectricalIsOnline && controllerLiveData.ElectricalInfo.Count > 0)
+            if (controllerLiveData?.ElectricalIsOnline == true && controllerLiveData.ElectricalInfo.Count > 0)
             {
                 elecValue = controllerLiveData.ElectricalInfo[0].ValueText;
                 // The category goes out as its numeric enum value, not its name.
@@ -230,14 +233,17 @@ namespace IXVOTRA.Remote.Commands
             var isDone = false;
             if (request.ParameterInfo.Params.Length == 2)
             {
-                // double.Parse throws on non-numeric input, unlike the TryParse used by the other
+                // Non-numeric input reports InvalidValue, as with the TryParse used by the other
                 // setters.
-                var lrvValue = double.Parse(request.ParameterInfo.Params[0]);
-                var urvValue = double.Parse(request.ParameterInfo.Params[1]);
+                if (!double.TryParse(request.ParameterInfo.Params[0], out var lrvValue) ||
+                    !double.TryParse(request.ParameterInfo.Params[1], out var urvValue))
+                    return new CommandResponse(ExecutionError.InvalidValue);
 
                 // The limit object is read, modified and written back as a whole, so its Enabled
                 // flag is preserved.
-                var config = ControllerAPI.GetControlSetupInfo().TargetLimit;
+                var config = ControllerAPI.GetControlSetupInfo()?.TargetLimit;
+                if (config is null)
+                    return new CommandResponse(ExecutionError.MeterNotActive);
                 config.Lrv = lrvValue;
                 config.Urv = urvValue;
                 isDone = ControllerAPI.SetTargetLimit(config);
@@ -261,8 +267,11 @@ namespace IXVOTRA.Remote.Commands
             var isDone = false;
             if (request.ParameterInfo.Params.Length == 1)
             {
-                var config = ControllerAPI.GetControlSetupInfo().TargetLimit;
-                var paramValue = int.Parse(request.ParameterInfo.Params[0]);
+                var config = ControllerAPI.GetControlSetupInfo()?.TargetLimit;
+                if (config is null)
+                    return new CommandResponse(ExecutionError.MeterNotActive);
+                if (!int.TryParse(request.ParameterInfo.Params[0], out var paramValue))
+                    return new CommandResponse(ExecutionError.InvalidValue);
                 // Any value other than 1, including 0 or 5, disables the limit.
                 config.Enabled = (paramValue == 1 ? 1 : 0) == 1;
                 isDone = ControllerAPI.SetTargetLimit(config);
@@ -331,6 +340,8 @@ namespace IXVOTRA.Remote.Commands
             if (request.ParameterInfo.Params.Length == 1)
             {
                 var setPointInfo = ControllerAPI.GetTargetInfo();
+                if (setPointInfo is null)
+                    return new CommandResponse(ExecutionError.MeterNotActive);
                 if (double.TryParse(request.ParameterInfo.Params[0], out var pressureValue))
                 {
                     // The target must lie inside the inclusive setpoint limits, or InvalidValue is
@@ -371,6 +382,8 @@ namespace IXVOTRA.Remote.Commands
         private static CommandResponse GetPressure(CommandRequest request)
         {
             var pressureInfo = ControllerAPI.GetNngLiveData();
+            if (pressureInfo is null)
+                return new CommandResponse(ExecutionError.MeterNotActive);
             // The value text is trimmed to strip padding before the comma-joined unit.
             var pressureResponse = pressureInfo.ValueText.Trim() + "," + pressureInfo.UnitCommunicationText;
             return new CommandResponse(pressureResponse);
