@@ -82,10 +82,11 @@ namespace IXVOTRA.Remote.Commands
 
 
             string datestr1 = $"{request.ParameterInfo.Params[1]}-{request.ParameterInfo.Params[2]}-{request.ParameterInfo.Params[3]}";
-            bool b = true;
+            bool b = false;
             if (DateTime.TryParse(datestr1, out var t1))
             {
                 ControllerAPI.SetLiquidSourceModuleCalibrationDate(role, t1);
+                b = true;
             }
             return b ? CommandResponse.Success : new CommandResponse(ExecutionError.InvalidParameters);
         }
@@ -190,7 +191,7 @@ namespace IXVOTRA.Remote.Commands
 
 
             string datestr1 = $"{request.ParameterInfo.Params[1]}-{request.ParameterInfo.Params[2]}-{request.ParameterInfo.Params[3]}";
-            bool b = true;
+            bool b = false;
             if (DateTime.TryParse(datestr1, out var t1))
             {
                 b = ServiceAPI.SetAutoTuningTime(role, t1);
