@@ -503,7 +503,7 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
             // The suspend event is set before the threads start, so polling begins without waiting
             // for a resume.
             _SuspendEvent.Set();
-            if (_CommunicatingThread == null)
+            if (_CommunicatingThread == null || !_CommunicatingThread.IsAlive)
             {
                 _CommunicatingThread = new Thread(new ThreadStart(OnCommunicating));
                 _CommunicatingThread.IsBackground = true;
@@ -512,7 +512,7 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
             }
 
             _IsExitRunningThreadFlag = false;
-            if (_RunningThread == null)
+            if (_RunningThread == null || !_RunningThread.IsAlive)
             {
                 _RunningThread = new Thread(new ThreadStart(OnRunning));
                 _RunningThread.IsBackground = true;
@@ -544,12 +544,13 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
             _IsExitRunningThreadFlag = true;
             _RunningWaitEvent.Set();
 
-            // Each thread is given at most 100 ms to exit before its reference is cleared.
-            _RunningThread?.Join(100);
-            _RunningThread = null;
+            // Each thread is given at most 100 ms to exit. Its reference is cleared only once it
+            // has exited.
+            if (_RunningThread == null || _RunningThread.Join(100))
+                _RunningThread = null;
 
-            _CommunicatingThread?.Join(100);
-            _CommunicatingThread = null;
+            if (_CommunicatingThread == null || _CommunicatingThread.Join(100))
+                _CommunicatingThread = null;
             return true;
         }
 
@@ -1876,6 +1877,7 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
             min = progress;
 
             int checkingCount = 2;
+            bool isChecked = false;
             for (int checkingIndex = 1; checkingIndex <= checkingCount; checkingIndex++)
             {
                 if (this.StartProcessTest( ControllerProcessTestType.AccumulatorCheck))
@@ -1919,7 +1921,7 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
                         //第2次结束了，检测测试结果是否成功
                         if (curV == 100 || checkingIndex == checkingCount)
                         {
-                            GetProcessTestStatus(ControllerProcessTestType.AccumulatorCheck, out string _);
+                            isChecked = GetProcessTestStatus(ControllerProcessTestType.AccumulatorCheck, out string _) && curV == 100;
                             break;
                         }
                     }
@@ -1928,7 +1930,7 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
             }
 
             setProgress?.Invoke(max);
-            return true;
+            return isChecked;
         }
 
 
@@ -2407,7 +2409,7 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
                                 }
                             }
 
-                            isCompleted = true;
+                            if (isCompleted)
                             for (int i = 0; i < 5; i++)
                             {
                                 float lastV = Livedata.PumpSourcePressure;
@@ -2417,6 +2419,7 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
                                 {
                                     isCompleted = false;
                                     isTimeOut = true;
+                                    break;
                                 }
 
                                 // Over 5 one-second samples, a drop of more than 100 kPa in any
