@@ -164,8 +164,8 @@ namespace IXVOTRA.BLL.Controller.Liquid
             }
             else
             {
-                // Auto-range items are passed over, so they stay in the controllable list.
-                foreach (PressureFunctionalItem functionalItem in pm.Channel.PressureFunctionalItems.Where(o => !(o is PressureFunctionalItem_AutoRange)))
+                // Every item of the module, auto-range items included, leaves the controllable list.
+                foreach (PressureFunctionalItem functionalItem in pm.Channel.PressureFunctionalItems)
                     _ControlableFuncItems.Remove(functionalItem);
 
                 // If the removed external module held the selected item, control falls back to the
