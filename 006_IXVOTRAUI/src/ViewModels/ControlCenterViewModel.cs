@@ -824,7 +824,7 @@ namespace IXVOTRA.UI.ViewModels
         private void OpenInternet()
         {
             NngEthernets nngEthernets = CommunicationAPI.NngEthernets;
-            if (nngEthernets.Enthernets.Count == 0) return;
+            if (nngEthernets == null || nngEthernets.Enthernets.Count == 0) return;
             EthernetWindow ethernetNotificationWindow = new EthernetWindow(nngEthernets.Enthernets[0].AdapterName);
             ethernetNotificationWindow.ShowDialog();
         }
@@ -836,6 +836,7 @@ namespace IXVOTRA.UI.ViewModels
         private void OpenInternet2()
         {
             NngEthernets nngEthernets = CommunicationAPI.NngEthernets;
+            if (nngEthernets == null) return;
             if (nngEthernets.Enthernets.Count == 1)
             {
                 EthernetWindow ethernetNotificationWindow = new EthernetWindow(nngEthernets.Enthernets[0].AdapterName);
