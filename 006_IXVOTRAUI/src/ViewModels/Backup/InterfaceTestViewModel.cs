@@ -135,14 +135,12 @@ namespace IXVOTRA.UI.ViewModels.Backup
 
         #region 重写
         /// <summary>
-        /// Unsubscribes during base.GoBack and then subscribes again, so the handler stays attached
-        /// after leaving the screen.
+        /// Unsubscribes before base.GoBack, so the handler is released when the screen is left.
         /// </summary>
         public override void GoBack()
         {
             ControllerAPI.LiveDataReceived -= ReceiveLiveData;
             base.GoBack();
-            ControllerAPI.LiveDataReceived += ReceiveLiveData;
         }
         #endregion
         /// <summary>
