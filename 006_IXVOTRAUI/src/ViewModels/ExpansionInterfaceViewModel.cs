@@ -159,7 +159,8 @@ namespace IXVOTRA.UI.ViewModels
         /// <summary>
         /// Navigation detaches the live data handler for the duration of the base call and
         /// re-attaches it afterwards. This avoids updates while navigating and keeps exactly one
-        /// subscription. The same pattern is used in GoHomepage, GoBack and the dialogs below.
+        /// subscription. The same pattern is used in the dialogs below; GoHomepage and GoBack
+        /// leave the page, so they only detach it.
         /// </summary>
         public override void ControlCenter()
         {
@@ -172,14 +173,12 @@ namespace IXVOTRA.UI.ViewModels
         {
             ControllerAPI.LiveDataReceived -= ReceiveLiveData;
             base.GoHomepage();
-            ControllerAPI.LiveDataReceived += ReceiveLiveData;
         }
 
         public override void GoBack()
         {
             ControllerAPI.LiveDataReceived -= ReceiveLiveData;
             base.GoBack();
-            ControllerAPI.LiveDataReceived += ReceiveLiveData;
         }
 
         /// <summary>
