@@ -440,9 +440,10 @@ namespace IXVOTRA.UI.ViewModels
                         }
                     }
                 }
-                _Density = double.Parse(dialog.ReturnValue);
-                this.MeasureSetupInfo.HeightCorrection.Density = _Density;
-                this.MeasureSetupInfo.HeightCorrection.DensityText = _Density.ToString() + unit;
+                double density = double.Parse(dialog.ReturnValue);
+                _Density = GetRealValue(density);
+                this.MeasureSetupInfo.HeightCorrection.Density = density;
+                this.MeasureSetupInfo.HeightCorrection.DensityText = density.ToString() + unit;
                 //保存参数
                 SaveHeadHeightParam();
             }
