@@ -663,8 +663,14 @@ namespace IXVOTRA.UI.ViewModels
                 item.IsShowSupplyAlarm = !item.IsShowSupplyAlarm;
             }
             // This is a one-shot rearm with no period. Without it the blinking stops after the
-            // first tick.
-            _SupplyAlarmTimer.Change(500, -1);
+            // first tick. Once the page is left the timer is disposed and the rearm is skipped.
+            try
+            {
+                _SupplyAlarmTimer.Change(500, -1);
+            }
+            catch (ObjectDisposedException)
+            {
+            }
         }
         /// <summary>
         /// Reloads the stored step options and points into AutoStep. A step mode or travel mode not
@@ -1152,6 +1158,7 @@ namespace IXVOTRA.UI.ViewModels
                     // The handler is removed so that this view model no longer receives updates
                     // after the page is left.
                     IXVOTRA.NngClient.API.ControllerAPI.LiveDataReceived -= ReceiveLiveData;
+                    _SupplyAlarmTimer.Dispose();
                     base.GoBack();
                 }
                 return;
@@ -1160,6 +1167,7 @@ namespace IXVOTRA.UI.ViewModels
             // stop request.
             IXVOTRA.NngClient.API.APPAPI.ExitAutoStep();
             IXVOTRA.NngClient.API.ControllerAPI.LiveDataReceived -= ReceiveLiveData;
+            _SupplyAlarmTimer.Dispose();
             base.GoBack();
         }
 
@@ -1177,12 +1185,14 @@ namespace IXVOTRA.UI.ViewModels
                     IXVOTRA.NngClient.API.APPAPI.AutoStepStop();
                     IXVOTRA.NngClient.API.APPAPI.ExitAutoStep();
                     IXVOTRA.NngClient.API.ControllerAPI.LiveDataReceived -= ReceiveLiveData;
+                    _SupplyAlarmTimer.Dispose();
                     base.GoHomepage();
                 }
                 return;
             }
             IXVOTRA.NngClient.API.APPAPI.ExitAutoStep();
             IXVOTRA.NngClient.API.ControllerAPI.LiveDataReceived -= ReceiveLiveData;
+            _SupplyAlarmTimer.Dispose();
             base.GoHomepage();
         }
 
