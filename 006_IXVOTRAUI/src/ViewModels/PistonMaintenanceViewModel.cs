@@ -163,7 +163,14 @@ namespace IXVOTRA.UI.ViewModels
 
             // The timer is one-shot and re-armed here every 3000 ms, so commands for the current
             // stage are resent periodically and a slow callback never overlaps with the next one.
-            _SystemTimer.Change(3000, -1);
+            // Once the view is left the timer is disposed and the rearm is skipped.
+            try
+            {
+                _SystemTimer.Change(3000, -1);
+            }
+            catch (ObjectDisposedException)
+            {
+            }
         }
 
         //接收实时压力回调
@@ -645,12 +652,14 @@ namespace IXVOTRA.UI.ViewModels
                 if (questionDialog.ShowDialog().Value)
                 {
                     StopTest();
+                    _SystemTimer.Dispose();
                     base.GoBack();
                 }
 
                 return;
             }
 
+            _SystemTimer.Dispose();
             base.GoBack();
         }
 
@@ -667,12 +676,14 @@ namespace IXVOTRA.UI.ViewModels
                 if (questionDialog.ShowDialog().Value)
                 {
                     StopTest();
+                    _SystemTimer.Dispose();
                     base.GoHomepage();
                 }
 
                 return;
             }
 
+            _SystemTimer.Dispose();
             base.GoHomepage();
         }
         #endregion
