@@ -95,8 +95,15 @@ namespace IXVOTRA.UI.ViewModels
             });
 
             // Re-armed only after the dispatcher call returns, giving a one-second gap after each
-            // finished refresh rather than a fixed rate.
-            _DataTimer.Change(_OneSecondInterval, -1);
+            // finished refresh rather than a fixed rate. Once the screen is left the timer is
+            // disposed and the rearm is skipped.
+            try
+            {
+                _DataTimer.Change(_OneSecondInterval, -1);
+            }
+            catch (ObjectDisposedException)
+            {
+            }
         }
 
         private void Click(ShowSetting obj)
@@ -375,6 +382,18 @@ namespace IXVOTRA.UI.ViewModels
         {
             base.ControlCenter();
             RefreshShowContent();
+        }
+
+        public override void GoBack()
+        {
+            _DataTimer.Dispose();
+            base.GoBack();
+        }
+
+        public override void GoHomepage()
+        {
+            _DataTimer.Dispose();
+            base.GoHomepage();
         }
     }
 }
