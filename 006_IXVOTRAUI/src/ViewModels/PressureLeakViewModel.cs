@@ -261,13 +261,15 @@ namespace IXVOTRA.UI.ViewModels
                 int i = 0;
                 for (; i < _SelectedItems.Count; i++)
                 {
-                    // Progress fields are dialog properties, so they are set through the
-                    // dispatcher; Invoke waits, so i does not change before they are read.
-                    Application.Current.Dispatcher.Invoke(() =>
+                    // Progress fields are dialog properties, so they are posted to the
+                    // dispatcher; the worker never waits on the UI thread.
+                    int index = i;
+                    string name = _SelectedItems[i].Name;
+                    Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                     {
-                        dialog.CurrentNumber = i + 1;
-                        dialog.Name = _SelectedItems[i].Name;
-                    });
+                        dialog.CurrentNumber = index + 1;
+                        dialog.Name = name;
+                    }));
                     try
                     {
                         operateAction?.Invoke(_SelectedItems[i].ID);
@@ -285,7 +287,7 @@ namespace IXVOTRA.UI.ViewModels
                 }
                 // A cancelled run does not mark the dialog completed.
                 if (_CancellationTokenSource.IsCancellationRequested) return;
-                Application.Current.Dispatcher.Invoke(() => { dialog.SetCompleted(); });
+                Application.Current.Dispatcher.BeginInvoke(new Action(() => { dialog.SetCompleted(); }));
             }, _CancellationTokenSource.Token);
             task.Start();
 
