@@ -205,8 +205,8 @@ namespace IXVOTRA.UI.ViewModels
 
         private void ReceiveLiquidCircuitInfo(IXVOTRA.NngComm.BusinessModel.Controller.LiquidCircuitInfo info)
         {
-            // PistonOut is filled from PumpOutText, the same source as PumpOut.
-            LiquidCircuitInfo.PistonOut = info.PumpOutText;
+            // PistonOut is filled from the piston output text.
+            LiquidCircuitInfo.PistonOut = info.PistonOutText;
             LiquidCircuitInfo.PistonPos = info.PistonPosText;
             LiquidCircuitInfo.PistonRpm = info.PistonRpm;
             LiquidCircuitInfo.PumpOut = info.PumpOutText;
