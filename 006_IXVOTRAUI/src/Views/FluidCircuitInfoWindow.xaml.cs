@@ -43,6 +43,7 @@ namespace IXVOTRA.UI.Views
             // has been asked for circuit data. This still happens if the entry request fails,
             // which is only logged.
             ControllerAPI.LiveDataReceived += ReceiveLiveData;
+            Closed += (sender, args) => ControllerAPI.LiveDataReceived -= ReceiveLiveData;
 
             // Build time and checksum are read once when the window opens and never refreshed.
             var firmwareBuildInfo = SystemAPI.GetFirmwareBuildInfo();
