@@ -141,7 +141,7 @@ namespace IXVOTRA.UI.Views
 		private void OnWindowLoaded(object sender,RoutedEventArgs e)
 		{
 			// Runs before PatternLoad so the box shows the starting value; it runs again just
-			// below, and each run attaches EIBPreviewKeyDown once more to the same event.
+			// below, and each run removes EIBPreviewKeyDown before adding it, so it is attached once.
 			InputBoxInit();
 			PatternLoad();
 
@@ -160,6 +160,7 @@ namespace IXVOTRA.UI.Views
 		private void InputBoxInit()
 		{
 			InputBox.Text = CurrentValue.ToString();
+			NormalInputBox.PreviewKeyDown -= EIBPreviewKeyDown;
 			NormalInputBox.PreviewKeyDown += EIBPreviewKeyDown;
 		}
 
@@ -174,8 +175,8 @@ namespace IXVOTRA.UI.Views
 			{
 				PlusOrMinus.IsEnabled = false;
 			}
-			// A title that is not a string is shown through its ToString(). A null title throws
-			// when PatternLoad runs.
+			// A title that is not a string is shown through its ToString(). A null title leaves
+			// the title empty.
 			if (!(KeyboardTitle is null) && KeyboardTitle.GetType() == typeof(string))
 			{
 				TextBlock WinTitle = new TextBlock()
@@ -188,7 +189,7 @@ namespace IXVOTRA.UI.Views
 			}
 			else
 			{
-				Title = KeyboardTitle.ToString();
+				Title = KeyboardTitle?.ToString();
 			}
 			LanguageResource language = LanguageHelper.LanguageResource;
 			if(!string.IsNullOrEmpty(RangeDes))
