@@ -201,7 +201,7 @@ namespace IXVOTRA.UI.Views
                     break;
             }
             // A string title is used as it is. Any other title object is turned into text with
-            // ToString, and a null title throws here.
+            // ToString, and a null title leaves the title empty.
             if (KeyboardTitle != null && KeyboardTitle.GetType()==typeof(string))
             {
                 var txb = new TextBlock { Text = KeyboardTitle.ToString() };
@@ -209,7 +209,7 @@ namespace IXVOTRA.UI.Views
             }
             else
             {
-                this.Title = KeyboardTitle.ToString();
+                this.Title = KeyboardTitle?.ToString();
             }
 
             // The prompt text defaults to the range description. The generic message is used only
