@@ -163,8 +163,8 @@ namespace IXVOTRA.UI.Views
                     break;
             }
 
-            // Any non-null title is shown as text. A null title would fail at the ToString call in
-            // the else branch.
+            // Any non-null title is shown as text. A null title leaves the title empty in the else
+            // branch.
             if (!object.Equals(KeyboardTitle, null) && KeyboardTitle.GetType() == typeof(string))
             {
                 TextBlock txb = new TextBlock()
@@ -175,7 +175,7 @@ namespace IXVOTRA.UI.Views
             }
             else
             {
-                Title = KeyboardTitle.ToString();
+                Title = KeyboardTitle?.ToString();
             }
             LanguageResource languageResource = LanguageHelper.LanguageResource;
             // Without a hint from the caller, the generic "enter a correct value" text is used for
