@@ -215,7 +215,7 @@ namespace IXVOTRA.UI.Views
                     break;
             }
             // A title that is not a string is shown through its ToString. A null title reaches the
-            // else branch and throws there.
+            // else branch and leaves the title empty.
             if (!Equals(KeyboardTitle, null) && KeyboardTitle.GetType() == typeof(string))
             {
                 TextBlock title = new TextBlock { Text = KeyboardTitle.ToString() };
@@ -223,7 +223,7 @@ namespace IXVOTRA.UI.Views
             }
             else
             {
-                this.Title = KeyboardTitle.ToString();
+                this.Title = KeyboardTitle?.ToString();
             }
             // The prompt text is fixed once, here. Every validation failure in Confirm shows the
             // same message; only its visibility changes.
