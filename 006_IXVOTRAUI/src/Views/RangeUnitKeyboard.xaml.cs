@@ -333,7 +333,7 @@ namespace IXVOTRA.UI.Views
             }
             else
             {
-                Title = KeyboardTitle.ToString();
+                Title = KeyboardTitle?.ToString();
             }
 
             // Without a custom hint, the error prompt falls back to the localized generic message.
