@@ -571,7 +571,7 @@ namespace Framework
             }
             else
             {
-                Title = KeyboardTitle.ToString();
+                Title = KeyboardTitle?.ToString();
             }
             var res = Configuration.LanguageHelper.LanguageResource;
             if (string.IsNullOrEmpty(HintInfo))
