@@ -523,8 +523,8 @@ namespace Framework
                 default:
                     break;
             }
-            // The title may be a string or any other object. Non-strings use ToString, so a null
-            // title throws here.
+            // The title may be a string or any other object. Non-strings use ToString, and a null
+            // title leaves the title empty.
             if (!Equals(KeyboardTitle, null) && KeyboardTitle.GetType() == typeof(string))
             {
                 TextBlock lanTextblock = new TextBlock { Text = KeyboardTitle.ToString() };
@@ -532,7 +532,7 @@ namespace Framework
             }
             else
             {
-                Title = KeyboardTitle.ToString();
+                Title = KeyboardTitle?.ToString();
             }
 
             var lanReourceKeyboard = LanguageHelper.LanguageResource;
