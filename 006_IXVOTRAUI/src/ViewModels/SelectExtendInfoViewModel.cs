@@ -192,7 +192,7 @@ namespace IXVOTRA.UI.ViewModels
                         // was set when the panel was built.
                         ExtModuleInfo.Value = exitTmp.ValueText;
 
-                        if (UserConfig.Instance.Theme == ThemeType.Light)
+                        if (UserConfig.Instance.Theme == ThemeType.Dark)
                         {
                             ExtModuleInfo.ValueColor = exitTmp.IsAlarm ? "#FF0000" : "#F7F7F7";
                         }
@@ -348,7 +348,7 @@ namespace IXVOTRA.UI.ViewModels
             extendInfo.SwitchCloseValue = nngExtendInfo.SwitchCloseValueText;
             extendInfo.SourceState = nngExtendInfo.PressureSourceState;
             // Normal text colour depends on theme; alarms are always red.
-            if (UserConfig.Instance.Theme == ThemeType.Light)
+            if (UserConfig.Instance.Theme == ThemeType.Dark)
             {
                 extendInfo.ValueColor = nngExtendInfo.IsAlarm ? "#FF0000" : "#F7F7F7";
             }
@@ -372,7 +372,7 @@ namespace IXVOTRA.UI.ViewModels
                 if (sttmp != null)
                 {
                     sttmp.Value = nngExtendInfo.ValueText;
-                    if (UserConfig.Instance.Theme == ThemeType.Light)
+                    if (UserConfig.Instance.Theme == ThemeType.Dark)
                     {
                         sttmp.ValueColor = nngExtendInfo.IsAlarm ? "#FF0000" : "#F7F7F7";
                     }
@@ -411,7 +411,7 @@ namespace IXVOTRA.UI.ViewModels
                         rttmp.FullName = "Switch (" + switchText + ")";
                     }
 
-                    if (UserConfig.Instance.Theme == ThemeType.Light)
+                    if (UserConfig.Instance.Theme == ThemeType.Dark)
                     {
                         rttmp.ValueColor = nngExtendInfo.IsAlarm ? "#FF0000" : "#F7F7F7";
                     }
