@@ -97,7 +97,7 @@ namespace IXVOTRA.UI.ViewModels.Backup
                         }
                     }
                 }
-                else
+                else if (liveData.StatisticsInfo != null)
                 {
                     UpdateStatisticsInfo(liveData.StatisticsInfo);
                 }
@@ -142,10 +142,9 @@ namespace IXVOTRA.UI.ViewModels.Backup
                         }
                     }
                 }
-                else
+                else if (liveData.RealTimeInfo != null)
                 {
-                    // Later frames are assumed to carry RealTimeInfo. Unlike the first-frame path,
-                    // a null list is not checked here.
+                    // Like the first-frame path, a frame without RealTimeInfo is skipped.
                     UpdateRealTimeInfo(liveData.RealTimeInfo, liveData.PressureSwitchCategory);
 
                     var extModule = liveData.RealTimeInfo.FirstOrDefault(o => o.Type == ExtendInfoType.MulitipurposeModulePressure);
