@@ -63,7 +63,7 @@ namespace Framework
         public VentCountdownViewModel()
         {
             VentImmediatelyCommand = new RelayCommand(VentImmediately);
-            // Subscribes at construction, and no unsubscribe is shown here.
+            // Subscribes at construction and unsubscribes when the window closes.
             ControllerAPI.LiveDataReceived += ReceiveLiveData;
         }
 
@@ -90,6 +90,11 @@ namespace Framework
             {
                 WaitingSeconds = liveData.FrontDoorOpenWaitingSeconds;
             }
+        }
+
+        public override void OnClosed(System.EventArgs e)
+        {
+            ControllerAPI.LiveDataReceived -= ReceiveLiveData;
         }
     }
 }
