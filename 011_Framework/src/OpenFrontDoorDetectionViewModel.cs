@@ -57,8 +57,7 @@ namespace Framework
         #endregion
 
         /// <summary>
-        /// Subscribes at construction, and nothing in this class ever unsubscribes. The handler
-        /// keeps running for as long as ControllerAPI holds this instance.
+        /// Subscribes at construction and unsubscribes when the window closes.
         /// </summary>
         public OpenFrontDoorDetectionViewModel()
         {
@@ -96,5 +95,10 @@ namespace Framework
         }
 
         #endregion
+
+        public override void OnClosed(System.EventArgs e)
+        {
+            ControllerAPI.LiveDataReceived -= ReceiveLiveData;
+        }
     }
 }
