@@ -1051,7 +1051,7 @@ namespace Framework
                 if (CurrentPattern == KeyboardPattern.IPV4)
                 {
                     List<TextBox> inputBoxes = GetIPV4InputBoxes();
-                    textBox = inputBoxes.FirstOrDefault(p => p.IsFocused);
+                    textBox = inputBoxes.FirstOrDefault(p => p.IsFocused) ?? inputBoxes.FirstOrDefault(p => p.Name == _ipv4NameFour);
                 }
                 else if (CurrentPattern == KeyboardPattern.UnitValue || CurrentPattern == KeyboardPattern.Time)
                 {
@@ -1385,7 +1385,7 @@ namespace Framework
             if (CurrentPattern == KeyboardPattern.IPV4)
             {
                 List<TextBox> inputBoxes = GetIPV4InputBoxes();
-                orderTextBox = inputBoxes.FirstOrDefault(p => p.IsFocused);
+                orderTextBox = inputBoxes.FirstOrDefault(p => p.IsFocused) ?? inputBoxes.FirstOrDefault(p => p.Name == _ipv4NameFour);
                 orderTextBox.Text = _zero;
                 orderTextBox.CaretIndex = orderTextBox.CaretIndex + 1;
             }
