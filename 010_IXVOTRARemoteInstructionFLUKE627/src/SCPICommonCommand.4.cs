@@ -109,8 +109,8 @@ namespace IXVOTRA.Remote.Instruction.FLUKE6270
             }
             else
             {
-                // Params[0] is read without a length check.
-                var values = request.ParameterInfo.Params[0];
+                // Params[0] is read only after a length check; a missing value gives DataTypeError.
+                var values = request.ParameterInfo.Params.Length > 0 ? request.ParameterInfo.Params[0] : string.Empty;
                 bool enable = false;
                 if (values.Equals("0") || values.Equals(OFF, StringComparison.CurrentCultureIgnoreCase))
                     enable = false;
@@ -174,6 +174,10 @@ namespace IXVOTRA.Remote.Instruction.FLUKE6270
             if (IXVOTRA.NngClient.API.CommunicationAPI.NngEthernets.Enthernets.Count < 1)
             {
                 return new CommandResponse(ExecutionError.SettingsConflict);
+            }
+            else if (request.ParameterInfo.Params.Length < 1)
+            {
+                return new CommandResponse(CommandError.ParameterRequired);
             }
             else
             {
@@ -334,6 +338,10 @@ namespace IXVOTRA.Remote.Instruction.FLUKE6270
             {
                 return new CommandResponse(ExecutionError.SettingsConflict);
             }
+            else if (request.ParameterInfo.Params.Length < 1)
+            {
+                return new CommandResponse(CommandError.ParameterRequired);
+            }
             else
             {
                 var value = request.ParameterInfo.Params[0];
@@ -371,6 +379,10 @@ namespace IXVOTRA.Remote.Instruction.FLUKE6270
             if (IXVOTRA.NngClient.API.CommunicationAPI.NngEthernets.Enthernets.Count < 1)
             {
                 return new CommandResponse(ExecutionError.SettingsConflict);
+            }
+            else if (request.ParameterInfo.Params.Length < 1)
+            {
+                return new CommandResponse(CommandError.ParameterRequired);
             }
             else
             {
