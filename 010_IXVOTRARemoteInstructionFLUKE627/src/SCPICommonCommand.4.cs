@@ -194,8 +194,8 @@ namespace IXVOTRA.Remote.Instruction.FLUKE6270
         }
 
         /// <summary>
-        /// Needs exactly three integers for hour, minute and second. int.Parse throws on text that
-        /// is not a number. The date setting is separate.
+        /// Needs exactly three integers for hour, minute and second. Text that is not a number
+        /// returns DataTypeError. The date setting is separate.
         /// </summary>
         static CommandResponse SetSystemTime(CommandRequest request)
         {
@@ -203,9 +203,13 @@ namespace IXVOTRA.Remote.Instruction.FLUKE6270
             bool success = false;
             if (request.ParameterInfo.Params.Length == 3)
             {
-                time.Hour = int.Parse(request.ParameterInfo.Params[0]);
-                time.Minute = int.Parse(request.ParameterInfo.Params[1]);
-                time.Second = int.Parse(request.ParameterInfo.Params[2]);
+                if (!int.TryParse(request.ParameterInfo.Params[0], out var hour) || !int.TryParse(request.ParameterInfo.Params[1], out var minute) || !int.TryParse(request.ParameterInfo.Params[2], out var second))
+                {
+                    return new CommandResponse(CommandError.DataTypeError);
+                }
+                time.Hour = hour;
+                time.Minute = minute;
+                time.Second = second;
 
                 success = IXVOTRA.NngClient.API.PersonalizationAPI.SetSystemTime(time);
             }
@@ -305,9 +309,13 @@ namespace IXVOTRA.Remote.Instruction.FLUKE6270
             bool success = false;
             if (request.ParameterInfo.Params.Length == 3)
             {
-                date.Year = int.Parse(request.ParameterInfo.Params[0]);
-                date.Month = int.Parse(request.ParameterInfo.Params[1]);
-                date.Day = int.Parse(request.ParameterInfo.Params[2]);
+                if (!int.TryParse(request.ParameterInfo.Params[0], out var year) || !int.TryParse(request.ParameterInfo.Params[1], out var month) || !int.TryParse(request.ParameterInfo.Params[2], out var day))
+                {
+                    return new CommandResponse(CommandError.DataTypeError);
+                }
+                date.Year = year;
+                date.Month = month;
+                date.Day = day;
                 success = IXVOTRA.NngClient.API.PersonalizationAPI.SetSystemDate(date);
             }
             return success ? CommandResponse.Success : new CommandResponse(ExecutionError.SettingsConflict);
