@@ -15,6 +15,7 @@ namespace IXVOTRA.Tests.Plugins2
         [InlineData("PPC3", "ERR", "0,\"No error\"")] // COM1 query without '?' reaches ERR?
         [InlineData("SELRENO_SCPI", "*IDN?", "VALRAREN,CPC6050,41000HDI,2.29.0")] // the model registers the shared set
         [InlineData("6270A", "*IDN?", "FLUKE,6270A,12345678,1.00")]
+        [InlineData("6270A", "SENS:MOD;*IDN?", "FLUKE,6270A,12345678,1.00")] // a module select without its number gives an error, not a halt
         [InlineData("7250", "*IDN?", "FLUKE,7250,12345678,1.00")]
         public void PluginChosenByNameAnswersItsOwnCommandOverTcp(string name, string command, string reply)
         {
