@@ -299,6 +299,14 @@ namespace IXVOTRA.Tests.Backend
             Assert.True(BackendFixture.WaitFor(() => _F.Call(() => ControllerAPI.GetNngLiveData().PMStatus) == on && !double.IsNaN(_F.Pressure_kPa), 60));
         }
 
+        // A sealed-gauge vent pressure given in psi has its 100 kPa taken off in kPa: 105 kPa is kept as 5 kPa.
+        [Fact]
+        public void ASealedGaugeVentPressureInPsiIsKeptWithTheHundredKPaTakenOffInKPa()
+        {
+            Assert.True(_F.Call(() => ControllerAPI.SetVentPressure(PressureUnit.ConvertFromKPa(105, PressureUnit.psi), PressureUnit.psi.Id, PressureType.SealedGauge)));
+            Assert.Equal(5, _F.Call(() => Math.Round(ControllerAPI.GetControlSetupInfo().VentPressure.VentPressureValue, 3)));
+        }
+
         [Fact]
         public void ARestoredBackupBringsItsSettingsBackAfterTheRestart()
         {
