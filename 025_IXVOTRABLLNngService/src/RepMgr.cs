@@ -134,7 +134,7 @@ namespace IXVOTRA.BLL.NngService
             {
                 if (!SetRangeSelectionMode(para.RangeSelectionMode, true)) return new IXVOTRA.NngComm.BusinessModel.NngBooleanModel(false);
             }
-            if (para.SelectedRangeLogicalId != ServiceManager.Controller.SelectedControllingFuncItem.LogicalId)
+            if (para.SelectedRangeLogicalId != ServiceManager.Controller.SelectedControllingFuncItem?.LogicalId)
             {
                 if (!SetRangeSelectedIndex(para.SelectedRangeLogicalId)) return new IXVOTRA.NngComm.BusinessModel.NngBooleanModel(false);
             }
