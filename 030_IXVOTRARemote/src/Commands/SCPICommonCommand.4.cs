@@ -423,10 +423,11 @@ namespace IXVOTRA.Remote.Commands
             }
 
 
-            bool isCount = true;
+            bool isCount = false;
             if (DateTime.TryParse($"{request.ParameterInfo.Params[1]}-{request.ParameterInfo.Params[2]}-{request.ParameterInfo.Params[3]}", out DateTime datetime))
             {
                 ServiceAPI.SetAutoTuningTime(opt, datetime);
+                isCount = true;
             }
             return isCount ? CommandResponse.Success : new CommandResponse(ExecutionError.ExecutionError);
         }
