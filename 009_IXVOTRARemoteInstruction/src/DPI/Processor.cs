@@ -31,7 +31,7 @@ namespace IXVOTRA.Remote.Instruction.DPI
 
         #region Listen Event
 
-        private readonly AutoResetEvent _ListenEvent = new AutoResetEvent(false);
+        private AutoResetEvent _ListenEvent = new AutoResetEvent(false);
         private bool _ListenThreadExitFlag = false;
 
         #endregion
@@ -66,6 +66,7 @@ namespace IXVOTRA.Remote.Instruction.DPI
         {
             if (_ListeningThread == null)
             {
+                _ListenThreadExitFlag = false;
                 _ListeningThread = new Thread(OnListenning);
                 _ListeningThread.Start();
             }
@@ -82,6 +83,7 @@ namespace IXVOTRA.Remote.Instruction.DPI
                 _ListeningThread.Join(100);
                 _ListeningThread = null;
                 _ListenEvent.Dispose();
+                _ListenEvent = new AutoResetEvent(false);
             }
         }
 
