@@ -134,6 +134,7 @@ namespace PPC.Protocol
 		{
 			if (_ListeningThread == null)
 			{
+				_ListenThreadExitFlag = false;
 				_ListeningThread = new Thread(OnListenning);
 				_ListeningThread.Start();
 			}
@@ -153,6 +154,7 @@ namespace PPC.Protocol
 				_ListeningThread.Join(100);
 				_ListeningThread = null;
 				_ListenEvent.Dispose();
+				_ListenEvent = new AutoResetEvent(false);
 			}
 			Commands.Clear();
 			ErrorMgr.ClearErrorStack();
