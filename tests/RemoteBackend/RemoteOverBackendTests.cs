@@ -235,6 +235,14 @@ namespace IXVOTRA.Tests.RemoteBackend
         [Fact]
         public void TheRunningBoardAnswersConnected() => Assert.Equal("1", _F.Ask("DIAG:CONT:CONN?"));
 
+        // FeRAM written in HEX takes the bytes the text names and reads back as the query writes them.
+        [Fact]
+        public void FeRamWrittenInHexReadsBackTheSameBytes()
+        {
+            Assert.Equal("0,\"No error\"", _F.Ask("DIAG:CONT:FRAM HEX,1,4000,01 A2 FF;SYST:ERR?"));
+            Assert.Equal("01 A2 FF", _F.Ask("DIAG:CONT:FRAM? HEX,1,4000,3"));
+        }
+
         // ControllingModule, IPMH, IPML, ExternalModules[0], OuterBPM, InnerBPM, PositiveSupplyPM, VaccumSupplyPM
         [Fact]
         public void TheControllerPMsListTheGasModulesWithTheAbsentExternalOneOffLine() => Assert.Equal(
