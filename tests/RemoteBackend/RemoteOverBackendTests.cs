@@ -243,6 +243,15 @@ namespace IXVOTRA.Tests.RemoteBackend
             Assert.Equal("01 A2 FF", _F.Ask("DIAG:CONT:FRAM? HEX,1,4000,3"));
         }
 
+        // A date format code other than 1, 2 or 3 is refused and the stored format stays.
+        [Fact]
+        public void AnUnknownDateFormatCodeIsRefusedAndTheFormatStays()
+        {
+            string format = _F.Ask("SYST:DATE:FORM?");
+            Assert.StartsWith("-200,", _F.Ask("SYST:DATE:FORM 4;SYST:ERR?"));
+            Assert.Equal(format, _F.Ask("SYST:DATE:FORM?"));
+        }
+
         // ControllingModule, IPMH, IPML, ExternalModules[0], OuterBPM, InnerBPM, PositiveSupplyPM, VaccumSupplyPM
         [Fact]
         public void TheControllerPMsListTheGasModulesWithTheAbsentExternalOneOffLine() => Assert.Equal(
