@@ -841,14 +841,14 @@ namespace IXVOTRA.Remote.Instruction.PPC
             bool isSuccess = false;
 
             string[] para = request.ParameterInfo.Params;
-            if (para.Length > 0 )
+            if (para.Length > 0 && (para[0].Equals("0") || para[0].Equals("1")))
             {
                 bool autoZero = false;
                 NngExtendInterfaceCPSOption options = new NngExtendInterfaceCPSOption();
                 options.Type = ExtendInterfaceType.CPS;
 
-                // "1" selects CPS output and "0" selects manual. Any other value sends the
-                // options object with its default output mode.
+                // "1" selects CPS output and "0" selects manual. Any other value is refused with
+                // an execution error.
                 if (para[0].Equals("1"))
                 {
                     options.OutputMode = ExtendInterfaceOutputMode.CPSOutput;
