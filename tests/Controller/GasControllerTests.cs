@@ -163,5 +163,18 @@ namespace IXVOTRA.Tests.Controller
                 _Gas.Feature.FrontDoor_CheckEnable = false;
             }
         }
+
+        // The backend changes an option on a copy from Clone and sets the copy back.
+        [Fact]
+        public void ACopiedControlOptionKeepsItsSetpointLimits()
+        {
+            var option = new ControlOption(_Gas.Feature);
+
+            var copy = option.Clone();
+
+            Assert.NotSame(option.SetpointLimits, copy.SetpointLimits);
+            Assert.Equal(option.SetpointLimits.Lower_kPa, copy.SetpointLimits.Lower_kPa);
+            Assert.Equal(option.SetpointLimits.Upper_kPa, copy.SetpointLimits.Upper_kPa);
+        }
     }
 }

@@ -1,3 +1,4 @@
+using IXVOTRA.BLL.Controller.Calculator;
 using IXVOTRA.BLL.Controller.Liquid;
 using IXVOTRA.BLL.Controller.Liquid.Board;
 using IXVOTRA.Common;
@@ -93,6 +94,17 @@ namespace IXVOTRA.Tests.Controller
             {
                 Board.StopCurrentControlTask();
             }
+        }
+
+        // The zero returner vents a liquid board until the average rate over its window is below its limit.
+        [Fact]
+        public void TheAverageRateIsTheChangeOverTheTimeItsSamplesSpan()
+        {
+            var calculator = new PressureChangeRateCalculator(5000, 500);
+            for (int i = 0; i < 10; i++)
+                calculator.AddPressureKpa(-i, ControllerRunningStatus.Vent);
+
+            Assert.Equal(-2, calculator.CalculateAvgRateKpaPerSecond(3), 3);
         }
     }
 }
