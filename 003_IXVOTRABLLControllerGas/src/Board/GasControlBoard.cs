@@ -768,7 +768,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board {
             // The suspend event must be set before the polling thread starts, or it would block
             // after its first cycle.
             _SuspendEvent.Set();
-            if (_CommunicatingThread == null) {
+            if (_CommunicatingThread == null || !_CommunicatingThread.IsAlive) {
                 _CommunicatingThread = new Thread(OnCommunicating);
                 _CommunicatingThread.IsBackground = true;
                 _CommunicatingThread.Priority = ThreadPriority.AboveNormal;
@@ -776,7 +776,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board {
             }
 
             _IsExitRunningThreadFlag = false;
-            if (_RunningThread == null) {
+            if (_RunningThread == null || !_RunningThread.IsAlive) {
                 _RunningThread = new Thread(OnRunning);
                 _RunningThread.IsBackground = true;
                 _RunningThread.Start();
@@ -805,12 +805,12 @@ namespace IXVOTRA.BLL.Controller.Gas.Board {
             // flag.
             _RunningWaitEvent.Set();
 
-            // Each join waits at most 100 ms. The thread reference is cleared even if the thread
-            // has not finished.
-            _RunningThread?.Join(100);
-            _RunningThread = null;
-            _CommunicatingThread?.Join(100);
-            _CommunicatingThread = null;
+            // Each join waits at most 100 ms. The thread reference is cleared only once the thread
+            // has exited.
+            if (_RunningThread == null || _RunningThread.Join(100))
+                _RunningThread = null;
+            if (_CommunicatingThread == null || _CommunicatingThread.Join(100))
+                _CommunicatingThread = null;
             ConnectionStatus = BoardConnectionStatus.RunningWithStopped;
             return true;
         }
