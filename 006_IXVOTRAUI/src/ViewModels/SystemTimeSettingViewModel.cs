@@ -592,7 +592,7 @@ namespace IXVOTRA.UI.ViewModels
                 if (isPingSuccess)
                 {
                     //加载服务器地址
-                    using (FileStream file = new FileStream(SystemConfig.Instance.NTPServerJson, FileMode.Open))
+                    using (FileStream file = new FileStream(SystemConfig.Instance.NTPServerJson, FileMode.Open, FileAccess.Read, FileShare.Read))
                     {
                         DataContractJsonSerializer Serializer = new DataContractJsonSerializer(typeof(string[]));
 
