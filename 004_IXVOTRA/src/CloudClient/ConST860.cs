@@ -83,7 +83,7 @@ namespace IXVOTRA.CloudClient
             DeviceInfo deviceInfo = new DeviceInfo();
             deviceInfo.Name = "Contoso 860";
             deviceInfo.Model = "Contoso 860";
-            deviceInfo.Properties = "[{\"Key\":\"Pressure\",\"Range\":"+prodinfo.Host.ControlPressureRange+"}]";
+            deviceInfo.Properties = "[{\"Key\":\"Pressure\",\"Range\":"+JsonConvert.SerializeObject(prodinfo.Host.ControlPressureRange)+"}]";
             deviceInfo.MainVersion = prodinfo.Host.FirmwareVersion;
             deviceInfo.ComponentsVersion = "{\"SystemVersion_Hardware\":" + JsonConvert.SerializeObject(prodinfo.Host.FirmwareVersion) + 
                 ",\"ControlBoardVersion_Hardware\":" + JsonConvert.SerializeObject(prodinfo.Controller.HardWareVersion) + 
