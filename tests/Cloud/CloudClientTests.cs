@@ -4,6 +4,7 @@ using IXVOTRA.MqttR.Client;
 using IXVOTRA.NngClient.API;
 using IXVOTRA.Tests.Backend;
 using IXVOTRA.Tests.RemoteBackend;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace IXVOTRA.Tests.Cloud
@@ -64,6 +65,15 @@ namespace IXVOTRA.Tests.Cloud
             MQResult status = MQResult.Parser.ParseFrom(_F.Session.QueryOrg());
             Assert.Equal(MQResultCode.Success, status.Code);
             Assert.Equal("Org A", status.DeviceBindingInfo.OrgName);
+        }
+
+        // The cloud reads the versions and the pressure range out of the register request as JSON.
+        [Fact]
+        public void DeviceInfoCarriesTheVersionsAndRangeAsJson()
+        {
+            string[] json = _F.Session.DeviceInfoJson();
+            Assert.Equal(_F.Remote.Call(() => SystemAPI.GetProductInfo().Controller.FirmwareVersion), (string)JObject.Parse(json[0])["ControlBoardVersion_Firmware"]);
+            Assert.Equal(_F.Remote.Call(() => SystemAPI.GetProductInfo().Host.ControlPressureRange), (string)JArray.Parse(json[1])[0]["Range"]);
         }
 
         [Fact]

@@ -66,6 +66,13 @@ namespace IXVOTRA.Tests.Cloud
             return reply.Task.Wait(10000) ? reply.Task.Result : null;
         }
 
+        /// <summary>The device info sent on register: its components' versions and its properties, each a JSON text.</summary>
+        public string[] DeviceInfoJson()
+        {
+            var info = ClientWrapper._Device.GetInfo();
+            return new[] { info.ComponentsVersion, info.Properties };
+        }
+
         /// <summary>Sends an SCPI command as the cloud does, on "cmds"; returns the device's reply.</summary>
         public string SendCommand(string requestId, string command)
         {
