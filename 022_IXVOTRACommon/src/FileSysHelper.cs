@@ -239,6 +239,10 @@ namespace IXVOTRA.Common
                     subFile.Delete();
                     func(allSize, delelteSize);
                 }
+                if (cancellationToken != null && cancellationToken.Token.IsCancellationRequested)
+                {
+                    return false;
+                }
                 // DirectoryInfo.Delete() without recursion succeeds only on an empty folder, so
                 // subfolders and files go first.
                 directoryInfo.Delete();
