@@ -110,13 +110,13 @@ namespace IXVOTRA.BLL.Electrical
         }
 
         /// <summary>
-        /// Calling this twice while the thread reference is set does not start a second thread. It
-        /// only clears the exit flag.
+        /// Calling this while the thread is still alive does not start a second thread. It only
+        /// clears the exit flag, so that thread goes on polling.
         /// </summary>
         private void Start()
         {
             _IsExitCommunicatingThreadFlag = false;
-            if (_CommunicatingThread == null)
+            if (_CommunicatingThread == null || !_CommunicatingThread.IsAlive)
             {
                 _CommunicatingThread = new Thread(OnCommunicating);
                 _CommunicatingThread.IsBackground = true;
@@ -127,13 +127,14 @@ namespace IXVOTRA.BLL.Electrical
 
         /// <summary>
         /// The wait is bounded to 100 ms. If the thread is still inside a request at that point, it
-        /// finishes that request, sees the flag and exits by itself after the reference is cleared.
+        /// finishes that request, sees the flag and exits by itself; its reference is cleared only
+        /// once it has exited.
         /// </summary>
         private void Stop()
         {
             _IsExitCommunicatingThreadFlag = true;
-            _CommunicatingThread?.Join(100);
-            _CommunicatingThread = null;
+            if (_CommunicatingThread == null || _CommunicatingThread.Join(100))
+                _CommunicatingThread = null;
         }
 
         /// <summary>
