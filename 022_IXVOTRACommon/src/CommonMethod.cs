@@ -25,7 +25,7 @@ namespace IXVOTRA.Common
             }
             else
             {
-                using FileStream fs = File.Open(path, FileMode.OpenOrCreate, FileAccess.ReadWrite);
+                using FileStream fs = File.Open(path, FileMode.OpenOrCreate, FileAccess.Read, FileShare.ReadWrite);
                 using (StreamReader sr = new StreamReader(fs))
                 {
                     string json = sr.ReadToEnd();
