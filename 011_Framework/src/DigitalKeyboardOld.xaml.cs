@@ -523,8 +523,8 @@ namespace Framework
                 default:
                     break;
             }
-            // The title may be a string or any other object. Non-strings use ToString, so a null
-            // title throws here.
+            // The title may be a string or any other object. Non-strings use ToString, and a null
+            // title leaves the title empty.
             if (!Equals(KeyboardTitle, null) && KeyboardTitle.GetType() == typeof(string))
             {
                 TextBlock lanTextblock = new TextBlock { Text = KeyboardTitle.ToString() };
@@ -532,7 +532,7 @@ namespace Framework
             }
             else
             {
-                Title = KeyboardTitle.ToString();
+                Title = KeyboardTitle?.ToString();
             }
 
             var lanReourceKeyboard = LanguageHelper.LanguageResource;
@@ -1008,6 +1008,8 @@ namespace Framework
                 if (textBoxIndex > 0)
                 {
                     textBox.Text = textBox.Text.Remove(textBoxIndex - 1, 1);
+                    if (CurrentPattern == KeyboardPattern.OnlyDigitalPassWord)
+                        CurrentValue = CurrentValue.Remove(textBoxIndex - 1, 1);
                     textBox.CaretIndex = textBoxIndex - 1;
                 }
             }
@@ -1015,6 +1017,8 @@ namespace Framework
             {
                 int selectedTextLength = textBox.SelectedText.Length;
                 textBox.Text = textBox.Text.Remove(textBoxIndex, selectedTextLength);
+                if (CurrentPattern == KeyboardPattern.OnlyDigitalPassWord)
+                    CurrentValue = CurrentValue.Remove(textBoxIndex, selectedTextLength);
                 textBox.CaretIndex = textBoxIndex;
             }
 
@@ -1047,7 +1051,7 @@ namespace Framework
                 if (CurrentPattern == KeyboardPattern.IPV4)
                 {
                     List<TextBox> inputBoxes = GetIPV4InputBoxes();
-                    textBox = inputBoxes.FirstOrDefault(p => p.IsFocused);
+                    textBox = inputBoxes.FirstOrDefault(p => p.IsFocused) ?? inputBoxes.FirstOrDefault(p => p.Name == _ipv4NameFour);
                 }
                 else if (CurrentPattern == KeyboardPattern.UnitValue || CurrentPattern == KeyboardPattern.Time)
                 {
@@ -1275,9 +1279,10 @@ namespace Framework
         {
             // Only one exponent is allowed. A dot is added first when the mantissa has none, so
             // "12" becomes "12.E+".
-            if (ExpButton.IsEnabled && !InputBox.Text.Contains(_eSymbol.ToUpper()))
+            TextBox expTextBox = CurrentPattern == KeyboardPattern.UnitRange ? GetUnitRangeFoucsTextBox() : InputBox;
+            if (ExpButton.IsEnabled && !expTextBox.Text.Contains(_eSymbol.ToUpper()))
             {
-                if (!InputBox.Text.Contains(_dot))
+                if (!expTextBox.Text.Contains(_dot))
                 {
                     AddInputStr(_dotEPlus);
                 }
@@ -1380,7 +1385,7 @@ namespace Framework
             if (CurrentPattern == KeyboardPattern.IPV4)
             {
                 List<TextBox> inputBoxes = GetIPV4InputBoxes();
-                orderTextBox = inputBoxes.FirstOrDefault(p => p.IsFocused);
+                orderTextBox = inputBoxes.FirstOrDefault(p => p.IsFocused) ?? inputBoxes.FirstOrDefault(p => p.Name == _ipv4NameFour);
                 orderTextBox.Text = _zero;
                 orderTextBox.CaretIndex = orderTextBox.CaretIndex + 1;
             }
@@ -1517,7 +1522,7 @@ namespace Framework
             // error tone.
             if (int.TryParse(UnitValueInput.Text, out int timeValue))
             {
-                int timeUnitID = ((TimeUnit)UnitListComBox.SelectedItem).Id;
+                int timeUnitID = UnitListComBox.SelectedItem == null ? TimeUnit.Second.Id : ((TimeUnit)UnitListComBox.SelectedItem).Id;
                 // Zero and negative values are rejected with red text.
                 if (timeValue > 0)
                 {

@@ -134,6 +134,7 @@ namespace PPC.Protocol
 		{
 			if (_ListeningThread == null)
 			{
+				_ListenThreadExitFlag = false;
 				_ListeningThread = new Thread(OnListenning);
 				_ListeningThread.Start();
 			}
@@ -153,6 +154,7 @@ namespace PPC.Protocol
 				_ListeningThread.Join(100);
 				_ListeningThread = null;
 				_ListenEvent.Dispose();
+				_ListenEvent = new AutoResetEvent(false);
 			}
 			Commands.Clear();
 			ErrorMgr.ClearErrorStack();
@@ -380,8 +382,8 @@ namespace PPC.Protocol
 					Thread.Sleep(20);
 					await Task.Run(()=>
 					{
-						// The original request is passed to the handler, not queryReq.
-						CommandResponse queryResp = command.ExecuteHandle(req);
+						// The query request is passed to the handler.
+						CommandResponse queryResp = command.ExecuteHandle(queryReq);
 						if(queryResp != null)
 						{
 							response= queryResp.OutputString;

@@ -25,7 +25,7 @@ namespace IXVOTRA.Common
             }
             else
             {
-                using FileStream fs = File.Open(path, FileMode.OpenOrCreate, FileAccess.ReadWrite);
+                using FileStream fs = File.Open(path, FileMode.OpenOrCreate, FileAccess.Read, FileShare.ReadWrite);
                 using (StreamReader sr = new StreamReader(fs))
                 {
                     string json = sr.ReadToEnd();
@@ -322,8 +322,8 @@ namespace IXVOTRA.Common
                 }
                 using (FileStream fs = File.Open(sourcePath, new FileStreamOptions()
                 {
-                    Access = FileAccess.ReadWrite,
-                    Mode = FileMode.OpenOrCreate,
+                    Access = FileAccess.Read,
+                    Mode = FileMode.Open,
                     Share = FileShare.ReadWrite,
                     Options = FileOptions.WriteThrough
                 }))

@@ -239,6 +239,10 @@ namespace IXVOTRA.Common
                     subFile.Delete();
                     func(allSize, delelteSize);
                 }
+                if (cancellationToken != null && cancellationToken.Token.IsCancellationRequested)
+                {
+                    return false;
+                }
                 // DirectoryInfo.Delete() without recursion succeeds only on an empty folder, so
                 // subfolders and files go first.
                 directoryInfo.Delete();
@@ -333,10 +337,11 @@ namespace IXVOTRA.Common
 
             if (fileInfo.Exists)
             {
-                // IndexOf searches the whole path, so the first "(" and ")" anywhere are used,
-                // including those in folder names.
-                int firstIndex = fileName.IndexOf("(");
-                int endIndex = fileName.IndexOf(")");
+                // IndexOf searches only the file name part, so the first "(" and ")" after the
+                // last folder separator are used.
+                int nameStart = fileName.Length - Path.GetFileName(fileName).Length;
+                int firstIndex = fileName.IndexOf("(", nameStart);
+                int endIndex = fileName.IndexOf(")", nameStart);
                 int number = -1;
 
                 if (firstIndex != -1 && endIndex != -1 && endIndex > firstIndex

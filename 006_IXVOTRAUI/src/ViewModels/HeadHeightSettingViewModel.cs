@@ -35,8 +35,8 @@ namespace IXVOTRA.UI.ViewModels
             EditGravitationalAccelerationCommand = new RelayCommand(EditGravitationalAcceleration);
             EditTemperatureCommand = new RelayCommand(EditTemperature);
 
-            // Handler is added here and never removed in this class, so the publisher keeps this
-            // instance alive and it keeps updating CorrectedValueText after the window closes.
+            // Handler is added here and removed when this view model requests the window to close
+            // or goes to the home page.
             ControllerAPI.LiveDataReceived += ReceiveLiveData;
             this.MeasureSetupInfo = CommonData.GetControlSetupInfo();
             if (this.MeasureSetupInfo is not null)
@@ -440,9 +440,10 @@ namespace IXVOTRA.UI.ViewModels
                         }
                     }
                 }
-                _Density = double.Parse(dialog.ReturnValue);
-                this.MeasureSetupInfo.HeightCorrection.Density = _Density;
-                this.MeasureSetupInfo.HeightCorrection.DensityText = _Density.ToString() + unit;
+                double density = double.Parse(dialog.ReturnValue);
+                _Density = GetRealValue(density);
+                this.MeasureSetupInfo.HeightCorrection.Density = density;
+                this.MeasureSetupInfo.HeightCorrection.DensityText = density.ToString() + unit;
                 //保存参数
                 SaveHeadHeightParam();
             }
@@ -517,6 +518,7 @@ namespace IXVOTRA.UI.ViewModels
             //保存参数
             SaveData();
 
+            ControllerAPI.LiveDataReceived -= ReceiveLiveData;
             RaiseCloseRequest(true);
         }
 
@@ -528,6 +530,7 @@ namespace IXVOTRA.UI.ViewModels
             //保存参数
             SaveData();
 
+            ControllerAPI.LiveDataReceived -= ReceiveLiveData;
             base.GoHomepage();
         }
 
@@ -581,6 +584,7 @@ namespace IXVOTRA.UI.ViewModels
             {
                 // The window closes only when the device accepts the values; on failure it stays
                 // open after the error dialog.
+                ControllerAPI.LiveDataReceived -= ReceiveLiveData;
                 RaiseCloseRequest(true);
             }
         }

@@ -163,7 +163,14 @@ namespace IXVOTRA.UI.ViewModels
 
             // The timer is one-shot and re-armed here every 3000 ms, so commands for the current
             // stage are resent periodically and a slow callback never overlaps with the next one.
-            _SystemTimer.Change(3000, -1);
+            // Once the view is left the timer is disposed and the rearm is skipped.
+            try
+            {
+                _SystemTimer.Change(3000, -1);
+            }
+            catch (ObjectDisposedException)
+            {
+            }
         }
 
         //接收实时压力回调
@@ -517,7 +524,10 @@ namespace IXVOTRA.UI.ViewModels
             LiveData.ControlExecutinngProgress = 0;
             // The state is set last, so the callbacks only act on this stage once the command and
             // timing are in place.
-            _TestState = PistonMaintenanceTestState.Vent;
+            lock (this)
+            {
+                if (IsInProgress) _TestState = PistonMaintenanceTestState.Vent;
+            }
         }
 
         //助推器回位
@@ -528,7 +538,10 @@ namespace IXVOTRA.UI.ViewModels
             _StartTime = System.DateTime.Now;
             _EndTime = System.DateTime.Now;
             LiveData.ControlExecutinngProgress = 0;
-            _TestState = PistonMaintenanceTestState.BoosterReturn;
+            lock (this)
+            {
+                if (IsInProgress) _TestState = PistonMaintenanceTestState.BoosterReturn;
+            }
         }
 
         /// <summary>
@@ -544,7 +557,10 @@ namespace IXVOTRA.UI.ViewModels
             // The consecutive count is reset so samples from the previous stage do not count
             // towards this one.
             _PushCount = 0;
-            _TestState = PistonMaintenanceTestState.ForwardPush;
+            lock (this)
+            {
+                if (IsInProgress) _TestState = PistonMaintenanceTestState.ForwardPush;
+            }
         }
 
         /// <summary>
@@ -558,7 +574,10 @@ namespace IXVOTRA.UI.ViewModels
             _EndTime = System.DateTime.Now;
             LiveData.ControlExecutinngProgress = 0;
             _PushCount = 0;
-            _TestState = PistonMaintenanceTestState.ReversePush;
+            lock (this)
+            {
+                if (IsInProgress) _TestState = PistonMaintenanceTestState.ReversePush;
+            }
         }
 
         /// <summary>
@@ -571,7 +590,10 @@ namespace IXVOTRA.UI.ViewModels
             _StartTime = System.DateTime.Now;
             _EndTime = System.DateTime.Now;
             LiveData.ControlExecutinngProgress = 0;
-            _TestState = PistonMaintenanceTestState.SetVent;
+            lock (this)
+            {
+                if (IsInProgress) _TestState = PistonMaintenanceTestState.SetVent;
+            }
         }
 
         /// <summary>
@@ -587,7 +609,11 @@ namespace IXVOTRA.UI.ViewModels
         {
             // Clearing the state first stops the timer from resending stage commands while the
             // controller is being returned to measure mode.
-            _TestState = PistonMaintenanceTestState.None;
+            lock (this)
+            {
+                _TestState = PistonMaintenanceTestState.None;
+                IsInProgress = false;
+            }
 
             ControllerAPI.LiveDataReceived -= ReceiveLiveData;
 
@@ -626,12 +652,14 @@ namespace IXVOTRA.UI.ViewModels
                 if (questionDialog.ShowDialog().Value)
                 {
                     StopTest();
+                    _SystemTimer.Dispose();
                     base.GoBack();
                 }
 
                 return;
             }
 
+            _SystemTimer.Dispose();
             base.GoBack();
         }
 
@@ -648,12 +676,14 @@ namespace IXVOTRA.UI.ViewModels
                 if (questionDialog.ShowDialog().Value)
                 {
                     StopTest();
+                    _SystemTimer.Dispose();
                     base.GoHomepage();
                 }
 
                 return;
             }
 
+            _SystemTimer.Dispose();
             base.GoHomepage();
         }
         #endregion

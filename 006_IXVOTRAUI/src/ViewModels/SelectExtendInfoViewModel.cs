@@ -133,10 +133,9 @@ namespace IXVOTRA.UI.ViewModels
                         }
                     }
                 }
-                else
+                else if (liveData.StatisticsInfo != null)
                 {
-                    // Types absent from the first frame are never added later, and a null
-                    // StatisticsInfo here throws.
+                    // Types absent from the first frame are never added later.
                     UpdateStatisticsInfo(liveData.StatisticsInfo);
                 }
 
@@ -179,9 +178,9 @@ namespace IXVOTRA.UI.ViewModels
                         }
                     }
                 }
-                else
+                else if (liveData.RealTimeInfo != null)
                 {
-                    // Unlike the build path, this does not check RealTimeInfo for null.
+                    // Like the build path, a frame without RealTimeInfo is skipped.
                     UpdateRealTimeInfo(liveData.RealTimeInfo, liveData.PressureSwitchCategory);
 
                     var exitTmp = liveData.RealTimeInfo.FirstOrDefault(o => o.Type == ExtendInfoType.Ext);
@@ -193,7 +192,7 @@ namespace IXVOTRA.UI.ViewModels
                         // was set when the panel was built.
                         ExtModuleInfo.Value = exitTmp.ValueText;
 
-                        if (UserConfig.Instance.Theme == ThemeType.Light)
+                        if (UserConfig.Instance.Theme == ThemeType.Dark)
                         {
                             ExtModuleInfo.ValueColor = exitTmp.IsAlarm ? "#FF0000" : "#F7F7F7";
                         }
@@ -349,7 +348,7 @@ namespace IXVOTRA.UI.ViewModels
             extendInfo.SwitchCloseValue = nngExtendInfo.SwitchCloseValueText;
             extendInfo.SourceState = nngExtendInfo.PressureSourceState;
             // Normal text colour depends on theme; alarms are always red.
-            if (UserConfig.Instance.Theme == ThemeType.Light)
+            if (UserConfig.Instance.Theme == ThemeType.Dark)
             {
                 extendInfo.ValueColor = nngExtendInfo.IsAlarm ? "#FF0000" : "#F7F7F7";
             }
@@ -373,7 +372,7 @@ namespace IXVOTRA.UI.ViewModels
                 if (sttmp != null)
                 {
                     sttmp.Value = nngExtendInfo.ValueText;
-                    if (UserConfig.Instance.Theme == ThemeType.Light)
+                    if (UserConfig.Instance.Theme == ThemeType.Dark)
                     {
                         sttmp.ValueColor = nngExtendInfo.IsAlarm ? "#FF0000" : "#F7F7F7";
                     }
@@ -412,7 +411,7 @@ namespace IXVOTRA.UI.ViewModels
                         rttmp.FullName = "Switch (" + switchText + ")";
                     }
 
-                    if (UserConfig.Instance.Theme == ThemeType.Light)
+                    if (UserConfig.Instance.Theme == ThemeType.Dark)
                     {
                         rttmp.ValueColor = nngExtendInfo.IsAlarm ? "#FF0000" : "#F7F7F7";
                     }
