@@ -7,8 +7,8 @@ namespace IXVOTRA.Tests.Common
 {
     public class EnumNameTests
     {
-        // Callers read these enums back as text: Remote compares Measure.ToString() with "MEASURE" (030 SCPICommonCommand.9)
-        // and parses ElectricalCategory's name into the cloud MeasureType (030 SCPICommonCommand.4); a second name on a value
+        // Callers read these enums back as text: Remote compares Measure.ToString() with "MEASURE" (030 SCPICommonCommand.PressureControl)
+        // and parses ElectricalCategory's name into the cloud MeasureType (030 SCPICommonCommand.DiagnoseControl); a second name on a value
         // lets ToString return either one under Mono.
         [Fact]
         public void EveryCommonEnumValueHasOneName()

@@ -7,7 +7,7 @@ namespace IXVOTRA.Tests.Common
 {
     public class NngResultModelTests
     {
-        // The backend's reply to a manual step past the range (025 RepMgr.10), read back as the UI reads it
+        // The backend's reply to a manual step past the range (025 RepMgr.ControllerSettings), read back as the UI reads it
         // (006 MainViewModel shows the over-range tip for code 2011, with the refused setpoint).
         [Fact]
         public void OverRangeReply_RoundTripsWithCodeAndSetpoint()
