@@ -42,34 +42,34 @@ public class DataLengthRound
         // Decimals equal length minus integer digits, floored at 0, e.g. 12.3 with length 4 gives
         // 2. Magnitudes below 10 count as one digit, and those of 10^9 or more give 0. Math.Round
         // accepts at most 15 places, so a larger result throws in Round.
-        var num = -1;
-        var num2 = Math.Abs(value);
+        var digits = -1;
+        var magnitude = Math.Abs(value);
         for (var i = 0; i < _roundLimit.Length; i++)
         {
-            if (num2 < _roundLimit[i])
+            if (magnitude < _roundLimit[i])
             {
-                num = i + 1;
+                digits = i + 1;
                 break;
             }
         }
 
-        if (num < 0)
+        if (digits < 0)
         {
-            num = 0;
+            digits = 0;
         }
         else
         {
-            num = length - num;
+            digits = length - digits;
         }
 
 
-        if (num < 0)
+        if (digits < 0)
         {
-            num = 0;
+            digits = 0;
         }
 
 
-        return num;
+        return digits;
     }
 
     /// <summary>
@@ -81,25 +81,25 @@ public class DataLengthRound
     {
         // Counts the multiplications by 10 needed to reach 1, e.g. 0.05 gives 2. The value must
         // not be NaN, since the loop ends only when the magnitude reaches 1.
-        var num = Math.Abs(value);
-        if (num == 0.0)
+        var magnitude = Math.Abs(value);
+        if (magnitude == 0.0)
         {
             return 0;
         }
 
-        var num2 = 0;
+        var digits = 0;
         while (true)
         {
-            if (num >= 1.0)
+            if (magnitude >= 1.0)
             {
                 break;
             }
 
-            num2++;
-            num *= 10.0;
+            digits++;
+            magnitude *= 10.0;
         }
 
-        return num2;
+        return digits;
     }
 
     /// <summary>
