@@ -296,16 +296,16 @@ public class PressureSwitchRunningViewModel : WindowViewModelBase
 		Unit unit = TestInfo.RunInfo.GetUnit();
 		NngTargetInfo targetInfo = ControllerAPI.GetTargetInfo();
 		Unit unitById = Units.GetUnitById(targetInfo.UnitId);
-		double num = Units.Convert(targetInfo.LrvWithoutSetpointLimit, unitById, unit);
-		double num2 = Units.Convert(targetInfo.UrvWithouSetpointLimit, unitById, unit);
+		double controllerLower = Units.Convert(targetInfo.LrvWithoutSetpointLimit, unitById, unit);
+		double controllerUpper = Units.Convert(targetInfo.UrvWithouSetpointLimit, unitById, unit);
 		_ControlLower = TestInfo.RunInfo.GetLRV();
 		_ControlUpper = TestInfo.RunInfo.GetURV();
 		// The requested LRV/URV are narrowed to the controller's own limits only when the two
 		// intervals overlap; otherwise the requested values are used unchanged.
-		if (XMath.IsLess(num, _ControlUpper) && XMath.IsGreater(num2, _ControlLower))
+		if (XMath.IsLess(controllerLower, _ControlUpper) && XMath.IsGreater(controllerUpper, _ControlLower))
 		{
-			_ControlLower = Math.Max(num, _ControlLower);
-			_ControlUpper = Math.Min(num2, _ControlUpper);
+			_ControlLower = Math.Max(controllerLower, _ControlLower);
+			_ControlUpper = Math.Min(controllerUpper, _ControlUpper);
 		}
 		// The board start/stop calls take kPa, while SetTarget and the live values use the run
 		// unit, so both forms are kept.
@@ -431,11 +431,11 @@ public class PressureSwitchRunningViewModel : WindowViewModelBase
 	{
 		TestInfo.TestData.Reset();
 		// One row per planned cycle, numbered from 1, so cycle indexing never needs to add rows.
-		for (ushort num = 0; num < TestInfo.RunInfo.CycleCount; num++)
+		for (ushort cycleIndex = 0; cycleIndex < TestInfo.RunInfo.CycleCount; cycleIndex++)
 		{
 			TestInfo.TestData.SetpointDatas.Add(new PressureSwitchSetpointData
 			{
-				CycleNumber = (ushort)(num + 1)
+				CycleNumber = (ushort)(cycleIndex + 1)
 			});
 		}
 	}
@@ -723,9 +723,9 @@ public class PressureSwitchRunningViewModel : WindowViewModelBase
 				// reading must stay within 10 of the lower limit for more than five consecutive
 				// samples before the sweep starts; any sample outside the band does not reset the
 				// count.
-				double num = Math.Abs(_ControlUpper - _ControlLower) * 0.01;
-				double num2 = liveData.Value - _ControlLower;
-				if (Math.Abs(num2) < num)
+				double settleBand = Math.Abs(_ControlUpper - _ControlLower) * 0.01;
+				double offsetFromLower = liveData.Value - _ControlLower;
+				if (Math.Abs(offsetFromLower) < settleBand)
 				{
 					_AroundLowerCount++;
 					if (_AroundLowerCount > 5)
@@ -758,13 +758,13 @@ public class PressureSwitchRunningViewModel : WindowViewModelBase
 			return false;
 		}
 		int index = list.Count - 3;
-		double num = Math.Abs(list[index] - list[index + 1]);
-		if (XMath.IsGreater(num, _CondicationValue))
+		double firstDifference = Math.Abs(list[index] - list[index + 1]);
+		if (XMath.IsGreater(firstDifference, _CondicationValue))
 		{
 			return false;
 		}
-		double num2 = Math.Abs(list[index + 1] - list[index + 2]);
-		if (XMath.IsGreater(num2, _CondicationValue))
+		double secondDifference = Math.Abs(list[index + 1] - list[index + 2]);
+		if (XMath.IsGreater(secondDifference, _CondicationValue))
 		{
 			return false;
 		}
