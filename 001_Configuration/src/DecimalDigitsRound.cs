@@ -163,9 +163,9 @@ public class DecimalDigitsRound
 
             // Non-numeric digits text lands in the catch, which returns the parsed value
             // unrounded.
-            var num = int.Parse(gDigits);
+            var digits = int.Parse(gDigits);
             result = DataConverter.ToDouble(gValue);
-            result = RoundDouble(result, num);
+            result = RoundDouble(result, digits);
         }
         catch
         {
@@ -181,7 +181,7 @@ public class DecimalDigitsRound
     /// </summary>
     public static string Round(decimal gValue, int gDigits)
     {
-        var empty = "";
+        var roundedText = "";
         try
         {
             if (gDigits < 0)
@@ -189,30 +189,30 @@ public class DecimalDigitsRound
                 gValue *= Convert.ToDecimal(Math.Pow(10, gDigits));
                 gValue = decimal.Round(gValue, 1);
                 gValue *= Convert.ToDecimal(Math.Pow(10, gDigits * -1));
-                empty = gValue.ToString("F0");
+                roundedText = gValue.ToString("F0");
             }
             else
             {
                 gValue = decimal.Round(gValue, gDigits);
-                empty = gValue.ToString("F" + gDigits);
+                roundedText = gValue.ToString("F" + gDigits);
             }
         }
         catch
         {
-            empty = "";
+            roundedText = "";
         }
 
-        return empty;
+        return roundedText;
     }
 
     public static string Round(double gValue, int gDigits)
     {
-        var empty = "";
+        var roundedText = "";
         // NaN gives "". Infinities give fixed texts instead of reaching the decimal conversion,
         // and values beyond decimal range give "".
         if (double.IsNaN(gValue))
         {
-            return empty;
+            return roundedText;
         }
 
         try
@@ -227,70 +227,70 @@ public class DecimalDigitsRound
                 return "+OL";
             }
 
-            empty = Round(Convert.ToDecimal(gValue), gDigits);
+            roundedText = Round(Convert.ToDecimal(gValue), gDigits);
         }
         catch
         {
-            empty = "";
+            roundedText = "";
         }
 
-        return empty;
+        return roundedText;
     }
 
     public static string RoundWithSymbol(double gValue, int gDigits)
     {
-        var text = "";
+        var roundedText = "";
         if (double.IsNaN(gValue))
         {
-            return text;
+            return roundedText;
         }
 
         try
         {
-            text = Round(Convert.ToDecimal(gValue), gDigits);
+            roundedText = Round(Convert.ToDecimal(gValue), gDigits);
             // A plus sign is added only for positive values whose rounded text is not zero, e.g.
             // 0.004 with 2 digits stays "0.00" while 0.006 gives "+0.01".
-            if (text != 0.ToString("F" + gDigits) && gValue > 0)
+            if (roundedText != 0.ToString("F" + gDigits) && gValue > 0)
             {
-                text = "+" + text;
+                roundedText = "+" + roundedText;
             }
         }
         catch
         {
-            text = "";
+            roundedText = "";
         }
 
-        return text;
+        return roundedText;
     }
 
     public static string Round(string gValue, int gDigits)
     {
-        var empty = "";
+        var roundedText = "";
         if (gValue.Trim() == "")
         {
-            return empty;
+            return roundedText;
         }
 
         try
         {
-            var num = DataConverter.ToDouble(gValue);
-            empty = Round(num, gDigits);
+            var value = DataConverter.ToDouble(gValue);
+            roundedText = Round(value, gDigits);
         }
         catch
         {
             // Unparsable text is returned unchanged.
-            empty = gValue;
+            roundedText = gValue;
         }
 
-        return empty;
+        return roundedText;
     }
 
     public static string Round(string gValue, string gDigits)
     {
-        var empty = "";
+        var roundedText = "";
         if (gValue.Trim() == "")
         {
-            return empty;
+            return roundedText;
         }
 
         if (gDigits.Trim() == "")
@@ -301,16 +301,16 @@ public class DecimalDigitsRound
         try
         {
             // Bad digits or bad value text returns the input unchanged.
-            var num = int.Parse(gDigits);
-            var num2 = DataConverter.ToDouble(gValue);
-            empty = Round(num2, num);
+            var digits = int.Parse(gDigits);
+            var value = DataConverter.ToDouble(gValue);
+            roundedText = Round(value, digits);
         }
         catch
         {
-            empty = gValue;
+            roundedText = gValue;
         }
 
-        return empty;
+        return roundedText;
     }
 
     /// <summary>
@@ -323,18 +323,18 @@ public class DecimalDigitsRound
         var result = gValue;
         try
         {
-            var empty = "";
+            var formattedText = "";
             if (gDigits < 0)
             {
                 gValue *= Math.Pow(10, gDigits);
-                empty = gValue.ToString("F1");
-                gValue = DataConverter.ToDouble(empty);
+                formattedText = gValue.ToString("F1");
+                gValue = DataConverter.ToDouble(formattedText);
                 result = gValue * Math.Pow(10, gDigits * -1);
             }
             else
             {
-                empty = gValue.ToString("F" + gDigits);
-                result = DataConverter.ToDouble(empty);
+                formattedText = gValue.ToString("F" + gDigits);
+                result = DataConverter.ToDouble(formattedText);
             }
         }
         catch
@@ -381,9 +381,9 @@ public class DecimalDigitsRound
                 gDigits = "0";
             }
 
-            var num = int.Parse(gDigits);
+            var digits = int.Parse(gDigits);
             result = DataConverter.ToDouble(gValue);
-            result = RoundDouble45(result, num);
+            result = RoundDouble45(result, digits);
         }
         catch
         {
@@ -399,10 +399,10 @@ public class DecimalDigitsRound
     /// </summary>
     public static string Round45(double gValue, int gDigits)
     {
-        var empty = "";
+        var roundedText = "";
         if (double.IsNaN(gValue))
         {
-            return empty;
+            return roundedText;
         }
 
         try
@@ -412,27 +412,27 @@ public class DecimalDigitsRound
                 gValue *= Math.Pow(10, gDigits);
                 gValue = DataConverter.ToDouble(gValue.ToString("F1"));
                 gValue *= Math.Pow(10, gDigits * -1);
-                empty = gValue.ToString("F0");
+                roundedText = gValue.ToString("F0");
             }
             else
             {
-                empty = gValue.ToString("F" + gDigits);
+                roundedText = gValue.ToString("F" + gDigits);
             }
         }
         catch
         {
-            empty = "";
+            roundedText = "";
         }
 
-        return empty;
+        return roundedText;
     }
 
     public static string RoundDeviation45(double gValue, int gDigits)
     {
-        var text = "";
+        var roundedText = "";
         if (double.IsNaN(gValue))
         {
-            return text;
+            return roundedText;
         }
 
         try
@@ -442,55 +442,55 @@ public class DecimalDigitsRound
                 gValue *= Math.Pow(10, gDigits);
                 gValue = DataConverter.ToDouble(gValue.ToString("F1"));
                 gValue *= Math.Pow(10, gDigits * -1);
-                text = gValue.ToString("F0");
+                roundedText = gValue.ToString("F0");
             }
             else
             {
-                text = gValue.ToString("F" + gDigits);
+                roundedText = gValue.ToString("F" + gDigits);
             }
 
             // Adds the sign only when the text differs from zero at gDigits places and the value
             // is positive.
-            if (text != 0.ToString("F" + gDigits) && gValue > 0)
+            if (roundedText != 0.ToString("F" + gDigits) && gValue > 0)
             {
-                text = "+" + text;
+                roundedText = "+" + roundedText;
             }
         }
         catch
         {
-            text = "";
+            roundedText = "";
         }
 
-        return text;
+        return roundedText;
     }
 
     public static string Round45(string gValue, int gDigits)
     {
-        var empty = "";
+        var roundedText = "";
         if (gValue.Trim() == "")
         {
-            return empty;
+            return roundedText;
         }
 
         try
         {
-            var num = DataConverter.ToDouble(gValue);
-            empty = Round45(num, gDigits);
+            var value = DataConverter.ToDouble(gValue);
+            roundedText = Round45(value, gDigits);
         }
         catch
         {
-            empty = gValue;
+            roundedText = gValue;
         }
 
-        return empty;
+        return roundedText;
     }
 
     public static string Round45(string gValue, string gDigits)
     {
-        var empty = "";
+        var roundedText = "";
         if (gValue.Trim() == "")
         {
-            return empty;
+            return roundedText;
         }
 
         if (gDigits.Trim() == "")
@@ -500,16 +500,16 @@ public class DecimalDigitsRound
 
         try
         {
-            var num = int.Parse(gDigits);
-            var num2 = DataConverter.ToDouble(gValue);
-            empty = Round45(num2, num);
+            var digits = int.Parse(gDigits);
+            var value = DataConverter.ToDouble(gValue);
+            roundedText = Round45(value, digits);
         }
         catch
         {
-            empty = gValue;
+            roundedText = gValue;
         }
 
-        return empty;
+        return roundedText;
     }
 
     /// <summary>
@@ -518,19 +518,19 @@ public class DecimalDigitsRound
     /// </summary>
     public static int GetDataDigits(double data)
     {
-        var num = 15;
+        var maxDigits = 15;
         var result = 0;
-        for (var num2 = 0; num2 < num; num2++)
+        for (var digits = 0; digits < maxDigits; digits++)
         {
-            if (double.Parse(data.ToString($"F{num2}")) == data)
+            if (double.Parse(data.ToString($"F{digits}")) == data)
             {
-                result = num2;
+                result = digits;
                 break;
             }
 
-            if (num2 == num - 1)
+            if (digits == maxDigits - 1)
             {
-                result = num;
+                result = maxDigits;
             }
         }
 
@@ -561,61 +561,61 @@ public class DecimalDigitsRound
 
             // Infinity overflows the decimal cast and ends in the catch as "". A zero step divides
             // by zero there too.
-            var num = (decimal)gSourceData;
-            var d = (decimal)gFormatData;
-            var d2 = Convert.ToDecimal(gMPL);
+            var value = (decimal)gSourceData;
+            var step = (decimal)gFormatData;
+            var multiplier = Convert.ToDecimal(gMPL);
             // A zero or negative multiplier gives "".
-            if (d2 <= 0m)
+            if (multiplier <= 0m)
             {
                 result = "";
                 return result;
             }
 
-            var num2 = 1;
-            if (num < 0m)
+            var sign = 1;
+            if (value < 0m)
             {
-                num2 = -1;
+                sign = -1;
             }
 
-            d *= d2;
-            var flag = false;
-            var d3 = 1m;
+            step *= multiplier;
+            var isIntegerStep = false;
+            var scale = 1m;
             // An integer step is divided by 10 to the power of its digit count and scaled back
-            // before formatting. e.g. source 1234 with step 5: d3 is 10, giving 123.4 with step
+            // before formatting. e.g. source 1234 with step 5: scale is 10, giving 123.4 with step
             // 0.5, then 247 steps, 123.5, and "1235".
-            if (d > 0m && decimal.Truncate(d) == d)
+            if (step > 0m && decimal.Truncate(step) == step)
             {
-                flag = true;
-                var text = decimal.Truncate(d).ToString("F0");
-                d3 = Convert.ToDecimal(Math.Pow(10, Convert.ToDouble(text.Length)));
-                num /= d3;
-                d /= d3;
+                isIntegerStep = true;
+                var stepText = decimal.Truncate(step).ToString("F0");
+                scale = Convert.ToDecimal(Math.Pow(10, Convert.ToDouble(stepText.Length)));
+                value /= scale;
+                step /= scale;
             }
 
-            var num3 = 0;
-            var d4 = d;
+            var stepDecimals = 0;
+            var shiftedStep = step;
             // Counts the step's decimal places, which set the output decimals, e.g. 0.05 gives 2.
-            while (decimal.Truncate(d4) - d4 < 0m)
+            while (decimal.Truncate(shiftedStep) - shiftedStep < 0m)
             {
-                d4 *= 10m;
-                num3++;
+                shiftedStep *= 10m;
+                stepDecimals++;
             }
 
-            num /= d;
+            value /= step;
             // Math.Round on decimal rounds halves to even, e.g. 1.225 with step 0.05 is 24.5
             // steps, becomes 24 and gives "1.20".
-            num = decimal.Truncate(Math.Round(num, 0)) * d;
-            if (!flag)
+            value = decimal.Truncate(Math.Round(value, 0)) * step;
+            if (!isIntegerStep)
             {
-                result = num.ToString("F" + num3);
+                result = value.ToString("F" + stepDecimals);
             }
             else
             {
-                num *= d3;
-                result = num.ToString("F0");
+                value *= scale;
+                result = value.ToString("F0");
             }
 
-            num2++;
+            sign++;
         }
         catch
         {
@@ -630,84 +630,84 @@ public class DecimalDigitsRound
     /// </summary>
     public static string RoundDeviationByResolution(double gSourceData, double gFormatData, double gMPL)
     {
-        var empty = "";
+        var roundedText = "";
         try
         {
             if (double.IsNaN(gSourceData))
             {
-                empty = "";
-                return empty;
+                roundedText = "";
+                return roundedText;
             }
 
             if (double.IsNaN(gFormatData))
             {
-                empty = gSourceData.ToString();
-                return empty;
+                roundedText = gSourceData.ToString();
+                return roundedText;
             }
 
-            var num = (decimal)gSourceData;
-            var d = (decimal)gFormatData;
-            var d2 = Convert.ToDecimal(gMPL);
-            if (d2 <= 0m)
+            var value = (decimal)gSourceData;
+            var step = (decimal)gFormatData;
+            var multiplier = Convert.ToDecimal(gMPL);
+            if (multiplier <= 0m)
             {
-                empty = "";
-                return empty;
+                roundedText = "";
+                return roundedText;
             }
 
-            var num2 = 0;
-            if (num > 0m)
+            var sign = 0;
+            if (value > 0m)
             {
-                num2 = 1;
+                sign = 1;
             }
-            else if (num < 0m)
+            else if (value < 0m)
             {
-                num2 = -1;
-            }
-
-            d *= d2;
-            var flag = false;
-            var d3 = 1m;
-            if (d > 0m && decimal.Truncate(d) == d)
-            {
-                flag = true;
-                var text = decimal.Truncate(d).ToString("F0");
-                d3 = Convert.ToDecimal(Math.Pow(10, Convert.ToDouble(text.Length)));
-                num /= d3;
-                d /= d3;
+                sign = -1;
             }
 
-            var num3 = 0;
-            var d4 = d;
-            while (decimal.Truncate(d4) - d4 < 0m)
+            step *= multiplier;
+            var isIntegerStep = false;
+            var scale = 1m;
+            if (step > 0m && decimal.Truncate(step) == step)
             {
-                d4 *= 10m;
-                num3++;
+                isIntegerStep = true;
+                var stepText = decimal.Truncate(step).ToString("F0");
+                scale = Convert.ToDecimal(Math.Pow(10, Convert.ToDouble(stepText.Length)));
+                value /= scale;
+                step /= scale;
             }
 
-            num /= d;
-            num = decimal.Truncate(Math.Round(num, 0)) * d;
-            if (!flag)
+            var stepDecimals = 0;
+            var shiftedStep = step;
+            while (decimal.Truncate(shiftedStep) - shiftedStep < 0m)
             {
-                empty = num.ToString("F" + num3);
+                shiftedStep *= 10m;
+                stepDecimals++;
+            }
+
+            value /= step;
+            value = decimal.Truncate(Math.Round(value, 0)) * step;
+            if (!isIntegerStep)
+            {
+                roundedText = value.ToString("F" + stepDecimals);
             }
             else
             {
-                num *= d3;
-                empty = num.ToString("F0");
+                value *= scale;
+                roundedText = value.ToString("F0");
             }
 
             // The plus sign is skipped when the text equals zero at the step's decimal places.
-            if (empty != 0.ToString("F" + num3) && num2 == 1)
+            if (roundedText != 0.ToString("F" + stepDecimals) && sign == 1)
             {
-                empty = "+" + empty;
+                roundedText = "+" + roundedText;
             }
         }
         catch
         {
-            empty = "";
+            roundedText = "";
         }
 
-        return empty;
+        return roundedText;
     }
 
     /// <summary>
@@ -732,54 +732,54 @@ public class DecimalDigitsRound
                 return result;
             }
 
-            var num = (decimal)gSourceData;
-            var d = (decimal)gFormatData;
-            var d2 = Convert.ToDecimal(gMPL);
-            if (d2 <= 0m)
+            var value = (decimal)gSourceData;
+            var step = (decimal)gFormatData;
+            var multiplier = Convert.ToDecimal(gMPL);
+            if (multiplier <= 0m)
             {
                 result = gSourceData;
                 return result;
             }
 
-            var num2 = 1;
-            if (num < 0m)
+            var sign = 1;
+            if (value < 0m)
             {
-                num2 = -1;
+                sign = -1;
             }
 
-            d *= d2;
-            var flag = false;
-            var d3 = 1m;
-            if (d > 0m && decimal.Truncate(d) == d)
+            step *= multiplier;
+            var isIntegerStep = false;
+            var scale = 1m;
+            if (step > 0m && decimal.Truncate(step) == step)
             {
-                flag = true;
-                var text = decimal.Truncate(d).ToString("F0");
-                d3 = Convert.ToDecimal(Math.Pow(10, Convert.ToDouble(text.Length)));
-                num /= d3;
-                d /= d3;
+                isIntegerStep = true;
+                var stepText = decimal.Truncate(step).ToString("F0");
+                scale = Convert.ToDecimal(Math.Pow(10, Convert.ToDouble(stepText.Length)));
+                value /= scale;
+                step /= scale;
             }
 
-            var num3 = 0;
-            var d4 = d;
-            while (decimal.Truncate(d4) - d4 < 0m)
+            var stepDecimals = 0;
+            var shiftedStep = step;
+            while (decimal.Truncate(shiftedStep) - shiftedStep < 0m)
             {
-                d4 *= 10m;
-                num3++;
+                shiftedStep *= 10m;
+                stepDecimals++;
             }
 
-            num /= d;
-            num = decimal.Truncate(Math.Round(num, 0)) * d;
-            if (!flag)
+            value /= step;
+            value = decimal.Truncate(Math.Round(value, 0)) * step;
+            if (!isIntegerStep)
             {
-                result = RoundDouble(Convert.ToDouble(num), num3);
+                result = RoundDouble(Convert.ToDouble(value), stepDecimals);
             }
             else
             {
-                num *= d3;
-                result = RoundDouble(Convert.ToDouble(num), 0);
+                value *= scale;
+                result = RoundDouble(Convert.ToDouble(value), 0);
             }
 
-            num2++;
+            sign++;
         }
         catch
         {
