@@ -802,21 +802,21 @@ public class DecimalDigitsRound
     public static string GetBindingValue(double numericValue, int roundDigits, string unit, bool symbolRound)
     {
         // NaN gives "" with no unit appended.
-        var empty = "";
+        var bindingText = "";
         if (double.IsNaN(numericValue))
         {
-            empty = "";
+            bindingText = "";
         }
         else if (!symbolRound)
         {
-            empty = Round(numericValue, roundDigits) + unit;
+            bindingText = Round(numericValue, roundDigits) + unit;
         }
         else
         {
-            empty = RoundWithSymbol(numericValue, roundDigits) + unit;
+            bindingText = RoundWithSymbol(numericValue, roundDigits) + unit;
         }
 
-        return empty;
+        return bindingText;
     }
 
     /// <summary>
@@ -825,17 +825,17 @@ public class DecimalDigitsRound
     /// </summary>
     public static string TailComplementZeroToCertainDigits(double numericValue, int roundDigits)
     {
-        var empty = "";
+        var paddedText = "";
         var dataDigits = GetDataDigits(numericValue);
         if (dataDigits < roundDigits || double.IsNaN(numericValue) || double.IsInfinity(numericValue))
         {
-            empty = GetBindingValue(numericValue, roundDigits);
+            paddedText = GetBindingValue(numericValue, roundDigits);
         }
         else
         {
-            empty = ((decimal)numericValue).ToString();
+            paddedText = ((decimal)numericValue).ToString();
         }
 
-        return empty;
+        return paddedText;
     }
 }
