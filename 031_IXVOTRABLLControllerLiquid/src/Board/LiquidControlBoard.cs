@@ -2409,8 +2409,7 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
                                 }
                             }
 
-                            if (isCompleted)
-                            for (int i = 0; i < 5; i++)
+                            for (int i = 0; isCompleted && i < 5; i++)
                             {
                                 float lastV = Livedata.PumpSourcePressure;
 
