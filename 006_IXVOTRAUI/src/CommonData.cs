@@ -1,4 +1,5 @@
 using System;
+using IXVOTRA.Common;
 using IXVOTRA.NngClient.API;
 using IXVOTRA.NngClient.API.Module;
 using IXVOTRA.NngComm.BusinessModel.Module;
@@ -316,10 +317,10 @@ namespace IXVOTRA.UI
                     // 1.251 for the value to be recognized.
                     switch (nngHeightCorrection.Density)//是否气动
                     {
-                        case 1.293:
+                        case ConstantDefine.AirDensityInMetric:
                             heightCorrection.DensityName = res["LAN_Air"];
                             break;
-                        case 1.251:
+                        case ConstantDefine.NitrogenDensityInMetric:
                             heightCorrection.DensityName = res["LAN_Nitrogen"];
                             break;
                         default:
@@ -331,10 +332,10 @@ namespace IXVOTRA.UI
                 {
                     switch (nngHeightCorrection.Density)
                     {
-                        case 1000:
+                        case ConstantDefine.WaterDensityInMetric:
                             heightCorrection.DensityName = res["LAN_DeionizedWater"];
                             break;
-                        case 915:
+                        case ConstantDefine.OilDensityInMetric:
                             heightCorrection.DensityName = res["LAN_DiethylhexylSebacateOil"];
                             break;
                         default:
@@ -349,10 +350,10 @@ namespace IXVOTRA.UI
                 {
                     switch (nngHeightCorrection.Density)
                     {
-                        case 0.081:
+                        case ConstantDefine.AirDensityInImperial:
                             heightCorrection.DensityName = res["LAN_Air"];
                             break;
-                        case 0.078:
+                        case ConstantDefine.NitrogenDensityInImperial:
                             heightCorrection.DensityName = res["LAN_Nitrogen"];
                             break;
                         default:
@@ -364,10 +365,10 @@ namespace IXVOTRA.UI
                 {
                     switch (nngHeightCorrection.Density)//液压
                     {
-                        case 62.422:
+                        case ConstantDefine.WaterDensityInImperialc:
                             heightCorrection.DensityName = res["LAN_DeionizedWater"];
                             break;
-                        case 57.116:
+                        case ConstantDefine.OilDensityInImperial:
                             heightCorrection.DensityName = res["LAN_DiethylhexylSebacateOil"];
                             break;
                         default:

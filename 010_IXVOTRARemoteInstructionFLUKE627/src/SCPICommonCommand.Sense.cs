@@ -1,3 +1,4 @@
+using IXVOTRA.Common;
 using IXVOTRA.Common.Enum;
 using IXVOTRA.NngComm.BusinessModel.Module;
 using System;
@@ -62,11 +63,11 @@ namespace IXVOTRA.Remote.Instruction.FLUKE6270
                 double density = 0;
                 if (values[0].Equals("N2", StringComparison.CurrentCultureIgnoreCase))
                 {
-                    density = heightCorrection.IsMetric ? 1.251 : 0.078;
+                    density = heightCorrection.IsMetric ? ConstantDefine.NitrogenDensityInMetric : ConstantDefine.NitrogenDensityInImperial;
                 }
                 else if (values[0].Equals("AIR", StringComparison.CurrentCultureIgnoreCase))
                 {
-                    density = heightCorrection.IsMetric ? 1.293 : 0.081;
+                    density = heightCorrection.IsMetric ? ConstantDefine.AirDensityInMetric : ConstantDefine.AirDensityInImperial;
                 }
                 else
                 {

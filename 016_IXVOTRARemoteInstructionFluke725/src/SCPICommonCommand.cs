@@ -1,3 +1,4 @@
+using IXVOTRA.Common;
 using IXVOTRA.Common.Enum;
 using IXVOTRA.NngClient.API;
 using IXVOTRA.NngClient.API.Module;
@@ -247,11 +248,11 @@ namespace IXVOTRA.Remote.Instruction.Fluke7250
                 double density = 0.0;
                 if (modeParams[0].Equals("N2", StringComparison.CurrentCultureIgnoreCase))
                 {
-                    density = hInfo.IsMetric ? 1.251 : 0.078;
+                    density = hInfo.IsMetric ? ConstantDefine.NitrogenDensityInMetric : ConstantDefine.NitrogenDensityInImperial;
                 }
                 else if (modeParams[0].Equals("AIR", StringComparison.CurrentCultureIgnoreCase))
                 {
-                    density = hInfo.IsMetric ? 1.293 : 0.081;
+                    density = hInfo.IsMetric ? ConstantDefine.AirDensityInMetric : ConstantDefine.AirDensityInImperial;
                 }
                 else
                     return new CommandResponse(CommandError.InvalidCharacter);

@@ -1,6 +1,7 @@
 using Configuration;
 using CommunityToolkit.Mvvm.Input;
 using Framework;
+using IXVOTRA.Common;
 using IXVOTRA.Common.Enum;
 using IXVOTRA.NngClient.API;
 using MaterialDesignThemes.Wpf;
@@ -86,16 +87,16 @@ public class ACHeadHeightSettingViewModel : WindowViewModelBase
         double result = value;
         switch (value)
         {
-            case 0.081:
+            case ConstantDefine.AirDensityInImperial:
                 result = 0.080711610486462;
                 break;
-            case 0.078:
+            case ConstantDefine.NitrogenDensityInImperial:
                 result = 0.078089887640034;
                 break;
-            case 62.422:
+            case ConstantDefine.WaterDensityInImperialc:
                 result = 62.421972534000005;
                 break;
-            case 57.116:
+            case ConstantDefine.OilDensityInImperial:
                 result = 57.11610486861;
                 break;
             default:
@@ -218,8 +219,8 @@ public class ACHeadHeightSettingViewModel : WindowViewModelBase
             {
                 suffix = " kg/m³";
                 valueRangeType = new ValueRangeType(0.01, 2000, suffix);
-                airDensity = 1.293;
-                nitrogenDensity = 1.251;
+                airDensity = ConstantDefine.AirDensityInMetric;
+                nitrogenDensity = ConstantDefine.NitrogenDensityInMetric;
             }
             else if (CurrentSystemOfUnit == SystemOfUnit.ImperialSystem)
             {
@@ -228,8 +229,8 @@ public class ACHeadHeightSettingViewModel : WindowViewModelBase
                 // decimals, the same precision EditSystemOfUnit stores. This lets a converted
                 // preset compare equal to the hard-coded cases below.
                 valueRangeType = new ValueRangeType(Math.Round(UnitsConverter.ToBIDensity(0.01), 3), Math.Round(UnitsConverter.ToBIDensity(2000), 3), suffix);
-                airDensity = Math.Round(UnitsConverter.ToBIDensity(1.293), 3);
-                nitrogenDensity = Math.Round(UnitsConverter.ToBIDensity(1.251), 3);
+                airDensity = Math.Round(UnitsConverter.ToBIDensity(ConstantDefine.AirDensityInMetric), 3);
+                nitrogenDensity = Math.Round(UnitsConverter.ToBIDensity(ConstantDefine.NitrogenDensityInMetric), 3);
             }
         }
         else
@@ -238,15 +239,15 @@ public class ACHeadHeightSettingViewModel : WindowViewModelBase
             {
                 suffix = " kg/m³";
                 valueRangeType = new ValueRangeType(0.01, 2000, suffix);
-                deionizedWaterDensity = 1000;
-                diethylhexylSebacateOilDensity = 915;
+                deionizedWaterDensity = ConstantDefine.WaterDensityInMetric;
+                diethylhexylSebacateOilDensity = ConstantDefine.OilDensityInMetric;
             }
             else if (CurrentSystemOfUnit == SystemOfUnit.ImperialSystem)
             {
                 suffix = " lb/ft³";
                 valueRangeType = new ValueRangeType(Math.Round(UnitsConverter.ToBIDensity(0.01), 3), Math.Round(UnitsConverter.ToBIDensity(2000), 3), suffix);
-                deionizedWaterDensity = Math.Round(UnitsConverter.ToBIDensity(1000), 3);
-                diethylhexylSebacateOilDensity = Math.Round(UnitsConverter.ToBIDensity(915), 3);
+                deionizedWaterDensity = Math.Round(UnitsConverter.ToBIDensity(ConstantDefine.WaterDensityInMetric), 3);
+                diethylhexylSebacateOilDensity = Math.Round(UnitsConverter.ToBIDensity(ConstantDefine.OilDensityInMetric), 3);
             }
         }
         GasDensityDigitalKeyboard keyPad = new GasDensityDigitalKeyboard(tittle, valueRangeType, HeightCorrection.Density.ToString(),
@@ -259,14 +260,14 @@ public class ACHeadHeightSettingViewModel : WindowViewModelBase
                 if (isGas)
                 {
                     // Exact double matching against preset values decides the display name. These
-                    // literals must stay in step with the presets above: 1.293 and 1.251 in
+                    // constants must stay in step with the presets above: 1.293 and 1.251 in
                     // metric, and the rounded values 0.081 and 0.078 in imperial.
                     switch (res)
                     {
-                        case 1.293:
+                        case ConstantDefine.AirDensityInMetric:
                             HeightCorrection.DensityName = languageResource["LAN_Air"];
                             break;
-                        case 1.251:
+                        case ConstantDefine.NitrogenDensityInMetric:
                             HeightCorrection.DensityName = languageResource["LAN_Nitrogen"];
                             break;
                         default:
@@ -278,10 +279,10 @@ public class ACHeadHeightSettingViewModel : WindowViewModelBase
                 {
                     switch (res)
                     {
-                        case 1000:
+                        case ConstantDefine.WaterDensityInMetric:
                             HeightCorrection.DensityName = languageResource["LAN_DeionizedWater"];
                             break;
-                        case 915:
+                        case ConstantDefine.OilDensityInMetric:
                             HeightCorrection.DensityName = languageResource["LAN_DiethylhexylSebacateOil"];
                             break;
                         default:
@@ -296,10 +297,10 @@ public class ACHeadHeightSettingViewModel : WindowViewModelBase
                 {
                     switch (res)
                     {
-                        case 0.081:
+                        case ConstantDefine.AirDensityInImperial:
                             HeightCorrection.DensityName = languageResource["LAN_Air"];
                             break;
-                        case 0.078:
+                        case ConstantDefine.NitrogenDensityInImperial:
                             HeightCorrection.DensityName = languageResource["LAN_Nitrogen"];
                             break;
                         default:
@@ -311,10 +312,10 @@ public class ACHeadHeightSettingViewModel : WindowViewModelBase
                 {
                     switch (res)
                     {
-                        case 62.422:
+                        case ConstantDefine.WaterDensityInImperialc:
                             HeightCorrection.DensityName = languageResource["LAN_DeionizedWater"];
                             break;
-                        case 57.116:
+                        case ConstantDefine.OilDensityInImperial:
                             HeightCorrection.DensityName = languageResource["LAN_DiethylhexylSebacateOil"];
                             break;
                         default:

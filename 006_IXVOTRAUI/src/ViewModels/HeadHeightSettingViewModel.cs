@@ -3,6 +3,7 @@ using Configuration;
 using Framework;
 using IXVOTRA.UI.MasterStyle;
 using MaterialDesignThemesBase;
+using IXVOTRA.Common;
 using IXVOTRA.Common.Enum;
 using IXVOTRA.NngClient.API;
 using IXVOTRA.NngClient.Model;
@@ -177,10 +178,10 @@ namespace IXVOTRA.UI.ViewModels
             // is returned unchanged.
             switch (value)
             {
-                case 0.081: realDensityVal = 0.080711610486462; break; ;
-                case 0.078: realDensityVal = 0.078089887640034; break; ;
-                case 62.422: realDensityVal = 62.421972534000005; break;
-                case 57.116: realDensityVal = 57.11610486861; break;
+                case ConstantDefine.AirDensityInImperial: realDensityVal = 0.080711610486462; break; ;
+                case ConstantDefine.NitrogenDensityInImperial: realDensityVal = 0.078089887640034; break; ;
+                case ConstantDefine.WaterDensityInImperialc: realDensityVal = 62.421972534000005; break;
+                case ConstantDefine.OilDensityInImperial: realDensityVal = 57.11610486861; break;
                 default: break;
 
             }
@@ -326,8 +327,8 @@ namespace IXVOTRA.UI.ViewModels
                     unit = " kg/m³";
                     valueRange = new ValueRangeType(0.01, 2000, unit, true, true);
 
-                    gasDefaultValue1 = 1.293;
-                    gasDefaultValue2 = 1.251;
+                    gasDefaultValue1 = ConstantDefine.AirDensityInMetric;
+                    gasDefaultValue2 = ConstantDefine.NitrogenDensityInMetric;
                 }
                 else if (CurrentSystemOfUnit == SystemOfUnit.ImperialSystem)
                 {
@@ -336,8 +337,8 @@ namespace IXVOTRA.UI.ViewModels
                     // decimals, matching the precision the presets are shown with.
                     valueRange = new ValueRangeType(Math.Round(UnitsConverter.ToBIDensity(0.01), 3), Math.Round(UnitsConverter.ToBIDensity(2000), 3), unit, true, true);
 
-                    gasDefaultValue1 = Math.Round(UnitsConverter.ToBIDensity(1.293), 3);
-                    gasDefaultValue2 = Math.Round(UnitsConverter.ToBIDensity(1.251), 3);
+                    gasDefaultValue1 = Math.Round(UnitsConverter.ToBIDensity(ConstantDefine.AirDensityInMetric), 3);
+                    gasDefaultValue2 = Math.Round(UnitsConverter.ToBIDensity(ConstantDefine.NitrogenDensityInMetric), 3);
                 }
             }
             else
@@ -347,16 +348,16 @@ namespace IXVOTRA.UI.ViewModels
                     unit = " kg/m³";
                     valueRange = new ValueRangeType(0.01, 2000, unit, true, true);
 
-                    liquidDefaultValue1 = 1000;
-                    liquidDefaultValue2 = 915;
+                    liquidDefaultValue1 = ConstantDefine.WaterDensityInMetric;
+                    liquidDefaultValue2 = ConstantDefine.OilDensityInMetric;
                 }
                 else if (CurrentSystemOfUnit == SystemOfUnit.ImperialSystem)
                 {
                     unit = " lb/ft³";
                     valueRange = new ValueRangeType(Math.Round(UnitsConverter.ToBIDensity(0.01), 3), Math.Round(UnitsConverter.ToBIDensity(2000), 3), unit, true, true);
 
-                    liquidDefaultValue1 = Math.Round(UnitsConverter.ToBIDensity(1000), 3);
-                    liquidDefaultValue2 = Math.Round(UnitsConverter.ToBIDensity(915), 3);
+                    liquidDefaultValue1 = Math.Round(UnitsConverter.ToBIDensity(ConstantDefine.WaterDensityInMetric), 3);
+                    liquidDefaultValue2 = Math.Round(UnitsConverter.ToBIDensity(ConstantDefine.OilDensityInMetric), 3);
                 }
             }
 
@@ -376,10 +377,10 @@ namespace IXVOTRA.UI.ViewModels
                         // labelled Custom.
                         switch (selectDensity)
                         {
-                            case 1.293:
+                            case ConstantDefine.AirDensityInMetric:
                                 this.MeasureSetupInfo.HeightCorrection.DensityName = LanguageResource["LAN_Air"];
                                 break;
-                            case 1.251:
+                            case ConstantDefine.NitrogenDensityInMetric:
                                 this.MeasureSetupInfo.HeightCorrection.DensityName = LanguageResource["LAN_Nitrogen"];
                                 break;
                             default:
@@ -391,10 +392,10 @@ namespace IXVOTRA.UI.ViewModels
                     {
                         switch (selectDensity)
                         {
-                            case 1000:
+                            case ConstantDefine.WaterDensityInMetric:
                                 this.MeasureSetupInfo.HeightCorrection.DensityName = LanguageResource["LAN_DeionizedWater"];
                                 break;
-                            case 915:
+                            case ConstantDefine.OilDensityInMetric:
                                 this.MeasureSetupInfo.HeightCorrection.DensityName = LanguageResource["LAN_DiethylhexylSebacateOil"];
                                 break;
                             default:
@@ -410,13 +411,13 @@ namespace IXVOTRA.UI.ViewModels
                     {
                         switch (selectDensity)
                         {
-                            // These literals must stay equal to the rounded conversions computed
+                            // These constants must stay equal to the rounded conversions computed
                             // above for the imperial presets, or the preset names are never
                             // matched.
-                            case 0.081:
+                            case ConstantDefine.AirDensityInImperial:
                                 this.MeasureSetupInfo.HeightCorrection.DensityName = LanguageResource["LAN_Air"];
                                 break;
-                            case 0.078:
+                            case ConstantDefine.NitrogenDensityInImperial:
                                 this.MeasureSetupInfo.HeightCorrection.DensityName = LanguageResource["LAN_Nitrogen"];
                                 break;
                             default:
@@ -428,10 +429,10 @@ namespace IXVOTRA.UI.ViewModels
                     {
                         switch (selectDensity)
                         {
-                            case 62.422:
+                            case ConstantDefine.WaterDensityInImperialc:
                                 this.MeasureSetupInfo.HeightCorrection.DensityName = LanguageResource["LAN_DeionizedWater"];
                                 break;
-                            case 57.116:
+                            case ConstantDefine.OilDensityInImperial:
                                 this.MeasureSetupInfo.HeightCorrection.DensityName = LanguageResource["LAN_DiethylhexylSebacateOil"];
                                 break;
                             default:

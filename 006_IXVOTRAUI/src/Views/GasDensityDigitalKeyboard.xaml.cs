@@ -4,6 +4,7 @@ using System.Windows.Controls;
 using System.Windows;
 using System.Windows.Media;
 using Framework;
+using IXVOTRA.Common;
 
 namespace IXVOTRA.UI.Views
 {
@@ -139,7 +140,7 @@ namespace IXVOTRA.UI.Views
         /// for oil. These fill the input when the matching preset panel is pressed. Accuracy is
         /// fixed at -1 here, so FormatCurrentValue leaves the start value as it is.
         /// </summary>
-        public GasDensityDigitalKeyboard(object title, MaterialDesignThemesBase.ValueRangeType keyboardValueRange, string currentValue = "", double airValue = 1.293, double nitrogenValue = 1.251, double waterValue = 1000, double oilValue = 915, bool isGasBoard = true) : this()
+        public GasDensityDigitalKeyboard(object title, MaterialDesignThemesBase.ValueRangeType keyboardValueRange, string currentValue = "", double airValue = ConstantDefine.AirDensityInMetric, double nitrogenValue = ConstantDefine.NitrogenDensityInMetric, double waterValue = ConstantDefine.WaterDensityInMetric, double oilValue = ConstantDefine.OilDensityInMetric, bool isGasBoard = true) : this()
         {
             CurrentValue = currentValue;
             KeyboardValueRange = keyboardValueRange;
