@@ -26,7 +26,7 @@ namespace Configuration
                 return string.Empty;
         }
 
-        public static string Encrypt(string plaintext, string key = "YOUR_ENCRYPTION_KEY")
+        public static string Encrypt(string plaintext, string key)
         {
             return Encrypt(plaintext, key, _defaultEncoding);
         }
@@ -56,7 +56,7 @@ namespace Configuration
 
         }
 
-        public static string Decrypt(string cipherText, string key = "YOUR_ENCRYPTION_KEY")
+        public static string Decrypt(string cipherText, string key)
         {
             return Decrypt(cipherText, key, _defaultEncoding);
         }
