@@ -266,9 +266,7 @@ namespace IXVOTRA.BLL.Controller.Gas
                     var tuple = GasDiagnosicException.GetPair(334);
                     XException exception = new XException(tuple.Item1, tuple.Item2, ExceptionLogLevel.MustRecord, ExceptionLevel.NeedExitAndCannotBeCancelled);
                     exception.AddParam(pressure2 + gasController.PressureUnitName);
-                    // This check reads the positive supply module's filtered value, the same
-                    // channel used by the supply checks 331 and 332.
-                    var varS = gasController.GasBoard.PositiveSupplyPM.Channel.VarMgr["Filtered"];
+                    var varS = gasController.GasBoard.VaccumSupplyPM.Channel.VarMgr["Filtered"];
                     exception.AddParam(varS.ValueText + varS.UnitText);
                     list.Add(exception);
                     if (innerDiagnosis.Controller.IsControlling) innerDiagnosis.Controller.SetMeasure();
