@@ -1012,7 +1012,7 @@ namespace IXVOTRA.UI
 
         private void SetMoveToThePrevious()
         {
-            var result = IXVOTRA.NngClient.API.ControllerAPI.SetMoveToTheNext();
+            var result = IXVOTRA.NngClient.API.ControllerAPI.SetMoveToThePrevious();
             if (!result.IsSuccess)
             {
                 LanguageResource LangRes = LanguageHelper.LanguageResource;
@@ -1037,7 +1037,7 @@ namespace IXVOTRA.UI
 
         private void SetMoveToTheNext()
         {
-            var result = IXVOTRA.NngClient.API.ControllerAPI.SetMoveToThePrevious();
+            var result = IXVOTRA.NngClient.API.ControllerAPI.SetMoveToTheNext();
             if (!result.IsSuccess)
             {
                 LanguageResource LangRes = LanguageHelper.LanguageResource;
