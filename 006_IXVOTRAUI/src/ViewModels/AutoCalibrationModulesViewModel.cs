@@ -327,10 +327,11 @@ public class AutoCalibrationModulesViewModel: WindowViewModelBase
             string date = string.Empty;
             foreach (NngCalibrationPM mdl in nngPMsInfo1.Modules)
             {
-                // For Gauge modules, the limits used for the range check are offset by 100. The
-                // displayed RangWithoutUnit still uses the raw limits.
-                double lrv = mdl.InnerPType == PressureType.Gauge ? mdl.Lrv - 100 : mdl.Lrv;
-                double urv = mdl.InnerPType == PressureType.Gauge ? mdl.Urv - 100 : mdl.Urv;
+                // For Gauge modules, the limits used for the range check are offset by 100 kPa, in
+                // the module's unit. The displayed RangWithoutUnit still uses the raw limits.
+                double offset = PressureUnit.ConvertFromKPa(100, Units.GetUnitById(mdl.UnitID) as PressureUnit);
+                double lrv = mdl.InnerPType == PressureType.Gauge ? mdl.Lrv - offset : mdl.Lrv;
+                double urv = mdl.InnerPType == PressureType.Gauge ? mdl.Urv - offset : mdl.Urv;
                 // The date is fetched for every module, standard modules included.
                 date = ModuleAPI.GetCalDate(mdl.ModuleIndex, Role);
                 // An empty accuracy becomes 0. Any other text that is not a number makes

@@ -495,10 +495,12 @@ namespace IXVOTRA.UI.ViewModels
                 var refModule = calibrationPMs.Modules.FirstOrDefault(o => o.PMType == BoardPMType.ExtA);
                 if(refModule != null)
                 {
-                    // For PressureType.Vacuum the bounds are shifted down by 100, e.g. Lrv 0 becomes
-                    // -100, while RangWithoutUnit still shows the unshifted values.
-                    double lrv = refModule.InnerPType == PressureType.Vacuum ? refModule.Lrv - 100 : refModule.Lrv;
-                    double urv = refModule.InnerPType == PressureType.Vacuum ? refModule.Urv - 100 : refModule.Urv;
+                    // For PressureType.Vacuum the bounds are shifted down by 100 kPa, in the module's
+                    // unit, e.g. Lrv 0 kPa becomes -100, while RangWithoutUnit still shows the
+                    // unshifted values.
+                    double offset = PressureUnit.ConvertFromKPa(100, Units.GetUnitById(refModule.UnitID) as PressureUnit);
+                    double lrv = refModule.InnerPType == PressureType.Vacuum ? refModule.Lrv - offset : refModule.Lrv;
+                    double urv = refModule.InnerPType == PressureType.Vacuum ? refModule.Urv - offset : refModule.Urv;
                     double Accur = String.IsNullOrEmpty(refModule.Accuracy) ? 0 : double.Parse(refModule.Accuracy);
                     this.StandardCalibrationModule = new SysCalibrationModuleInfo()
                     {
