@@ -33,11 +33,10 @@ namespace IXVOTRA.UI.ViewModels.Backup
         #region 属性
 
         /// <summary>
-        /// Read in GetInterfaceSettingOption and mutated in place by Save. Nothing in this class
-        /// assigns it, so it must hold a value before the constructor reaches
-        /// GetInterfaceSettingOption.
+        /// Read in GetInterfaceSettingOption and mutated in place by Save. Nothing loads it, so it
+        /// starts from the option's defaults.
         /// </summary>
-        private NngExtendInterfaceOption _NngExtendInterfaceOption;
+        private NngExtendInterfaceOption _NngExtendInterfaceOption = new NngExtendInterfaceOption();
 
         private int _PUnitId;
         private string _PUnitText = string.Empty;
