@@ -61,12 +61,13 @@ namespace IXVOTRA.UI.Views.Backup
             var defaultUnitId = Obdalio.Core.PressureUnit.kPa.Id;
             var defaultUnitText = Obdalio.Core.PressureUnit.kPa.Name;
             ErrorRangeKeyboard frm = new ErrorRangeKeyboard(language["LAN_InstrumentRange"], rang, defaultUnitId, defaultUnitText, true, -1, IsAbsError);
-            if (frm.ShowDialog() == true)
+            bool? result = frm.ShowDialog();
+            if (result == true)
             {
 
             }
 
-            CloseWindow(true);
+            CloseWindow(result == true);
         }
     }
 }
