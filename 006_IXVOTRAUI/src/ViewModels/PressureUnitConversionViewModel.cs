@@ -229,9 +229,9 @@ public class PressureUnitConversionViewModel : WindowViewModelBase
                 // selection.
                 if (!unit.Equals(pressureValue))
                 {
-                    // The base value is rounded to the chosen decimals before conversion and the
-                    // result is rounded again, so 1.23456 with 2 decimals is sent as 1.23.
-                    double value = GetPressureUnitConvertValue(unit.ConvertPressureUnitId, pressureValue, PressureUnitDecimal);
+                    // The base value is sent with 6 places and only the result is rounded to the
+                    // chosen decimals.
+                    double value = GetPressureUnitConvertValue(unit.ConvertPressureUnitId, pressureValue);
                     unit.ConvertPressureValue = Math.Round(value, PressureUnitDecimal);
                     unit.IsSelected = false;
                 }
@@ -243,7 +243,7 @@ public class PressureUnitConversionViewModel : WindowViewModelBase
             {
                 if (!unit.Equals(pressureValue))
                 {
-                    double value = GetPressureUnitConvertValue(unit.ConvertPressureUnitId, pressureValue, PressureUnitDecimal);
+                    double value = GetPressureUnitConvertValue(unit.ConvertPressureUnitId, pressureValue);
                     unit.ConvertPressureValue = Math.Round(value, PressureUnitDecimal);
                     unit.IsSelected = false;
                 }
