@@ -132,7 +132,8 @@ namespace IXVOTRA.UI.ViewModels
                                 Thread.Sleep(500);
                                 NngExtendInterfaceCPSOption optionCPS = SystemAPI.GetExtendInterfaceCPSOption();
                                 // Set from a worker thread; the UI sees it through the property
-                                // change notification.
+                                // change notification. The pending mode follows the controller.
+                                _CurrentInterfaceOutputMode = optionCPS.OutputMode;
                                 IsCPSEnabled = optionCPS.OutputMode == ExtendInterfaceOutputMode.CPSOutput;
                             }
 
