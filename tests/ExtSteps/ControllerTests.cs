@@ -47,7 +47,8 @@ namespace IXVOTRA.Tests.ExtSteps
                     if (targets.Count == 0 || targets[targets.Count - 1] != _Controller.TargetPressure) targets.Add(_Controller.TargetPressure);
                     return manager.RunningInfo.CycleIndex == 1;
                 }, 30), $"targets so far: {string.Join(", ", targets)}");
-                Assert.Equal(SystemStatus.AutoStep, XEnvironment.SystemStatus);
+                // A run that finishes by itself leaves auto stepping.
+                Assert.True(ControllerFixture.WaitFor(() => XEnvironment.SystemStatus == SystemStatus.Normal, 2), $"{XEnvironment.SystemStatus}");
             }
             finally
             {

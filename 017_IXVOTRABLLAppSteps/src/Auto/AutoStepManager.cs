@@ -256,11 +256,18 @@ namespace IXVOTRA.BLL.App.Steps.Auto
                         break;
                 }
             }
-            // Reached when all cycles are done or exit is signalled.
+            // Reached when all cycles are done or exit is signalled. A run that finishes by itself
+            // leaves auto stepping as Stop does; on exit Stop does that itself.
             if (RunningInfo.CycleIndex >= RunningInfo.Cycles || isExitThread)
             {
                 _StepRunningThread = null;
                 RunningState = AutoStepRunningState.Stopped;
+                if (!isExitThread)
+                {
+                    XEnvironment.OnSystemStatusChangedEvent -= this.XEnvironment_OnSystemStatusChangedEvent;
+                    XEnvironment.SystemStatus = XEnvironment.LastSystemStatus == SystemStatus.AutoStep ?
+                                SystemStatus.Normal : XEnvironment.LastSystemStatus;
+                }
             }
         }
 
