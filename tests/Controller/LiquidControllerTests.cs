@@ -96,6 +96,15 @@ namespace IXVOTRA.Tests.Controller
             }
         }
 
+        // The Current block is eight floats; the stand-in sends 0.01 mA for both excitation currents.
+        [Fact]
+        public void TheCurrentLiveDataReadsTheExcitationCurrents()
+        {
+            Assert.True(LiquidControlBoard.Commands.GetLiveData(LiquidBoardLiveDataType.Current, 0, out var live));
+            Assert.Equal(0.01f, live.CurrentData.PinExcitationCurrent);
+            Assert.Equal(0.01f, live.CurrentData.PctlExcitationCurrent);
+        }
+
         // The zero returner vents a liquid board until the average rate over its window is below its limit.
         [Fact]
         public void TheAverageRateIsTheChangeOverTheTimeItsSamplesSpan()

@@ -96,14 +96,16 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
             {
                 return;
             }
-            // Six floats are read at four-byte steps, so the block must hold at least startIndex +
-            // 24 bytes.
+            // Eight floats are read at four-byte steps, so the block must hold at least startIndex +
+            // 32 bytes.
             liveData.PumpCurrent = block.ToSingle(startIndex);
             liveData.IsolationValveCurrent = block.ToSingle(startIndex + 4);
             liveData.LinValveCurrent = block.ToSingle(startIndex + 8);
             liveData.LoutValveCurrent = block.ToSingle(startIndex + 12);
             liveData.HinValveCurrent = block.ToSingle(startIndex + 16);
             liveData.HoutValveCurrent = block.ToSingle(startIndex + 20);
+            liveData.PinExcitationCurrent = block.ToSingle(startIndex + 24);
+            liveData.PctlExcitationCurrent = block.ToSingle(startIndex + 28);
         }
     }
 }
