@@ -109,8 +109,8 @@ namespace IXVOTRA.BLL.Controller.Calculator
         }
 
         /// <summary>
-        /// Same as the gas version, except that the Extend and Norminal gauge lower bounds stay at
-        /// 0 instead of going into vacuum.
+        /// Same as the gas version, except that the Extend and Norminal lower bounds stay at
+        /// atmosphere (0 gauge, 100 kPa abs) instead of going into vacuum.
         /// </summary>
         private bool InternalGetPressureSupplyAbilityForLiquid(PressureSupplyAbilityCalcType pumpAbilityCalcType, PressureUnit targetUnit, PressureType targetPType,
                                                                double atmosphere_kPa, out double pumpAbilityLower, out double pumpAbilityUpper)
@@ -138,7 +138,7 @@ namespace IXVOTRA.BLL.Controller.Calculator
                 case PressureSupplyAbilityCalcType.Extend:
                     if (targetPType == PressureType.Absolute)
                     {
-                        pumpAbilityLower = 100.0;
+                        pumpAbilityLower = PressureUnit.ConvertFromKPa(100, targetUnit);
                         pumpAbilityUpper = PressureUnit.ConvertFromKPa(InternalpumpHighabilityAbs_kPa, targetUnit);
                     }
                     else
@@ -150,7 +150,7 @@ namespace IXVOTRA.BLL.Controller.Calculator
                 case PressureSupplyAbilityCalcType.Norminal:
                     if (targetPType == PressureType.Absolute)
                     {
-                        pumpAbilityLower = 100.0;
+                        pumpAbilityLower = PressureUnit.ConvertFromKPa(100, targetUnit);
                         pumpAbilityUpper = PressureUnit.ConvertFromKPa(InternalpumpHighabilityAbs_kPa, targetUnit);
                     }
                     else
