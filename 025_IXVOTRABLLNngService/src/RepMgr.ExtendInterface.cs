@@ -486,10 +486,10 @@ namespace IXVOTRA.BLL.NngService
             var height = arg.GetNngModel<NngACHeightCorrection>();
             var heighCorrectionValue = HeightCorrection.CalculateHeightCorrection(height.IsLiquid, height.PressureType,
                 height.Pressure_Kpa, height.Density, height.Gravity, height.Height, height.Temperature_Celsius, height.ATM_Kpa, height.IsATMRefEnable);
-            // Returns the corrected pressure, not the correction. The height term is subtracted
-            // from the supplied pressure. For example, 100 kPa with a computed correction of 0.5
-            // kPa gives 99.5 kPa. All pressures here are in kPa and the temperature is in degrees
-            // Celsius.
+            // Returns the correction, not the corrected pressure: CalculateHeightCorrection gives
+            // the corrected pressure, which is taken from the supplied pressure. For example, 100
+            // kPa corrected to 99.5 kPa gives 0.5 kPa. All pressures here are in kPa and the
+            // temperature is in degrees Celsius.
             return new NngDoubleModel(height.Pressure_Kpa - heighCorrectionValue);
         }
     }
