@@ -143,6 +143,15 @@ namespace IXVOTRA.Tests.RemoteBackend
             _F.Ask("PRES:MODE VENT");
         }
 
+        // The 780's fifth pressure is the vacuum supply (PMStatus 0x20), online on the gas board.
+        [Fact]
+        public void The780MeasuresTheVacuumSupplyAsItsFifthPressure()
+        {
+            Assert.True(_F.Call(() => CommunicationAPI.SetCommunicationProtocol("Telveria780")));
+            Assert.True(BackendFixture.WaitFor(() => _F.Ask("*IDN?", 8000)?.Contains("IXVOTRA-HOST") == true));
+            Assert.Equal(":MEAS:SCAL:PRES5 -95.32,kPa", _F.Ask("MEAS:PRES5?", 8000));
+        }
+
         // The board reports auto-tune as CtrlValveCalibration: the state answers its progress, and the stop ends it.
         // Auto-tune runs on auto range selection.
         [Fact]

@@ -1107,7 +1107,7 @@ namespace IXVOTRA.Remote.Instruction.TelroRel.Commands
             string unit = string.Empty;
             // The numeric suffix of PRESsure[1-6] picks which reading to return. Each branch also
             // requires that sensor's bit in PMStatus. Bit 1 covers suffixes 1 and 2, bit 8 covers
-            // 3, bit 16 covers 4 and bit 4 covers 6. Anything else gives ParameterOutOfRange.
+            // 3, bit 16 covers 4, bit 32 covers 5 and bit 4 covers 6. Anything else gives ParameterOutOfRange.
             int idx = request.HeaderInfo["PRESsure"];
             if(idx==1 && (info.PMStatus&1)==1)
             {
@@ -1130,10 +1130,10 @@ namespace IXVOTRA.Remote.Instruction.TelroRel.Commands
                 value = info.RealTimeInfo.S1ValueText;
                 unit=TelroRelPUnitCollection.GetTelroRelPUnitName(info.UnitID);
             }
-            else if (idx == 5 && (info.PMStatus & 16)==32)
+            else if (idx == 5 && (info.PMStatus & 32)==32)
             {
                 //S2 Diff
-                value = info.RealTimeInfo.S1ValueText;
+                value = info.RealTimeInfo.S2ValueText;
                 unit = TelroRelPUnitCollection.GetTelroRelPUnitName(info.UnitID);
             }
             else if (idx == 6 && (info.PMStatus & 4) ==4)
