@@ -426,8 +426,7 @@ namespace IXVOTRA.Remote.Commands
             bool isCount = false;
             if (DateTime.TryParse($"{request.ParameterInfo.Params[1]}-{request.ParameterInfo.Params[2]}-{request.ParameterInfo.Params[3]}", out DateTime datetime))
             {
-                ServiceAPI.SetAutoTuningTime(opt, datetime);
-                isCount = true;
+                isCount = ServiceAPI.SetAutoTuningTime(opt, datetime);
             }
             return isCount ? CommandResponse.Success : new CommandResponse(ExecutionError.ExecutionError);
         }
