@@ -240,6 +240,10 @@ namespace IXVOTRA.Tests.RemoteBackend
             Assert.Equal("0,\"No error\"", _F.Ask("DIAG:FAST:STAB:SETT 0.05,1;DIAG:STAN:STAB:SETT 0.005,2;PRES:CONT:MODE Standard;SYST:ERR?"));
         }
 
+        // The gas board has no liquid-source module: the backend refuses its calibration date.
+        [Fact]
+        public void ASensorCalibrationDateTheGasBoardRefusesIsAnError() => Assert.StartsWith("-224,", _F.Ask("CAL:SENS:DATE 123456,2024,5,6;SYST:ERR?"));
+
         // A board running its live data (RunningWithStarted) is connected.
         [Fact]
         public void TheRunningBoardAnswersConnected() => Assert.Equal("1", _F.Ask("DIAG:CONT:CONN?"));

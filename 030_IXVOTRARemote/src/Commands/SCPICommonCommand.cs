@@ -85,8 +85,7 @@ namespace IXVOTRA.Remote.Commands
             bool b = false;
             if (DateTime.TryParse(datestr1, out var t1))
             {
-                ControllerAPI.SetLiquidSourceModuleCalibrationDate(role, t1);
-                b = true;
+                b = ControllerAPI.SetLiquidSourceModuleCalibrationDate(role, t1);
             }
             return b ? CommandResponse.Success : new CommandResponse(ExecutionError.InvalidParameters);
         }
