@@ -514,11 +514,10 @@ namespace IXVOTRA.BLL.NngService
                     return true;
                 }
 
-                // In manual mode a gas board accepts any new range at once, and a liquid board
-                // does so when the new range is on the same pressure module as the current one. In
-                // both cases it returns true before stopping automatic steps, switching to measure
-                // or saving the choice. Only a liquid range on another module, or auto mode, goes
-                // on to the full switch below.
+                // In manual mode a gas or liquid board accepts a new range at once when it is on
+                // the same pressure module as the current one, and returns true before stopping
+                // automatic steps, switching to measure or saving the choice. A range on another
+                // module, or auto mode, goes on to the full switch below.
                 if (ServiceManager.Controller.ControlOption.RangeSelectionMode == RangeSelectionMode.Manual)//手动模式下测量量程可以不属同一个压力模块
                 {
                     var board = ServiceManager.Controller.Board;
@@ -527,7 +526,7 @@ namespace IXVOTRA.BLL.NngService
                         if (_funcItem.Channel.Module.Id == ServiceManager.Controller.SelectedControllingFuncItem.Channel.Module.Id)
                             return true;
                     }
-                    else
+                    else if (_funcItem.Channel.Module.Id == ServiceManager.Controller.SelectedControllingFuncItem.Channel.Module.Id)
                     {
                         return true;
                     }

@@ -239,6 +239,23 @@ namespace IXVOTRA.Tests.Backend
             Assert.Equal(new double[] { 210, 210, 2100, 2100 }, upper);
         }
 
+        // As the range menu does: manual mode, then a range of the other module, which becomes the controlling range.
+        [Fact]
+        public void AManualRangeOfTheOtherModuleBecomesTheControllingRange()
+        {
+            Assert.True(_F.Call(() =>
+            {
+                int? Selected() => ControllerAPI.GetRangeInfo().Modules.SelectMany(m => m.Ranges).FirstOrDefault(r => r.IsSelected)?.ControlRangeIndex;
+                var mode = ControllerAPI.GetLiveData().RangeSelectionMode;
+                int old = Selected().Value, other = ControllerAPI.GetRangeInfo().Modules.First(m => m.Ranges.Count > 0 && !m.Ranges.Any(r => r.IsSelected)).Ranges[0].ControlRangeIndex;
+                bool taken = ControllerAPI.SetRangeSelectionMode(RangeSelectionMode.Manual) && ControllerAPI.SetRangeSelectedIndex(other) && BackendFixture.WaitFor(() => Selected() == other, 60);
+                ControllerAPI.SetRangeSelectedIndex(old);
+                BackendFixture.WaitFor(() => Selected() == old, 60);
+                ControllerAPI.SetRangeSelectionMode(mode);
+                return taken;
+            }));
+        }
+
         [Fact]
         public void AVolumeThatIsNotFixedReadsAsNotFixedOnTheParameterPage()
         {
