@@ -22,7 +22,7 @@ namespace IXVOTRA.Tests.ExtSteps
         {
             _Cable.Program.Disconnect();
             _Module = new ElectricalModule(_Cable.Device) { InputVolts = 4.25, InputAmperes = 0.012 };
-            _Serving = Task.Run(() => _Module.Serve(() => _IsServing));
+            _Serving = Task.Factory.StartNew(() => _Module.Serve(() => _IsServing), TaskCreationOptions.LongRunning);
         }
 
         private static Electrical Plugged(string deviceID) =>
