@@ -20,6 +20,10 @@ namespace IXVOTRA.Tests.ExtSteps
 
         public ElectricalTests()
         {
+            // ElectricalManager identifies a plugged module on a thread-pool task: while the suite's
+            // fixtures start, a pool of one thread per core grows too slowly for its timeouts.
+            ThreadPool.GetMinThreads(out int workers, out int ports);
+            ThreadPool.SetMinThreads(Math.Max(workers, 16), ports);
             _Cable.Program.Disconnect();
             _Module = new ElectricalModule(_Cable.Device) { InputVolts = 4.25, InputAmperes = 0.012 };
             _Serving = Task.Factory.StartNew(() => _Module.Serve(() => _IsServing), TaskCreationOptions.LongRunning);
