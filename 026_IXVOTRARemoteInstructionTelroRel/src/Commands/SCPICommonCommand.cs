@@ -1107,7 +1107,8 @@ namespace IXVOTRA.Remote.Instruction.TelroRel.Commands
             string unit = string.Empty;
             // The numeric suffix of PRESsure[1-6] picks which reading to return. Each branch also
             // requires that sensor's bit in PMStatus. Bit 1 covers suffixes 1 and 2, bit 8 covers
-            // 3, bit 16 covers 4, bit 32 covers 5 and bit 4 covers 6. Anything else gives ParameterOutOfRange.
+            // 3, bit 16 covers 4, bit 32 covers 5 and bit 4 covers 6. Anything else gives
+            // ParameterOutOfRange.
             int idx = request.HeaderInfo["PRESsure"];
             if(idx==1 && (info.PMStatus&1)==1)
             {
