@@ -7,10 +7,17 @@ using Xunit;
 
 namespace IXVOTRA.Tests.ExtSteps
 {
+    /// <summary>The module must answer within the program's 200 ms command timeout, so nothing else runs beside it.</summary>
+    [CollectionDefinition("Electrical", DisableParallelization = true)]
+    public class ElectricalCollection
+    {
+    }
+
     /// <summary>
     /// The electrical module stand-in on the device end of a pty pair; the program's Electrical
     /// opens the other end by its port name, as ElectricalManager does for a plugged module.
     /// </summary>
+    [Collection("Electrical")]
     public sealed class ElectricalTests : IDisposable
     {
         private readonly PtyPair _Cable = new PtyPair();
@@ -20,10 +27,6 @@ namespace IXVOTRA.Tests.ExtSteps
 
         public ElectricalTests()
         {
-            // ElectricalManager identifies a plugged module on a thread-pool task: while the suite's
-            // fixtures start, a pool of one thread per core grows too slowly for its timeouts.
-            ThreadPool.GetMinThreads(out int workers, out int ports);
-            ThreadPool.SetMinThreads(Math.Max(workers, 16), ports);
             _Cable.Program.Disconnect();
             _Module = new ElectricalModule(_Cable.Device) { InputVolts = 4.25, InputAmperes = 0.012 };
             _Serving = Task.Factory.StartNew(() => _Module.Serve(() => _IsServing), TaskCreationOptions.LongRunning);
