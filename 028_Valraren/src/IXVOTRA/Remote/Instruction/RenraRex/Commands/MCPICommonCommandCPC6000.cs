@@ -61,8 +61,8 @@ namespace IXVOTRA.Remote.Instruction.RenraRex.Commands
         }
         private CommandResponse SetControlDdefault(CommandRequest request)
         {
-            // With no parameter the reply is Invalid_parameter. An unknown word falls back to
-            // Normal, and the reply is still Success.
+            // With no parameter or an unknown word the reply is Invalid_parameter, and the mode
+            // is left as it is.
             if (request.ParameterInfo.Params.Length > 0)
             {
 
@@ -77,6 +77,8 @@ namespace IXVOTRA.Remote.Instruction.RenraRex.Commands
                     pattern = ControlWorkingPattern.Fast;
                 else if (value.Equals("CUSTOM", StringComparison.CurrentCultureIgnoreCase))
                     pattern = ControlWorkingPattern.Custom;
+                else
+                    return new CommandResponse(CommandError.Invalid_parameter);
 
                 ControllerAPI.SetControllerMode(pattern);
 
@@ -257,25 +259,25 @@ namespace IXVOTRA.Remote.Instruction.RenraRex.Commands
         {
             var data = ControllerAPI.GetLiveData();
             StringBuilder sb = new StringBuilder();
-            // Readings are appended with no separator between them, and only modules that are
-            // online are included. If none are online, the reply is empty.
+            // Readings are separated by commas, and only modules that are online are included.
+            // If none are online, the reply is empty.
             if(data.IPMHIsOnline)
             {
-                sb.Append($"{data.IPMH_PValueText} {data.IPMH_UnitText}");
+                sb.Append($"{data.IPMH_PValueText} {data.IPMH_UnitText},");
             }
             if(data.IPMLIsOnline)
             {
-                sb.Append($"{data.IPML_PValueText} {data.IPML_UnitText}");
+                sb.Append($"{data.IPML_PValueText} {data.IPML_UnitText},");
             }
             if(data.IsExternalModuleOnline)
             {
-                sb.Append($"{data.ExtPM_PValueText} {data.ExtPM_UnitText}");
+                sb.Append($"{data.ExtPM_PValueText} {data.ExtPM_UnitText},");
             }
             if(data.ATMIsOnline)
             {
-                sb.Append($"{data.ATMPM_PValueText} {data.ATMPM_UnitText}");
+                sb.Append($"{data.ATMPM_PValueText} {data.ATMPM_UnitText},");
             }
-            return new CommandResponse(sb.ToString());
+            return new CommandResponse(sb.ToString().TrimEnd(','));
         }
 
         private CommandResponse QueryAbs(CommandRequest request)
