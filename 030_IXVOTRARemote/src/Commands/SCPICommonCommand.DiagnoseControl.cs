@@ -33,10 +33,10 @@ namespace IXVOTRA.Remote.Commands
                 UnitName = nngLivedata.UnitName,
                 UnitId = nngLivedata.UnitID,
                 SetPoint = nngLivedata.TargetValue,
-                IsExtModuleOnline = livedata.IsExternalModuleOnline,
+                IsExtModuleOnline = livedata?.IsExternalModuleOnline == true,
                 ControlMode = nngLivedata.ControllerMode,
                 IsAutoRange = nngLivedata.RangeSelectionMode == IXVOTRA.Common.Enum.RangeSelectionMode.Auto,
-                IsRunCPS = livedata.ExtendInterfaceStatus.VentMode == IXVOTRA.Common.Enum.ExtendInterfaceOutputMode.CPSOutput,
+                IsRunCPS = livedata?.ExtendInterfaceStatus.VentMode == IXVOTRA.Common.Enum.ExtendInterfaceOutputMode.CPSOutput,
                 SystemStatus = nngLivedata.SystemStatus,
                 CurrentModuleInfo = new ProtoData.ControlModuleInfo
                 {
@@ -52,12 +52,12 @@ namespace IXVOTRA.Remote.Commands
                     RawValueText = nngLivedata.ControllerPMType == IXVOTRA.Common.Enum.BoardPMType.PMH ? nngLivedata.RealTimeInfo.IPMH_FilterPValueText : nngLivedata.RealTimeInfo.IPML_FilterPValueText,
                     SlewRateLimitEnable = nngLivedata.SlewRateLimitEnable,
                     VentSlewRateLimitEnable = nngLivedata.VentSlewRateLimitEnable,
-                    SetPointLimitsEnable = livedata.SetPointLimitsEnable,
+                    SetPointLimitsEnable = livedata?.SetPointLimitsEnable == true,
                 },
                 Measure = new MeasureChannel(),
             };
 
-            if (livedata.ElectricalIsOnline && livedata.ElectricalInfo.Count > 0)
+            if (livedata?.ElectricalIsOnline == true && livedata.ElectricalInfo.Count > 0)
             {
                 uploadData.Measure.Value = livedata.ElectricalInfo[0].Value;
                 uploadData.Measure.Decimals = livedata.ElectricalInfo[0].ExectricalDecimals;
@@ -629,6 +629,8 @@ namespace IXVOTRA.Remote.Commands
             return new CommandResponse(ExecutionError.ExecutionError);
         }
 
+        private static CommandRequest s_ControllerSampleRequest;
+
         private static CommandResponse SetControllerSample(CommandRequest request)
         {
             if (request.ParameterInfo.Params.Length == 2)
@@ -640,15 +642,16 @@ namespace IXVOTRA.Remote.Commands
                 {
                     if (sample >= 20 && sample <= 60000)
                     {
+                        s_ControllerSampleRequest = request;
                         if (s_ControllerSampleTimer == null)
                         {
                             s_ControllerSampleTimer = new System.Timers.Timer(sample);
                             s_ControllerSampleTimer.AutoReset = true;
                             s_ControllerSampleTimer.Enabled = true;
-                            s_ControllerSampleTimer.Elapsed -= (s, e) => ControllerSampleUploader(s, e, request);
+                            s_ControllerSampleTimer.Elapsed -= (s, e) => ControllerSampleUploader(s, e, s_ControllerSampleRequest);
                             if (s_ControllerSampleTimer.Enabled)
                             {
-                                s_ControllerSampleTimer.Elapsed += (s, e) => ControllerSampleUploader(s, e, request);
+                                s_ControllerSampleTimer.Elapsed += (s, e) => ControllerSampleUploader(s, e, s_ControllerSampleRequest);
                             }
                         }
 
