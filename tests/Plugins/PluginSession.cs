@@ -36,6 +36,10 @@ namespace IXVOTRA.Tests.Plugins
             ConfigDefine.ModuleSubTcpURI = ConfigDefine.SystemSubTcpURI = ConfigDefine.ScSubTcpURI = pubUrl;
             _Rep.RegisterMessageHandler(MethodName.GetProductInfo.ToString(), msg => new NngProductInfo { Host = { SN = SN, FirmwareVersion = "V1.2.3" } });
             _Rep.RegisterMessageHandler(MethodName.GetLockScreenState.ToString(), msg => new NngBooleanModel(false));
+            _Rep.RegisterMessageHandler(MethodName.GetControlSetupInfo.ToString(), msg => new NngControlSetupInfo
+            {
+                ControlSlewRate = new NngSlewRate(), Stability = new NngStability(), Tare = new NngTare { TareValue = -1.5 },
+            });
             _Rep.RepListen(repUrl);
             _Rep.StartReceive();
             _Pub.PubListen(pubUrl);

@@ -29,6 +29,21 @@ namespace IXVOTRA.Tests.Plugins
             Assert.Equal("  12.345LOCR0S0D0@05\r\n\n", _Session.Ask("DPI520", "\n"));
         }
 
+        // N8 ends with the tare, signed once by its B field.
+        [Fact]
+        public void DpiN8SignsANegativeTareOnce()
+        {
+            _Session.Ask("DPI520", "N8\n");
+            try
+            {
+                Assert.EndsWith("T0B-1.500000\r\n\n", _Session.Ask("DPI520", "\n"));
+            }
+            finally
+            {
+                _Session.Ask("DPI520", "N0\n");
+            }
+        }
+
         [Fact]
         public void PaceAnswersThePressureQueryWithItsHeaderEndedByCrLf()
         {

@@ -230,10 +230,10 @@ namespace IXVOTRA.Remote.Instruction.DPI
             var controlSetupInfo = ControllerAPI.GetControlSetupInfo();
 
             var T = controlSetupInfo.Tare.Enabled ? 1 : 0;
-            // A tare of exactly zero gets "-", so 0 is sent as "-0.000000".
-            var B = controlSetupInfo.Tare.TareValue > 0 ? "+" : "-";
-            // A negative tare already carries its own minus sign, so -1.5 gives "--1.500000".
-            var tareVal = B + controlSetupInfo.Tare.TareValue.ToString("F6");
+            // A tare of exactly zero gets "+", so 0 is sent as "+0.000000".
+            var B = controlSetupInfo.Tare.TareValue >= 0 ? "+" : "-";
+            // The sign is given once, by B, so -1.5 gives "-1.500000".
+            var tareVal = B + Math.Abs(controlSetupInfo.Tare.TareValue).ToString("F6");
 
             var builder = new StringBuilder();
             // N8 concatenates the full N7 and N4 replies, each with its own terminator, before
