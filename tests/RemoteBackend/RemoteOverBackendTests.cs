@@ -109,7 +109,7 @@ namespace IXVOTRA.Tests.RemoteBackend
         }
 
         // CPC answers a set with an empty line and keeps its errors for Error?: the rate units the backend names 1/s and 1/min, mode, pressure type,
-        // high speed and auto range.
+        // high speed, control default and auto range. All? gives each online module's reading, comma-separated.
         [Fact]
         public void CpcSettersAnswerNoErrorAndReadBack()
         {
@@ -125,6 +125,9 @@ namespace IXVOTRA.Tests.RemoteBackend
             }
             Assert.Equal("", _F.Ask("Highspeed MAYBE", 8000));
             Assert.NotEqual("0,\"No error\"", _F.Ask("Error?", 8000));
+            Assert.Equal("", _F.Ask("Control_default MAYBE", 8000));
+            Assert.NotEqual("0,\"No error\"", _F.Ask("Error?", 8000));
+            Assert.All(_F.Ask("All?", 8000).Split(','), reading => Assert.Equal(2, reading.Split(' ').Length));
             Assert.Equal("", _F.Ask("Autorange ON", 8000));
             Assert.Equal(RangeSelectionMode.Auto, _F.Call(() => ControllerAPI.GetRangeInfo().Mode));
             Assert.True(BackendFixture.WaitFor(() => _F.Ask("Autorange?", 8000) == "YES"));
@@ -141,6 +144,15 @@ namespace IXVOTRA.Tests.RemoteBackend
             Assert.True(BackendFixture.WaitFor(() => double.TryParse(_F.Ask("MEAS:SLEW?", 8000), out double slew) && slew > 0));
             Assert.Equal("0,\"No error\"", _F.Ask("SYST:ERR?", 8000));
             _F.Ask("PRES:MODE VENT");
+        }
+
+        // Controller samples go to the client that enabled them last, though an earlier client made the timer.
+        [Fact]
+        public void ControllerSamplesGoToTheClientThatEnabledThemLast()
+        {
+            foreach (var client in new[] { "first", "second" })
+                Assert.True(double.TryParse(_F.Ask("DIAG:CONTROLL:SAMP:ENAB 1,100"), out _), client);
+            _F.Ask("DIAG:CONTROLL:SAMP:ENAB 0,100;SYST:ERR?");
         }
 
         // The 780's fifth pressure is the vacuum supply (PMStatus 0x20), online on the gas board.
