@@ -163,6 +163,9 @@ public class SelfCalibrationViewModel : WindowViewModelBase
                         {
                             message = _IsSelfCalibration ? lang["LAN_SelfCalibrationEnd"] : lang["LAN_LiquidSourceModuleCalibrationEnd"];
                             isSucceed = true;
+                            // The record is written only for a run that succeeded, dated by the
+                            // controller clock; the return value is ignored.
+                            SaveCalibrationRecord(SystemAPI.GetDateTime().DateTimeNow.ToString("yyyy-MM-dd"));
                             if (_IsSelfCalibration)
                             {
                                 ServiceAPI.SetAutoTuningTime(_Role, System.DateTime.Now);
@@ -247,9 +250,6 @@ public class SelfCalibrationViewModel : WindowViewModelBase
                 ServiceAPI.StartAutoTune(_Role);
             else
                 ControllerAPI.StartLiquidSourceModuleCalibration(_Role);
-            // The record is written as soon as the run is started, dated by the controller clock,
-            // before any result is known; the return value is ignored.
-            SaveCalibrationRecord(SystemAPI.GetDateTime().DateTimeNow.ToString("yyyy-MM-dd"));
         }
     }
 

@@ -33,6 +33,7 @@ namespace IXVOTRA.UI.Views
             // gives 1200 bytes per row.
             System.Windows.Media.Imaging.BitmapSource bitmapSource = System.Windows.Media.Imaging.BitmapSource.Create(
               pixelData.Width, pixelData.Height, 96, 96, System.Windows.Media.PixelFormats.Bgra32, null, pixelData.Pixels, pixelData.Width * 4);
+            QRCodeImage.Source = bitmapSource;
         }
 
         /// <summary>
