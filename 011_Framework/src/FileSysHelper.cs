@@ -88,7 +88,8 @@ namespace Framework
                 string temppath = Path.Combine(destDirName, file.Name);
                 // Uses the non-short-circuit &, so File.Exists runs even when iSKeepNew is false.
                 // When the target exists and iSKeepNew is true, the file is copied only if the
-                // source was written later. In every other case the copy overwrites the target.
+                // source was written later. In every other case an existing target is overwritten
+                // only when overWrite is true.
                 if (File.Exists(temppath) & iSKeepNew)
                 {
                     FileInfo TargetFile = new FileInfo(temppath);
@@ -99,7 +100,7 @@ namespace Framework
                 }
                 else
                 {
-                    file.CopyTo(temppath, true);
+                    file.CopyTo(temppath, overWrite);
                 }
 
             }

@@ -59,7 +59,7 @@ namespace IXVOTRA.Common
 
         /// <summary>
         /// When iSKeepNew is true and the target exists, it is replaced only by a newer source. In
-        /// every other case the target is overwritten.
+        /// every other case the target is overwritten only when overWrite is true.
         /// </summary>
         public static void CopyDirectory(string sourceDirName, string destDirName, bool copySubDirs, bool overWrite, bool iSKeepNew)
         {
@@ -95,7 +95,7 @@ namespace IXVOTRA.Common
                 }
                 else
                 {
-                    file.CopyTo(destFile, true);
+                    file.CopyTo(destFile, overWrite);
                 }
             }
 
